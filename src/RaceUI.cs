@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using Tapjoy;
+
 using UnityEngine;
 using Multiplayer;
 using Object = UnityEngine.Object;
