@@ -1,0 +1,44 @@
+// Stand-in for Google Play Games (GooglePlayGames.BasicApi): the leaderboard request and result types, as plain data.
+using UnityEngine.SocialPlatforms;
+
+namespace GooglePlayGames.BasicApi {
+    public enum ResponseStatus { Success = 1, SuccessWithStale = 2, LicenseCheckFailed = -1, InternalError = -2, NotAuthorized = -3, VersionUpdateRequired = -4, Timeout = -5 }
+    public enum DataSource { ReadCacheOrNetwork = 1, ReadNetworkOnly = 2 }
+    public enum LeaderboardStart { TopScores = 1, PlayerCentered = 2 }
+    public enum LeaderboardTimeSpan { Daily = 1, Weekly = 2, AllTime = 3 }
+    public enum LeaderboardCollection { Public = 1, Social = 2 }
+    public enum ScorePageDirection { Forward = 1, Backward = 2 }
+
+    public class ScorePageToken {
+        public ScorePageToken(string leaderboardId, LeaderboardCollection collection, LeaderboardTimeSpan timeSpan, ScorePageDirection direction, int fromRank) {
+            LeaderboardId = leaderboardId;
+            Collection = collection;
+            TimeSpan = timeSpan;
+            Direction = direction;
+            FromRank = fromRank;
+        }
+
+        public string LeaderboardId { get; }
+        public LeaderboardCollection Collection { get; }
+        public LeaderboardTimeSpan TimeSpan { get; }
+        public ScorePageDirection Direction { get; }
+        public int FromRank { get; }
+    }
+
+    public class LeaderboardScoreData {
+        public LeaderboardScoreData(string leaderboardId, ResponseStatus status = ResponseStatus.Success) {
+            Id = leaderboardId;
+            Status = status;
+        }
+
+        public bool Valid => Status == ResponseStatus.Success || Status == ResponseStatus.SuccessWithStale;
+        public ResponseStatus Status { get; set; }
+        public string Id { get; set; }
+        public string Title { get; set; }
+        public ulong ApproximateCount { get; set; }
+        public IScore PlayerScore { get; set; }
+        public IScore[] Scores { get; set; } = new IScore[0];
+        public ScorePageToken PrevPageToken { get; set; }
+        public ScorePageToken NextPageToken { get; set; }
+    }
+}

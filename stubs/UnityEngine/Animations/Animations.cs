@@ -1,0 +1,5 @@
+// Stand-in for Unity's UnityEngine.Animations namespace: the constraint axes it holds.
+namespace UnityEngine.Animations {
+    [System.Flags]
+    public enum Axis { None = 0, X = 1, Y = 2, Z = 4 }
+}

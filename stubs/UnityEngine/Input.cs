@@ -1,0 +1,69 @@
+// Stand-in for Unity's Input (UnityEngine): one pointer (mouse button 0 / one touch) and key presses fed by EngineHost.
+using System.Collections.Generic;
+
+namespace UnityEngine {
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public struct Touch {
+        public int fingerId, tapCount;
+        public Vector2 position, deltaPosition;
+        public float deltaTime;
+        public TouchPhase phase;
+    }
+
+    public enum KeyCode {
+        None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, Alpha1, Alpha2, Alpha3,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        UpArrow = 273, DownArrow, RightArrow, LeftArrow, Menu = 319
+    }
+
+    public static class Input {
+        static Vector2 pointer, framePointer, lastPointer;
+        static bool wantDown, down, wasDown;
+        static readonly HashSet<KeyCode> queued = new HashSet<KeyCode>(), keys = new HashSet<KeyCode>(), released = new HashSet<KeyCode>();
+
+        public static Vector3 mousePosition => pointer;
+
+        public static bool GetMouseButton(int button) => button == 0 && down;
+        public static bool GetMouseButtonDown(int button) => button == 0 && down && !wasDown;
+        public static bool GetMouseButtonUp(int button) => button == 0 && !down && wasDown;
+
+        public static int touchCount => down || wasDown ? 1 : 0;
+        public static Touch GetTouch(int index) {
+            if (index != 0 || touchCount == 0) throw new System.ArgumentException("Index out of bounds.");
+            var delta = framePointer - lastPointer;
+            return new Touch {
+                position = framePointer, deltaPosition = delta, deltaTime = Time.unscaledDeltaTime, tapCount = 1,
+                phase = !wasDown ? TouchPhase.Began : !down ? TouchPhase.Ended : delta != Vector2.zero ? TouchPhase.Moved : TouchPhase.Stationary
+            };
+        }
+        public static Touch[] touches => touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) };
+
+        public static bool GetKey(KeyCode key) => keys.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => released.Contains(key);
+
+        internal static void SetPointer(Vector2 position, bool isDown) { pointer = position; wantDown = isDown; }
+        internal static void PressKey(KeyCode key) => queued.Add(key);
+
+        internal static void BeginFrame() {
+            wasDown = down;
+            down = wantDown;
+            lastPointer = framePointer;
+            framePointer = pointer;
+            released.Clear();
+            released.UnionWith(keys);
+            released.ExceptWith(queued);
+            keys.Clear();
+            keys.UnionWith(queued);
+            queued.Clear();
+        }
+        internal static void Reset() {
+            pointer = framePointer = lastPointer = Vector2.zero;
+            wantDown = down = wasDown = false;
+            queued.Clear();
+            keys.Clear();
+            released.Clear();
+        }
+    }
+}

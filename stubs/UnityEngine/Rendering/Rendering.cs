@@ -1,0 +1,6 @@
+// Stand-in for Unity's UnityEngine.Rendering enums: renderer flags as data.
+namespace UnityEngine.Rendering {
+    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+    public enum LightProbeUsage { Off = 0, BlendProbes = 1, UseProxyVolume = 2, CustomProvided = 4 }
+    public enum ReflectionProbeUsage { Off, BlendProbes, BlendProbesAndSkybox, Simple }
+}

@@ -1,0 +1,38 @@
+// Stand-in for Unity's Social (UnityEngine): the local social platform; nobody is signed in until the host allows a
+// player, and reported scores are kept in memory and load back.
+using System;
+using System.Collections.Generic;
+using UnityEngine.SocialPlatforms;
+
+namespace UnityEngine {
+    public static class Social {
+        static LocalUser user = new LocalUser();
+        static readonly List<Score> posted = new List<Score>();
+        internal static string allowedName, allowedId;
+
+        public static ILocalUser localUser => user;
+
+        // Host side: lets the next Authenticate sign this player in.
+        public static void AllowSignIn(string userName, string id) { allowedName = userName; allowedId = id; }
+        static Social() { EngineHost.ResetHook += () => { user = new LocalUser(); posted.Clear(); allowedName = allowedId = null; }; }
+
+        public static void ReportScore(long score, string board, Action<bool> callback) {
+            if (user.authenticated) posted.Add(new Score { leaderboardID = board, value = score, userID = user.id, date = DateTime.Now });
+            callback?.Invoke(user.authenticated);
+        }
+
+        public static void LoadScores(string leaderboardID, Action<IScore[]> callback) => callback?.Invoke(Ranked(leaderboardID));
+        public static ILeaderboard CreateLeaderboard() => new Leaderboard();
+
+        internal static Score[] Ranked(string board) {
+            List<Score> best = new List<Score>();
+            foreach (Score s in posted) {
+                if (s.leaderboardID != board) continue;
+                int i = best.FindIndex(b => b.userID == s.userID);
+                if (i < 0) best.Add(s); else if (s.value > best[i].value) best[i] = s;
+            }
+            best.Sort((a, b) => b.value.CompareTo(a.value));
+            return best.ConvertAll(s => new Score { leaderboardID = board, value = s.value, userID = s.userID, date = s.date, rank = best.IndexOf(s) + 1 }).ToArray();
+        }
+    }
+}
