@@ -208,7 +208,7 @@ public class MultiplayerPlayerData
             foreach (object val in System.Enum.GetValues(typeof (LeaderboardID)))
             {
                 // We have found a matching key; load this data in
-                if (PlayerPrefs.HasKey(val.ToString()))
+                if (PlayerPrefs.GetString(val.ToString()).Length > 0)
                 {
                     MultiplayerController.currentLoadingLeaderboardId = (LeaderboardID) val;
 

@@ -2,7 +2,7 @@
 using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames.BasicApi {
-    public enum ResponseStatus { Success = 1, SuccessWithStale = 2, LicenseCheckFailed = -1, InternalError = -2, NotAuthorized = -3, VersionUpdateRequired = -4, Timeout = -5 }
+    public enum ResponseStatus { STATUS_OK = 1, STATUS_STALE_DATA = 2, STATUS_NETWORK_ERROR_NO_DATA = -1, STATUS_INTERNAL_ERROR = -2, STATUS_NOT_AUTHORIZED = -3, STATUS_TIMEOUT = -5 }
     public enum DataSource { ReadCacheOrNetwork = 1, ReadNetworkOnly = 2 }
     public enum LeaderboardStart { TopScores = 1, PlayerCentered = 2 }
     public enum LeaderboardTimeSpan { Daily = 1, Weekly = 2, AllTime = 3 }
@@ -26,12 +26,12 @@ namespace GooglePlayGames.BasicApi {
     }
 
     public class LeaderboardScoreData {
-        public LeaderboardScoreData(string leaderboardId, ResponseStatus status = ResponseStatus.Success) {
+        public LeaderboardScoreData(string leaderboardId, ResponseStatus status = ResponseStatus.STATUS_OK) {
             Id = leaderboardId;
             Status = status;
         }
 
-        public bool Valid => Status == ResponseStatus.Success || Status == ResponseStatus.SuccessWithStale;
+        public bool Valid => Status == ResponseStatus.STATUS_OK || Status == ResponseStatus.STATUS_STALE_DATA;
         public ResponseStatus Status { get; set; }
         public string Id { get; set; }
         public string Title { get; set; }

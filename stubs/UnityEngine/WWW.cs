@@ -40,6 +40,9 @@ namespace UnityEngine {
         public string error => done ? err : null;
         public byte[] bytes => done && data != null ? data : new byte[0];
         public string text => Encoding.UTF8.GetString(bytes);
+        // A PNG keeps its size from its header; anything else gives Unity's 8x8 error texture.
+        public Texture2D texture { get { byte[] b = bytes; bool png = b.Length >= 24 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G';
+            return png ? new Texture2D(b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19], b[20] << 24 | b[21] << 16 | b[22] << 8 | b[23]) : new Texture2D(8, 8); } }
         public void Dispose() {
             if (done) return;
             cancel.Cancel();

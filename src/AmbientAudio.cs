@@ -1,0 +1,38 @@
+using UnityEngine;
+
+public class AmbientAudio : MonoBehaviour {
+    public const string ClipPath = "Audio/Ambient";
+
+    private static AmbientAudio instance;
+    public static AmbientAudio Instance {
+        get {
+            if(instance == null) {
+                instance = CreationHelper.SpawnScriptInstance<AmbientAudio>(PersistentAnchor.Get());
+            }
+            return instance;
+        }
+    }
+
+    private AudioSource source;
+
+    private void Awake() {
+        source = gameObject.AddComponent<AudioSource>();
+        source.clip = Resources.Load<AudioClip>(ClipPath);
+        source.loop = true;
+        Options.MusicVolumeChangedEvent += RefreshVolume;
+    }
+
+    private void OnDestroy() {
+        Options.MusicVolumeChangedEvent -= RefreshVolume;
+    }
+
+    private void RefreshVolume() {
+        source.volume = Options.MusicVolume;
+    }
+
+    public void Reset() {
+        RefreshVolume();
+        source.Stop();
+        source.Play();
+    }
+}

@@ -1,0 +1,13 @@
+/// <summary>
+/// The daily races of a tier; which one is current is DailyManager's, shared by all tiers.
+/// </summary>
+[System.Serializable]
+public class DailyRaceGroup : RaceGroup<DailyRaceData> {
+    public override DailyRaceData GetCurrentRace() {
+        return races[DailyManager.Instance.CurrentIndex % MaxStep];
+    }
+
+    public override bool CanRace() {
+        return HasRaces() && RaceManager.Instance.IsTierUnlocked(Tier);
+    }
+}

@@ -1,0 +1,7 @@
+public enum DailyState {
+    Inactive,
+    Active,
+    ActiveFailed,
+    Completed,
+    Failed
+}

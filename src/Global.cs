@@ -1,0 +1,47 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The start object of the first scene: Awake creates the game's systems from their data, and the
+/// first frame opens the menu.
+/// </summary>
+public class Global : MonoBehaviour {
+    public const string MenuScene = "Menu";
+
+    /// <summary>
+    /// Set while the app is paused by something of its own (a store dialog, a video), whose pause
+    /// must not count as the player leaving.
+    /// </summary>
+    public static bool suppressPauseEvents;
+
+    public static bool PauseEventSuppressed() {
+        return suppressPauseEvents;
+    }
+
+    private void Awake() {
+        GameData.Load();
+        PlayerData.Init();
+        Options.Load();
+        GameSessionInfo.Init();
+        _ = CarManager.Instance;
+        _ = RaceManager.Instance;
+        _ = DailyManager.Instance;
+        TutorialManager.Load();
+
+        Transform anchor = PersistentAnchor.Get();
+        CreationHelper.SpawnScriptInstance<Connectivity>(anchor);
+        CreationHelper.SpawnScriptInstance<AppStateEventDispatcher>(anchor);
+        CreationHelper.SpawnScriptInstance<EscapeButtonHandler>(anchor);
+
+        Notifications.Create();
+        FreeFuelTimer.Create();
+        PromotionManager.Init();
+        _ = MonoSingleton<StoreManager>.Instance;
+        MultiplayerController.Init();
+        TapjoyManager.Init();
+    }
+
+    private void Start() {
+        SceneManager.LoadScene(MenuScene);
+    }
+}

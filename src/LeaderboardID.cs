@@ -1,0 +1,17 @@
+/// <summary>
+/// The game services' leaderboards: each tier's best quarter-mile time, then each tier's best
+/// half-mile time (in tier order, which the saved-data restore relies on).
+/// </summary>
+public enum LeaderboardID {
+    empty_id,
+    Tier1BestTime,
+    Tier2BestTime,
+    Tier3BestTime,
+    Tier4BestTime,
+    Tier5BestTime,
+    Tier1BestTimeHalfMile,
+    Tier2BestTimeHalfMile,
+    Tier3BestTimeHalfMile,
+    Tier4BestTimeHalfMile,
+    Tier5BestTimeHalfMile
+}

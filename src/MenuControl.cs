@@ -1,0 +1,96 @@
+using UnityEngine;
+
+/// <summary>
+/// The menu scene's root: its panes, the windows the map opens, and the way into a race.
+/// </summary>
+public class MenuControl : MonoBehaviour {
+    public static MenuControl instance;
+
+    public GameObject[] panes;
+    public MapPane mapPane;
+    public RankingWindow rankingWindow;
+    public RankingWindow rankingWindowMultiplayer;
+    public NotificationsPromptWindow notifPromptWindow;
+    public QuickUpgradesWindow quickUpgradesWindow;
+
+    void Awake() {
+        instance = this;
+    }
+
+    /// <summary>
+    /// Windows that other parts of the scene hold are looked up when no reference was set.
+    /// </summary>
+    void Start() {
+        if (notifPromptWindow == null) {
+            notifPromptWindow = FindInScene<NotificationsPromptWindow>();
+        }
+        if (quickUpgradesWindow == null) {
+            quickUpgradesWindow = FindInScene<QuickUpgradesWindow>();
+        }
+    }
+
+    private static T FindInScene<T>() where T : Object {
+        T[] found = FindObjectsOfType<T>(true);
+        return found.Length > 0 ? found[0] : null;
+    }
+
+    /// <summary>
+    /// With reload the pane is switched off and on again, so it shows changed data.
+    /// </summary>
+    public void ShowPane(PaneType type, bool reload = false) {
+        for (int i = 0; i < panes.Length; i++) {
+            if (reload && i == (int)type) {
+                panes[i].SetActive(false);
+            }
+            panes[i].SetActive(i == (int)type);
+        }
+    }
+
+    public void ShowUpgrades(string carId, UpgradeType upgradeType, int upgradeLevel) {
+        CarManager.Instance.CurrentPlayerCarId = carId;
+        CarManager.Instance.CurrentPlayerCar.SetUsedUpgradeStage(upgradeType, upgradeLevel);
+        ShowPane(PaneType.Customize, true);
+    }
+
+    /// <summary>
+    /// Races the map's chosen race; a modified race whose rating limit the car exceeds opens the
+    /// quick upgrades first.
+    /// </summary>
+    public void GoRace() {
+        RaceData race = mapPane.SelectedRace;
+        if (race == null) {
+            return;
+        }
+        ModifiedRaceData modifiedRace = race as ModifiedRaceData;
+        if (modifiedRace != null && CarManager.Instance.CurrentPlayerCar.GetParams().Rating > modifiedRace.maxRating) {
+            quickUpgradesWindow.SetReqRating(modifiedRace.maxRating);
+            quickUpgradesWindow.SetTargetTime(modifiedRace.targetTime, modifiedRace.Tier);
+            quickUpgradesWindow.Show();
+            return;
+        }
+        if (MultiplayerController.CanUseMultiplayer(race.Variant) && MultiplayerController.GoRaceMultiplayer(race)) {
+            return;
+        }
+        GoRace(race);
+    }
+
+    /// <summary>
+    /// Spends the race's fuel and loads the race scene; a daily race in its cooldown is not run.
+    /// </summary>
+    public void GoRace(RaceData race) {
+        if (race.Variant == RaceVariant.Daily && DailyManager.Instance.CooldownSeconds > 0) {
+            return;
+        }
+        if (!PlayerData.UnlimitedFuel && PlayerData.Fuel < race.fuelCost) {
+            Popup popup = PopupManager.GetCleanPopup();
+            popup.Init();
+            popup.SetLabel("popup_no_fuel_label");
+            popup.SetBody("popup_no_fuel");
+            popup.SetButtons(new PopupButtonParams(PopupButton.Variant.Green, null, true, "popup_ok"));
+            return;
+        }
+        PlayerData.SpendFuel(race.fuelCost);
+        Race.current = new Race { raceData = race, opponent = race.GetOpponent(), RaceVariant = race.Variant };
+        RaceLoader.LoadMap();
+    }
+}

@@ -1,0 +1,6 @@
+using System.Xml.Serialization;
+
+[System.Serializable]
+public class ModifiedRaceData : AIRaceData {
+    [XmlAttribute] public int maxRating;
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// Sends methodToCall to target (this object when unset) when the finger is lifted.
+/// </summary>
+public class MultiTouchButton : MultiTouchable {
+    public GameObject target;
+    public string methodToCall;
+
+    public override void OnTouchUp(Vector2 position) {
+        if (string.IsNullOrEmpty(methodToCall)) return;
+        (target ? target : gameObject).SendMessage(methodToCall, SendMessageOptions.DontRequireReceiver);
+    }
+}

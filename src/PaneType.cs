@@ -1,0 +1,5 @@
+public enum PaneType {
+    Map,
+    Garage,
+    Customize
+}

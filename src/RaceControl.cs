@@ -1,0 +1,251 @@
+using System.Collections.Generic;
+using DG.Tweening;
+using UnityEngine;
+
+/// <summary>
+/// Runs a race in the race scene: sets both cars up from Race.current, plays the intro cameras once
+/// the loader is gone, counts down from the first throttle, steps both cars, ends the race when a
+/// car covers the distance, records the result and hands over to RaceFinishedOverlay.
+/// </summary>
+public class RaceControl : MonoBehaviour {
+    public enum State { NotStarted, Revving, Started, Finished }
+
+    public class Racer {
+        public CarHolder car;
+        public float progress;
+    }
+
+    public RaceUI ui;
+    public CarHolder playerCar;
+    public CarHolder opponentCar;
+
+    public Transform raceCamera;
+    public Vector3 introCameraOffset = new Vector3(6, 2, 12);
+    public Vector3 raceCameraOffset = new Vector3(0, 3, -8);
+    public float introCameraTime = 3f;
+    public float unitsPerMetre = 1f;
+    public int countdownTime = 3000;
+    public float overlayDelay = 1.5f;
+
+    public State state;
+    public Racer player = new Racer();
+    public Racer opponent = new Racer();
+    public bool isPaused;
+
+    private Race race;
+    private bool introStarted;
+    private bool counting;
+    private float totalTime;
+    private Vector3 cameraOffset;
+    private Tweener introTween;
+
+    private void Awake() {
+        race = Race.current;
+        MultiplayerController.IsInMultiplayerRace = race.IsMultiplayer;
+    }
+
+    private void Start() {
+        RaceData data = race.raceData;
+        PlayerCar playerData = CarManager.Instance.CurrentPlayerCar;
+        player.car = SetupCar(playerCar, playerData.GetParams(), 100, playerData.currentColorId,
+            CarManager.Instance.GetDecalColor(playerData.currentDecalColorId));
+        if (race.opponent != null) {
+            int engineMult = race.opponent.baseEngineMultPercent > 0 ? race.opponent.baseEngineMultPercent : 100;
+            opponent.car = SetupCar(opponentCar, race.opponent.carParams, engineMult, race.opponent.carParams.colorId,
+                CarManager.Instance.GetDecalColor(Random.Range(0, CarManager.Instance.data.decalColors.Length)));
+            opponentCar.simCar.SetupForAI(opponentCar.simCar.AIShiftRPMs(data.DifficultyRating));
+        } else {
+            opponentCar.gameObject.SetActive(false);
+        }
+        ui.SetCar(playerCar);
+        ui.SetForRaceState(State.NotStarted);
+        ui.SetSkipColliderActive(false);
+        cameraOffset = introCameraOffset;
+    }
+
+    private CarHolder SetupCar(CarHolder holder, CarParams carParams, int engineMult, int colorId, Color decalColor) {
+        CarData carData = CarManager.Instance.GetCar(carParams.id);
+        string decalId = carParams.decalId;
+        if (decalId == "random" && carData.decals.Length > 0) decalId = carData.decals[Random.Range(0, carData.decals.Length)].decalId;
+        if (colorId < 0) colorId = Random.Range(0, Mathf.Max(1, carData.colors.Length));
+        holder.tier = carData.tier;
+        holder.SetSimCar(new Car(carParams, race.raceData.distance, engineMult));
+        holder.SpawnModel(carData.id, carData.modelId);
+        holder.SetupModel(colorId, decalId, race.raceData.Tier, carData.tier, decalColor);
+        if (carData.HasPartGroups()) holder.SetupModelPartGroups(carData.id, carData.GetDefaultPartGroupId());
+        holder.SetupAudio(carParams.upgrades[(int)UpgradeType.Nitro]);
+        holder.SetPosition(0);
+        return holder;
+    }
+
+    private void Update() {
+        if (!introStarted) {
+            if (RaceLoader.instance != null) return;
+            StartIntro();
+        }
+        if (counting && state != State.Finished) totalTime += Time.deltaTime * 1000f;
+
+        Step(player);
+        Step(opponent);
+        if (state == State.Started) CheckFinish();
+    }
+
+    private void Step(Racer racer) {
+        if (!racer.car) return;
+        Car car = racer.car.simCar;
+        car.Advance(Time.deltaTime);
+        racer.progress = car.Progress;
+        racer.car.SetPosition(car.Distance.ToFloat() * unitsPerMetre);
+    }
+
+    private void LateUpdate() {
+        // GO comes after the countdown has shown its last group, so the launch the tutorial judged
+        // is the one the car gets; a frozen game holds it.
+        if (state == State.Revving && counting && totalTime >= 0 && !ui.countdown.IsPlaying() && Time.timeScale > 0) Go();
+        if (raceCamera) raceCamera.position = playerCar.transform.position + cameraOffset;
+    }
+
+    private void StartIntro() {
+        introStarted = true;
+        ui.FadeFromBlack();
+        ui.SetSkipColliderActive(true);
+        introTween = DOTween.To(() => cameraOffset, v => cameraOffset = v, raceCameraOffset, introCameraTime)
+            .SetEase(Ease.InOutSine).SetLoops(-1, LoopType.Yoyo);
+    }
+
+    public void SkipIntroCameras() {
+        if (introTween != null && introTween.IsActive()) introTween.Kill();
+        introTween = null;
+        cameraOffset = raceCameraOffset;
+        ui.SetSkipColliderActive(false);
+    }
+
+    public void StartRace() {
+        state = State.Revving;
+        ui.SetForRaceState(state);
+    }
+
+    public void CountdownStarted() {
+        state = State.Revving;
+        counting = true;
+        totalTime = -countdownTime;
+    }
+
+    public void CountdownAlmostFinished() {
+        SkipIntroCameras();
+    }
+
+    private void Go() {
+        state = State.Started;
+        foreach (Racer racer in new[] { player, opponent }) {
+            if (!racer.car) continue;
+            racer.car.simCar.StartRace();
+            racer.car.RaceStarted();
+        }
+        ui.SetForRaceState(state);
+    }
+
+    private void CheckFinish() {
+        Car playerSim = playerCar.simCar;
+        Car opponentSim = opponent.car ? opponentCar.simCar : null;
+        bool opponentDone = opponentSim != null && opponentSim.IsFinished;
+        if (!playerSim.IsFinished && !opponentDone) return;
+        Finish(playerSim.IsFinished && (!opponentDone || playerSim.FinishTime <= opponentSim.FinishTime));
+    }
+
+    private void Finish(bool playerWon) {
+        state = State.Finished;
+        ui.SetForRaceState(state);
+        ui.RaceWillEnd();
+        ui.SetForFinished(playerWon);
+        ui.SetInputActive(false);
+        ui.finishDisplay.Show(playerWon, GetPlayerRaceTime());
+
+        RaceData data = race.raceData;
+        GameSessionInfo.RaceCompleted(data, playerWon);
+        RaceManager.Instance.RaceFinished(data, playerWon);
+        TutorialManager.Instance.RaceFinished(race.RaceVariant, playerWon);
+        if (playerWon) {
+            PlayerData.AddCurrency(CurrencyType.Standard, data.winReward.Cash);
+            PlayerData.AddCurrency(CurrencyType.Premium, data.winReward.PremiumCurrency);
+        }
+        if (IsMultiplayerRace()) MultiplayerPlayerData.MarkOpponentAsUsed(race.opponent);
+        Analytics.ReportEvent("race_finished", new Dictionary<string, object> {
+            { "variant", race.RaceVariant.ToString() }, { "tier", data.Tier }, { "won", playerWon }, { "time", GetPlayerRaceTime() }
+        });
+
+        RaceFinishedOverlay overlay = RaceFinishedOverlay.Create(race.RaceVariant == RaceVariant.Daily);
+        if (playerWon) overlay.PlayForWin(null, overlayDelay);
+        else overlay.PlayForLoss(null, overlayDelay);
+    }
+
+    public bool IsOldMultiplayerRace() {
+        return race.RaceVariant == RaceVariant.Versus;
+    }
+
+    public bool IsMultiplayerRace() {
+        return MultiplayerController.IsInMultiplayerRace;
+    }
+
+    /// <summary>
+    /// Milliseconds from GO; negative while counting down.
+    /// </summary>
+    public int GetTotalRaceTime() {
+        return (int)totalTime;
+    }
+
+    public int GetPlayerRaceTime() {
+        Car car = playerCar.simCar;
+        return car.IsFinished ? car.FinishTime : car.RaceTime;
+    }
+
+    public bool CanPause() {
+        return !isPaused && state != State.Finished && !IsMultiplayerRace();
+    }
+
+    public void Pause() {
+        isPaused = true;
+        Time.timeScale = 0;
+    }
+
+    public void Unpause() {
+        isPaused = false;
+        Time.timeScale = 1;
+    }
+
+    /// <summary>
+    /// Runs the race again from the loader, for the race's fuel.
+    /// </summary>
+    public void RestartRace() {
+        PlayerData.SpendFuel(race.raceData.fuelCost);
+        Unpause();
+        Race.SetRestart();
+        RaceLoader.LoadMap();
+    }
+
+    /// <summary>
+    /// Leaving before the finish forfeits the race, which counts as lost.
+    /// </summary>
+    public void QuitToMain() {
+        if (state != State.Finished) {
+            race.forfeited = true;
+            GameSessionInfo.RaceCompleted(race.raceData, false);
+        }
+        ui.SetInputActive(false);
+        LoadMenu();
+    }
+
+    public void QuitToShop() {
+        QuitToMain();
+    }
+
+    public void LoadMenu() {
+        Unpause();
+        RaceFinishedOverlay.Create(race.RaceVariant == RaceVariant.Daily).PlayForQuit(null, 0);
+    }
+
+    private void OnDestroy() {
+        if (introTween != null && introTween.IsActive()) introTween.Kill();
+        MultiplayerController.IsInMultiplayerRace = false;
+    }
+}

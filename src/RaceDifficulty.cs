@@ -1,0 +1,6 @@
+public enum RaceDifficulty {
+    Easy,
+    Challenging,
+    Difficult,
+    Impossible
+}

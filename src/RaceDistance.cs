@@ -1,0 +1,4 @@
+public enum RaceDistance {
+    Quarter,
+    Half
+}

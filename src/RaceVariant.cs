@@ -1,0 +1,12 @@
+public enum RaceVariant {
+    Influence,
+    Zone,
+    Boss,
+    Daily,
+    Modified,
+    Limited,
+    Master,
+    Tutorial,
+    Versus,
+    Regular = Influence
+}

@@ -1,0 +1,4 @@
+using MIVEFEN.Rater.Standard;
+
+public class Rater : StandardRaterBase<Rater> {
+}

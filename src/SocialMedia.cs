@@ -1,0 +1,68 @@
+using System;
+using System.Collections;
+using SocialLogin;
+using UnityEngine;
+
+public class SocialMedia : MonoBehaviour {
+    private static SocialMedia _instance;
+    public static SocialMedia instance {
+        get {
+            if(_instance == null) {
+                _instance = CreationHelper.SpawnScriptInstance<SocialMedia>(PersistentAnchor.Get());
+            }
+            return _instance;
+        }
+    }
+
+    public static event EventExtensions.EventDelegate FBLoggedInEvent;
+    public static bool dailyFreeCarNotifOnce;
+
+    public string fbName;
+    public bool isRefreshingFBUserInfo;
+
+    public static bool IsLoggedIn() {
+        return SocialLoginService.IsLoggedIn;
+    }
+
+    public static void LoginToFb(Action<bool> callback) {
+        SocialLoginService.LogIn(success => {
+            if(success) {
+                instance.LoggedIn();
+            }
+            if(callback != null) {
+                callback(success);
+            }
+        });
+    }
+
+    private void LoggedIn() {
+        StartCoroutine(RefreshUserInfo());
+        if(!PlayerData.ReceivedRewardForFacebook) {
+            PlayerData.ReceivedRewardForFacebook = true;
+            PlayerData.AddCurrency(CurrencyType.Premium, GameData.instance.facebookLoginReward);
+        }
+        else {
+            SocialPromotion.instance.rewardAlreadyOwned = true;
+        }
+        FBLoggedInEvent.Fire();
+    }
+
+    private IEnumerator RefreshUserInfo() {
+        isRefreshingFBUserInfo = true;
+        yield return null;
+        fbName = SocialLoginService.UserName;
+        isRefreshingFBUserInfo = false;
+    }
+
+    public void CheckAskPopups() {
+        if(IsLoggedIn() || PlayerData.ReceivedRewardForFacebook || PopupManager.HasActivePopups()) {
+            return;
+        }
+        Popup popup = PopupManager.GetCleanPopup();
+        popup.Init();
+        popup.SetLabel("social_login_label");
+        popup.SetBody("social_login_ask", GameData.instance.facebookLoginReward.ToString());
+        popup.SetButtons(new PopupButtonParams(PopupButton.Variant.Orange, null, true, "popup_no"),
+            new PopupButtonParams(PopupButton.Variant.Green, () => LoginToFb(null), true, "popup_yes"));
+    }
+}

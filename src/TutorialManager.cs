@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The player's place in the tutorial, saved in PlayerPrefs: each step is passed by finishing the
+/// race it asks for, and the events the player has completed are kept beside it.
+/// </summary>
+public class TutorialManager {
+    private const string StepKey = "tutorialStep";
+    private const string EventsKey = "tutorialEvents";
+
+    private static TutorialManager instance;
+    public static TutorialManager Instance {
+        get {
+            if (instance == null) Load();
+            return instance;
+        }
+    }
+
+    public TutorialStep Step;
+    public int timesFailedPerfectStart;
+    public readonly List<TutorialEvent> completedEvents = new List<TutorialEvent>();
+
+    public static void Load() {
+        instance = new TutorialManager();
+        instance.Step = (TutorialStep)PlayerPrefs.GetInt(StepKey, (int)TutorialStep.SoloRace);
+        foreach (string e in PlayerPrefs.GetString(EventsKey, "").Split(',')) {
+            int value;
+            if (int.TryParse(e, out value)) instance.completedEvents.Add((TutorialEvent)value);
+        }
+    }
+
+    public bool IsDone() {
+        return Step == TutorialStep.Done;
+    }
+
+    public bool StepIsDone(TutorialStep step) {
+        return Step > step;
+    }
+
+    public void TutorialEventCompleted(TutorialEvent tutorialEvent) {
+        if (completedEvents.Contains(tutorialEvent)) return;
+        completedEvents.Add(tutorialEvent);
+        PlayerPrefs.SetString(EventsKey, string.Join(",", completedEvents.ConvertAll(e => ((int)e).ToString()).ToArray()));
+        Analytics.ReportEvent("tutorial_event", new Dictionary<string, object> { { tutorialEvent.ToString(), Step.ToString() } });
+    }
+
+    /// <summary>
+    /// The opponent race must be won to go on; each later step waits for a race of its own variant.
+    /// </summary>
+    public void RaceFinished(RaceVariant variant, bool playerWon) {
+        switch (Step) {
+            case TutorialStep.SoloRace:
+                SetStep(TutorialStep.InitialOpponentRace);
+                break;
+            case TutorialStep.InitialOpponentRace:
+            case TutorialStep.InitialOpponentRaceLost:
+                SetStep(playerWon ? TutorialStep.ZoneRace : TutorialStep.InitialOpponentRaceLost);
+                break;
+            case TutorialStep.ZoneRace:
+            case TutorialStep.ZoneRaceExplained:
+                if (variant == RaceVariant.Zone) SetStep(TutorialStep.InfluenceRace);
+                break;
+            case TutorialStep.InfluenceRace:
+            case TutorialStep.InfluenceRaceExplained:
+                if (variant == RaceVariant.Influence) SetStep(TutorialStep.BossRace);
+                break;
+            case TutorialStep.BossRace:
+            case TutorialStep.BossRaceExplained:
+                if (variant == RaceVariant.Boss && playerWon) SetStep(TutorialStep.ZeroRacesAfterRanking);
+                break;
+            case TutorialStep.ZeroRacesAfterRanking:
+                SetStep(TutorialStep.Done);
+                break;
+        }
+    }
+
+    private void SetStep(TutorialStep step) {
+        if (step != Step) timesFailedPerfectStart = 0;
+        Step = step;
+        PlayerPrefs.SetInt(StepKey, (int)step);
+        PlayerPrefs.Save();
+    }
+}

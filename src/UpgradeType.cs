@@ -1,0 +1,9 @@
+public enum UpgradeType {
+    Tires,
+    Nitro,
+    Intake,
+    Engine,
+    Gearbox,
+    Turbo,
+    Body
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class VersusMapCheckbox : MonoBehaviour {
+    public GameObject checkmark;
+
+    public void SetCheckmark(bool on) {
+        checkmark.SetActive(on);
+    }
+}

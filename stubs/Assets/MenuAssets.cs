@@ -1,0 +1,177 @@
+// Placeholder content (blank art) for the player, shop, popup and social windows: popup prefabs and the Menu scene's windows.
+using System.Reflection;
+using MIVEFEN.Localization;
+using TMPro;
+using UnityEngine;
+
+public static class MenuAssets {
+    public const string WindowsRoot = "MenuWindows";
+
+    public static void Register() {
+        EngineHost.RegisterPrefab(PopupManager.PopupPath, BuildPopup("Popup"));
+        EngineHost.RegisterPrefab(PopupManager.CharPopupPath, BuildPopup("CharPopup"));
+        Sprite seller = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+        seller.name = "seller";
+        EngineHost.RegisterPrefab(PopupManager.PicPath + "seller", seller);
+        GameAssets.MenuBuilders.Add(BuildMenu);
+    }
+
+    static GameObject Child(GameObject parent, string name) {
+        GameObject go = new GameObject(name);
+        if(parent != null) {
+            go.transform.SetParent(parent.transform, false);
+        }
+        return go;
+    }
+
+    static T Add<T>(GameObject parent, string name) where T : Component {
+        return Child(parent, name).AddComponent<T>();
+    }
+
+    static T Label<T>(GameObject parent, string name, string id = "") where T : Component {
+        T label = Add<T>(parent, name);
+        Set(label, "localizationId", id);
+        return label;
+    }
+
+    static void Set(object target, string field, object value) {
+        target.GetType().GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+    }
+
+    static T Window<T>(GameObject root, string name) where T : Window {
+        GameObject go = Child(root, name);
+        go.SetActive(false);
+        return go.AddComponent<T>();
+    }
+
+    static Transform[] Slots(GameObject parent, string name, int count) {
+        Transform[] slots = new Transform[count];
+        for(int i = 0; i < count; i++) {
+            slots[i] = Child(parent, name + i).transform;
+            slots[i].localPosition = new Vector3(i * 2 - count + 1, 0, 0);
+        }
+        return slots;
+    }
+
+    static GameObject BuildPopup(string name) {
+        GameObject root = new GameObject(name);
+        root.SetActive(false);
+        Popup popup = root.AddComponent<Popup>();
+        popup.label = Label<TMProLocalizedLabel>(root, "Label");
+        popup.body = Label<TMProLocalizedLabel>(root, "Body");
+        popup.pic = Add<SpriteRenderer>(root, "Pic");
+        popup.buttons = new PopupButton[2];
+        for(int i = 0; i < popup.buttons.Length; i++) {
+            PopupButton button = Add<PopupButton>(root, "Button" + i);
+            button.label = Label<TMProLocalizedLabel>(button.gameObject, "Label");
+            button.greenUnderlay = Child(button.gameObject, "Green");
+            button.orangeUnderlay = Child(button.gameObject, "Orange");
+            popup.buttons[i] = button;
+        }
+        return root;
+    }
+
+    static void BuildMenu() {
+        GameObject root = new GameObject(WindowsRoot);
+        Window<NotificationsPromptWindow>(root, "NotificationsPromptWindow");
+        BuildDeliveryWindow(root).Init();
+        BuildStarterPackWindow(root);
+        BuildNameWindow(root);
+        BuildRaterWindow(root);
+        BuildCreditsWindow(root);
+        BuildSocialPromotionWindow(root);
+        BuildFuelDisplay(root);
+    }
+
+    static DeliveryWindow BuildDeliveryWindow(GameObject root) {
+        DeliveryWindow w = Window<DeliveryWindow>(root, "DeliveryWindow");
+        w.confirmationGroup = Child(w.gameObject, "Confirmation");
+        w.descriptionDisplay = Label<TMLocalizedLabel>(w.confirmationGroup, "Description", "delivery_in");
+        w.skipPriceDisplay = Add<TextMeshPro>(w.confirmationGroup, "SkipPrice");
+        w.deliveredGroup = Child(w.gameObject, "Delivered");
+        w.pic = Add<SpriteRenderer>(w.gameObject, "Pic");
+        w.carPic = Child(w.gameObject, "CarPic");
+        return w;
+    }
+
+    static StarterPackWindow BuildStarterPackWindow(GameObject root) {
+        StarterPackWindow w = Window<StarterPackWindow>(root, "StarterPackWindow");
+        GameObject go = w.gameObject;
+        w.timeDisplay = Add<TextMesh>(go, "Time");
+        w.currencyGroup1 = CurrencyGroup(go, "Currency1");
+        w.currencyGroup2 = CurrencyGroup(go, "Currency2");
+        w.unlimitedFuelPack = Child(go, "UnlimitedFuel");
+        w.carPack = Child(go, "CarPack");
+        w.carTierDisplay = Add<SpriteRenderer>(w.carPack, "Tier");
+        w.carNameDisplay = Add<TextMesh>(w.carPack, "Name");
+        w.carOverallDisplay = Add<TextMesh>(w.carPack, "Overall");
+        w.totalWorthDisplay = Add<TextMesh>(go, "TotalWorth");
+        w.priceDisplay = Add<TextMeshPro>(go, "Price");
+        w.discountDisplay = Add<TextMesh>(go, "Discount");
+        w.countdown = Add<StarterPackCountdownDisplay>(go, "Countdown");
+        w.countdown.display = Add<TextMesh>(w.countdown.gameObject, "Display");
+        w.mainButton = Child(root, "StarterPackButton");
+        Set(w, "carFocusSlots", Slots(go, "CarFocusSlot", 3));
+        Set(w, "noCarSlots", Slots(go, "NoCarSlot", 2));
+        Set(w, "noCarSlots3", Slots(go, "NoCarSlot3_", 3));
+        GameObject preview = Child(go, "PreviewGenerator");
+        Set(w, "previewGenerator", preview);
+        Set(w, "previewGeneratorCarSlot", Child(preview, "CarSlot").transform);
+        return w;
+    }
+
+    static StarterPackWindow.CurrencyGroup CurrencyGroup(GameObject parent, string name) {
+        StarterPackWindow.CurrencyGroup group = new StarterPackWindow.CurrencyGroup();
+        group.group = Child(parent, name);
+        group.pic = Child(group.group, "Pic");
+        group.display = Add<TMProFontLabel>(group.group, "Display");
+        return group;
+    }
+
+    static InitialNameWindow BuildNameWindow(GameObject root) {
+        InitialNameWindow w = Window<InitialNameWindow>(root, "InitialNameWindow");
+        GameObject go = w.gameObject;
+        w.nameField = Add<OnScreenKeyboardField>(go, "NameField");
+        w.nameField.label = Add<TextMeshPro>(w.nameField.gameObject, "Text");
+        w.gPlusButton = Child(go, "GPGSButton");
+        Set(w, "gpgsButtonLabel", Label<TMProLocalizedLabel>(w.gPlusButton, "Label", "name_choose_login_with"));
+        Set(w, "gpgsUnderlay", Add<SpriteRenderer>(w.gPlusButton, "Underlay"));
+        Set(w, "basicUnderlayMaterial", new Material((Shader)null) { name = "Basic" });
+        Set(w, "grayUnderlayMaterial", new Material((Shader)null) { name = "Gray" });
+        w.fbButton = Child(go, "FBButton");
+        Set(w, "fbLoginBonusLabel", Label<TMProLocalizedLabel>(w.fbButton, "Bonus"));
+        return w;
+    }
+
+    static RaterWindow BuildRaterWindow(GameObject root) {
+        RaterWindow w = Window<RaterWindow>(root, "RaterWindow");
+        w.mainGroup = Child(w.gameObject, "Main");
+        Label<TMProLocalizedLabel>(w.mainGroup, "Body", "rater_body");
+        w.thanksGroup = Child(w.gameObject, "Thanks");
+        Label<TMProLocalizedLabel>(w.thanksGroup, "Body", "rater_thanks");
+        return w;
+    }
+
+    static CreditsWindow BuildCreditsWindow(GameObject root) {
+        CreditsWindow w = Window<CreditsWindow>(root, "CreditsWindow");
+        w.roller = Add<VerticalRoller>(w.gameObject, "Roller");
+        w.label = Add<TextMeshPro>(w.roller.gameObject, "Text");
+        return w;
+    }
+
+    static SocialPromotionWindow BuildSocialPromotionWindow(GameObject root) {
+        SocialPromotionWindow w = Add<SocialPromotionWindow>(root, "SocialPromotionWindow");
+        w.buttonOn = Child(w.gameObject, "ButtonOn");
+        w.buttonOff = Child(w.gameObject, "ButtonOff");
+        w.lockCol = Add<BoxCollider>(w.gameObject, "Lock");
+        w.underlay = Child(w.gameObject, "Underlay");
+        w.Hide();
+        return w;
+    }
+
+    static FuelCountdownDisplay BuildFuelDisplay(GameObject root) {
+        FuelCountdownDisplay d = Add<FuelCountdownDisplay>(root, "FuelCountdown");
+        d.display = Label<TMProLocalizedLabel>(d.gameObject, "Display", "fuel_next_in");
+        return d;
+    }
+}

@@ -1,0 +1,341 @@
+// Placeholder content (blank art) for the race: the race scene's layout (HUD, pause window, tutorial prompts, both cars, cameras) and the prefabs it spawns.
+using System.Reflection;
+using MIVEFEN.Localization;
+using UnityEngine;
+
+public static class RaceAssets {
+    // Screen positions (pixels, 1920x1080) of the controls, for a player's touches.
+    public static readonly Vector2 Throttle = new Vector2(200, 200), GearUp = new Vector2(1720, 200),
+        Nitro = new Vector2(1720, 500), PauseButton = new Vector2(1820, 1000), Center = new Vector2(960, 540),
+        Left = new Vector2(660, 540), Right = new Vector2(1260, 540), Below = new Vector2(960, 240);
+
+    public static void Register() {
+        EngineHost.RegisterPrefab("Prefabs/RaceFinishedOverlay", BuildFinishedOverlay());
+        GameObject sound = Prefab("RaceFinishedSound");
+        sound.AddComponent<AudioSource>().clip = Clip("finished");
+        EngineHost.RegisterPrefab("Prefabs/RaceFinishedSound", sound);
+        GameObject loader = Prefab("RaceLoader");
+        loader.AddComponent<RaceLoader>().multiplayerBox = OpponentBox(loader, "OpponentBox", true).gameObject;
+        EngineHost.RegisterPrefab(RaceLoader.PrefabPath, loader);
+        GameAssets.RaceBuilders.Add(BuildRace);
+    }
+
+    static GameObject Prefab(string name) {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        return go;
+    }
+
+    static GameObject Child(GameObject parent, string name, float x = 0, float y = 0, float z = 0, bool active = true) {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        go.transform.localPosition = new Vector3(x, y, z);
+        go.SetActive(active);
+        return go;
+    }
+
+    static T Add<T>(GameObject parent, string name, float x = 0, float y = 0) where T : Component {
+        return Child(parent, name, x, y).AddComponent<T>();
+    }
+
+    static void Set(object target, string field, object value) {
+        target.GetType().GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+    }
+
+    static Sprite Blank(string name) {
+        Sprite sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+        sprite.name = name;
+        return sprite;
+    }
+
+    static Sprite[] Blanks(string name, int count) {
+        Sprite[] sprites = new Sprite[count];
+        for (int i = 0; i < count; i++) sprites[i] = Blank(name + i);
+        return sprites;
+    }
+
+    static AudioClip Clip(string name) {
+        return AudioClip.Create(name, 44100, 1, 44100, false);
+    }
+
+    static Material Mat(string name) {
+        return new Material(Shader.Find("Unlit/Transparent")) { name = name };
+    }
+
+    static GameObject Quad(GameObject parent, string name, bool active = true) {
+        GameObject go = Child(parent, name, 0, 0, 0, active);
+        go.AddComponent<MeshRenderer>().sharedMaterial = Mat(name);
+        return go;
+    }
+
+    static TextMesh Text(GameObject parent, string name, float x = 0, float y = 0) {
+        return Add<TextMesh>(parent, name, x, y);
+    }
+
+    // A touch area of the given screen size at a screen position; z orders it towards the camera.
+    static T Touch<T>(GameObject parent, string name, Vector2 screen, float size, float z, GameObject target = null, string method = null) where T : MultiTouchable {
+        GameObject go = Child(parent, name, screen.x - 960, screen.y - 540, z);
+        go.AddComponent<BoxCollider>().size = new Vector3(size, size, 1);
+        T touchable = go.AddComponent<T>();
+        MultiTouchButton button = touchable as MultiTouchButton;
+        if (button != null) {
+            button.target = target;
+            button.methodToCall = method;
+        }
+        return touchable;
+    }
+
+    static GameObject Blocker(GameObject parent, float z) {
+        GameObject go = Child(parent, "Blocker", 0, 0, z);
+        go.AddComponent<BoxCollider>().size = new Vector3(1920, 1080, 1);
+        return go;
+    }
+
+    static CircularColoredBar Ring(GameObject parent, string name) {
+        CircularColoredBar bar = Add<CircularColoredBar>(parent, name);
+        bar.ring = Quad(bar.gameObject, "Ring").GetComponent<Renderer>();
+        return bar;
+    }
+
+    static MultiplayerOpponentBox OpponentBox(GameObject parent, string name, bool isLoader) {
+        GameObject go = Child(parent, name, 0, 0, 0, false);
+        MultiplayerOpponentBox box = go.AddComponent<MultiplayerOpponentBox>();
+        box.isLoader = isLoader;
+        box.nameLabel = Add<TextMeshBox>(go, "Name");
+        box.nameLabel.display = Text(box.nameLabel.gameObject, "Text");
+        box.nameLabel.display.font = new Font("Placeholder");
+        box.position = Text(go, "Position");
+        box.carName = Text(go, "CarName");
+        Set(box, "avatarDisplay", Quad(go, "Avatar").GetComponent<MeshRenderer>());
+        Set(box, "avatarPlaceholderTex", new Texture2D(4, 4));
+        return box;
+    }
+
+    static GameObject BuildFinishedOverlay() {
+        GameObject root = Prefab("RaceFinishedOverlay");
+        RaceFinishedOverlay overlay = root.AddComponent<RaceFinishedOverlay>();
+        overlay.car = Child(root, "Car").transform;
+        overlay.carFromPoint = Child(root, "CarFrom", -20).transform;
+        overlay.carToPoint = Child(root, "CarTo").transform;
+        overlay.spinGroup = Child(root, "Spin").transform;
+        overlay.winGroup = Child(root, "Win");
+        overlay.loseGroup = Child(root, "Lose");
+        overlay.loader = Child(root, "Loader");
+        overlay.resultPic = Add<SpriteRenderer>(overlay.spinGroup.gameObject, "Result");
+        overlay.winSprite = Blank("win");
+        overlay.loseSprite = Blank("lose");
+        overlay.winDailySprite = Blank("win_daily");
+        overlay.loseDailySprite = Blank("lose_daily");
+        overlay.dailyScale = 0.8f;
+        overlay.dailyRotation = 8;
+        return root;
+    }
+
+    static CarHolder Holder(GameObject root, string name, float x, bool isPlayer) {
+        GameObject go = Child(root, name, x);
+        CarAudio audio = Add<CarAudio>(go, "Audio");
+        audio.engine = audio.gameObject.AddComponent<AudioSource>();
+        audio.engine.clip = Clip("engine");
+        audio.effects = audio.gameObject.AddComponent<AudioSource>();
+        audio.siren = audio.gameObject.AddComponent<AudioSource>();
+        audio.siren.clip = Clip("siren");
+        audio.gearShiftClip = Clip("shift");
+        audio.exhaustClip = Clip("exhaust");
+        audio.wheelspinClip = Clip("wheelspin");
+        audio.nitroClips = new[] { Clip("nitro0"), Clip("nitro1"), Clip("nitro2") };
+        CarHolder holder = go.AddComponent<CarHolder>();
+        holder.isPlayer = isPlayer;
+        holder.carAudio = audio;
+        holder.nitroParticles = Add<ParticleSystem>(go, "NitroParticles");
+        return holder;
+    }
+
+    static void BuildRace() {
+        GameObject root = new GameObject("Race");
+        root.SetActive(false);
+        GameObject uiCamera = Child(root, "UICamera", 0, 0, -100);
+        Camera cam = uiCamera.AddComponent<Camera>();
+        cam.orthographic = true;
+        cam.orthographicSize = 540;
+        MTouchSCamController input = uiCamera.AddComponent<MTouchSCamController>();
+        input.cam = cam;
+        GameObject worldCamera = Child(root, "RaceCamera");
+        worldCamera.AddComponent<Camera>();
+        worldCamera.tag = "MainCamera";
+
+        RaceControl control = Child(root, "RaceControl").AddComponent<RaceControl>();
+        control.raceCamera = worldCamera.transform;
+        control.playerCar = Holder(root, "PlayerCar", -2, true);
+        control.opponentCar = Holder(root, "OpponentCar", 2, false);
+
+        GameObject hud = Child(root, "RaceUI");
+        control.ui = BuildHud(hud, control, input);
+        root.SetActive(true);
+    }
+
+    static RaceUI BuildHud(GameObject hud, RaceControl control, MTouchSCamController input) {
+        RaceTutorialElements tutorial = BuildTutorial(hud);
+        GameObject noPause = Child(hud, "NoPause", 0, 0, 0, false);
+        RaceClock clock = BuildClock(hud);
+        RaceNitro nitro = BuildNitroClock(hud);
+        RaceCountdown countdown = BuildCountdown(hud);
+        RaceProgressBar playerBar = ProgressBar(hud, "PlayerProgress", 480), opponentBar = ProgressBar(hud, "OpponentProgress", 440);
+        TextMesh time = Text(hud, "Time", 0, 400);
+        GameObject overlay = Quad(hud, "Overlay", false), fade = Quad(hud, "FadeOverlay", false);
+        GameObject reflection = Quad(hud, "TownReflection");
+        FinishDisplay finish = Child(hud, "FinishDisplay", 0, 0, 0, false).AddComponent<FinishDisplay>();
+        finish.winLabel = Child(finish.gameObject, "Win");
+        finish.loseLabel = Child(finish.gameObject, "Lose");
+        finish.timeDisplay = Text(finish.gameObject, "Time");
+        GameObject bars = Child(hud, "MultiplayerBars", 0, 0, 0, false);
+        MultiplayerOpponentBox playerBox = OpponentBox(bars, "PlayerBox", false), opponentBox = OpponentBox(bars, "OpponentBox", false);
+        playerBox.gameObject.SetActive(true);
+        opponentBox.gameObject.SetActive(true);
+
+        RaceUI ui = hud.AddComponent<RaceUI>();
+        ui.control = control;
+        ui.input = input;
+        ui.throttle = Touch<RaceUIBoolButton>(hud, "Throttle", Throttle, 300, 0);
+        ui.nitroButton = Touch<NitroButton>(hud, "Nitro", Nitro, 200, 0, hud, "NitroAction");
+        ui.nitroButton.display = ui.nitroButton.gameObject.AddComponent<SpriteRenderer>();
+        ui.nitroButton.stateSprites = Blanks("nitro", 2);
+        ui.nitroButton.disabledSprite = Blank("nitro_disabled");
+        ui.gearUp = Touch<ShiftButton>(hud, "GearUp", GearUp, 300, 0, hud, "GearUpAction");
+        ui.gearUp.underlay = Add<SpriteRenderer>(ui.gearUp.gameObject, "Underlay");
+        ui.gearUp.glowUnderlay = Add<SpriteRenderer>(ui.gearUp.gameObject, "Glow");
+        ui.gearUp.pressedSprites = Blanks("shift_pressed", 4);
+        ui.gearUp.releasedSprites = Blanks("shift_released", 4);
+        ui.gearUp.glowSprites = Blanks("shift_glow", 4);
+        ui.pauseButton = Touch<MultiTouchButton>(hud, "Pause", PauseButton, 120, 0, hud, "PauseAction").gameObject;
+        ui.skipIntroCollider = Touch<MultiTouchButton>(hud, "SkipIntro", Center, 2000, 10, hud, "SkipIntroAction").gameObject;
+        ui.clock = clock;
+        ui.nitroClock = nitro;
+        ui.countdown = countdown;
+        ui.playerProgressBar = playerBar;
+        ui.opponentProgressBar = opponentBar;
+        ui.timeDisplay = time;
+        ui.pauseWindow = BuildPauseWindow(hud, ui);
+        ui.overlay = overlay;
+        ui.overlayMat = overlay.GetComponent<Renderer>().sharedMaterial;
+        ui.fadeOverlay = fade;
+        ui.finishDisplay = finish;
+        ui.townReflectionObjects = new[] { reflection };
+        ui.townReflectionMats = new[] { reflection.GetComponent<Renderer>().sharedMaterial };
+        ui.multiplayerBars = bars;
+        ui.playerBox = playerBox;
+        ui.opponentBox = opponentBox;
+        ui.noPause = noPause;
+        foreach (MultiTouchButton button in tutorial.GetComponentsInChildren<MultiTouchButton>(true)) button.target = hud;
+        return ui;
+    }
+
+    static RaceTutorialElements BuildTutorial(GameObject hud) {
+        RaceTutorialElements t = Child(hud, "Tutorial").AddComponent<RaceTutorialElements>();
+        GameObject go = t.gameObject;
+        t.rev = Child(go, "Rev", 0, 0, 0, false);
+        t.shift = Child(go, "Shift", 0, 0, 0, false);
+        t.keepGreen = Child(go, "KeepGreen", 0, 0, 0, false);
+        t.perfectEssential = Child(go, "PerfectEssential", 0, 0, 0, false);
+        t.tooFast = Child(go, "TooFast", 0, 0, 0, false);
+        t.tooFastTap = Child(go, "TooFastTap", 0, 0, 0, false);
+        Touch<MultiTouchButton>(t.tooFastTap, "Continue", Center, 2000, -30, null, "TutorialEarlyNoticeHide");
+        t.gearShiftReminder = Child(go, "GearShiftReminder", 0, 0, 0, false);
+        t.shortTooFast = Child(go, "ShortTooFast", 0, 0, 0, false);
+        t.shortTooLate = Child(go, "ShortTooLate", 0, 0, 0, false);
+        t.nitro = Child(go, "Nitro", 0, 0, 0, false);
+        t.tutorialRestartPopup = Child(go, "RestartPopup", 0, 0, 0, false);
+        Blocker(t.tutorialRestartPopup, -30);
+        t.tutorialPopupText = Add<TMProLocalizedLabel>(t.tutorialRestartPopup, "Text");
+        t.tutorialPopupButton = Touch<MultiTouchButton>(t.tutorialRestartPopup, "Button", Below, 200, -31);
+        return t;
+    }
+
+    static RaceClock BuildClock(GameObject hud) {
+        GameObject go = Child(hud, "Clock", 0, -300);
+        go.SetActive(false);
+        RaceClock clock = go.AddComponent<RaceClock>();
+        clock.arrow = Child(go, "Arrow").transform;
+        clock.arrowMinAngle = 135;
+        clock.arrowMaxAngle = -135;
+        clock.gearDisplay = Text(go, "Gear");
+        clock.speedDisplays = new[] { Text(go, "Speed0"), Text(go, "Speed1"), Text(go, "Speed2") };
+        clock.shiftBar = Ring(go, "ShiftBar");
+        clock.shiftDisplay = Add<ShiftDisplay>(go, "ShiftDisplay");
+        clock.shiftDisplay.early = Child(clock.shiftDisplay.gameObject, "Early", 0, 0, 0, false);
+        clock.shiftDisplay.perfect = Child(clock.shiftDisplay.gameObject, "Perfect", 0, 0, 0, false);
+        clock.shiftDisplay.late = Child(clock.shiftDisplay.gameObject, "Late", 0, 0, 0, false);
+        clock.inactiveColors = new[] { Color.white, Color.white, Color.white };
+        clock.activeColors = new[] { Color.yellow, Color.green, Color.red };
+        clock.perfectColorFrom = new Color(0, 0.5f, 0);
+        clock.perfectColorTo = Color.green;
+        clock.wheelspinGlow = Child(go, "WheelspinGlow", 0, 0, 0, false);
+        clock.arrowTrail = Add<SpriteRenderer>(clock.arrow.gameObject, "Trail");
+        clock.perfectPointPivot = Child(go, "PerfectPivot").transform;
+        clock.perfectPoint = Child(clock.perfectPointPivot.gameObject, "PerfectPoint", 0, 120).transform;
+        go.SetActive(true);
+        return clock;
+    }
+
+    static RaceNitro BuildNitroClock(GameObject hud) {
+        GameObject go = Child(hud, "NitroClock", 300, -300);
+        go.SetActive(false);
+        RaceNitro nitro = go.AddComponent<RaceNitro>();
+        nitro.arrow = Child(go, "Arrow").transform;
+        nitro.arrowMinAngle = 90;
+        nitro.arrowMaxAngle = -90;
+        nitro.nitroBar = Ring(go, "NitroBar");
+        nitro.particles = Add<ParticleSystem>(go, "Particles");
+        nitro.nitroGlow = Child(go, "Glow");
+        nitro.arrowTrail = Add<SpriteRenderer>(nitro.arrow.gameObject, "Trail");
+        go.SetActive(true);
+        return nitro;
+    }
+
+    static RaceCountdown BuildCountdown(GameObject hud) {
+        RaceCountdown countdown = Child(hud, "Countdown", 0, 100, 0, false).AddComponent<RaceCountdown>();
+        countdown.display = Add<SpriteRenderer>(countdown.gameObject, "Display");
+        string[] names = { "3", "2", "1", "GO" };
+        countdown.countGroups = new RaceCountdown.CountGroup[names.Length];
+        for (int i = 0; i < names.Length; i++)
+            countdown.countGroups[i] = new RaceCountdown.CountGroup { sprite = Blank(names[i]), time = (i - 3) * 1000 };
+        return countdown;
+    }
+
+    static RaceProgressBar ProgressBar(GameObject hud, string name, float y) {
+        GameObject go = Child(hud, name, 0, y);
+        go.SetActive(false);
+        RaceProgressBar bar = go.AddComponent<RaceProgressBar>();
+        bar.indicator = Child(go, "Indicator").transform;
+        bar.bar = Quad(go, "Bar").transform;
+        bar.start = -400;
+        bar.end = 400;
+        bar.maxBarLength = 800;
+        go.SetActive(true);
+        return bar;
+    }
+
+    static RacePauseWindow BuildPauseWindow(GameObject hud, RaceUI ui) {
+        GameObject go = Child(hud, "PauseWindow", 0, 0, 0, false);
+        RacePauseWindow w = go.AddComponent<RacePauseWindow>();
+        w.control = ui;
+        Blocker(go, -10);
+        w.mainGroup = Child(go, "Main");
+        w.quitButton = Touch<MultiTouchButton>(w.mainGroup, "Quit", Left, 200, -20, go, "QuitAction").transform;
+        w.restartButton = Touch<MultiTouchButton>(w.mainGroup, "Restart", Center, 200, -20, go, "RestartAction").transform;
+        w.resumeButton = Touch<MultiTouchButton>(w.mainGroup, "Resume", Right, 200, -20, go, "ResumeAction").transform;
+        w.fuelGroup = Child(go, "Fuel", 0, 0, 0, false);
+        w.extendButton = Touch<MultiTouchButton>(w.fuelGroup, "Extend", Left, 200, -20, go, "ExtendAction").gameObject;
+        w.freeFuelbutton = Touch<MultiTouchButton>(w.fuelGroup, "FreeFuel", Center, 200, -20, go, "FreeFuelAction").gameObject;
+        Touch<MultiTouchButton>(w.fuelGroup, "Refill", Right, 200, -20, go, "RefillAction");
+        Touch<MultiTouchButton>(w.fuelGroup, "Close", Below, 200, -20, go, "CloseAction");
+        w.confirmShopGroup = Child(go, "ConfirmShop", 0, 0, 0, false);
+        Touch<MultiTouchButton>(w.confirmShopGroup, "Cancel", Left, 200, -20, go, "CancelShopAction");
+        Touch<MultiTouchButton>(w.confirmShopGroup, "Confirm", Right, 200, -20, go, "ConfirmShopAction");
+        w.confirmRestartGroup = Child(go, "ConfirmRestart", 0, 0, 0, false);
+        Touch<MultiTouchButton>(w.confirmRestartGroup, "Cancel", Left, 200, -20, go, "CancelRestartAction");
+        Touch<MultiTouchButton>(w.confirmRestartGroup, "Confirm", Right, 200, -20, go, "ConfirmRestartAction");
+        w.noVidGroup = Child(go, "NoVideo", 0, 0, 0, false);
+        Touch<MultiTouchButton>(w.noVidGroup, "Close", Center, 200, -20, go, "CloseNoVideo");
+        return w;
+    }
+}
