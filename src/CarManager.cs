@@ -70,7 +70,7 @@ public class CarManager {
         return null;
     }
 
-    public PlayerCar GetPlayerCar(string carId) {
+    private PlayerCar GetPlayerCar(string carId) {
         return PlayerData.Cars.Find(c => c.carId == carId);
     }
 

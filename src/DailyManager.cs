@@ -27,7 +27,7 @@ public class DailyManager {
     private long LastAttempt { get { return long.Parse(PlayerPrefs.GetString(LastKey, "0")); } }
     private bool LastWon { get { return PlayerPrefs.GetInt(WonKey, 0) == 1; } }
 
-    public int Wins { get { return PlayerPrefs.GetInt(WinsKey, 0); } }
+    private int Wins { get { return PlayerPrefs.GetInt(WinsKey, 0); } }
 
     public int CooldownSeconds { get { return (int)Math.Max(0, LastAttempt + CooldownLength - Now); } }
 

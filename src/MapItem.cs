@@ -13,8 +13,7 @@ public class MapItem : MonoBehaviour {
         Daily,
         Modified,
         Limited,
-        Master,
-        Versus
+        Master
     }
 
     public Type type;

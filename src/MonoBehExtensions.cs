@@ -43,11 +43,18 @@ public static class MonoBehExtensions {
     }
 
     public static void Invoke(this MonoBehaviour mb, Action action, float delay) {
-        Track(mb, action, Delayed(mb, action, delay, -1f));
+        if (Own(mb, action)) mb.Invoke(action.Method.Name, delay);
+        else Track(mb, action, Delayed(mb, action, delay, -1f));
     }
 
     public static void InvokeRepeating(this MonoBehaviour mb, Action action, float delay, float rate) {
-        Track(mb, action, Delayed(mb, action, delay, rate));
+        if (Own(mb, action)) mb.InvokeRepeating(action.Method.Name, delay, rate);
+        else Track(mb, action, Delayed(mb, action, delay, rate));
+    }
+
+    // The behaviour's own methods are invoked by name, which also runs on an inactive object.
+    private static bool Own(MonoBehaviour mb, Action action) {
+        return action.Target == (object)mb;
     }
 
     public static void Reinvoke(this MonoBehaviour mb, Action action, float delay) {
@@ -61,11 +68,13 @@ public static class MonoBehExtensions {
     }
 
     public static void CancelInvoke(this MonoBehaviour mb, Action action) {
+        if (Own(mb, action)) mb.CancelInvoke(action.Method.Name);
         Stop(mb, action);
     }
 
     public static bool IsInvoking(this MonoBehaviour mb, Action action) {
         Dictionary<Delegate, Coroutine> map;
+        if (Own(mb, action)) return mb.IsInvoking(action.Method.Name);
         return running.TryGetValue(mb, out map) && map.ContainsKey(action);
     }
 

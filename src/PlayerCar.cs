@@ -23,7 +23,7 @@ public class PlayerCar {
     [XmlIgnore]
     public Dictionary<UpgradeType, CarUpgradeStatus> upgradeStatuses {
         get {
-            if (statuses == null || statuses.Count != upgrades.Count || upgrades.Count < 7) {
+            if (statuses == null || statuses.Count != upgrades.Count) {
                 foreach (UpgradeType type in Enum.GetValues(typeof(UpgradeType))) {
                     if (!upgrades.Exists(u => u.type == type))
                         upgrades.Add(new CarUpgradeStatus { type = type });

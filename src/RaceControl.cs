@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using DG.Tweening;
+using MIVEFEN.Ads;
 using UnityEngine;
 
 /// <summary>
@@ -42,6 +43,14 @@ public class RaceControl : MonoBehaviour {
     private void Awake() {
         race = Race.current;
         MultiplayerController.IsInMultiplayerRace = race.IsMultiplayer;
+        AdManager.RewardedVideoClosedEvent += VideoClosed;
+    }
+
+    /// <summary>
+    /// A rewarded video watched from the pause window pays the race's fuel.
+    /// </summary>
+    private void VideoClosed(bool rewardEarned) {
+        if (rewardEarned && isPaused) PlayerData.AddFuel(race.raceData.fuelCost);
     }
 
     private void Start() {
@@ -247,5 +256,6 @@ public class RaceControl : MonoBehaviour {
     private void OnDestroy() {
         if (introTween != null && introTween.IsActive()) introTween.Kill();
         MultiplayerController.IsInMultiplayerRace = false;
+        AdManager.RewardedVideoClosedEvent -= VideoClosed;
     }
 }

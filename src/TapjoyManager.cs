@@ -80,14 +80,14 @@ public class TapjoyManager : MonoBehaviour
 
     private void HandleOnViewDidClose(int viewType)
     {
-        viewIsShowing = true;
+        viewIsShowing = false;
 
         Options.Mute = viewIsShowing;
     }
 
     private void HandleOnViewWillOpen(int viewType)
     {
-        viewIsShowing = false;
+        viewIsShowing = true;
 
         Options.Mute = viewIsShowing;
     }

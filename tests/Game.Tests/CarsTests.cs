@@ -1,0 +1,216 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class CarsTests {
+    static void StartMenu() {
+        EngineHost.Reset();
+        GameAssets.RegisterAll();
+        SceneManager.LoadScene(GameAssets.StartScene);
+        EngineHost.Step(0.02f);
+        EngineHost.Step(0.02f);
+        CarManager.Instance.AddPlayerCar("car_01");
+        CarManager.Instance.CurrentPlayerCarId = "car_01";
+    }
+
+    static T Find<T>() where T : Object {
+        return Object.FindObjectsOfType<T>(true)[0];
+    }
+
+    static void Step(float seconds) {
+        for (float t = 0; t < seconds; t += 0.05f) {
+            EngineHost.Step(0.05f);
+        }
+    }
+
+    static Material Paint(CarModel model) {
+        return model.colorableRenderers[0].material;
+    }
+
+    [Fact]
+    public void ShowcaseShowsRecoloursOrbitsAndFollowsHolders() {
+        StartMenu();
+        CarShowcase showcase = Find<CarShowcase>();
+        CarManager cars = CarManager.Instance;
+        showcase.ShowCar(new CarDescriptor { id = "car_01", colorId = 1, decalId = "2", decalColorId = 2, partGroupId = "spoiler_low" });
+        CarModel model = showcase.spawnPoint.GetComponentInChildren<CarModel>();
+        Assert.Same(cars.GetDecal("2").GetTexture(), Paint(model).GetTexture("_DecalTex"));
+        Assert.Equal(cars.GetDecalColor(2), Paint(model).GetColor("_DecalColor"));
+        Assert.Equal("Car_12_SpoilerLow", model.currentPartGroup.name);
+
+        showcase.ShowCar(new CarDescriptor { id = "car_01", decalId = "3", partGroupId = "spoiler_high" });
+        Assert.Same(model, showcase.spawnPoint.GetComponentInChildren<CarModel>());
+        Assert.Equal("Car_12_SpoilerHigh", model.currentPartGroup.name);
+        showcase.SetCurrentCarColorIndex(1);
+        Assert.Equal(cars.GetColor("car_01", 1).bodyColor, Paint(model).GetColor("_Color0"));
+        showcase.SetCurrentCarDecalColorId(3);
+        Assert.Equal(cars.GetDecalColor(3), Paint(model).GetColor("_DecalColor"));
+        showcase.SetCurrentCarDecalToDefault();
+        Assert.Null(Paint(model).GetTexture("_DecalTex"));
+        showcase.SetCurrentCarColorId(2);
+        Assert.Equal(CarMaterialHolder.Instance.inGarageMataterials[2].GetColor("_Color0"), Paint(model).GetColor("_Color0"));
+
+        showcase.ShowCar("car_03", 0, "4");
+        EngineHost.Step(0.02f);
+        Assert.False(model);
+        CarModel other = showcase.spawnPoint.GetComponentInChildren<CarModel>();
+        Assert.Equal("Car_33", other.name);
+        Step(1.2f);
+        Vector3 cam = showcase.currentCameraTransform.localPosition;
+        Assert.InRange(cam.x, -5.5f, -5.4f);
+        Assert.InRange(cam.y, 1.7f, 1.8f);
+
+        showcase.SetForDealer();
+        Assert.Equal(showcase.dealerSpawnPosition, showcase.spawnPoint.localPosition);
+        Assert.Same(showcase.cameraPivot2, showcase.currentCameraPivot);
+        Assert.False(showcase.cameraPivot.gameObject.activeSelf);
+
+        CarShowcaseDragger dragger = showcase.GetComponentInChildren<CarShowcaseDragger>();
+        EngineHost.SetPointer(new Vector2(100, 100), true);
+        dragger.OnTouchDown();
+        for (int i = 1; i <= 15; i++) {
+            EngineHost.SetPointer(new Vector2(100 + 50 * i, 100 + 200 * i), true);
+            dragger.OnTouchDrag();
+            EngineHost.Step(0.05f);
+        }
+        Vector3 euler = showcase.cameraPivot2.localEulerAngles;
+        Assert.Equal(showcase.maxCameraXRot, euler.z, 2);
+        Assert.NotEqual(0f, euler.y);
+        dragger.OnTouchUp();
+
+        showcase.ClearModel();
+        EngineHost.Step(0.02f);
+        Assert.False(other);
+        showcase.SetActive("garage", true);
+        showcase.SetActive("dealer", true);
+        showcase.SetActive("garage", false);
+        Assert.True(showcase.gameObject.activeSelf);
+        showcase.SetActive("dealer", false);
+        Assert.False(showcase.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void PreviewGeneratorRendersQueuedCarsInOrderAndCancels() {
+        StartMenu();
+        CarPreviewGenerator generator = Find<CarPreviewGenerator>();
+        List<string> done = new List<string>();
+        List<RenderTexture> textures = new List<RenderTexture>();
+        CarDescriptor first = new CarDescriptor { id = "car_01", decalId = "2" };
+        CarDescriptor dropped = new CarDescriptor { id = "car_02" };
+        CarDescriptor last = new CarDescriptor { id = "car_03", partGroupId = "kit_street" };
+        generator.Generate(first, rt => { done.Add("car_01"); textures.Add(rt); });
+        generator.Generate(dropped, rt => done.Add("car_02"));
+        generator.Generate(last, rt => { done.Add("car_03"); textures.Add(rt); });
+        Assert.True(generator.gameObject.activeSelf);
+        generator.CancelGenerating(dropped);
+        Step(0.5f);
+        Assert.Equal(new[] { "car_01", "car_03" }, done);
+        Assert.NotSame(textures[0], textures[1]);
+        Assert.Equal(256, textures[1].width);
+        Assert.Null(generator.GetComponentInChildren<CarModel>());
+
+        CarDescriptor running = new CarDescriptor { id = "car_02" };
+        generator.Generate(running, rt => done.Add("running"));
+        Assert.NotNull(generator.GetComponentInChildren<CarModel>());
+        generator.CancelGenerating(running);
+        Step(0.3f);
+        Assert.Equal(2, done.Count);
+        Assert.Null(generator.GetComponentInChildren<CarModel>());
+        generator.Generate(first, rt => done.Add("again"));
+        Step(0.3f);
+        Assert.Equal("again", done[2]);
+    }
+
+    [Fact]
+    public void ColorPickerFillsTheListWithTintedElementsAndSelects() {
+        StartMenu();
+        ColorPicker picker = Find<ColorPicker>();
+        picker.Init();
+        int fired = 0;
+        picker.scrollList.ElementSelectedEvent += i => fired++;
+        picker.LoadColors(new[] { Color.red, Color.green, Color.blue }, 1);
+        picker.LoadColors(new[] { Color.red, Color.green, Color.blue, Color.white }, 2);
+        picker.SetActive(true);
+        Step(1f);
+        HorizontalScrollList list = picker.scrollList;
+        Assert.Equal(4, list.Count);
+        Assert.Equal(Color.blue, list.GetElement(2).GetComponent<ColorPickerElement>().sprite.color);
+        Assert.Equal(2, list.CurrentElement);
+        Assert.Equal(0, fired);
+        Assert.Equal(-2 * list.elementWidth, list.content.localPosition.x, 2);
+        Assert.Equal(4, list.content.childCount);
+    }
+
+    [Fact]
+    public void QuickUpgradesChangeStagesAndRestoreOnHide() {
+        StartMenu();
+        PlayerCar car = CarManager.Instance.CurrentPlayerCar;
+        car.upgradeStatuses[UpgradeType.Engine].UnlockedLevel = 3;
+        car.SetUsedUpgradeStage(UpgradeType.Engine, 1);
+        int baseRating = car.GetParams().Rating;
+        QuickUpgradesWindow window = Find<QuickUpgradesWindow>();
+        window.SetReqRating(baseRating);
+        window.SetTargetTime(car.GetSimdQuarterTime(), 1);
+        window.Show();
+        Assert.True(CarManager.Instance.suppressAutomaticFitting);
+        Assert.True(window.raceButton.buttonEnabled);
+
+        window.items[UpgradeType.Engine][5].SendMessage("ClickAction");
+        Assert.Equal(1, car.upgradeStatuses[UpgradeType.Engine].UsedLevel);
+        QuickUpgradesWindowItem item = window.items[UpgradeType.Engine][3];
+        item.SendMessage("ClickAction");
+        Assert.Equal(3, car.upgradeStatuses[UpgradeType.Engine].UsedLevel);
+        int rating = car.GetParams().Rating;
+        Assert.True(rating > baseRating);
+        Assert.Equal(rating.ToString(), window.statGroup.ratingDisplay.text);
+        Assert.Equal(item.transform.position.y, window.dots[3].position.y, 3);
+        Assert.False(window.raceButton.buttonEnabled);
+
+        window.Hide();
+        Assert.False(CarManager.Instance.suppressAutomaticFitting);
+        Assert.Equal(1, car.upgradeStatuses[UpgradeType.Engine].UsedLevel);
+    }
+
+    [Fact]
+    public void GarageModelTakesMaterialsColoursDecalsAndParts() {
+        StartMenu();
+        Assert.Equal("Car_49", CarModel.Spawn("Car_99").name);
+        CarManager.Instance.CurrentPlayerCar.currentDecalColorId = 3;
+        CarModel model = CarModel.Spawn("Car_12");
+        EngineHost.Step(0.02f);
+        CarMaterialHolder holder = CarMaterialHolder.Instance;
+
+        model.SetMaterialInGarage(2);
+        Assert.Equal(holder.inGarageMataterials[2].GetColor("_Color0"), Paint(model).GetColor("_Color0"));
+        Assert.NotNull(Paint(model).GetTexture("_AO_Tex"));
+        Assert.Same(holder.glassInGarage, model.glassRenderers[0].sharedMaterial);
+        Assert.True(model.shadowInGarage.activeSelf);
+        Assert.False(model.shadowInGame.activeSelf);
+
+        model.SetColor(1, false);
+        Assert.Equal(holder.inGameMataterials[1].renderQueue + 40, Paint(model).renderQueue);
+        CarColorPreset preset = CarManager.Instance.GetColor("car_01", 2);
+        model.SetColor(preset);
+        Assert.Equal(preset.specColor, Paint(model).GetColor("_Color1"));
+
+        model.SetDecal("3");
+        Assert.Same(CarManager.Instance.GetDecal("3").GetTexture(), Paint(model).GetTexture("_DecalTex"));
+        Assert.Equal(CarManager.Instance.GetDecalColor(3), Paint(model).GetColor("_DecalColor"));
+        model.SetDecalColor(1);
+        Assert.Equal(CarManager.Instance.GetDecalColor(1), Paint(model).GetColor("_DecalColor"));
+
+        model.SetExtraPartGroup("spoiler_low");
+        Transform low = model.currentPartGroup;
+        model.SetExtraPartGroup("spoiler_high");
+        EngineHost.Step(0.02f);
+        Assert.False(low);
+        Assert.Same(model.bodyGroup, model.currentPartGroup.parent);
+
+        model.SetForMenu();
+        Assert.Equal(15f, model.frontWheelGroupL.localEulerAngles.y, 3);
+        Assert.False(model.driver.gameObject.activeSelf);
+        Assert.Equal(ShaderGlobalAttributes.instance.attribute1, Paint(model).GetFloat("_SceneMatteBrightness"));
+        model.SetPlate(3);
+        Assert.Equal(-0.4f, model.licenseRenderer.material.mainTextureOffset.y, 3);
+    }
+}

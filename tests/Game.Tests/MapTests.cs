@@ -1,0 +1,214 @@
+using System;
+using System.Linq;
+using MIVEFEN.Localization;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class MapTests {
+    static void Fresh() {
+        EngineHost.Reset();
+        GameAssets.RegisterAll();
+        PlayerData.Init();
+        CarManager.Instance.AddPlayerCar("car_01");
+    }
+
+    static MapPane LoadMenu() {
+        SceneManager.LoadScene("Menu");
+        EngineHost.Step(0.02f);
+        return MenuControl.instance.mapPane;
+    }
+
+    static void Press(Component c) {
+        c.GetComponent<MultiTouchButton>().OnTouchUp(Vector2.zero);
+    }
+
+    static T Pin<T>(MapPane map, int tier, MapItem.Type type = MapItem.Type.Ranking) where T : MapItem {
+        return map.tiers[tier - 1].itemsAnchor.GetComponentsInChildren<T>(true).First(i => i.type == type || typeof(T) != typeof(RaceMapItem));
+    }
+
+    static void StepSeconds(float seconds) {
+        for (float t = 0; t < seconds; t += 0.1f) EngineHost.Step(0.1f);
+    }
+
+    [Fact]
+    public void RaceInfoBarShowsPressedRaceAndStartsIt() {
+        Fresh();
+        MapPane map = LoadMenu();
+        RaceInfoBar bar = map.infoBar;
+        RaceInfoDisplayGroup info = bar.infoDisplays;
+
+        Assert.Equal("race_ranking", bar.raceNameDisplay.localizationId);
+        Assert.Equal("1", bar.fuelCostDisplay.text);
+        Assert.Equal("300", info.cashRewardDisplay.text);
+        Assert.Equal("difficulty_easy", info.difficultyDisplay.localizationId);
+        Assert.True(info.distanceGroup.activeSelf && !info.premiumRewardGroup.activeSelf);
+        Assert.True(bar.raceGroupProgressBar.gameObject.activeSelf && bar.rankingGroup.activeSelf);
+        Assert.False(bar.rankChooser.gameObject.activeSelf || bar.raceCooldownDisplay.gameObject.activeSelf);
+        Press(bar.rankingGroup.transform);
+        Assert.True(MenuControl.instance.rankingWindow.IsActive());
+        MenuControl.instance.rankingWindow.Hide();
+
+        // car_01 (13507 ms) rates the amateur street race difficult and the pro race impossible.
+        StreetRaceMapItem street = Pin<StreetRaceMapItem>(map, 1);
+        Press(street);
+        RankChooseItem[] ranks = bar.rankChooser.items;
+        Assert.True(bar.rankChooser.gameObject.activeSelf);
+        Assert.Equal(new[] { 1f, 1f, .3f }, ranks.Select(r => (float)Math.Round(r.pic.color.a, 2)));
+        Assert.Same(bar.rankChooser.spritesOn[0], ranks[0].pic.sprite);
+        Press(ranks[2]);
+        Assert.Equal(ZoneRaceData.Rank.Rookie, RaceManager.Instance.GetTierData(1).zoneRaceGroup.Rank);
+        Press(ranks[1]);
+        Assert.Equal(ZoneRaceData.Rank.Amateur, RaceManager.Instance.GetTierData(1).zoneRaceGroup.Rank);
+        Assert.Equal("400", info.cashRewardDisplay.text);
+        Assert.Equal("difficulty_hard", info.difficultyDisplay.localizationId);
+
+        // A won daily race cools down and shows the next day's race; when the cooldown is over the
+        // bar reloads by itself.
+        DailyManager.Instance.RaceFinished(1, true);
+        Press(Pin<RaceMapItem>(map, 1, MapItem.Type.Daily));
+        Assert.True(bar.raceCooldownDisplay.gameObject.activeSelf);
+        Assert.Equal("daily_cooldown_next", bar.raceCooldownDisplay.label.localizationId);
+        Assert.Equal("2", info.premiumRewardDisplay.text);
+        Assert.True(bar.IsInvoking(bar.Refresh));
+        PlayerPrefs.SetString("daily_last", "0");
+        EngineHost.Step(DailyManager.CooldownLength + 1);
+        Assert.False(bar.raceCooldownDisplay.gameObject.activeSelf);
+        Assert.Equal("2", info.premiumRewardDisplay.text);
+
+        Press(Pin<RankingRaceMapItem>(map, 2));
+        Assert.True(bar.tierLockedInfoGroup.activeSelf && !bar.raceInfoGroup.activeSelf);
+        Assert.Equal(2, bar.tierLockedPic.transform.GetComponentsInChildren<Transform>(true).Length);
+
+        Press(street);
+        Press(bar.raceButton);
+        Assert.Same(RaceManager.Instance.GetTierData(1).zoneRaceGroup.GetRace(ZoneRaceData.Rank.Amateur), Race.current.raceData);
+        Assert.Equal(RaceVariant.Zone, Race.current.RaceVariant);
+        Assert.NotNull(Race.current.opponent);
+        Assert.Equal(PlayerData.BaseMaxFuel - 1, PlayerData.Fuel);
+    }
+
+    [Fact]
+    public void MapPinsFollowGroupsAndCar() {
+        Fresh();
+        RaceManager.SetStep(1, RaceVariant.Influence, 1);
+        RaceManager.SetStep(1, RaceVariant.Boss, 2);
+        MapPane map = LoadMenu();
+
+        RankingRaceMapItem ranking = Pin<RankingRaceMapItem>(map, 1);
+        string name = string.IsNullOrEmpty(LocalizationManager.GetText("map_ranking")) ? "race_ranking" : "map_ranking";
+        Assert.Equal(name, ranking.nameDisplay.localizationId);
+        Assert.Equal("5th", ranking.positionDisplay.text);
+        Assert.Same(MenuSprites.Instance.GetPinSprite((int)RaceVariant.Influence), ranking.pic.sprite);
+        Assert.Equal(new Vector3(-300, 120, 0), ranking.transform.localPosition);
+        Assert.Equal(0f, ranking.pic.material.GetFloat("_GrayscaleFactor"));
+        Assert.Null(Pin<RaceMapItem>(map, 1, MapItem.Type.Boss).pic.sprite);
+        RankingRaceMapItem locked = Pin<RankingRaceMapItem>(map, 2);
+        Assert.False(locked.Clickable);
+        Assert.Equal(1f, locked.pic.material.GetFloat("_GrayscaleFactor"));
+
+        // The pressed pin bobs; pressing another puts it back.
+        Assert.True(ranking.enabled);
+        StepSeconds(0.5f);
+        Assert.NotEqual(120f, ranking.transform.localPosition.y);
+        StreetRaceMapItem street = Pin<StreetRaceMapItem>(map, 1);
+        Press(street);
+        Assert.False(ranking.enabled);
+        Assert.Equal(120f, ranking.transform.localPosition.y);
+
+        Assert.Equal(new[] { true, true, false }, street.stars.Select(s => s.activeSelf));
+        Assert.Equal(-10f, street.stars[0].transform.localPosition.x);
+        Assert.Equal(1, Pin<StreetRaceMapItem>(map, 2).stars.Count(s => s.activeSelf));
+        CarManager.Instance.AddPlayerCar("car_03");
+        CarManager.Instance.CurrentPlayerCarId = "car_03";
+        street.Refresh();
+        Assert.True(street.stars.All(s => s.activeSelf));
+
+        VersusMapItem versus = map.tiers[0].GetComponentInChildren<VersusMapItem>();
+        VersusMapCheckbox[] boxes = versus.checkboxParent.GetComponentsInChildren<VersusMapCheckbox>();
+        Assert.Equal(new[] { true, true, false, false }, boxes.Select(b => b.checkmark.activeSelf));
+    }
+
+    [Fact]
+    public void RankingWindowMovesPlayerUp() {
+        Fresh();
+        PlayerData.SetName("Ace");
+        RaceManager.SetStep(1, RaceVariant.Influence, 2);
+        LoadMenu();
+        RankingWindow window = MenuControl.instance.rankingWindow;
+        window.SetForTier(1);
+        window.Show();
+        RankingWindowItem[] items = window.items;
+
+        Assert.Equal(new[] { "2nd", "3rd", "4th", "5th", "6th" }, items.Select(i => i.positionDisplay.text));
+        Assert.Equal("Ace", items[3].nameDisplay.text);
+        Assert.Equal("Kite", items[0].nameDisplay.text);
+        Assert.Same(window.trophySilver, items[0].trophyDisplay.sprite);
+        Assert.Same(window.trophyBronze, items[1].trophyDisplay.sprite);
+
+        window.AnimateForNext();
+        window.EscapeButtonAction();
+        Assert.True(window.IsActive());
+        StepSeconds(2.5f);
+        Assert.Equal("Ace", items[2].nameDisplay.text);
+        Assert.Equal("4th", items[2].positionDisplay.text);
+        Assert.Equal("5th", items[3].positionDisplay.text);
+        Assert.True(window.gratsGroup.activeSelf);
+        window.EscapeButtonAction();
+        Assert.False(window.IsActive());
+
+        bool pressed = false;
+        window.SetButtonAction(() => pressed = true);
+        window.Show();
+        window.SendMessage("ButtonAction");
+        Assert.True(pressed);
+        Assert.False(window.IsActive());
+    }
+
+    [Fact]
+    public void DailyListItemShowsDayRewardAndState() {
+        Fresh();
+        DailyRaceData race = RaceManager.Instance.GetTierData(1).dailyRaceGroup.races[1];
+        DailyListItem item = DailyListItem.CreateDaily();
+        item.SetDaily(race, DailyState.Active);
+
+        Assert.Equal("2", item.itemId);
+        Assert.Equal("daily_day", item.nameDisplay.localizationId);
+        Assert.Equal("2", item.rewardAmountDisplay.text);
+        Assert.Same(MenuSprites.Instance.GetCurrencySprite(MenuSprites.CurrencySpriteType.PremiumColor), item.iconRenderer.sprite);
+        Assert.Equal("1", item.fuelDisplay.text);
+        Assert.Equal(0f, item.rewardGroup.localPosition.x);
+
+        Material shared = item.charPic.sharedMaterial;
+        item.RefreshCompletion(DailyState.Completed);
+        Assert.Same(MenuSprites.Instance.checkSprite, item.completionPic.sprite);
+        Assert.True(item.bustedObject.activeSelf && !item.fuelGroup.activeSelf);
+        Assert.Equal(1f, item.charPic.material.GetFloat("_GrayscaleFactor"));
+        item.RefreshCompletion(DailyState.ActiveFailed);
+        Assert.Same(MenuSprites.Instance.crossSprite, item.completionPic.sprite);
+        Assert.Equal(Color.red, item.completionPic.color);
+        Assert.Same(shared, item.charPic.sharedMaterial);
+        item.RefreshCompletion(DailyState.Failed);
+        Assert.Equal(Color.white, item.completionPic.color);
+        item.RefreshCompletion(DailyState.Inactive);
+        Assert.Null(item.completionPic.sprite);
+        Assert.Equal(0.255f, item.charPic.color.r, 3);
+        Assert.True(item.fuelGroup.activeSelf && !item.bustedObject.activeSelf);
+
+        item.SetAnimatedBusted();
+        Assert.False(item.completionSlot.activeSelf);
+        Assert.Equal(0f, item.bustedObject.GetComponent<SpriteRenderer>().color.a);
+    }
+
+    [Fact]
+    public void DifficultyFollowsTierThresholds() {
+        Fresh();
+        RaceManager races = RaceManager.Instance;
+        Assert.Equal(RaceDifficulty.Easy, races.CalcRelativeDifficultyByTime(1, 14000, 13650));
+        Assert.Equal(RaceDifficulty.Challenging, races.CalcRelativeDifficultyByTime(1, 14000, 13700));
+        Assert.Equal(RaceDifficulty.Difficult, races.CalcRelativeDifficultyByTime(1, 14000, 14100));
+        Assert.Equal(RaceDifficulty.Impossible, races.CalcRelativeDifficultyByTime(1, 14000, 14400));
+        Assert.Equal(RaceDifficulty.Easy, races.CalcRelativeDifficultyByTime(2, 14000, 13720));
+        Assert.Equal(RaceDifficulty.Impossible, races.CalcRelativeDifficultyByTime(2, 14000, 14350));
+        Assert.Equal(RaceDifficulty.Impossible, races.CalcRelativeDifficultyByTime(9, 14000, 14350));
+    }
+}

@@ -1,0 +1,329 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using MIVEFEN.Localization;
+using MIVEFEN.Notifications.Internal;
+using MIVEFEN.Rater.Standard;
+using SocialLogin;
+using TapjoyUnity;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class MenuTests {
+    public class SkipControl : MonoBehaviour {
+        public int skips;
+        void SkipDeliveryAction() { skips++; }
+    }
+
+    // A new world is a new launch: the systems that set up once per process set up again.
+    static void StartMenu() {
+        foreach(Type type in new[] { typeof(Notifications), typeof(TapjoyManager) }) {
+            type.GetField("initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        }
+        EngineHost.Reset();
+        GameAssets.RegisterAll();
+        SceneManager.LoadScene(GameAssets.StartScene);
+        EngineHost.Step(0.02f);
+        EngineHost.Step(0.02f);
+    }
+
+    static void AskAgain() {
+        typeof(Notifications).GetProperty("Allowed").SetValue(null, false);
+        typeof(Notifications).GetProperty("AskedAboutNotifsThisSession").SetValue(null, false);
+    }
+
+    static T Find<T>() where T : Component {
+        return GameObject.Find(MenuAssets.WindowsRoot).GetComponentInChildren<T>(true);
+    }
+
+    static Popup[] Popups() {
+        return UnityEngine.Object.FindObjectsOfType<Popup>();
+    }
+
+    static void Step(float seconds) {
+        for(float t = 0; t < seconds; t += 0.1f) {
+            EngineHost.Step(0.1f);
+        }
+    }
+
+    [Fact]
+    public void FuelTimerRefillsCountsClosedTimeAndSchedulesNotification() {
+        StartMenu();
+        FreeFuelTimer timer = FreeFuelTimer.Instance;
+        Assert.False(timer.IsRunning);
+        PlayerData.SpendFuel(1);
+        Assert.True(timer.IsRunning);
+        Assert.InRange(timer.NextRefillSeconds, 599, 600);
+        PlayerData.RefillFuel();
+        Assert.False(timer.IsRunning);
+
+        FuelCountdownDisplay display = Find<FuelCountdownDisplay>();
+        display.Set(125, 600);
+        Assert.Equal("Next fuel in 2m 5s", display.display.text);
+        Step(1.05f);
+        Assert.Equal("Next fuel in 2m 4s", display.display.text);
+
+        StartMenu();
+        PlayerData.SpendFuel(4);
+        // Closed for 999 s at fuel 1: 300 s (fast) + 600 s refill two units, 100 s go toward the third.
+        PlayerPrefs.SetString("FFT", DateTime.Now.AddSeconds(-999).Ticks.ToString());
+        FreeFuelTimer.Create();
+        timer = FreeFuelTimer.Instance;
+        Assert.Equal(3, (int)PlayerData.Fuel);
+        Assert.True(timer.IsRunning);
+        Assert.InRange(timer.NextRefillSeconds, 498, 500);
+        Assert.InRange(timer.GetFullRefillTime(), 1098, 1100);
+        EngineHost.Pause(true);
+        Assert.Contains(Notifications.Instance.Scheduled, n => n.Id == 3 && n.Title == "Your tank is full. Time to race!");
+    }
+
+    [Fact]
+    public void DeliveryWindowSkipsWithPremiumOrOpensFundsPopupAndHidesOnTime() {
+        StartMenu();
+        DeliveryWindow window = DeliveryWindow.instance;
+        bool skipped = false;
+        PlayerData.AddCurrency(CurrencyType.Premium, 10);
+        window.Show();
+        window.SetDeliveryConfirmation(90, 8, () => skipped = true);
+        Assert.Equal("Delivery in " + FormatHelper.FormatSeconds(90), window.descriptionDisplay.text);
+        Assert.Equal("8", window.skipPriceDisplay.text);
+        window.SkipAction();
+        Assert.True(skipped);
+        Assert.Equal(2, PlayerData.GetCurrency(CurrencyType.Premium));
+        Assert.False(window.IsActive());
+
+        window.Show();
+        window.SetDeliveryConfirmation(90, 8, () => skipped = false);
+        window.SkipAction();
+        Assert.True(skipped);
+        Assert.Single(Popups());
+        Assert.False(window.IsActive());
+
+        window.Show();
+        window.SetDeliveryConfirmation(2, 1, null);
+        Step(2.2f);
+        Assert.False(window.IsActive());
+
+        AskAgain();
+        window.Show();
+        window.SetForCar(CarManager.Instance.data.cars[0]);
+        window.WaitAction();
+        Assert.False(window.IsActive());
+        Assert.True(MenuControl.instance.notifPromptWindow.IsActive());
+        MenuControl.instance.notifPromptWindow.Hide();
+        window.WaitAction();
+        Assert.False(MenuControl.instance.notifPromptWindow.IsActive());
+
+        window.Show();
+        window.SetDeliveredCar(CarManager.Instance.data.cars[0].id);
+        window.ShowMeAction();
+        Assert.Equal(CarManager.Instance.data.cars[0].id, PlayerData.CurrentCarId);
+        Assert.False(window.IsActive());
+
+        GameObject go = new GameObject("Group");
+        DeliveryButtonGroup group = go.AddComponent<DeliveryButtonGroup>();
+        group.control = new GameObject("Control").AddComponent<SkipControl>();
+        group.button = go.AddComponent<PriceButton>();
+        group.button.display = new GameObject().AddComponent<TMProFontLabel>();
+        group.timeDisplay = go.AddComponent<TextMesh>();
+        group.SetDelivery(5, 3);
+        Assert.Equal(5, group.button.price.premium);
+        Step(1.05f);
+        Assert.Equal(FormatHelper.FormatSeconds(2), group.timeDisplay.text);
+        go.SendMessage("SkipDeliveryAction");
+        EngineHost.Step(0.02f);
+        Assert.Equal(1, ((SkipControl)group.control).skips);
+    }
+
+    [Fact]
+    public void StarterPackWindowLaysOutPricesAndBuysOnlyWhenPaid() {
+        StartMenu();
+        PromotionManager.Init();
+        StarterPackWindow window = Find<StarterPackWindow>();
+        StarterPackData pack = PromotionManager.Instance.CurrentPack;
+        window.ShowForCurrent();
+        Assert.True(window.carPack.activeSelf);
+        Assert.Equal(window.transform.Find("CarFocusSlot1").position, window.currencyGroup2.group.transform.position);
+        Assert.False(window.unlimitedFuelPack.activeSelf);
+        Assert.Equal("$4.99", window.priceDisplay.text);
+        Assert.Equal("-60%", window.discountDisplay.text);
+
+        EngineHost.Reachability = NetworkReachability.NotReachable;
+        window.BuyAction();
+        Assert.Single(Popups());
+        EngineHost.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        window.BuyAction();
+        Assert.True(PromotionManager.Instance.HasStarterPackActive());
+
+        Billing.BillingStore.AllowPurchase(pack.id);
+        window.BuyAction();
+        Assert.False(PromotionManager.Instance.HasStarterPackActive());
+        Assert.Equal(pack.carId, CarManager.Instance.CurrentPlayerCarId);
+        Assert.Equal(50, PlayerData.GetCurrency(CurrencyType.Premium));
+        Assert.False(window.IsActive());
+
+        PromotionManager.Instance.StartStarterPack("starter_fuel");
+        window.ShowForCurrent();
+        window.Hide();
+        Assert.True(window.IsActive());
+        Popup popup = Popups().Last();
+        Assert.Equal("This offer will be gone for good.\nLeave it?", popup.body.text);
+        popup.buttons[0].ClickAction();
+        Assert.False(window.IsActive());
+        Assert.False(PromotionManager.Instance.HasStarterPackActive());
+    }
+
+    [Fact]
+    public void NotificationsLoadAnswersPickIdsAndRemindWeekly() {
+        StartMenu();
+        PlayerPrefs.SetString("Notifs", "0.1.0.1.0");
+        typeof(Notifications).GetField("initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        Notifications.Create();
+        Assert.True(Notifications.AskedAboutNotifsFuel);
+        Assert.True(Notifications.AskedAboutNotifsUpgrade);
+        Assert.False(Notifications.AskedAboutNotifsCar);
+        Assert.Empty(Notifications.Instance.Scheduled);
+
+        Notifications.Instance.CreateNotification("upgnotif_car1", DateTime.Now.AddHours(1), "Done", "");
+        Notifications.Instance.CreateNotification("upgnotif_car2", DateTime.Now.AddHours(2), "Done", "");
+        Notifications.Instance.CreateNotification("carnotif_x", DateTime.Now.AddHours(2), "Car", "");
+        Assert.Equal(2, Notifications.Instance.Scheduled.Count);
+        Assert.Contains(Notifications.Instance.Scheduled, n => n.Id == 5 && n.IconName == "not_upgrades");
+        Assert.Contains(Notifications.Instance.Scheduled, n => n.Id == 6 && n.IconName == "not_car");
+
+        EngineHost.Pause(true);
+        Notification reminder = Notifications.Instance.Scheduled.Single(n => n.Id == 7);
+        Assert.Equal(DateTime.Today.AddDays(7).AddHours(17), reminder.TimeToFire);
+        EngineHost.Pause(false);
+        Assert.Empty(Notifications.Instance.Scheduled);
+
+        AskAgain();
+        Assert.False(Notifications.CanAskForNotifs(Notifications.Place.Fuel));
+        Assert.True(Notifications.CanAskForNotifs(Notifications.Place.Car));
+        Assert.False(Notifications.CanAskForNotifs(Notifications.Place.Daily));
+
+        NotificationsPromptWindow prompt = Find<NotificationsPromptWindow>();
+        prompt.ShowFor(Notifications.Place.Car);
+        prompt.gameObject.SendMessage("CloseAction");
+        Assert.True(Notifications.AskedAboutNotifsCar);
+        Assert.False(prompt.IsActive());
+        Assert.Equal("1.1.0.1.1", PlayerPrefs.GetString("Notifs"));
+    }
+
+    [Fact]
+    public void NameWindowTakesTypedNamePlaceholderAndLoginNames() {
+        StartMenu();
+        InitialNameWindow window = Find<InitialNameWindow>();
+        window.Show();
+        EngineHost.Step(0.02f);
+        Assert.Equal("Tap here to type your name", window.nameField.text);
+        Assert.Equal("+ [gold] 5", window.fbButton.GetComponentInChildren<TMProLocalizedLabel>().text);
+        TMProLocalizedLabel gpgsLabel = window.gPlusButton.GetComponentInChildren<TMProLocalizedLabel>();
+        Assert.Equal("Log in with", gpgsLabel.text);
+        window.gameObject.SendMessage("ConfirmAction");
+        Assert.Equal("Player", PlayerData.Name);
+        Assert.False(window.IsActive());
+
+        window.Show();
+        window.gameObject.SendMessage("NameAction");
+        Assert.Equal(string.Empty, window.nameField.text);
+        TouchScreenKeyboard.current.text = "Ace";
+        TouchScreenKeyboard.current.Close();
+        EngineHost.Step(0.02f);
+        Assert.Equal("Ace", window.nameField.text);
+        window.gameObject.SendMessage("ConfirmAction");
+        Assert.Equal("Ace", PlayerData.Name);
+
+        window.Show();
+        window.gameObject.SendMessage("SkipAction");
+        Assert.Equal("Player", PlayerData.Name);
+
+        window.Show();
+        window.gameObject.SendMessage("LoginGPlusAction");
+        Assert.Equal("Log in with", gpgsLabel.text);
+        Social.AllowSignIn("Ace GPG", "g1");
+        window.gameObject.SendMessage("LoginGPlusAction");
+        Assert.Equal("Logged in", gpgsLabel.text);
+        Assert.Equal("Ace GPG", window.nameField.text);
+
+        window.gameObject.SendMessage("LoginFBAction");
+        EngineHost.Step(0.02f);
+        Assert.False(PlayerData.ReceivedRewardForFacebook);
+        SocialLoginService.AllowLogin("Social Ace");
+        window.gameObject.SendMessage("LoginFBAction");
+        EngineHost.Step(0.02f);
+        EngineHost.Step(0.02f);
+        Assert.Equal("Social Ace", window.nameField.text);
+        Assert.True(PlayerData.ReceivedRewardForFacebook);
+        Assert.Equal(GameData.instance.facebookLoginReward, PlayerData.GetCurrency(CurrencyType.Premium));
+    }
+
+    [Fact]
+    public void RaterCreditsSocialWindowsAndBackButton() {
+        StartMenu();
+        RaterWindow rater = Find<RaterWindow>();
+        rater.Show();
+        Assert.True(rater.mainGroup.activeSelf);
+        Assert.False(rater.thanksGroup.activeSelf);
+        rater.HighAction();
+        Assert.True(rater.thanksGroup.activeSelf);
+        Assert.Equal(RaterAnswer.High, StandardRaterBase<Rater>.Instance.Answer);
+        Assert.Single(EngineHost.OpenedURLs);
+        EngineHost.PressKey(KeyCode.Escape);
+        EngineHost.Step(0.02f);
+        Assert.False(rater.IsActive());
+        rater.Show();
+        EngineHost.PressKey(KeyCode.Escape);
+        EngineHost.Step(0.02f);
+        Assert.False(rater.IsActive());
+        Assert.Equal(RaterAnswer.No, StandardRaterBase<Rater>.Instance.Answer);
+
+        CreditsWindow credits = Find<CreditsWindow>();
+        credits.Show();
+        EngineHost.Step(0.02f);
+        Assert.StartsWith("CREDITS\n", credits.label.text);
+        Assert.Equal(credits.label.bounds.size.y, credits.roller.end);
+        Assert.True(credits.roller.end > 1);
+
+        SocialPromotionWindow social = Find<SocialPromotionWindow>();
+        float x = social.transform.localPosition.x;
+        social.Show();
+        Assert.Equal(x - social.width, social.transform.localPosition.x);
+        Assert.True(social.underlay.activeSelf);
+        Assert.True(SocialMedia.dailyFreeCarNotifOnce);
+        Assert.Equal("Log in and get 5 gold!", Popups().Single().body.text);
+        social.Hide();
+        Assert.Equal(x, social.transform.localPosition.x);
+
+        EngineHost.Reachability = NetworkReachability.NotReachable;
+        social.Show();
+        Popup noNet = Popups().Last();
+        Assert.Equal("No connection", noNet.label.text);
+        noNet.buttons[0].ClickAction();
+        Assert.False(social.IsActive());
+    }
+
+    [Fact]
+    public void TapjoyGrantsEarnedCurrencyAndMutesWhileViewShows() {
+        StartMenu();
+        TapjoyManager.Init();
+        TapjoyManager.Init();
+        EngineHost.Step(0.02f);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<TapjoyManager>());
+        TapjoyOfferwall offerwall = UnityEngine.Object.FindObjectOfType<TapjoyOfferwall>();
+        TapjoyManager.ShowOffers();
+        Assert.Equal("offerwall", offerwall.offerwallPlacement.GetName());
+        Assert.Equal("No content available for offerwall", offerwall.output);
+
+        Tapjoy.OnEarnedCurrency("gold", 7);
+        Assert.Equal(7, PlayerData.GetCurrency(CurrencyType.Premium));
+        Assert.Equal(7, ProfileData.PremiumEarned);
+        Assert.Single(Popups());
+
+        GameObject manager = UnityEngine.Object.FindObjectOfType<TapjoyManager>().gameObject;
+        manager.SendMessage("HandleOnViewWillOpen", 0);
+        Assert.True(Options.Mute);
+        manager.SendMessage("HandleOnViewDidClose", 0);
+        Assert.False(Options.Mute);
+    }
+}

@@ -1,0 +1,166 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+public class MultiplayerTests {
+    const LeaderboardID Board = LeaderboardID.Tier1BestTime;
+    const LeaderboardID HalfBoard = LeaderboardID.Tier1BestTimeHalfMile;
+
+    // A fresh process as far as the controller's statics go, with multiplayer's systems up.
+    static void Fresh() {
+        EngineHost.Reset();
+        GameAssets.RegisterAll();
+        GameData.Load();
+        TutorialManager.Load();
+        MultiplayerController.Init();
+        EngineHost.Step(0.02f);
+        MultiplayerPlayerData.Init();
+        var statics = new Dictionary<string, object> { { "isDataLoading", false }, { "isForcingReload", false },
+            { "pendingLeaderboards", new List<LeaderboardID>() }, { "hasCheckedSavedData", false } };
+        foreach (var s in statics) {
+            typeof(MultiplayerController).GetField(s.Key, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, s.Value);
+        }
+        MultiplayerController.loadedLeaderboards = 0;
+        MultiplayerController.playerScore = null;
+        MultiplayerController.playerProfile = null;
+        MultiplayerController.IsInMultiplayerRace = false;
+        MultiplayerController.lostConnectionInThisSession = false;
+        MultiplayerController.startPos = new int[RaceManager.Instance.TierCount + 1];
+    }
+
+    static GameServicesScore Score(string name, int rank, string avatar = "") {
+        return new GameServicesScore { userId = name.ToLower(), rank = rank, profile = new GameServicesUserProfile(name, name.ToLower(), avatar) };
+    }
+
+    static void SignIn(string name) {
+        Social.AllowSignIn(name, name.ToLower());
+        Social.localUser.Authenticate(null);
+    }
+
+    static void Step(float seconds) {
+        for (float t = 0; t < seconds; t += 0.5f) EngineHost.Step(0.5f);
+    }
+
+    [Fact]
+    public void PlayerDataStoresSavesRestoresAndHandsOutUnusedOpponents() {
+        Fresh();
+        MultiplayerController.playerProfile = new GameServicesUserProfile("Me", "me", "");
+        MultiplayerPlayerData.AddCurrentPlayerData(Board, Score("Me", 3));
+        MultiplayerPlayerData.AddData(Board, new List<GameServicesScore> { Score("C", 4), Score("A", 1), Score("D", 5), Score("B", 2, "http://x/b.png") });
+        Assert.Equal("C|[none]|4|c|A|[none]|1|a|D|[none]|5|d|B|http://x/b.png|2|b|", PlayerPrefs.GetString("Tier1BestTime"));
+        Assert.True(MultiplayerPlayerData.HasSavedData(Board));
+        Assert.True(MultiplayerPlayerData.HasSavedData(LeaderboardID.empty_id));
+        Assert.False(MultiplayerPlayerData.HasSavedData(LeaderboardID.Tier2BestTime));
+
+        MultiplayerPlayerData.Init();
+        MultiplayerPlayerData.CheckSavedData();
+        Assert.Equal("me", MultiplayerController.playerScore.userId);
+        Assert.Equal(3, MultiplayerController.playerScore.rank);
+        Assert.Equal("A", MultiplayerPlayerData.OpponentFromScorePosition(0, Board).name);
+        Opponent b = MultiplayerPlayerData.OpponentFromScorePosition(1, Board);
+        Assert.Equal("http://x/b.png", b.mpProfile.AvatarURL);
+
+        foreach (string used in new[] { "a", "b", "c" }) {
+            MultiplayerPlayerData.MarkOpponentAsUsed(new Opponent { mpProfile = new GameServicesUserProfile("", used, "") });
+        }
+        Assert.Equal("A", MultiplayerPlayerData.OpponentFromScorePosition(0, Board, true).name);
+        for (int i = 0; i < 10; i++) {
+            Assert.Equal("D", MultiplayerPlayerData.OpponentFromScorePosition(0, Board).name);
+            Assert.Equal("D", MultiplayerPlayerData.OpponentFromScorePosition(40, Board).name);
+        }
+    }
+
+    [Fact]
+    public void ControllerStaysOffAndInitsRestoredScores() {
+        Fresh();
+        MultiplayerController.GetAllDataForTier(true);
+        SignIn("Me");
+        TutorialManager.Instance.Step = TutorialStep.Done;
+        try {
+            foreach (RaceVariant v in System.Enum.GetValues(typeof(RaceVariant))) {
+                Assert.False(MultiplayerController.CanUseMultiplayer(v));
+            }
+            MultiplayerController.IsInMultiplayerRace = true;
+            Assert.True(MultiplayerController.CanUseMultiplayer(RaceVariant.Master));
+            Assert.False(MultiplayerController.CanUseMultiplayer(RaceVariant.Boss));
+            MultiplayerController.IsInMultiplayerRace = false;
+        } finally {
+            TutorialManager.Load();
+        }
+
+        var board = new List<GameServicesScore>();
+        for (int rank = 10; rank >= 1; rank--) board.Add(rank == 5 ? Score("Me", 5) : Score("P" + rank, rank));
+        MultiplayerPlayerData.AddData(HalfBoard, board);
+        MultiplayerPlayerData.AddCurrentPlayerData(HalfBoard, Score("Me", 5));
+        MultiplayerPlayerData.Init();
+        MultiplayerController.playerProfile = GameServices.GetLocalPlayerProfile();
+        MultiplayerPlayerData.CheckSavedData();
+
+        Assert.Equal(1, MultiplayerController.loadedLeaderboards);
+        Assert.Equal(9 / 2 + 4, MultiplayerController.startPos[1]);
+        Assert.Equal("P4", MultiplayerPlayerData.OpponentFromScorePosition(3, HalfBoard, true).name);
+        Assert.Equal("P6", MultiplayerPlayerData.OpponentFromScorePosition(4, HalfBoard, true).name);
+        for (int i = 0; i < 24; i++) {
+            Assert.StartsWith("P", MultiplayerPlayerData.rankingOpponents[1, i].name);
+        }
+    }
+
+    [Fact]
+    public void RefresherRechecksEvery30SecondsThenDownloadsBoards() {
+        Fresh();
+        SignIn("Rival");
+        Social.ReportScore(12000, "tier1_best_time", null);
+        SignIn("Me");
+        Social.ReportScore(12500, "tier1_best_time", null);
+        MultiplayerController.playerProfile = GameServices.GetLocalPlayerProfile();
+
+        MultiplayerDataRefresher.Init();
+        MultiplayerDataRefresher.instance.StartRefreshCheck();
+        MultiplayerDataRefresher.instance.RankingRefresh();
+        Assert.Equal(PersistentAnchor.Get(), MultiplayerDataRefresher.instance.transform.parent);
+        Step(1);
+        MultiplayerController.IsInMultiplayerRace = true;
+        Step(328);
+        Assert.False(PlayerPrefs.HasKey("PLTier1BestTime"));
+        Step(3);
+        Assert.Equal("Me|[none]|2|me|", PlayerPrefs.GetString("PLTier1BestTime"));
+        Assert.Equal("Rival|[none]|1|rival|", PlayerPrefs.GetString("Tier1BestTime"));
+        MultiplayerController.IsInMultiplayerRace = false;
+    }
+
+    [Fact]
+    public void OpponentBoxShowsRacerAvatarCarAndPosition() {
+        Fresh();
+        CarData car = CarManager.Instance.data.cars[0];
+        RaceData race = RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0];
+        Race.current = new Race { raceData = race, RaceVariant = RaceVariant.Regular };
+        var profile = new GameServicesUserProfile("Rival", "rival", "");
+        MultiplayerController.instance.currentOpponent = new MultiplayerRacer(profile, car.id);
+        RaceLoader loader = CreationHelper.Spawn<RaceLoader>(RaceLoader.PrefabPath);
+        loader.multiplayerBox.SetActive(true);
+        EngineHost.Step(0.02f);
+
+        MultiplayerOpponentBox box = loader.multiplayerBox.GetComponent<MultiplayerOpponentBox>();
+        Renderer avatar = box.GetComponentInChildren<MeshRenderer>();
+        object placeholder = typeof(MultiplayerOpponentBox).GetField("avatarPlaceholderTex", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+        Assert.Equal("Rival", box.nameLabel.display.text);
+        Assert.Equal(car.displayName.ShortenTo(15), box.carName.text);
+        Assert.Equal(FormatHelper.IntToOrdinal(RaceManager.Instance.GetTierData(1).influenceRaceGroup.MaxStep), box.position.text);
+        Assert.Same(placeholder, avatar.material.mainTexture);
+
+        string png = Path.Combine(Path.GetTempPath(), "mp_avatar.png");
+        File.WriteAllBytes(png, new byte[] { 137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, 3, 0, 0, 0, 2 });
+        profile = new GameServicesUserProfile("Rival", "rival", new System.Uri(png).AbsoluteUri);
+        profile.PreloadAvatar();
+        for (int i = 0; i < 200 && !profile.image; i++) {
+            System.Threading.Thread.Sleep(10);
+            EngineHost.Step(0.02f);
+        }
+        Race.current.RaceVariant = RaceVariant.Zone;
+        box.SetRacer(new MultiplayerRacer(profile, car.id));
+        Assert.Same(profile.image, avatar.material.mainTexture);
+        Assert.Equal(3, profile.image.width);
+        Assert.False(box.position.gameObject.activeSelf);
+    }
+}

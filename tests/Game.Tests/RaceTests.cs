@@ -1,0 +1,305 @@
+using System;
+using System.Collections.Generic;
+using MIVEFEN.Ads;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
+
+public class RaceTests {
+    const float Frame = 0.02f;
+
+    static RaceControl StartRace(TutorialStep step, bool solo = false) {
+        EngineHost.Reset();
+        GameAssets.RegisterAll();
+        SceneManager.LoadScene(GameAssets.StartScene);
+        Run(0.1f);
+        TutorialManager.Instance.Step = step;
+        CarManager.Instance.AddPlayerCar("car_01");
+        RaceData race = RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0].Clone();
+        if (solo) race.opponent = null;
+        MenuControl.instance.GoRace(race);
+        return WaitForRace();
+    }
+
+    static RaceControl WaitForRace() {
+        Assert.True(RaceLoader.instance.isLoaded);
+        Run(2);
+        Assert.Null(RaceLoader.instance);
+        return Object.FindObjectOfType<RaceControl>();
+    }
+
+    static void Run(float seconds, Func<bool> until = null) {
+        for (float t = 0; t < seconds && (until == null || !until()); t += Frame) EngineHost.Step(Frame);
+    }
+
+    static void Touch(Vector2 position, bool down) {
+        EngineHost.SetPointer(position, down);
+        EngineHost.Step(Frame);
+    }
+
+    static void Tap(Vector2 position) {
+        Touch(position, true);
+        Touch(position, false);
+        EngineHost.Step(Frame);
+    }
+
+    static void Back() {
+        EngineHost.PressKey(KeyCode.Escape);
+        EngineHost.Step(Frame);
+    }
+
+    static int Middle(Car car) {
+        return (car.CurrentGear.perfectRPM.IntValue + car.CurrentGear.perfectMaxRPM.IntValue) / 2;
+    }
+
+    // Revs around the middle of the launch window until GO; returns the countdown's sprites.
+    static List<string> RevToLaunch(RaceControl control) {
+        Car car = control.playerCar.simCar;
+        var shown = new List<string>();
+        for (int i = 0; i < 1000 && control.state != RaceControl.State.Started; i++) {
+            Touch(RaceAssets.Throttle, car.RPM < Middle(car));
+            string sprite = control.ui.countdown.display.sprite ? control.ui.countdown.display.sprite.name : null;
+            if (sprite != null && !shown.Contains(sprite)) shown.Add(sprite);
+        }
+        Touch(RaceAssets.Throttle, false);
+        return shown;
+    }
+
+    // Steps until the RPM reaches the given point in the current gear, then taps gear up.
+    static void ShiftAt(RaceControl control, Func<Car, int> point) {
+        Car car = control.playerCar.simCar;
+        Run(10, () => !car.IsShifting && car.RPM >= point(car));
+        Tap(RaceAssets.GearUp);
+    }
+
+    [Fact]
+    public void RaceRunsFromThrottleToFinishAndBackToMenu() {
+        RaceControl control = StartRace(TutorialStep.Done);
+        RaceUI ui = control.ui;
+        RaceClock clock = ui.clock;
+        Car car = control.playerCar.simCar;
+        int cash = PlayerData.GetCurrency(CurrencyType.Standard);
+        Assert.Equal(RaceControl.State.NotStarted, control.state);
+
+        Touch(RaceAssets.Throttle, true);
+        EngineHost.Step(Frame);
+        Assert.Equal(RaceControl.State.Revving, control.state);
+        Assert.Equal(new[] { "3", "2", "1", "GO" }, RevToLaunch(control));
+        Assert.Equal(1, car.GearNum);
+        Assert.True(car.HadPerfectStart());
+        Assert.True(control.GetTotalRaceTime() >= 0);
+        Assert.Equal("1", clock.gearDisplay.text);
+
+        Run(10, () => car.CurrentPotentialShiftType == Car.ShiftType.Perfect);
+        Assert.Equal("shift_glow2", ui.gearUp.glowUnderlay.sprite.name);
+        Assert.NotEqual(clock.arrowMinAngle, clock.arrow.localEulerAngles.z);
+        Assert.Equal((car.DisplaySpeed % 10).ToString(), clock.speedDisplays[2].text);
+        Assert.InRange(clock.shiftBar.points[1], 0.1f, 0.99f);
+        Tap(RaceAssets.GearUp);
+        Assert.Equal(2, car.GearNum);
+        Assert.True(clock.shiftDisplay.perfect.activeSelf);
+        Assert.Equal("2", clock.gearDisplay.text);
+
+        Tap(RaceAssets.Nitro);
+        Assert.True(car.NitroOn);
+        Assert.True(ui.nitroClock.nitroGlow.activeSelf);
+        float tank = ui.nitroClock.nitroBar.points[1];
+        Run(0.5f);
+        Assert.True(ui.nitroClock.nitroBar.points[1] < tank);
+        Assert.True(ui.playerProgressBar.indicator.localPosition.x > ui.playerProgressBar.start);
+        Assert.True(ui.opponentProgressBar.indicator.localPosition.x > ui.opponentProgressBar.start);
+        Assert.Equal(FormatHelper.FormatTimeMillis(control.GetPlayerRaceTime(), true), ui.timeDisplay.text);
+
+        while (control.state == RaceControl.State.Started) ShiftAt(control, Middle);
+        Car opponent = control.opponentCar.simCar;
+        bool won = !opponent.IsFinished || car.FinishTime <= opponent.FinishTime;
+        Assert.True(car.IsFinished || opponent.IsFinished);
+        Assert.Equal(won ? 1 : 0, GameSessionInfo.totalWinCount);
+        Assert.Equal(1, GameSessionInfo.totalWinCount + GameSessionInfo.totalLoseCount);
+        Assert.Equal(cash + (won ? 300 : 0), PlayerData.GetCurrency(CurrencyType.Standard));
+        Assert.True(ui.finishDisplay.winLabel.activeSelf == won);
+        Run(3, () => Object.FindObjectOfType<RaceFinishedOverlay>() != null);
+        Assert.True(Object.FindObjectOfType<RaceFinishedOverlay>().win == won);
+        Run(3);
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Assert.Null(Object.FindObjectOfType<RaceFinishedOverlay>());
+    }
+
+    [Fact]
+    public void PauseMenuResumesRestartsRefillsAndQuits() {
+        RaceControl control = StartRace(TutorialStep.Done);
+        RacePauseWindow window = control.ui.pauseWindow;
+        Tap(RaceAssets.PauseButton);
+        Assert.True(control.isPaused && window.gameObject.activeSelf);
+        Assert.Equal(0, Time.timeScale);
+        Back();
+        Assert.False(control.isPaused || window.gameObject.activeSelf);
+        Assert.Equal(1, Time.timeScale);
+
+        Back();
+        Tap(RaceAssets.Center);
+        Assert.True(window.confirmRestartGroup.activeSelf);
+        Tap(RaceAssets.Left);
+        Assert.True(window.mainGroup.activeSelf);
+
+        PlayerData.SpendFuel(PlayerData.MaxFuel);
+        Tap(RaceAssets.Center);
+        Assert.True(window.fuelGroup.activeSelf);
+        Assert.False(window.freeFuelbutton.activeSelf);
+        Tap(RaceAssets.Right);
+        Assert.True(window.confirmShopGroup.activeSelf);
+        Tap(RaceAssets.Left);
+        PlayerData.AddCurrency(CurrencyType.Premium, GameData.instance.mechanic.fullRefillCost);
+        Tap(RaceAssets.Right);
+        Assert.True(window.confirmRestartGroup.activeSelf && PlayerData.IsFuelFull());
+        Assert.Equal(0, PlayerData.GetCurrency(CurrencyType.Premium));
+
+        Tap(RaceAssets.Left);
+        PlayerData.SpendFuel(PlayerData.MaxFuel);
+        Tap(RaceAssets.Center);
+        Tap(RaceAssets.Left);
+        Assert.True(window.fuelGroup.activeSelf);
+        Assert.False(PlayerData.FuelTankExtension);
+
+        Tap(RaceAssets.Below);
+        AdManager.Instance.SetVideoReady(true);
+        Tap(RaceAssets.Center);
+        Assert.True(window.freeFuelbutton.activeSelf);
+        AdManager.Instance.SetVideoReady(false);
+        Tap(RaceAssets.Center);
+        Assert.True(window.noVidGroup.activeSelf);
+        Tap(RaceAssets.Center);
+        AdManager.Instance.SetVideoReady(true);
+        Tap(RaceAssets.Center);
+        Assert.True(window.confirmRestartGroup.activeSelf);
+        Assert.Equal(1, (int)PlayerData.Fuel);
+
+        Tap(RaceAssets.Right);
+        Assert.Equal(0, (int)PlayerData.Fuel);
+        Assert.Equal(1, Race.current.restarts);
+        control = WaitForRace();
+        Assert.False(control.isPaused);
+
+        MultiplayerController.IsInMultiplayerRace = true;
+        Back();
+        Assert.False(control.isPaused);
+        Assert.True(control.ui.noPause.activeSelf);
+        MultiplayerController.IsInMultiplayerRace = false;
+
+        Tap(RaceAssets.PauseButton);
+        Tap(RaceAssets.Left);
+        Assert.True(Race.current.forfeited);
+        Assert.Equal(1, GameSessionInfo.totalLoseCount);
+        Run(3);
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void TutorialPromptsGuideTheFirstRaces() {
+        RaceControl control = StartRace(TutorialStep.SoloRace, true);
+        RaceTutorialElements tutorial = control.ui.GetComponentInChildren<RaceTutorialElements>();
+        Car car = control.playerCar.simCar;
+        Assert.True(tutorial.rev.activeSelf);
+        Assert.False(control.ui.pauseButton.activeSelf && Race.current.RaceVariant == RaceVariant.Tutorial);
+        Touch(RaceAssets.Throttle, true);
+        Run(5, () => control.ui.countdown.IsPlaying());
+        Assert.Equal(Car.ShiftType.Perfect, car.CurrentPotentialShiftType);
+        Assert.False(tutorial.rev.activeSelf);
+        RevToLaunch(control);
+
+        Run(10, () => Time.timeScale == 0);
+        Assert.True(tutorial.shift.activeSelf);
+        Assert.Equal(Car.ShiftType.Perfect, car.CurrentPotentialShiftType);
+        Tap(RaceAssets.GearUp);
+        Assert.Equal(1, Time.timeScale);
+        Assert.False(tutorial.shift.activeSelf);
+        for (int fail = 1; fail <= 2; fail++) {
+            Run(1, () => !car.IsShifting);
+            Console.WriteLine("fail " + fail + " gear " + car.GearNum + " " + car.CurrentPotentialShiftType + " ts " + Time.timeScale + " fast " + tutorial.tooFastTap.activeSelf + " press " + control.ui.gearUp.pressable);
+            Tap(RaceAssets.GearUp);
+            Console.WriteLine("after gear " + car.GearNum + " " + car.CurrentPotentialShiftType);
+            Run(0.3f);
+            Assert.True(tutorial.tooFastTap.activeSelf);
+            Assert.Equal(0, Time.timeScale);
+            Tap(RaceAssets.Center);
+            Assert.False(tutorial.tooFastTap.activeSelf);
+        }
+        Tap(RaceAssets.GearUp);
+        Run(0.3f);
+        Assert.True(tutorial.tutorialRestartPopup.activeSelf);
+        Tap(RaceAssets.Below);
+        Assert.Equal(1, Race.current.restarts);
+        WaitForRace();
+
+        control = StartRace(TutorialStep.InitialOpponentRace);
+        tutorial = control.ui.GetComponentInChildren<RaceTutorialElements>();
+        car = control.playerCar.simCar;
+        Assert.True(tutorial.perfectEssential.activeSelf);
+        Touch(RaceAssets.Throttle, true);
+        Run(5, () => Time.timeScale == 0);
+        Assert.True(tutorial.tutorialRestartPopup.activeSelf);
+        Assert.Equal(1, TutorialManager.Instance.timesFailedPerfectStart);
+        Assert.Equal(0, car.GearNum);
+        Touch(RaceAssets.Throttle, false);
+        Tap(RaceAssets.Below);
+        Assert.False(tutorial.tutorialRestartPopup.activeSelf);
+        Assert.True(control.ui.countdown.IsPlaying());
+        RevToLaunch(control);
+        Assert.True(car.HadPerfectStart());
+
+        Run(10, () => tutorial.gearShiftReminder.activeSelf);
+        Assert.Equal(Car.ShiftType.Late, car.CurrentPotentialShiftType);
+        Tap(RaceAssets.GearUp);
+        Assert.False(tutorial.gearShiftReminder.activeSelf);
+        ShiftAt(control, Middle);
+        Assert.Equal(3, car.GearNum);
+        Assert.True(tutorial.nitro.activeSelf);
+        Assert.Equal(0, Time.timeScale);
+        Tap(RaceAssets.GearUp);
+        Assert.Equal(3, car.GearNum);
+        Tap(RaceAssets.Nitro);
+        Assert.True(car.NitroOn);
+        Assert.False(tutorial.nitro.activeSelf);
+        Assert.Equal(1, Time.timeScale);
+        Assert.Contains(TutorialEvent.NitroUsed, TutorialManager.Instance.completedEvents);
+    }
+
+    [Fact]
+    public void CarModelAnimatesSoundsAndFeedsStreaks() {
+        AchievementManager.Instance = new AchievementManager();
+        RaceControl control = StartRace(TutorialStep.Done);
+        CarHolder holder = control.playerCar;
+        CarModel model = holder.GetComponentInChildren<CarModel>();
+        Assert.NotNull(model.animData);
+        float idlePitch = holder.carAudio.engine.pitch;
+        Touch(RaceAssets.Throttle, true);
+        Run(0.5f);
+        Assert.True(holder.carAudio.engine.pitch > idlePitch);
+        Assert.NotEqual(0, model.bodyGroup.localEulerAngles.x);
+
+        RevToLaunch(control);
+        Assert.Equal(1, AchievementManager.Instance.startStreak);
+        Quaternion wheel = model.frontWheelL.localRotation;
+        float bodyY = model.bodyGroup.localPosition.y;
+        Run(0.2f);
+        Assert.NotEqual(wheel, model.frontWheelL.localRotation);
+        Assert.True(model.blurRimR.material.color.a > 0);
+        Assert.NotEqual(bodyY, model.bodyGroup.localPosition.y);
+
+        ShiftAt(control, Middle);
+        Assert.Equal(1, AchievementManager.Instance.shiftStreak);
+        Assert.Equal("shift", holder.carAudio.effects.clip.name);
+        Run(1, () => !holder.IsShifting);
+        Tap(RaceAssets.GearUp);
+        Assert.Equal(0, AchievementManager.Instance.shiftStreak);
+
+        Tap(RaceAssets.Nitro);
+        ParticleSystem[] flames = model.GetComponentsInChildren<ParticleSystem>();
+        Assert.NotEmpty(flames);
+        Assert.True(holder.nitroParticles.isPlaying && flames[0].isPlaying);
+        Run(10, () => !holder.NitroOn);
+        Run(0.1f);
+        Assert.Equal(0.12f, holder.nitroParticles.main.startColor.color.a, 3);
+        Assert.False(flames[0].isPlaying);
+    }
+}
