@@ -24,6 +24,54 @@ public static class Program {
             Console.WriteLine("  " + system.name);
             foreach (Transform child in system) Console.WriteLine("    " + child.name);
         }
+
+        PlayRace();
+    }
+
+    /// <summary>
+    /// Starts the first race from the menu and drives it by touches: revs in the launch window,
+    /// shifts in the middle of each perfect window and fires nitro in second gear.
+    /// </summary>
+    private static void PlayRace() {
+        if (!CarManager.Instance.PlayerHasAnyCars()) CarManager.Instance.AddPlayerCar(CarManager.Instance.data.cars[0].id);
+        TutorialManager.Instance.Step = TutorialStep.Done;
+        RaceData race = RaceManager.Instance.GetTierData(1).influenceRaceGroup.GetCurrentRace();
+        Console.WriteLine("Race: " + race.NameId + " against " + race.GetOpponent().Name + ", target " + race.targetTime + " ms");
+        MenuControl.instance.GoRace(race);
+        Run(2f);
+
+        RaceControl control = UnityEngine.Object.FindObjectOfType<RaceControl>();
+        Car car = control.playerCar.simCar;
+        car.GearShiftStartEvent += (gear, type) => Console.WriteLine((gear == 0 ? "Launch" : "Shift " + gear + "->" + (gear + 1)) + ": " + type);
+        while (control.state != RaceControl.State.Started) {
+            Touch(RaceAssets.Throttle, car.RPM < Middle(car));
+        }
+        Touch(RaceAssets.Throttle, false);
+        while (control.state == RaceControl.State.Started) {
+            if (car.GearNum == 2 && car.HasNitroInstalled && !car.NitroOn && control.ui.nitroButton.pressable) Tap(RaceAssets.Nitro);
+            else if (!car.IsShifting && car.GearNum < car.MaxGear && car.RPM >= Middle(car)) Tap(RaceAssets.GearUp);
+            else Run(FrameTime);
+        }
+        Car opponent = control.opponentCar.simCar;
+        Console.WriteLine("Finish: " + FormatHelper.FormatTimeMillis(control.GetPlayerRaceTime(), true) + (car.IsFinished ? "" : " (not finished)")
+            + ", opponent " + (opponent.IsFinished ? FormatHelper.FormatTimeMillis(opponent.FinishTime, true) : "not finished"));
+        Console.WriteLine(control.ui.finishDisplay.winLabel.activeSelf ? "The player won" : "The opponent won");
+        Run(4f);
+        Console.WriteLine("Ends in scene: " + SceneManager.GetActiveScene().name + ", cash " + PlayerData.GetCurrency(CurrencyType.Standard));
+    }
+
+    private static int Middle(Car car) {
+        return (car.CurrentGear.perfectRPM.IntValue + car.CurrentGear.perfectMaxRPM.IntValue) / 2;
+    }
+
+    private static void Touch(Vector2 position, bool down) {
+        EngineHost.SetPointer(position, down);
+        EngineHost.Step(FrameTime);
+    }
+
+    private static void Tap(Vector2 position) {
+        Touch(position, true);
+        Touch(position, false);
     }
 
     private static void Run(float seconds) {

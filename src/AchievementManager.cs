@@ -1,3 +1,6 @@
+/// <summary>
+/// The player's streaks of ideal (perfect) starts and shifts; any other start or shift ends its streak.
+/// </summary>
 public class AchievementManager {
     public static AchievementManager Instance = new AchievementManager();
 

@@ -30,7 +30,6 @@ public class GameData {
             }
             return loaded;
         }
-        set { loaded = value; }
     }
 
     public int fuelRefillSeconds = 600;

@@ -23,7 +23,7 @@ public class Global : MonoBehaviour {
         PlayerData.Init();
         Options.Load();
         GameSessionInfo.Init();
-        _ = CarManager.Instance;
+        if (!CarManager.Instance.PlayerHasAnyCars()) CarManager.Instance.AddPlayerCar(CarManager.Instance.data.cars[0].id);
         _ = RaceManager.Instance;
         _ = DailyManager.Instance;
         TutorialManager.Load();

@@ -27,6 +27,7 @@ public class MenuControl : MonoBehaviour {
         if (quickUpgradesWindow == null) {
             quickUpgradesWindow = FindInScene<QuickUpgradesWindow>();
         }
+        MultiplayerController.ConnectionStatePopup();
     }
 
     private static T FindInScene<T>() where T : Object {

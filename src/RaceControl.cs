@@ -180,7 +180,9 @@ public class RaceControl : MonoBehaviour {
         }
         if (IsMultiplayerRace()) MultiplayerPlayerData.MarkOpponentAsUsed(race.opponent);
         Analytics.ReportEvent("race_finished", new Dictionary<string, object> {
-            { "variant", race.RaceVariant.ToString() }, { "tier", data.Tier }, { "won", playerWon }, { "time", GetPlayerRaceTime() }
+            { "variant", race.RaceVariant.ToString() }, { "tier", data.Tier }, { "won", playerWon }, { "time", GetPlayerRaceTime() },
+            { "perfect_start", playerCar.HadPerfectStart() }, { "perfect_shifts", playerCar.GetPerfectShiftCount() },
+            { "early_shifts", playerCar.GetEarlyShiftCount() }, { "late_shifts", playerCar.GetLateShiftCount() }
         });
 
         RaceFinishedOverlay overlay = RaceFinishedOverlay.Create(race.RaceVariant == RaceVariant.Daily);
@@ -244,6 +246,9 @@ public class RaceControl : MonoBehaviour {
         LoadMenu();
     }
 
+    /// <summary>
+    /// The shop is reached from the menu.
+    /// </summary>
     public void QuitToShop() {
         QuitToMain();
     }

@@ -20,10 +20,6 @@ public class SocialMedia : MonoBehaviour {
     public string fbName;
     public bool isRefreshingFBUserInfo;
 
-    public static bool IsLoggedIn() {
-        return SocialLoginService.IsLoggedIn;
-    }
-
     public static void LoginToFb(Action<bool> callback) {
         SocialLoginService.LogIn(success => {
             if(success) {
@@ -55,7 +51,7 @@ public class SocialMedia : MonoBehaviour {
     }
 
     public void CheckAskPopups() {
-        if(IsLoggedIn() || PlayerData.ReceivedRewardForFacebook || PopupManager.HasActivePopups()) {
+        if(SocialLoginService.IsLoggedIn || PlayerData.ReceivedRewardForFacebook || PopupManager.HasActivePopups()) {
             return;
         }
         Popup popup = PopupManager.GetCleanPopup();

@@ -98,6 +98,8 @@ public class TapjoyManager : MonoBehaviour
         Tapjoy.OnEarnedCurrency += HandleOnEarnedCurrency;
         Tapjoy.OnConnectSuccess += HandleOnConnectSuccess;
         Tapjoy.OnConnectFailure += HandleOnConnectFailure;
+        Tapjoy.OnViewWillOpen += HandleOnViewWillOpen;
+        Tapjoy.OnViewDidClose += HandleOnViewDidClose;
     }
 
     private void DeregisterEvents()
@@ -105,6 +107,8 @@ public class TapjoyManager : MonoBehaviour
         Tapjoy.OnEarnedCurrency -= HandleOnEarnedCurrency;
         Tapjoy.OnConnectSuccess -= HandleOnConnectSuccess;
         Tapjoy.OnConnectFailure -= HandleOnConnectFailure;
+        Tapjoy.OnViewWillOpen -= HandleOnViewWillOpen;
+        Tapjoy.OnViewDidClose -= HandleOnViewDidClose;
     }
 
     private static bool CanShowPopup()

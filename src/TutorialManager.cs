@@ -42,7 +42,6 @@ public class TutorialManager {
         if (completedEvents.Contains(tutorialEvent)) return;
         completedEvents.Add(tutorialEvent);
         PlayerPrefs.SetString(EventsKey, string.Join(",", completedEvents.ConvertAll(e => ((int)e).ToString()).ToArray()));
-        Analytics.ReportEvent("tutorial_event", new Dictionary<string, object> { { tutorialEvent.ToString(), Step.ToString() } });
     }
 
     /// <summary>

@@ -34,6 +34,18 @@ public static class MenuAssets {
         return label;
     }
 
+    // Touch areas that send their method to the window, as the menu's buttons do.
+    static void Buttons(Component window, GameObject parent, params string[] methods) {
+        for(int i = 0; i < methods.Length; i++) {
+            GameObject go = Child(parent, methods[i]);
+            go.transform.localPosition = new Vector3(i * 200 - 100 * (methods.Length - 1), -300, -10);
+            go.AddComponent<BoxCollider>().size = new Vector3(180, 100, 1);
+            MultiTouchButton button = go.AddComponent<MultiTouchButton>();
+            button.target = window.gameObject;
+            button.methodToCall = methods[i];
+        }
+    }
+
     static void Set(object target, string field, object value) {
         target.GetType().GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
     }
@@ -66,6 +78,7 @@ public static class MenuAssets {
             button.label = Label<TMProLocalizedLabel>(button.gameObject, "Label");
             button.greenUnderlay = Child(button.gameObject, "Green");
             button.orangeUnderlay = Child(button.gameObject, "Orange");
+            Buttons(button, button.gameObject, "ClickAction");
             popup.buttons[i] = button;
         }
         return root;
@@ -73,7 +86,8 @@ public static class MenuAssets {
 
     static void BuildMenu() {
         GameObject root = new GameObject(WindowsRoot);
-        Window<NotificationsPromptWindow>(root, "NotificationsPromptWindow");
+        NotificationsPromptWindow prompt = Window<NotificationsPromptWindow>(root, "NotificationsPromptWindow");
+        Buttons(prompt, prompt.gameObject, "AllowAction", "CloseAction");
         BuildDeliveryWindow(root).Init();
         BuildStarterPackWindow(root);
         BuildNameWindow(root);
@@ -91,6 +105,8 @@ public static class MenuAssets {
         w.deliveredGroup = Child(w.gameObject, "Delivered");
         w.pic = Add<SpriteRenderer>(w.gameObject, "Pic");
         w.carPic = Child(w.gameObject, "CarPic");
+        Buttons(w, w.confirmationGroup, "WaitAction", "SkipAction");
+        Buttons(w, w.deliveredGroup, "ShowMeAction");
         return w;
     }
 
@@ -117,6 +133,7 @@ public static class MenuAssets {
         GameObject preview = Child(go, "PreviewGenerator");
         Set(w, "previewGenerator", preview);
         Set(w, "previewGeneratorCarSlot", Child(preview, "CarSlot").transform);
+        Buttons(w, go, "HideAction", "BuyAction");
         return w;
     }
 
@@ -140,6 +157,7 @@ public static class MenuAssets {
         Set(w, "grayUnderlayMaterial", new Material((Shader)null) { name = "Gray" });
         w.fbButton = Child(go, "FBButton");
         Set(w, "fbLoginBonusLabel", Label<TMProLocalizedLabel>(w.fbButton, "Bonus"));
+        Buttons(w, go, "NameAction", "ConfirmAction", "SkipAction", "LoginGPlusAction", "LoginFBAction", "PrivacyPolicy");
         return w;
     }
 
@@ -149,6 +167,8 @@ public static class MenuAssets {
         Label<TMProLocalizedLabel>(w.mainGroup, "Body", "rater_body");
         w.thanksGroup = Child(w.gameObject, "Thanks");
         Label<TMProLocalizedLabel>(w.thanksGroup, "Body", "rater_thanks");
+        Buttons(w, w.mainGroup, "NoAction", "LowAction", "HighAction");
+        Buttons(w, w.thanksGroup, "ThanksAction");
         return w;
     }
 
@@ -156,6 +176,7 @@ public static class MenuAssets {
         CreditsWindow w = Window<CreditsWindow>(root, "CreditsWindow");
         w.roller = Add<VerticalRoller>(w.gameObject, "Roller");
         w.label = Add<TextMeshPro>(w.roller.gameObject, "Text");
+        Buttons(w, w.gameObject, "HideAction");
         return w;
     }
 

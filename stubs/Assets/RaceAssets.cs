@@ -231,19 +231,10 @@ public static class RaceAssets {
 
     static RaceTutorialElements BuildTutorial(GameObject hud) {
         RaceTutorialElements t = Child(hud, "Tutorial").AddComponent<RaceTutorialElements>();
-        GameObject go = t.gameObject;
-        t.rev = Child(go, "Rev", 0, 0, 0, false);
-        t.shift = Child(go, "Shift", 0, 0, 0, false);
-        t.keepGreen = Child(go, "KeepGreen", 0, 0, 0, false);
-        t.perfectEssential = Child(go, "PerfectEssential", 0, 0, 0, false);
-        t.tooFast = Child(go, "TooFast", 0, 0, 0, false);
-        t.tooFastTap = Child(go, "TooFastTap", 0, 0, 0, false);
+        foreach (string prompt in new[] { "rev", "shift", "keepGreen", "perfectEssential", "tooFast", "tooFastTap", "gearShiftReminder",
+            "shortTooFast", "shortTooLate", "nitro", "tutorialRestartPopup" })
+            Set(t, prompt, Child(t.gameObject, prompt, 0, 0, 0, false));
         Touch<MultiTouchButton>(t.tooFastTap, "Continue", Center, 2000, -30, null, "TutorialEarlyNoticeHide");
-        t.gearShiftReminder = Child(go, "GearShiftReminder", 0, 0, 0, false);
-        t.shortTooFast = Child(go, "ShortTooFast", 0, 0, 0, false);
-        t.shortTooLate = Child(go, "ShortTooLate", 0, 0, 0, false);
-        t.nitro = Child(go, "Nitro", 0, 0, 0, false);
-        t.tutorialRestartPopup = Child(go, "RestartPopup", 0, 0, 0, false);
         Blocker(t.tutorialRestartPopup, -30);
         t.tutorialPopupText = Add<TMProLocalizedLabel>(t.tutorialRestartPopup, "Text");
         t.tutorialPopupButton = Touch<MultiTouchButton>(t.tutorialRestartPopup, "Button", Below, 200, -31);
@@ -261,9 +252,8 @@ public static class RaceAssets {
         clock.speedDisplays = new[] { Text(go, "Speed0"), Text(go, "Speed1"), Text(go, "Speed2") };
         clock.shiftBar = Ring(go, "ShiftBar");
         clock.shiftDisplay = Add<ShiftDisplay>(go, "ShiftDisplay");
-        clock.shiftDisplay.early = Child(clock.shiftDisplay.gameObject, "Early", 0, 0, 0, false);
-        clock.shiftDisplay.perfect = Child(clock.shiftDisplay.gameObject, "Perfect", 0, 0, 0, false);
-        clock.shiftDisplay.late = Child(clock.shiftDisplay.gameObject, "Late", 0, 0, 0, false);
+        foreach (string label in new[] { "early", "perfect", "late" })
+            Set(clock.shiftDisplay, label, Child(clock.shiftDisplay.gameObject, label, 0, 0, 0, false));
         clock.inactiveColors = new[] { Color.white, Color.white, Color.white };
         clock.activeColors = new[] { Color.yellow, Color.green, Color.red };
         clock.perfectColorFrom = new Color(0, 0.5f, 0);
@@ -314,28 +304,30 @@ public static class RaceAssets {
         return bar;
     }
 
+    // A group of the pause window with its buttons at Left, Center, Right and Below, in that order.
+    static GameObject Group(GameObject window, string name, bool active, params string[] methods) {
+        GameObject group = Child(window, name, 0, 0, 0, active);
+        Vector2[] places = { Left, Center, Right, Below };
+        for (int i = 0; i < methods.Length; i++)
+            if (methods[i] != null) Touch<MultiTouchButton>(group, methods[i], places[i], 200, -20, window, methods[i]);
+        return group;
+    }
+
     static RacePauseWindow BuildPauseWindow(GameObject hud, RaceUI ui) {
         GameObject go = Child(hud, "PauseWindow", 0, 0, 0, false);
         RacePauseWindow w = go.AddComponent<RacePauseWindow>();
         w.control = ui;
         Blocker(go, -10);
-        w.mainGroup = Child(go, "Main");
-        w.quitButton = Touch<MultiTouchButton>(w.mainGroup, "Quit", Left, 200, -20, go, "QuitAction").transform;
-        w.restartButton = Touch<MultiTouchButton>(w.mainGroup, "Restart", Center, 200, -20, go, "RestartAction").transform;
-        w.resumeButton = Touch<MultiTouchButton>(w.mainGroup, "Resume", Right, 200, -20, go, "ResumeAction").transform;
-        w.fuelGroup = Child(go, "Fuel", 0, 0, 0, false);
-        w.extendButton = Touch<MultiTouchButton>(w.fuelGroup, "Extend", Left, 200, -20, go, "ExtendAction").gameObject;
-        w.freeFuelbutton = Touch<MultiTouchButton>(w.fuelGroup, "FreeFuel", Center, 200, -20, go, "FreeFuelAction").gameObject;
-        Touch<MultiTouchButton>(w.fuelGroup, "Refill", Right, 200, -20, go, "RefillAction");
-        Touch<MultiTouchButton>(w.fuelGroup, "Close", Below, 200, -20, go, "CloseAction");
-        w.confirmShopGroup = Child(go, "ConfirmShop", 0, 0, 0, false);
-        Touch<MultiTouchButton>(w.confirmShopGroup, "Cancel", Left, 200, -20, go, "CancelShopAction");
-        Touch<MultiTouchButton>(w.confirmShopGroup, "Confirm", Right, 200, -20, go, "ConfirmShopAction");
-        w.confirmRestartGroup = Child(go, "ConfirmRestart", 0, 0, 0, false);
-        Touch<MultiTouchButton>(w.confirmRestartGroup, "Cancel", Left, 200, -20, go, "CancelRestartAction");
-        Touch<MultiTouchButton>(w.confirmRestartGroup, "Confirm", Right, 200, -20, go, "ConfirmRestartAction");
-        w.noVidGroup = Child(go, "NoVideo", 0, 0, 0, false);
-        Touch<MultiTouchButton>(w.noVidGroup, "Close", Center, 200, -20, go, "CloseNoVideo");
+        w.mainGroup = Group(go, "Main", true, "QuitAction", "RestartAction", "ResumeAction");
+        w.quitButton = w.mainGroup.transform.GetChild(0);
+        w.restartButton = w.mainGroup.transform.GetChild(1);
+        w.resumeButton = w.mainGroup.transform.GetChild(2);
+        w.fuelGroup = Group(go, "Fuel", false, "ExtendAction", "FreeFuelAction", "RefillAction", "CloseAction");
+        w.extendButton = w.fuelGroup.transform.GetChild(0).gameObject;
+        w.freeFuelbutton = w.fuelGroup.transform.GetChild(1).gameObject;
+        w.confirmShopGroup = Group(go, "ConfirmShop", false, "CancelShopAction", null, "ConfirmShopAction");
+        w.confirmRestartGroup = Group(go, "ConfirmRestart", false, "CancelRestartAction", null, "ConfirmRestartAction");
+        w.noVidGroup = Group(go, "NoVideo", false, null, "CloseNoVideo");
         return w;
     }
 }

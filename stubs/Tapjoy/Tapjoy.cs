@@ -6,6 +6,7 @@ namespace TapjoyUnity {
         public static Action<string, int> OnEarnedCurrency, OnAwardCurrencyResponse, OnSpendCurrencyResponse, OnGetCurrencyBalanceResponse;
         public static Action<string> OnAwardCurrencyResponseFailure, OnSpendCurrencyResponseFailure, OnGetCurrencyBalanceResponseFailure;
         public static Action OnConnectSuccess, OnConnectFailure;
+        public static Action<int> OnViewWillOpen, OnViewDidClose;
 
         public static int EarnedCurrencyAlertsShown { get; private set; }
 

@@ -23,7 +23,7 @@ public class MapTests {
     }
 
     static T Pin<T>(MapPane map, int tier, MapItem.Type type = MapItem.Type.Ranking) where T : MapItem {
-        return map.tiers[tier - 1].itemsAnchor.GetComponentsInChildren<T>(true).First(i => i.type == type || typeof(T) != typeof(RaceMapItem));
+        return map.tiers[tier - 1].itemsAnchor.GetComponentsInChildren<T>(true).First(i => i.type == type);
     }
 
     static void StepSeconds(float seconds) {
@@ -49,7 +49,7 @@ public class MapTests {
         MenuControl.instance.rankingWindow.Hide();
 
         // car_01 (13507 ms) rates the amateur street race difficult and the pro race impossible.
-        StreetRaceMapItem street = Pin<StreetRaceMapItem>(map, 1);
+        StreetRaceMapItem street = Pin<StreetRaceMapItem>(map, 1, MapItem.Type.Street);
         Press(street);
         RankChooseItem[] ranks = bar.rankChooser.items;
         Assert.True(bar.rankChooser.gameObject.activeSelf);
@@ -110,14 +110,14 @@ public class MapTests {
         Assert.True(ranking.enabled);
         StepSeconds(0.5f);
         Assert.NotEqual(120f, ranking.transform.localPosition.y);
-        StreetRaceMapItem street = Pin<StreetRaceMapItem>(map, 1);
+        StreetRaceMapItem street = Pin<StreetRaceMapItem>(map, 1, MapItem.Type.Street);
         Press(street);
         Assert.False(ranking.enabled);
         Assert.Equal(120f, ranking.transform.localPosition.y);
 
         Assert.Equal(new[] { true, true, false }, street.stars.Select(s => s.activeSelf));
         Assert.Equal(-10f, street.stars[0].transform.localPosition.x);
-        Assert.Equal(1, Pin<StreetRaceMapItem>(map, 2).stars.Count(s => s.activeSelf));
+        Assert.Equal(1, Pin<StreetRaceMapItem>(map, 2, MapItem.Type.Street).stars.Count(s => s.activeSelf));
         CarManager.Instance.AddPlayerCar("car_03");
         CarManager.Instance.CurrentPlayerCarId = "car_03";
         street.Refresh();

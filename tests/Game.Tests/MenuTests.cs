@@ -27,6 +27,7 @@ public class MenuTests {
         EngineHost.Step(0.02f);
     }
 
+    // Notifications.Init allows them on every launch; the prompt's branch runs where they are not allowed yet.
     static void AskAgain() {
         typeof(Notifications).GetProperty("Allowed").SetValue(null, false);
         typeof(Notifications).GetProperty("AskedAboutNotifsThisSession").SetValue(null, false);
@@ -138,7 +139,6 @@ public class MenuTests {
     [Fact]
     public void StarterPackWindowLaysOutPricesAndBuysOnlyWhenPaid() {
         StartMenu();
-        PromotionManager.Init();
         StarterPackWindow window = Find<StarterPackWindow>();
         StarterPackData pack = PromotionManager.Instance.CurrentPack;
         window.ShowForCurrent();
@@ -207,7 +207,7 @@ public class MenuTests {
         prompt.gameObject.SendMessage("CloseAction");
         Assert.True(Notifications.AskedAboutNotifsCar);
         Assert.False(prompt.IsActive());
-        Assert.Equal("1.1.0.1.1", PlayerPrefs.GetString("Notifs"));
+        Assert.Equal("0.1.0.1.1", PlayerPrefs.GetString("Notifs"));
     }
 
     [Fact]
@@ -320,10 +320,9 @@ public class MenuTests {
         Assert.Equal(7, ProfileData.PremiumEarned);
         Assert.Single(Popups());
 
-        GameObject manager = UnityEngine.Object.FindObjectOfType<TapjoyManager>().gameObject;
-        manager.SendMessage("HandleOnViewWillOpen", 0);
+        Tapjoy.OnViewWillOpen(1);
         Assert.True(Options.Mute);
-        manager.SendMessage("HandleOnViewDidClose", 0);
+        Tapjoy.OnViewDidClose(1);
         Assert.False(Options.Mute);
     }
 }

@@ -102,7 +102,7 @@ public class MultiplayerTests {
         Assert.Equal("P4", MultiplayerPlayerData.OpponentFromScorePosition(3, HalfBoard, true).name);
         Assert.Equal("P6", MultiplayerPlayerData.OpponentFromScorePosition(4, HalfBoard, true).name);
         for (int i = 0; i < 24; i++) {
-            Assert.StartsWith("P", MultiplayerPlayerData.rankingOpponents[1, i].name);
+            Assert.Contains(board, s => s.userId == MultiplayerPlayerData.rankingOpponents[1, i].mpProfile.id);
         }
     }
 

@@ -68,8 +68,8 @@ public class RaceTests {
     // Steps until the RPM reaches the given point in the current gear, then taps gear up.
     static void ShiftAt(RaceControl control, Func<Car, int> point) {
         Car car = control.playerCar.simCar;
-        Run(10, () => !car.IsShifting && car.RPM >= point(car));
-        Tap(RaceAssets.GearUp);
+        Run(10, () => control.state != RaceControl.State.Started || !car.IsShifting && car.RPM >= point(car));
+        if (control.state == RaceControl.State.Started) Tap(RaceAssets.GearUp);
     }
 
     [Fact]
@@ -78,7 +78,7 @@ public class RaceTests {
         RaceUI ui = control.ui;
         RaceClock clock = ui.clock;
         Car car = control.playerCar.simCar;
-        int cash = PlayerData.GetCurrency(CurrencyType.Standard);
+        int cash = PlayerData.GetCurrency(CurrencyType.Standard), wins = GameSessionInfo.totalWinCount, losses = GameSessionInfo.totalLoseCount;
         Assert.Equal(RaceControl.State.NotStarted, control.state);
 
         Touch(RaceAssets.Throttle, true);
@@ -114,14 +114,16 @@ public class RaceTests {
         Car opponent = control.opponentCar.simCar;
         bool won = !opponent.IsFinished || car.FinishTime <= opponent.FinishTime;
         Assert.True(car.IsFinished || opponent.IsFinished);
-        Assert.Equal(won ? 1 : 0, GameSessionInfo.totalWinCount);
-        Assert.Equal(1, GameSessionInfo.totalWinCount + GameSessionInfo.totalLoseCount);
+        Assert.Equal(wins + (won ? 1 : 0), GameSessionInfo.totalWinCount);
+        Assert.Equal(wins + losses + 1, GameSessionInfo.totalWinCount + GameSessionInfo.totalLoseCount);
         Assert.Equal(cash + (won ? 300 : 0), PlayerData.GetCurrency(CurrencyType.Standard));
         Assert.True(ui.finishDisplay.winLabel.activeSelf == won);
         Run(3, () => Object.FindObjectOfType<RaceFinishedOverlay>() != null);
         Assert.True(Object.FindObjectOfType<RaceFinishedOverlay>().win == won);
+        var scenes = new List<string>();
+        SceneManager.sceneLoaded += (scene, mode) => scenes.Add(scene.name);
         Run(3);
-        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Assert.Equal(new[] { "IntersceneLoader", "Menu" }, scenes);
         Assert.Null(Object.FindObjectOfType<RaceFinishedOverlay>());
     }
 
@@ -186,10 +188,11 @@ public class RaceTests {
         Assert.True(control.ui.noPause.activeSelf);
         MultiplayerController.IsInMultiplayerRace = false;
 
+        int losses = GameSessionInfo.totalLoseCount;
         Tap(RaceAssets.PauseButton);
         Tap(RaceAssets.Left);
         Assert.True(Race.current.forfeited);
-        Assert.Equal(1, GameSessionInfo.totalLoseCount);
+        Assert.Equal(losses + 1, GameSessionInfo.totalLoseCount);
         Run(3);
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
     }
@@ -215,15 +218,14 @@ public class RaceTests {
         Assert.False(tutorial.shift.activeSelf);
         for (int fail = 1; fail <= 2; fail++) {
             Run(1, () => !car.IsShifting);
-            Console.WriteLine("fail " + fail + " gear " + car.GearNum + " " + car.CurrentPotentialShiftType + " ts " + Time.timeScale + " fast " + tutorial.tooFastTap.activeSelf + " press " + control.ui.gearUp.pressable);
             Tap(RaceAssets.GearUp);
-            Console.WriteLine("after gear " + car.GearNum + " " + car.CurrentPotentialShiftType);
             Run(0.3f);
             Assert.True(tutorial.tooFastTap.activeSelf);
             Assert.Equal(0, Time.timeScale);
             Tap(RaceAssets.Center);
             Assert.False(tutorial.tooFastTap.activeSelf);
         }
+        Run(1, () => !car.IsShifting);
         Tap(RaceAssets.GearUp);
         Run(0.3f);
         Assert.True(tutorial.tutorialRestartPopup.activeSelf);
@@ -250,6 +252,7 @@ public class RaceTests {
         Run(10, () => tutorial.gearShiftReminder.activeSelf);
         Assert.Equal(Car.ShiftType.Late, car.CurrentPotentialShiftType);
         Tap(RaceAssets.GearUp);
+        Run(1, () => !car.IsShifting);
         Assert.False(tutorial.gearShiftReminder.activeSelf);
         ShiftAt(control, Middle);
         Assert.Equal(3, car.GearNum);
