@@ -56,13 +56,13 @@ public class RaceControl : MonoBehaviour {
     private void Start() {
         RaceData data = race.raceData;
         PlayerCar playerData = CarManager.Instance.CurrentPlayerCar;
-        player.car = SetupCar(playerCar, playerData.GetParams(), 100, playerData.currentColorId,
+        player.car = SetupCar(playerCar, playerData.GetParams(), 100, 100, playerData.currentColorId,
             CarManager.Instance.GetDecalColor(playerData.currentDecalColorId));
         if (race.opponent != null) {
             int engineMult = race.opponent.baseEngineMultPercent > 0 ? race.opponent.baseEngineMultPercent : 100;
-            opponent.car = SetupCar(opponentCar, race.opponent.carParams, engineMult, race.opponent.carParams.colorId,
+            opponent.car = SetupCar(opponentCar, race.opponent.carParams, engineMult, data.DifficultyRating, race.opponent.carParams.colorId,
                 CarManager.Instance.GetDecalColor(Random.Range(0, CarManager.Instance.data.decalColors.Length)));
-            opponentCar.simCar.SetupForAI(opponentCar.simCar.AIShiftRPMs(data.DifficultyRating));
+            opponentCar.SetupForAI();
         } else {
             opponentCar.gameObject.SetActive(false);
         }
@@ -72,13 +72,13 @@ public class RaceControl : MonoBehaviour {
         cameraOffset = introCameraOffset;
     }
 
-    private CarHolder SetupCar(CarHolder holder, CarParams carParams, int engineMult, int colorId, Color decalColor) {
+    private CarHolder SetupCar(CarHolder holder, CarParams carParams, int engineMult, int aiSkill, int colorId, Color decalColor) {
         CarData carData = CarManager.Instance.GetCar(carParams.id);
         string decalId = carParams.decalId;
         if (decalId == "random" && carData.decals.Length > 0) decalId = carData.decals[Random.Range(0, carData.decals.Length)].decalId;
         if (colorId < 0) colorId = Random.Range(0, Mathf.Max(1, carData.colors.Length));
         holder.tier = carData.tier;
-        holder.SetSimCar(new Car(carParams, race.raceData.distance, engineMult));
+        holder.SetSimCar(new Car(carParams, race.raceData.distance, engineMult, aiSkill));
         holder.SpawnModel(carData.id, carData.modelId);
         holder.SetupModel(colorId, decalId, race.raceData.Tier, carData.tier, decalColor);
         if (carData.HasPartGroups()) holder.SetupModelPartGroups(carData.id, carData.GetDefaultPartGroupId());
