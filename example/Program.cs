@@ -10,11 +10,13 @@ public static class Program {
     private const float FrameTime = 1f / 30f;
 
     public static void Main(string[] args) {
-        GameAssets.RegisterAll();
-        SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("Scene loaded: " + scene.name);
-
-        SceneManager.LoadScene(GameAssets.StartScene);
-        Run(3f);
+        StartGame();
+        RaceData race = FirstRace();
+        if (!PlayerData.UnlimitedFuel && PlayerData.Fuel < race.fuelCost) {
+            Console.WriteLine("Fuel " + PlayerData.Fuel + " of " + race.fuelCost + " (next in " + FreeFuelTimer.Instance.NextRefillSeconds + " s): starting a new profile");
+            EngineHost.Reset();
+            StartGame();
+        }
 
         Console.WriteLine("Active scene: " + SceneManager.GetActiveScene().name);
         Console.WriteLine("Session: " + GameSessionInfo.sessionNumber + ", music volume " + Options.MusicVolume);
@@ -29,13 +31,27 @@ public static class Program {
     }
 
     /// <summary>
+    /// The saved profile (PlayerPrefs under Application.persistentDataPath) carries over from run to run.
+    /// </summary>
+    private static void StartGame() {
+        GameAssets.RegisterAll();
+        SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("Scene loaded: " + scene.name);
+        SceneManager.LoadScene(GameAssets.StartScene);
+        Run(3f);
+    }
+
+    private static RaceData FirstRace() {
+        if (!CarManager.Instance.PlayerHasAnyCars()) CarManager.Instance.AddPlayerCar(CarManager.Instance.data.cars[0].id);
+        TutorialManager.Instance.Step = TutorialStep.Done;
+        return RaceManager.Instance.GetTierData(1).influenceRaceGroup.GetCurrentRace();
+    }
+
+    /// <summary>
     /// Starts the first race from the menu and drives it by touches: revs in the launch window,
     /// shifts in the middle of each perfect window and fires nitro in second gear.
     /// </summary>
     private static void PlayRace() {
-        if (!CarManager.Instance.PlayerHasAnyCars()) CarManager.Instance.AddPlayerCar(CarManager.Instance.data.cars[0].id);
-        TutorialManager.Instance.Step = TutorialStep.Done;
-        RaceData race = RaceManager.Instance.GetTierData(1).influenceRaceGroup.GetCurrentRace();
+        RaceData race = FirstRace();
         Console.WriteLine("Race: " + race.NameId + " against " + race.GetOpponent().Name + ", target " + race.targetTime + " ms");
         MenuControl.instance.GoRace(race);
         Run(2f);
@@ -48,13 +64,14 @@ public static class Program {
         }
         Touch(RaceAssets.Throttle, false);
         while (control.state == RaceControl.State.Started) {
-            if (car.GearNum == 2 && car.HasNitroInstalled && !car.NitroOn && control.ui.nitroButton.pressable) Tap(RaceAssets.Nitro);
-            else if (!car.IsShifting && car.GearNum < car.MaxGear && car.RPM >= Middle(car)) Tap(RaceAssets.GearUp);
+            if (car.GearNum == 2 && car.HasNitroInstalled && !car.NitroOn && control.ui.nitroButton.pressable) {
+                Tap(RaceAssets.Nitro);
+                Console.WriteLine("Nitro " + (car.NitroOn ? "on" : "off") + " at " + FormatHelper.FormatTimeMillis(control.GetPlayerRaceTime(), true));
+            } else if (!car.IsShifting && car.GearNum < car.MaxGear && car.RPM >= Middle(car)) Tap(RaceAssets.GearUp);
             else Run(FrameTime);
         }
         Car opponent = control.opponentCar.simCar;
-        Console.WriteLine("Finish: " + FormatHelper.FormatTimeMillis(control.GetPlayerRaceTime(), true) + (car.IsFinished ? "" : " (not finished)")
-            + ", opponent " + (opponent.IsFinished ? FormatHelper.FormatTimeMillis(opponent.FinishTime, true) : "not finished"));
+        Console.WriteLine("Finish: " + FormatHelper.FormatTimeMillis(car.FinishTime, true) + ", opponent " + (opponent.IsFinished ? FormatHelper.FormatTimeMillis(opponent.FinishTime, true) : "not finished"));
         Console.WriteLine(control.ui.finishDisplay.winLabel.activeSelf ? "The player won" : "The opponent won");
         Run(4f);
         Console.WriteLine("Ends in scene: " + SceneManager.GetActiveScene().name + ", cash " + PlayerData.GetCurrency(CurrencyType.Standard));

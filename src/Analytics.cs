@@ -22,7 +22,7 @@ public static class Analytics {
     }
 
     public static void ReportEvent(string eventName, Dictionary<string, object> parameters) {
-        string text = parameters == null ? string.Empty : string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value));
+        string text = string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value));
         Debug.Log("[Analytics] " + eventName + " {" + text + "}");
     }
 }

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Fixed-point number with 18 fraction bits: raw 262144 is 1.0.
 /// </summary>
-public struct FInt : IComparable<FInt>, IEquatable<FInt> {
+public struct FInt {
     public const int SHIFT_AMOUNT = 18;
     public const long OneRaw = 1L << SHIFT_AMOUNT;
 
@@ -24,16 +24,13 @@ public struct FInt : IComparable<FInt>, IEquatable<FInt> {
 
     public float ToFloat() { return RawValue / (float)OneRaw; }
 
-    public double ToDouble() { return RawValue / (double)OneRaw; }
-
     public static implicit operator FInt(int value) { return new FInt((long)value << SHIFT_AMOUNT); }
 
     public static FInt operator +(FInt a, FInt b) { return new FInt(a.RawValue + b.RawValue); }
     public static FInt operator -(FInt a, FInt b) { return new FInt(a.RawValue - b.RawValue); }
-    public static FInt operator -(FInt a) { return new FInt(-a.RawValue); }
+    public static FInt operator %(FInt a, FInt b) { return new FInt(a.RawValue % b.RawValue); }
     public static FInt operator *(FInt a, FInt b) { return new FInt((long)(((Int128)a.RawValue * b.RawValue) >> SHIFT_AMOUNT)); }
     public static FInt operator /(FInt a, FInt b) { return new FInt((long)(((Int128)a.RawValue << SHIFT_AMOUNT) / b.RawValue)); }
-    public static FInt operator %(FInt a, FInt b) { return new FInt(a.RawValue % b.RawValue); }
 
     public static bool operator ==(FInt a, FInt b) { return a.RawValue == b.RawValue; }
     public static bool operator !=(FInt a, FInt b) { return a.RawValue != b.RawValue; }
@@ -42,9 +39,7 @@ public struct FInt : IComparable<FInt>, IEquatable<FInt> {
     public static bool operator <=(FInt a, FInt b) { return a.RawValue <= b.RawValue; }
     public static bool operator >=(FInt a, FInt b) { return a.RawValue >= b.RawValue; }
 
-    public int CompareTo(FInt other) { return RawValue.CompareTo(other.RawValue); }
-    public bool Equals(FInt other) { return RawValue == other.RawValue; }
-    public override bool Equals(object obj) { return obj is FInt && Equals((FInt)obj); }
+    public override bool Equals(object obj) { return obj is FInt && ((FInt)obj).RawValue == RawValue; }
     public override int GetHashCode() { return RawValue.GetHashCode(); }
-    public override string ToString() { return ToDouble().ToString(System.Globalization.CultureInfo.InvariantCulture); }
+    public override string ToString() { return (RawValue / (double)OneRaw).ToString(System.Globalization.CultureInfo.InvariantCulture); }
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,7 +9,6 @@ public class HorizontalScrollList : MonoBehaviour {
     public Transform content;
     public float elementWidth = 100f;
     public float glideSpeed = 10f;
-    public event Action<int> ElementSelectedEvent;
 
     private readonly List<Transform> elements = new List<Transform>();
     private float minX;
@@ -19,7 +17,6 @@ public class HorizontalScrollList : MonoBehaviour {
     private bool initialized;
 
     public int CurrentElement { get; private set; }
-    public int Count { get { return elements.Count; } }
 
     public void Init() {
         if (initialized)
@@ -30,10 +27,6 @@ public class HorizontalScrollList : MonoBehaviour {
         }
         CurrentElement = -1;
         initialized = true;
-    }
-
-    public Transform GetElement(int index) {
-        return elements[index];
     }
 
     public void Clear() {
@@ -71,8 +64,6 @@ public class HorizontalScrollList : MonoBehaviour {
 
     public void ForceCurrentElement(int index, bool fireCallback) {
         CurrentElement = index;
-        if (fireCallback && ElementSelectedEvent != null)
-            ElementSelectedEvent(index);
     }
 
     void Update() {

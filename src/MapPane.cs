@@ -26,13 +26,6 @@ public class MapPane : MonoBehaviour {
         }
     }
 
-    public void Refresh() {
-        foreach (MapTier tier in tiers) {
-            tier.Refresh();
-        }
-        infoBar.Refresh();
-    }
-
     /// <summary>
     /// A pin of a locked tier shows the locked card with the boss of the tier before it.
     /// </summary>

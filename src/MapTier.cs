@@ -38,12 +38,6 @@ public class MapTier : MonoBehaviour {
         item.SetMultiplayer();
     }
 
-    public void Refresh() {
-        foreach (MapItem item in itemsAnchor.GetComponentsInChildren<MapItem>(true)) {
-            item.Refresh();
-        }
-    }
-
     public void RefreshMultiplayerStatus() {
         foreach (RaceMapItem item in itemsAnchor.GetComponentsInChildren<RaceMapItem>(true)) {
             item.SetMultiplayer();

@@ -7,8 +7,8 @@ using UnityEngine;
 public static class MonoBehExtensions {
     public delegate IEnumerator CoroutineTask();
 
-    private static readonly ConditionalWeakTable<MonoBehaviour, Dictionary<Delegate, Coroutine>> running =
-        new ConditionalWeakTable<MonoBehaviour, Dictionary<Delegate, Coroutine>>();
+    private static readonly ConditionalWeakTable<MonoBehaviour, Dictionary<CoroutineTask, Coroutine>> running =
+        new ConditionalWeakTable<MonoBehaviour, Dictionary<CoroutineTask, Coroutine>>();
 
     public static void SetLocalPositionX(this Transform t, float x) { Vector3 p = t.localPosition; p.x = x; t.localPosition = p; }
     public static void SetLocalPositionY(this Transform t, float y) { Vector3 p = t.localPosition; p.y = y; t.localPosition = p; }
@@ -38,23 +38,19 @@ public static class MonoBehExtensions {
     /// Stops the run of the same task this behaviour started last, then starts it anew.
     /// </summary>
     public static Coroutine RestartCoroutine(this MonoBehaviour mb, CoroutineTask task) {
-        Stop(mb, task);
-        return Track(mb, task, task());
+        Dictionary<CoroutineTask, Coroutine> last = running.GetOrCreateValue(mb);
+        Coroutine coroutine;
+        if (last.TryGetValue(task, out coroutine)) mb.StopCoroutine(coroutine);
+        return last[task] = mb.StartCoroutine(task());
     }
 
+    // The action is one of the behaviour's own methods, so the engine's invoke by name runs it.
     public static void Invoke(this MonoBehaviour mb, Action action, float delay) {
-        if (Own(mb, action)) mb.Invoke(action.Method.Name, delay);
-        else Track(mb, action, Delayed(mb, action, delay, -1f));
+        mb.Invoke(action.Method.Name, delay);
     }
 
     public static void InvokeRepeating(this MonoBehaviour mb, Action action, float delay, float rate) {
-        if (Own(mb, action)) mb.InvokeRepeating(action.Method.Name, delay, rate);
-        else Track(mb, action, Delayed(mb, action, delay, rate));
-    }
-
-    // The behaviour's own methods are invoked by name, which also runs on an inactive object.
-    private static bool Own(MonoBehaviour mb, Action action) {
-        return action.Target == (object)mb;
+        mb.InvokeRepeating(action.Method.Name, delay, rate);
     }
 
     public static void Reinvoke(this MonoBehaviour mb, Action action, float delay) {
@@ -68,41 +64,10 @@ public static class MonoBehExtensions {
     }
 
     public static void CancelInvoke(this MonoBehaviour mb, Action action) {
-        if (Own(mb, action)) mb.CancelInvoke(action.Method.Name);
-        Stop(mb, action);
+        mb.CancelInvoke(action.Method.Name);
     }
 
     public static bool IsInvoking(this MonoBehaviour mb, Action action) {
-        Dictionary<Delegate, Coroutine> map;
-        if (Own(mb, action)) return mb.IsInvoking(action.Method.Name);
-        return running.TryGetValue(mb, out map) && map.ContainsKey(action);
-    }
-
-    private static Coroutine Track(MonoBehaviour mb, Delegate key, IEnumerator routine) {
-        Coroutine coroutine = mb.StartCoroutine(routine);
-        if (coroutine != null) running.GetOrCreateValue(mb)[key] = coroutine;
-        return coroutine;
-    }
-
-    private static void Stop(MonoBehaviour mb, Delegate key) {
-        Dictionary<Delegate, Coroutine> map;
-        Coroutine coroutine;
-        if (!running.TryGetValue(mb, out map) || !map.TryGetValue(key, out coroutine)) return;
-        map.Remove(key);
-        if (mb) mb.StopCoroutine(coroutine);
-    }
-
-    private static IEnumerator Delayed(MonoBehaviour mb, Action action, float delay, float rate) {
-        if (delay > 0) yield return new WaitForSeconds(delay);
-        else yield return null;
-        while (true) {
-            if (rate < 0) {
-                Dictionary<Delegate, Coroutine> map;
-                if (running.TryGetValue(mb, out map)) map.Remove(action);
-            }
-            action();
-            if (rate < 0) yield break;
-            yield return new WaitForSeconds(rate);
-        }
+        return mb.IsInvoking(action.Method.Name);
     }
 }

@@ -5,8 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// Runs a race in the race scene: sets both cars up from Race.current, plays the intro cameras once
-/// the loader is gone, counts down from the first throttle, steps both cars, ends the race when a
-/// car covers the distance, records the result and hands over to RaceFinishedOverlay.
+/// the loader is gone, counts down from the first throttle, steps both cars, ends the race when the
+/// player covers the distance, records the result and hands over to RaceFinishedOverlay.
 /// </summary>
 public class RaceControl : MonoBehaviour {
     public enum State { NotStarted, Revving, Started, Finished }
@@ -154,12 +154,14 @@ public class RaceControl : MonoBehaviour {
         ui.SetForRaceState(state);
     }
 
+    /// <summary>
+    /// The race ends when the player crosses the line; the player won unless the opponent crossed sooner.
+    /// </summary>
     private void CheckFinish() {
         Car playerSim = playerCar.simCar;
+        if (!playerSim.IsFinished) return;
         Car opponentSim = opponent.car ? opponentCar.simCar : null;
-        bool opponentDone = opponentSim != null && opponentSim.IsFinished;
-        if (!playerSim.IsFinished && !opponentDone) return;
-        Finish(playerSim.IsFinished && (!opponentDone || playerSim.FinishTime <= opponentSim.FinishTime));
+        Finish(opponentSim == null || !opponentSim.IsFinished || playerSim.FinishTime <= opponentSim.FinishTime);
     }
 
     private void Finish(bool playerWon) {

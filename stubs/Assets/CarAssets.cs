@@ -1,16 +1,16 @@
 // Placeholder content (blank art) for the cars: car models, part groups, nitro flame, decal textures, the garage windows' items, and the car parts of the Menu and race scenes.
-using System.Reflection;
 using MIVEFEN.Localization;
 using UnityEngine;
+using static GameAssets;
 
 public static class CarAssets {
-    public static readonly string[] ModelIds = { "Car_12", "Car_21", "Car_33", "Car_49" };
-    public static readonly string[] PartGroupPaths = { "Car_12/SpoilerLow", "Car_12/SpoilerHigh", "Car_33/KitStreet" };
-    public static readonly string[] DecalTextures = { "tex_decal_stripes", "tex_decal_flames", "tex_decal_number" };
-    public const int PaintCount = 4;
+    static readonly string[] ModelIds = { "Car_12", "Car_21", "Car_33", "Car_49" };
+    static readonly string[] PartGroupPaths = { "Car_12/SpoilerLow", "Car_12/SpoilerHigh", "Car_33/KitStreet" };
+    static readonly string[] DecalTextures = { "tex_decal_stripes", "tex_decal_flames", "tex_decal_number" };
+    const int PaintCount = 4;
     static readonly Color[] Paints = { Color.red, Color.blue, Color.white, Color.black };
 
-    public static readonly string[] PaintProperties = { "_Color0", "_Color1", "_DecalColor", "_DecalTex", "_AO_Tex", "_SceneMatteBrightness", "_FakeAO", "_RimColor" };
+    static readonly string[] PaintProperties = { "_Color0", "_Color1", "_DecalColor", "_DecalTex", "_AO_Tex", "_SceneMatteBrightness", "_FakeAO", "_RimColor" };
 
     public static void Register() {
         foreach (string id in ModelIds) {
@@ -34,36 +34,16 @@ public static class CarAssets {
 
         GameObject item = Prefab("QuickUpgradesWindowItem");
         item.AddComponent<QuickUpgradesWindowItem>().pic = Add<SpriteRenderer>(item, "Pic");
-        item.AddComponent<BoxCollider>();
+        Button(item, "ClickAction");
         EngineHost.RegisterPrefab("Prefabs/QuickUpgradesWindowItem", item);
 
-        GameAssets.MenuBuilders.Add(BuildMenu);
-        GameAssets.RaceBuilders.Add(() => BuildMaterials(true));
+        MenuBuilders.Add(BuildMenu);
+        RaceBuilders.Add(() => BuildMaterials(true));
     }
 
     static T Named<T>(T obj, string name) where T : Object {
         obj.name = name;
         return obj;
-    }
-
-    static GameObject Prefab(string name) {
-        GameObject root = new GameObject(name);
-        root.SetActive(false);
-        return root;
-    }
-
-    static GameObject Child(GameObject parent, string name) {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return go;
-    }
-
-    static T Add<T>(GameObject parent, string name) where T : Component {
-        return Child(parent, name).AddComponent<T>();
-    }
-
-    static void Set(object target, string field, object value) {
-        target.GetType().GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
     }
 
     static Material Mat(string shader, params string[] props) {
@@ -187,18 +167,15 @@ public static class CarAssets {
     }
 
     static Transform Pivot(GameObject root, string name, float camHeight) {
-        GameObject pivot = Child(root, name);
-        Camera cam = Add<Camera>(pivot, "Camera");
-        cam.transform.localPosition = new Vector3(-4, camHeight, 0);
-        pivot.SetActive(false);
+        GameObject pivot = Child(root, name, 0, 0, 0, false);
+        Add<Camera>(pivot, "Camera", -4, camHeight);
         return pivot.transform;
     }
 
     static void BuildMenu() {
         BuildMaterials(false);
 
-        GameObject showcaseGo = new GameObject("CarShowcase");
-        showcaseGo.SetActive(false);
+        GameObject showcaseGo = Prefab("CarShowcase");
         CarShowcase showcase = showcaseGo.AddComponent<CarShowcase>();
         showcase.spawnPoint = Child(showcaseGo, "SpawnPoint").transform;
         showcase.cameraPivot = Pivot(showcaseGo, "CustomizePivot", 1.2f);
@@ -207,7 +184,6 @@ public static class CarAssets {
         showcase.dealerSpawnEulers = new Vector3(0, 150, 0);
         showcase.customizeSpawnPosition = Vector3.zero;
         showcase.customizeSpawnEulers = new Vector3(0, 210, 0);
-        showcase.camLerpSpeed = 1;
         showcase.camDistances = new CarShowcase.distToCarID[] {
             new CarShowcase.distToCarID { ID = "car_01", distance = 4.5f, addHight = 0.3f },
             new CarShowcase.distToCarID { ID = "car_03", distance = 5.5f, addHight = 0.6f }
@@ -218,16 +194,14 @@ public static class CarAssets {
         dragArea.AddComponent<CarShowcaseDragger>().carShowcase = showcase;
         showcaseGo.SetActive(true);
 
-        GameObject previewGo = new GameObject("CarPreviewGenerator");
-        previewGo.SetActive(false);
+        GameObject previewGo = Prefab("CarPreviewGenerator");
         CarPreviewGenerator preview = previewGo.AddComponent<CarPreviewGenerator>();
         Set(preview, "cam", Add<Camera>(previewGo, "PreviewCamera"));
         Set(preview, "spawnPoint", Child(previewGo, "SpawnPoint").transform);
         preview.rtSizeX = 256;
         preview.rtSizeY = 128;
 
-        GameObject pickerGo = new GameObject("ColorPicker");
-        pickerGo.SetActive(false);
+        GameObject pickerGo = Prefab("ColorPicker");
         ColorPicker picker = pickerGo.AddComponent<ColorPicker>();
         picker.scrollList = Add<HorizontalScrollList>(pickerGo, "ScrollList");
         picker.scrollList.elementWidth = 1.2f;
@@ -244,16 +218,13 @@ public static class CarAssets {
     }
 
     static void BuildQuickUpgradesWindow() {
-        GameObject go = new GameObject("QuickUpgradesWindow");
-        go.SetActive(false);
+        GameObject go = Prefab("QuickUpgradesWindow");
         QuickUpgradesWindow window = go.AddComponent<QuickUpgradesWindow>();
         window.slots = new Transform[7];
         window.dots = new Transform[7];
         for (int i = 0; i < 7; i++) {
-            window.slots[i] = Child(go, "Slot" + i).transform;
-            window.slots[i].localPosition = new Vector3(i * 80 - 240, 200, 0);
-            window.dots[i] = Child(go, "Dot" + i).transform;
-            window.dots[i].localPosition = new Vector3(i * 80 - 270, 200, 0);
+            window.slots[i] = Child(go, "Slot" + i, i * 80 - 240, 200).transform;
+            window.dots[i] = Child(go, "Dot" + i, i * 80 - 270, 200).transform;
         }
         StatDisplayGroup stats = Add<StatDisplayGroup>(go, "Stats");
         stats.powerBar = Bar(stats.gameObject, "Power");
@@ -269,6 +240,6 @@ public static class CarAssets {
         window.raceButton = Add<RaceButton>(go, "RaceButton");
         window.raceButton.target = go;
         window.raceButton.pic = window.raceButton.gameObject.AddComponent<SpriteRenderer>();
-        window.raceButton.gameObject.AddComponent<BoxCollider>();
+        Button(window.raceButton.gameObject, "ClickAction");
     }
 }

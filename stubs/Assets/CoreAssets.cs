@@ -2,9 +2,6 @@
 using UnityEngine;
 
 public static class CoreAssets {
-    public static void Register() {
-    }
-
     public static void BuildStart() {
         new GameObject("Global").AddComponent<Global>();
     }

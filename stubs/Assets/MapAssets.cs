@@ -1,9 +1,9 @@
 // Placeholder content of the map (blank art): map pins, the daily list item, the menu sprites, the characters, and the Menu scene's MenuControl with its map, info bar and ranking windows.
 using System;
-using System.Reflection;
 using MIVEFEN.Localization;
 using TMPro;
 using UnityEngine;
+using static GameAssets;
 
 public static class MapAssets {
     static Material spriteMaterial;
@@ -20,62 +20,26 @@ public static class MapAssets {
             }
         }
         RegisterPin<RaceMapItem>("RaceMapItem", null);
-        RegisterPin<RankingRaceMapItem>("RankingRaceMapItem", item => item.positionDisplay = Add<TextMeshPro>("Position", item.transform));
-        RegisterPin<StreetRaceMapItem>("StreetRaceMapItem", item => item.stars = new[] { Node("Star1", item.transform), Node("Star2", item.transform), Node("Star3", item.transform) });
+        RegisterPin<RankingRaceMapItem>("RankingRaceMapItem", item => item.positionDisplay = Add<TextMeshPro>(item.gameObject, "Position"));
+        RegisterPin<StreetRaceMapItem>("StreetRaceMapItem", item => item.stars = new[] { Child(item.gameObject, "Star1"), Child(item.gameObject, "Star2"), Child(item.gameObject, "Star3") });
         RegisterDailyListItem();
 
         GameObject checkbox = Prefab("VersusCheckbox");
-        checkbox.AddComponent<VersusMapCheckbox>().checkmark = Node("Checkmark", checkbox.transform);
+        checkbox.AddComponent<VersusMapCheckbox>().checkmark = Child(checkbox, "Checkmark");
         EngineHost.RegisterPrefab("Prefabs/MapItems/VersusCheckbox", checkbox);
 
-        GameAssets.MenuBuilders.Add(() => BuildMenu(checkbox));
+        MenuBuilders.Add(() => BuildMenu(checkbox));
     }
 
-    static GameObject Prefab(string name) {
-        GameObject root = new GameObject(name);
-        root.SetActive(false);
-        return root;
-    }
-
-    static GameObject Node(string name, Transform parent, bool active = true) {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        go.SetActive(active);
-        return go;
-    }
-
-    static T Add<T>(string name, Transform parent) where T : Component {
-        T component = Node(name, parent).AddComponent<T>();
-        if (component is Renderer renderer) renderer.sharedMaterial = spriteMaterial;
-        return component;
-    }
-
-    static Sprite Blank(string name) {
-        Sprite sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
-        sprite.name = name;
-        return sprite;
-    }
-
-    static Sprite[] Blanks(string name, int count) {
-        Sprite[] sprites = new Sprite[count];
-        for (int i = 0; i < count; i++) sprites[i] = Blank(name + i);
-        return sprites;
-    }
-
-    static void Button(GameObject go, string method, GameObject target = null, float size = 60) {
-        go.AddComponent<BoxCollider>().size = new Vector3(size, size, 1);
-        MultiTouchButton button = go.AddComponent<MultiTouchButton>();
-        button.methodToCall = method;
-        button.target = target;
-    }
-
-    static void SetPrivate(object target, string field, object value) {
-        target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+    static SpriteRenderer Pic(GameObject go) {
+        SpriteRenderer pic = go.AddComponent<SpriteRenderer>();
+        pic.sharedMaterial = spriteMaterial;
+        return pic;
     }
 
     static void RegisterPic(string path) {
         GameObject pic = Prefab(path);
-        pic.AddComponent<SpriteRenderer>().sharedMaterial = spriteMaterial;
+        Pic(pic);
         EngineHost.RegisterPrefab(path, pic);
     }
 
@@ -97,10 +61,10 @@ public static class MapAssets {
     static void RegisterPin<T>(string name, Action<T> extra) where T : RaceMapItem {
         GameObject root = Prefab(name);
         T item = root.AddComponent<T>();
-        item.pic = Add<SpriteRenderer>("Pic", root.transform);
-        item.nameDisplay = Add<TMProLocalizedLabel>("Name", root.transform);
-        item.multiplayer = Node("Multiplayer", root.transform, false);
-        Node("Spinner", item.multiplayer.transform).AddComponent<LoadingSpinner>();
+        item.pic = Pic(Child(root, "Pic"));
+        item.nameDisplay = Add<TMProLocalizedLabel>(root, "Name");
+        item.multiplayer = Child(root, "Multiplayer", 0, 0, 0, false);
+        Add<LoadingSpinner>(item.multiplayer, "Spinner");
         Button(root, "ButtonAction");
         if (extra != null) extra(item);
         EngineHost.RegisterPrefab("Prefabs/MapItems/" + name, root);
@@ -108,149 +72,145 @@ public static class MapAssets {
 
     static void RegisterDailyListItem() {
         GameObject root = Prefab("DailyListItem");
-        Transform t = root.transform;
         DailyListItem item = root.AddComponent<DailyListItem>();
-        item.nameDisplay = Add<TMLocalizedLabel>("Day", t);
+        item.nameDisplay = Add<TMLocalizedLabel>(root, "Day");
         item.nameDisplay.localizationId = "daily_day";
-        item.iconRenderer = Add<SpriteRenderer>("Icon", t);
-        item.rewardGroup = Node("Reward", t).transform;
-        item.rewardAmountDisplay = Add<TextMesh>("Amount", item.rewardGroup);
-        item.fuelGroup = Node("Fuel", t);
-        item.fuelDisplay = Add<TextMesh>("FuelCost", item.fuelGroup.transform);
-        item.completionSlot = Node("Completion", t);
-        item.completionPic = Add<SpriteRenderer>("CompletionPic", item.completionSlot.transform);
-        item.charPic = Add<SpriteRenderer>("Character", t);
-        item.bustedObject = Add<SpriteRenderer>("Busted", t).gameObject;
+        item.iconRenderer = Pic(Child(root, "Icon"));
+        GameObject reward = Child(root, "Reward");
+        item.rewardGroup = reward.transform;
+        item.rewardAmountDisplay = Add<TextMesh>(reward, "Amount");
+        item.fuelGroup = Child(root, "Fuel");
+        item.fuelDisplay = Add<TextMesh>(item.fuelGroup, "FuelCost");
+        item.completionSlot = Child(root, "Completion");
+        item.completionPic = Pic(Child(item.completionSlot, "CompletionPic"));
+        item.charPic = Pic(Child(root, "Character"));
+        item.bustedObject = Pic(Child(root, "Busted")).gameObject;
         Button(root, "ButtonAction");
         EngineHost.RegisterPrefab("Prefabs/DailyListItem", root);
     }
 
     static void BuildMenu(GameObject checkboxPrefab) {
-        GameObject root = new GameObject("MenuControl");
-        root.SetActive(false);
+        GameObject root = Prefab("MenuControl");
         MenuControl control = root.AddComponent<MenuControl>();
         control.panes = new GameObject[Enum.GetValues(typeof(PaneType)).Length];
-        for (int i = 0; i < control.panes.Length; i++) control.panes[i] = Node(((PaneType)i) + "Pane", root.transform, i == (int)PaneType.Map);
+        for (int i = 0; i < control.panes.Length; i++) control.panes[i] = Child(root, ((PaneType)i) + "Pane", 0, 0, 0, i == (int)PaneType.Map);
 
         MapPane map = control.mapPane = control.panes[(int)PaneType.Map].AddComponent<MapPane>();
         map.tiers = new MapTier[GameData.instance.raceTiers.Length];
         for (int i = 0; i < map.tiers.Length; i++) {
-            MapTier tier = map.tiers[i] = Add<MapTier>("Tier" + (i + 1), map.transform);
-            tier.transform.localPosition = new Vector3(i * 1000, 0, 0);
-            tier.itemsAnchor = Node("Items", tier.transform).transform;
+            MapTier tier = map.tiers[i] = Add<MapTier>(map.gameObject, "Tier" + (i + 1), i * 1000);
+            tier.itemsAnchor = Child(tier.gameObject, "Items").transform;
         }
-        VersusMapItem versus = Node("Versus", map.tiers[0].transform).AddComponent<VersusMapItem>();
-        SetPrivate(versus, "pic", Add<SpriteRenderer>("Pic", versus.transform));
+        VersusMapItem versus = Add<VersusMapItem>(map.tiers[0].gameObject, "Versus");
+        Set(versus, "pic", Pic(Child(versus.gameObject, "Pic")));
         versus.checkboxPrefab = checkboxPrefab;
-        versus.checkboxParent = Node("Checkboxes", versus.transform);
+        versus.checkboxParent = Child(versus.gameObject, "Checkboxes");
 
-        map.infoBar = BuildInfoBar(map, root.transform);
-        control.rankingWindow = BuildRankingWindow("RankingWindow", root.transform, false);
-        control.rankingWindowMultiplayer = BuildRankingWindow("RankingWindowMultiplayer", root.transform, true);
+        map.infoBar = BuildInfoBar(map, root);
+        control.rankingWindow = BuildRankingWindow("RankingWindow", root, false);
+        control.rankingWindowMultiplayer = BuildRankingWindow("RankingWindowMultiplayer", root, true);
 
-        MenuAudio audio = Add<MenuAudio>("MenuAudio", root.transform);
+        MenuAudio audio = Add<MenuAudio>(root, "MenuAudio");
         audio.source = audio.gameObject.AddComponent<AudioSource>();
-        audio.gratification = AudioClip.Create("gratification", 44100, 1, 44100, false);
-        audio.swish = AudioClip.Create("swish", 22050, 1, 44100, false);
+        audio.gratification = Clip("gratification");
+        audio.swish = Clip("swish");
         root.SetActive(true);
     }
 
-    static RaceInfoBar BuildInfoBar(MapPane map, Transform parent) {
-        RaceInfoBar bar = Add<RaceInfoBar>("RaceInfoBar", parent);
-        GameObject info = bar.raceInfoGroup = Node("RaceInfo", bar.transform);
-        Transform t = info.transform;
-        bar.fuelCostDisplay = Add<TextMesh>("FuelCost", t);
-        bar.raceNameDisplay = Add<TMProLocalizedLabel>("Name", t);
-        bar.raceDescriptionDisplay = Add<TMProLocalizedLabel>("Description", t);
-        bar.pic = Add<SpriteRenderer>("Pic", t);
+    static RaceInfoBar BuildInfoBar(MapPane map, GameObject parent) {
+        RaceInfoBar bar = Add<RaceInfoBar>(parent, "RaceInfoBar");
+        GameObject t = bar.raceInfoGroup = Child(bar.gameObject, "RaceInfo");
+        bar.fuelCostDisplay = Add<TextMesh>(t, "FuelCost");
+        bar.raceNameDisplay = Add<TMProLocalizedLabel>(t, "Name");
+        bar.raceDescriptionDisplay = Add<TMProLocalizedLabel>(t, "Description");
+        bar.pic = Pic(Child(t, "Pic"));
 
-        RaceInfoDisplayGroup group = bar.infoDisplays = Add<RaceInfoDisplayGroup>("InfoDisplays", t);
-        group.distanceGroup = Node("Distance", group.transform);
-        group.distancePic = Add<SpriteRenderer>("Pic", group.distanceGroup.transform);
-        group.difficultyGroup = Node("Difficulty", group.transform);
-        group.difficultyPic = Add<SpriteRenderer>("Pic", group.difficultyGroup.transform);
-        group.difficultyDisplay = Add<TMLocalizedLabel>("Label", group.difficultyGroup.transform);
-        group.cashRewardGroup = Node("Cash", group.transform);
-        group.cashRewardDisplay = Add<TextMesh>("Amount", group.cashRewardGroup.transform);
-        group.premiumRewardGroup = Node("Premium", group.transform);
-        group.premiumRewardDisplay = Add<TextMesh>("Amount", group.premiumRewardGroup.transform);
+        RaceInfoDisplayGroup group = bar.infoDisplays = Add<RaceInfoDisplayGroup>(t, "InfoDisplays");
+        group.distanceGroup = Child(group.gameObject, "Distance");
+        group.distancePic = Pic(Child(group.distanceGroup, "Pic"));
+        GameObject difficulty = Child(group.gameObject, "Difficulty");
+        group.difficultyPic = Pic(Child(difficulty, "Pic"));
+        group.difficultyDisplay = Add<TMLocalizedLabel>(difficulty, "Label");
+        group.cashRewardGroup = Child(group.gameObject, "Cash");
+        group.cashRewardDisplay = Add<TextMesh>(group.cashRewardGroup, "Amount");
+        group.premiumRewardGroup = Child(group.gameObject, "Premium");
+        group.premiumRewardDisplay = Add<TextMesh>(group.premiumRewardGroup, "Amount");
 
-        DailyRaceCooldownDisplay cooldown = bar.raceCooldownDisplay = Add<DailyRaceCooldownDisplay>("Cooldown", t);
-        cooldown.timeDisplay = Add<TextMesh>("Time", cooldown.transform);
-        cooldown.label = Add<TMProLocalizedLabel>("Label", cooldown.transform);
+        DailyRaceCooldownDisplay cooldown = bar.raceCooldownDisplay = Add<DailyRaceCooldownDisplay>(t, "Cooldown");
+        cooldown.timeDisplay = Add<TextMesh>(cooldown.gameObject, "Time");
+        cooldown.label = Add<TMProLocalizedLabel>(cooldown.gameObject, "Label");
         bar.raceGroupProgressBar = BuildProgressBar(t);
 
-        RankChooser chooser = bar.rankChooser = Add<RankChooser>("RankChooser", t);
+        RankChooser chooser = bar.rankChooser = Add<RankChooser>(t, "RankChooser");
         chooser.control = map;
         chooser.spritesOff = Blanks("rankOff", 3);
         chooser.spritesOn = Blanks("rankOn", 3);
         chooser.items = new RankChooseItem[3];
         for (int i = 0; i < 3; i++) {
-            RankChooseItem item = chooser.items[i] = Add<RankChooseItem>("Rank" + i, chooser.transform);
-            item.transform.localPosition = new Vector3((i - 1) * 80, 0, 0);
+            RankChooseItem item = chooser.items[i] = Add<RankChooseItem>(chooser.gameObject, "Rank" + i, (i - 1) * 80);
             item.control = chooser;
             item.rank = (ZoneRaceData.Rank)i;
-            item.pic = item.gameObject.AddComponent<SpriteRenderer>();
-            item.pic.sharedMaterial = spriteMaterial;
+            item.pic = Pic(item.gameObject);
             Button(item.gameObject, "ButtonAction");
         }
 
-        bar.raceButton = Add<RaceButton>("RaceButton", t);
+        bar.raceButton = Add<RaceButton>(t, "RaceButton");
         bar.raceButton.target = map.gameObject;
-        bar.raceButton.pic = bar.raceButton.gameObject.AddComponent<SpriteRenderer>();
-        bar.raceButton.pic.sharedMaterial = spriteMaterial;
+        bar.raceButton.pic = Pic(bar.raceButton.gameObject);
         Button(bar.raceButton.gameObject, "ClickAction", null, 120);
 
-        bar.requirementGroup = Node("Requirement", t);
-        bar.requirementLabelDisplay = Add<TMProLocalizedLabel>("Label", bar.requirementGroup.transform);
-        bar.requirementDisplay = Add<TextMesh>("Value", bar.requirementGroup.transform);
-        bar.rankingGroup = Node("Ranking", t);
+        bar.requirementGroup = Child(t, "Requirement");
+        bar.requirementLabelDisplay = Add<TMProLocalizedLabel>(bar.requirementGroup, "Label");
+        bar.requirementDisplay = Add<TextMesh>(bar.requirementGroup, "Value");
+        bar.rankingGroup = Child(t, "Ranking");
         Button(bar.rankingGroup, "ShowRankWindowAction", bar.gameObject);
-        bar.rankingGroupMultiplayer = Node("RankingMultiplayer", t);
+        bar.rankingGroupMultiplayer = Child(t, "RankingMultiplayer");
         Button(bar.rankingGroupMultiplayer, "ShowRankWindowMultiplayerAction", bar.gameObject);
 
-        bar.tierLockedInfoGroup = Node("TierLocked", bar.transform, false);
-        bar.tierLockedInfoDisplay = Add<TMLocalizedLabel>("Label", bar.tierLockedInfoGroup.transform);
+        bar.tierLockedInfoGroup = Child(bar.gameObject, "TierLocked", 0, 0, 0, false);
+        bar.tierLockedInfoDisplay = Add<TMLocalizedLabel>(bar.tierLockedInfoGroup, "Label");
         bar.tierLockedInfoDisplay.localizationId = "map_tier_locked";
-        bar.tierLockedPic = Add<SpriteRenderer>("Pic", bar.tierLockedInfoGroup.transform);
+        bar.tierLockedPic = Pic(Child(bar.tierLockedInfoGroup, "Pic"));
         return bar;
     }
 
-    static ProgressBar BuildProgressBar(Transform parent) {
-        ProgressBar progress = Add<ProgressBar>("ProgressBar", parent);
-        progress.bar = Add<SpriteRenderer>("Bar", progress.transform).transform;
+    static ProgressBar BuildProgressBar(GameObject parent) {
+        ProgressBar progress = Add<ProgressBar>(parent, "ProgressBar");
+        progress.bar = Pic(Child(progress.gameObject, "Bar")).transform;
         progress.bar.localScale = new Vector3(200, 10, 1);
         return progress;
     }
 
-    static RankingWindow BuildRankingWindow(string name, Transform parent, bool multi) {
-        GameObject go = Node(name, parent, false);
+    static RankingWindow BuildRankingWindow(string name, GameObject parent, bool multi) {
+        GameObject go = Child(parent, name, 0, 0, 0, false);
         RankingWindow window = go.AddComponent<RankingWindow>();
-        SetPrivate(window, "isMultiWindow", multi);
-        window.body = Node("Body", go.transform).transform;
-        window.characterPic = Add<SpriteRenderer>("Character", window.body);
+        Set(window, "isMultiWindow", multi);
+        GameObject body = Child(go, "Body");
+        window.body = body.transform;
+        window.characterPic = Pic(Child(body, "Character"));
         window.inactiveBG = Blank("inactiveBG");
         window.activeBG = Blank("activeBG");
         window.playerBG = Blank("playerBG");
         window.trophyGold = Blank("gold");
         window.trophySilver = Blank("silver");
         window.trophyBronze = Blank("bronze");
-        window.itemParent = Node("Items", window.body).transform;
+        GameObject items = Child(body, "Items");
+        window.itemParent = items.transform;
         window.items = new RankingWindowItem[5];
         for (int i = 0; i < 5; i++) {
-            RankingWindowItem item = window.items[i] = Add<RankingWindowItem>("Item" + i, window.itemParent);
-            item.transform.localPosition = new Vector3(0, (2 - i) * 60, 0);
-            item.positionDisplay = Add<TextMeshPro>("Position", item.transform);
-            item.nameDisplay = Add<TextMeshPro>("Name", item.transform);
-            item.carDisplay = Add<TextMeshPro>("Car", item.transform);
-            item.trophyDisplay = Add<SpriteRenderer>("Trophy", item.transform);
-            item.underlay = Add<SpriteRenderer>("Underlay", item.transform);
+            GameObject item = Child(items, "Item" + i, 0, (2 - i) * 60);
+            RankingWindowItem w = window.items[i] = item.AddComponent<RankingWindowItem>();
+            w.positionDisplay = Add<TextMeshPro>(item, "Position");
+            w.nameDisplay = Add<TextMeshPro>(item, "Name");
+            w.carDisplay = Add<TextMeshPro>(item, "Car");
+            w.trophyDisplay = Pic(Child(item, "Trophy"));
+            w.underlay = Pic(Child(item, "Underlay"));
         }
-        window.particles = Add<ParticleSystem>("Particles", window.body);
-        window.bar = BuildProgressBar(window.body);
-        window.gratsGroup = Node("Grats", window.body);
-        window.nonGratsGroup = Node("NonGrats", window.body);
-        Button(Node("Button", window.body), "ButtonAction", go, 120);
+        window.particles = Add<ParticleSystem>(body, "Particles");
+        window.bar = BuildProgressBar(body);
+        window.gratsGroup = Child(body, "Grats");
+        window.nonGratsGroup = Child(body, "NonGrats");
+        Button(Child(body, "Button"), "ButtonAction", go, 120);
         return window;
     }
 }

@@ -1,8 +1,8 @@
 // Placeholder content (blank art) for the player, shop, popup and social windows: popup prefabs and the Menu scene's windows.
-using System.Reflection;
 using MIVEFEN.Localization;
 using TMPro;
 using UnityEngine;
+using static GameAssets;
 
 public static class MenuAssets {
     public const string WindowsRoot = "MenuWindows";
@@ -10,22 +10,8 @@ public static class MenuAssets {
     public static void Register() {
         EngineHost.RegisterPrefab(PopupManager.PopupPath, BuildPopup("Popup"));
         EngineHost.RegisterPrefab(PopupManager.CharPopupPath, BuildPopup("CharPopup"));
-        Sprite seller = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
-        seller.name = "seller";
-        EngineHost.RegisterPrefab(PopupManager.PicPath + "seller", seller);
-        GameAssets.MenuBuilders.Add(BuildMenu);
-    }
-
-    static GameObject Child(GameObject parent, string name) {
-        GameObject go = new GameObject(name);
-        if(parent != null) {
-            go.transform.SetParent(parent.transform, false);
-        }
-        return go;
-    }
-
-    static T Add<T>(GameObject parent, string name) where T : Component {
-        return Child(parent, name).AddComponent<T>();
+        EngineHost.RegisterPrefab(PopupManager.PicPath + "seller", Blank("seller"));
+        MenuBuilders.Add(BuildMenu);
     }
 
     static T Label<T>(GameObject parent, string name, string id = "") where T : Component {
@@ -37,37 +23,24 @@ public static class MenuAssets {
     // Touch areas that send their method to the window, as the menu's buttons do.
     static void Buttons(Component window, GameObject parent, params string[] methods) {
         for(int i = 0; i < methods.Length; i++) {
-            GameObject go = Child(parent, methods[i]);
-            go.transform.localPosition = new Vector3(i * 200 - 100 * (methods.Length - 1), -300, -10);
-            go.AddComponent<BoxCollider>().size = new Vector3(180, 100, 1);
-            MultiTouchButton button = go.AddComponent<MultiTouchButton>();
-            button.target = window.gameObject;
-            button.methodToCall = methods[i];
+            Button(Child(parent, methods[i], i * 200 - 100 * (methods.Length - 1), -300, -10), methods[i], window.gameObject, 180, 100);
         }
     }
 
-    static void Set(object target, string field, object value) {
-        target.GetType().GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
-    }
-
     static T Window<T>(GameObject root, string name) where T : Window {
-        GameObject go = Child(root, name);
-        go.SetActive(false);
-        return go.AddComponent<T>();
+        return Child(root, name, 0, 0, 0, false).AddComponent<T>();
     }
 
     static Transform[] Slots(GameObject parent, string name, int count) {
         Transform[] slots = new Transform[count];
         for(int i = 0; i < count; i++) {
-            slots[i] = Child(parent, name + i).transform;
-            slots[i].localPosition = new Vector3(i * 2 - count + 1, 0, 0);
+            slots[i] = Child(parent, name + i, i * 2 - count + 1).transform;
         }
         return slots;
     }
 
     static GameObject BuildPopup(string name) {
-        GameObject root = new GameObject(name);
-        root.SetActive(false);
+        GameObject root = Prefab(name);
         Popup popup = root.AddComponent<Popup>();
         popup.label = Label<TMProLocalizedLabel>(root, "Label");
         popup.body = Label<TMProLocalizedLabel>(root, "Body");

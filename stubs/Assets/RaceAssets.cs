@@ -1,7 +1,7 @@
 // Placeholder content (blank art) for the race: the race scene's layout (HUD, pause window, tutorial prompts, both cars, cameras) and the prefabs it spawns.
-using System.Reflection;
 using MIVEFEN.Localization;
 using UnityEngine;
+using static GameAssets;
 
 public static class RaceAssets {
     // Screen positions (pixels, 1920x1080) of the controls, for a player's touches.
@@ -17,45 +17,7 @@ public static class RaceAssets {
         GameObject loader = Prefab("RaceLoader");
         loader.AddComponent<RaceLoader>().multiplayerBox = OpponentBox(loader, "OpponentBox", true).gameObject;
         EngineHost.RegisterPrefab(RaceLoader.PrefabPath, loader);
-        GameAssets.RaceBuilders.Add(BuildRace);
-    }
-
-    static GameObject Prefab(string name) {
-        GameObject go = new GameObject(name);
-        go.SetActive(false);
-        return go;
-    }
-
-    static GameObject Child(GameObject parent, string name, float x = 0, float y = 0, float z = 0, bool active = true) {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        go.transform.localPosition = new Vector3(x, y, z);
-        go.SetActive(active);
-        return go;
-    }
-
-    static T Add<T>(GameObject parent, string name, float x = 0, float y = 0) where T : Component {
-        return Child(parent, name, x, y).AddComponent<T>();
-    }
-
-    static void Set(object target, string field, object value) {
-        target.GetType().GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
-    }
-
-    static Sprite Blank(string name) {
-        Sprite sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
-        sprite.name = name;
-        return sprite;
-    }
-
-    static Sprite[] Blanks(string name, int count) {
-        Sprite[] sprites = new Sprite[count];
-        for (int i = 0; i < count; i++) sprites[i] = Blank(name + i);
-        return sprites;
-    }
-
-    static AudioClip Clip(string name) {
-        return AudioClip.Create(name, 44100, 1, 44100, false);
+        RaceBuilders.Add(BuildRace);
     }
 
     static Material Mat(string name) {
@@ -74,15 +36,7 @@ public static class RaceAssets {
 
     // A touch area of the given screen size at a screen position; z orders it towards the camera.
     static T Touch<T>(GameObject parent, string name, Vector2 screen, float size, float z, GameObject target = null, string method = null) where T : MultiTouchable {
-        GameObject go = Child(parent, name, screen.x - 960, screen.y - 540, z);
-        go.AddComponent<BoxCollider>().size = new Vector3(size, size, 1);
-        T touchable = go.AddComponent<T>();
-        MultiTouchButton button = touchable as MultiTouchButton;
-        if (button != null) {
-            button.target = target;
-            button.methodToCall = method;
-        }
-        return touchable;
+        return Button<T>(Child(parent, name, screen.x - 960, screen.y - 540, z), method, target, size);
     }
 
     static GameObject Blocker(GameObject parent, float z) {
@@ -118,8 +72,6 @@ public static class RaceAssets {
         overlay.carFromPoint = Child(root, "CarFrom", -20).transform;
         overlay.carToPoint = Child(root, "CarTo").transform;
         overlay.spinGroup = Child(root, "Spin").transform;
-        overlay.winGroup = Child(root, "Win");
-        overlay.loseGroup = Child(root, "Lose");
         overlay.loader = Child(root, "Loader");
         overlay.resultPic = Add<SpriteRenderer>(overlay.spinGroup.gameObject, "Result");
         overlay.winSprite = Blank("win");
@@ -151,14 +103,8 @@ public static class RaceAssets {
     }
 
     static void BuildRace() {
-        GameObject root = new GameObject("Race");
-        root.SetActive(false);
-        GameObject uiCamera = Child(root, "UICamera", 0, 0, -100);
-        Camera cam = uiCamera.AddComponent<Camera>();
-        cam.orthographic = true;
-        cam.orthographicSize = 540;
-        MTouchSCamController input = uiCamera.AddComponent<MTouchSCamController>();
-        input.cam = cam;
+        GameObject root = Prefab("Race");
+        MTouchSCamController input = TouchCamera(root);
         GameObject worldCamera = Child(root, "RaceCamera");
         worldCamera.AddComponent<Camera>();
         worldCamera.tag = "MainCamera";

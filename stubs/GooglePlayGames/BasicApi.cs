@@ -2,8 +2,7 @@
 using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames.BasicApi {
-    public enum ResponseStatus { STATUS_OK = 1, STATUS_STALE_DATA = 2, STATUS_NETWORK_ERROR_NO_DATA = -1, STATUS_INTERNAL_ERROR = -2, STATUS_NOT_AUTHORIZED = -3, STATUS_TIMEOUT = -5 }
-    public enum DataSource { ReadCacheOrNetwork = 1, ReadNetworkOnly = 2 }
+    public enum ResponseStatus { STATUS_OK = 1, STATUS_STALE_DATA = 2, STATUS_NETWORK_ERROR_NO_DATA = -1, STATUS_NOT_AUTHORIZED = -3 }
     public enum LeaderboardStart { TopScores = 1, PlayerCentered = 2 }
     public enum LeaderboardTimeSpan { Daily = 1, Weekly = 2, AllTime = 3 }
     public enum LeaderboardCollection { Public = 1, Social = 2 }
@@ -12,16 +11,10 @@ namespace GooglePlayGames.BasicApi {
     public class ScorePageToken {
         public ScorePageToken(string leaderboardId, LeaderboardCollection collection, LeaderboardTimeSpan timeSpan, ScorePageDirection direction, int fromRank) {
             LeaderboardId = leaderboardId;
-            Collection = collection;
-            TimeSpan = timeSpan;
-            Direction = direction;
             FromRank = fromRank;
         }
 
         public string LeaderboardId { get; }
-        public LeaderboardCollection Collection { get; }
-        public LeaderboardTimeSpan TimeSpan { get; }
-        public ScorePageDirection Direction { get; }
         public int FromRank { get; }
     }
 
@@ -34,7 +27,6 @@ namespace GooglePlayGames.BasicApi {
         public bool Valid => Status == ResponseStatus.STATUS_OK || Status == ResponseStatus.STATUS_STALE_DATA;
         public ResponseStatus Status { get; set; }
         public string Id { get; set; }
-        public string Title { get; set; }
         public ulong ApproximateCount { get; set; }
         public IScore PlayerScore { get; set; }
         public IScore[] Scores { get; set; } = new IScore[0];

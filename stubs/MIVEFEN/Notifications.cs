@@ -41,14 +41,12 @@ namespace MIVEFEN.Notifications {
         protected List<NotificationChannel> channels = new List<NotificationChannel>();
         readonly List<Notification> scheduled = new List<Notification>();
 
-        public bool NativeInitialized { get; private set; }
         public IReadOnlyList<Notification> Scheduled => scheduled.AsReadOnly();
 
         protected abstract void InitChannels();
 
         protected void InitInternal(bool logsEnabled) {
             InitChannels();
-            NativeInitialized = true;
         }
 
         protected NotificationChannel GetChannel(string id) => channels.Find(c => c.Id == id);

@@ -13,7 +13,6 @@ namespace MIVEFEN.Rater.Standard {
         public virtual string StoreUrl => "market://details?id=" + Application.identifier;
 
         public RaterAnswer Answer => (RaterAnswer)PlayerPrefs.GetInt(PrefsKey, 0);
-        public bool Answered => Answer != RaterAnswer.None;
 
         public void NoAction() { Save(RaterAnswer.No); }
         public void LowAction() { Save(RaterAnswer.Low); }

@@ -13,9 +13,9 @@ namespace TapjoyUnity {
         public static void ShowDefaultEarnedCurrencyAlert() { EarnedCurrencyAlertsShown++; }
     }
 
+    // Nothing here raises a purchase or reward request, so none is ever completed.
     public class TJActionRequest {
-        public bool IsCompleted { get; private set; }
-        public void Completed() { IsCompleted = true; }
+        public void Completed() { }
     }
 
     public class TJPlacement {

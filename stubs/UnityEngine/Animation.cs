@@ -3,11 +3,8 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-
     public class AnimationClip : Object {
         readonly List<AnimationCurve> curves = new List<AnimationCurve>();
-        public WrapMode wrapMode;
 
         public AnimationClip() { name = ""; }
 
@@ -21,7 +18,6 @@ namespace UnityEngine {
         public string name;
         public AnimationClip clip;
         public float speed = 1f;
-        public WrapMode wrapMode;
 
         public float length => clip != null ? clip.length : 0f;
         public float time {
@@ -29,19 +25,13 @@ namespace UnityEngine {
             set { baseTime = value; startedAt = Time.time; }
         }
 
-        // Once and Clamp end at the clip's end (or start when played backwards); the other modes run until stopped.
-        internal bool Running {
-            get {
-                WrapMode w = wrapMode != WrapMode.Default ? wrapMode : clip != null ? clip.wrapMode : WrapMode.Default;
-                return playing && (w > WrapMode.Once || (speed >= 0 ? time < length : time > 0));
-            }
-        }
+        // Plays once: ends at the clip's end, or at its start when played backwards.
+        internal bool Running => playing && (speed >= 0 ? time < length : time > 0);
     }
 
     public class Animation : Behaviour {
         readonly List<AnimationState> states = new List<AnimationState>();
         public AnimationClip clip;
-        public WrapMode wrapMode;
 
         public AnimationState this[string name] => states.Find(s => s.name == name);
 
@@ -57,15 +47,12 @@ namespace UnityEngine {
             AnimationState s = this[name];
             if (s == null || !isActiveAndEnabled) return false;
             foreach (AnimationState o in states) o.playing = false;
-            if (s.wrapMode == WrapMode.Default) s.wrapMode = wrapMode;
             s.time = s.speed < 0 ? s.length : 0f;
             s.playing = true;
             return true;
         }
 
-        public void Stop() { foreach (AnimationState s in states) { s.playing = false; s.time = 0; } }
 
         public bool isPlaying => states.Exists(s => s.Running);
-        public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.Running; }
     }
 }

@@ -19,7 +19,6 @@ namespace UnityEngine {
             get { return k.ToArray(); }
             set { k = new List<Keyframe>(value); k.Sort((a, b) => a.time.CompareTo(b.time)); }
         }
-        public int length => k.Count;
 
         public float Evaluate(float t) {
             if (k.Count == 0) return 0;

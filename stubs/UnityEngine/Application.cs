@@ -1,17 +1,12 @@
-// Stand-in for Unity's Application (UnityEngine): paths, platform facts, OpenURL (recorded in EngineHost.OpenedURLs) and log events.
+// Stand-in for Unity's Application (UnityEngine): paths, platform facts, and OpenURL (recorded in EngineHost.OpenedURLs).
 using System;
 using System.IO;
 
 namespace UnityEngine {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
     public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
-    public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public static class Application {
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        public static event LogCallback logMessageReceived;
-
         static string data;
         public static string dataPath {
             get {
@@ -30,24 +25,14 @@ namespace UnityEngine {
             }
         }
         public static bool isEditor => false;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
         public static NetworkReachability internetReachability => EngineHost.Reachability;
-        public static string version => "1.0";
         public static string identifier => "com.example.dragracing";
         public static int targetFrameRate { get; set; } = -1;
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
 
         public static void OpenURL(string url) => EngineHost.OpenedURLs.Add(url);
-        public static void Quit() {
-            EngineHost.Quit();
-        }
-
-        internal static void Log(string condition, string stackTrace, LogType type) {
-            logMessageReceived?.Invoke(condition, stackTrace, type);
-        }
 
         internal static void Reset() {
-            logMessageReceived = null;
             targetFrameRate = -1;
             backgroundLoadingPriority = ThreadPriority.Normal;
         }

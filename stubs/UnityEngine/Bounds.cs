@@ -6,16 +6,14 @@ namespace UnityEngine {
         Vector3 c, e;
         public Bounds(Vector3 center, Vector3 size) { c = center; e = size * 0.5f; }
 
-        public Vector3 center { get { return c; } set { c = value; } }
-        public Vector3 size { get { return e * 2f; } set { e = value * 0.5f; } }
-        public Vector3 extents { get { return e; } set { e = value; } }
+        public Vector3 center => c;
+        public Vector3 size => e * 2f;
         public Vector3 min => c - e;
         public Vector3 max => c + e;
 
         public void SetMinMax(Vector3 min, Vector3 max) { e = (max - min) * 0.5f; c = min + e; }
         public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
         public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
-        public bool Contains(Vector3 p) => Vector3.Min(Vector3.Max(p, min), max) == p;
 
         // Slab test; distance 0 when the ray starts inside.
         public bool IntersectRay(Ray ray, out float distance) {

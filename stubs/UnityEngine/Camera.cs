@@ -4,11 +4,10 @@ namespace UnityEngine {
         public float fieldOfView = 60f;
         public bool orthographic;
         public float orthographicSize = 5f;
-        public float nearClipPlane = 0.3f, farClipPlane = 1000f;
+        public float nearClipPlane = 0.3f;
         public RenderTexture targetTexture;
         public int renderCount { get; private set; }
 
-        public static Camera main => System.Array.Find(FindObjectsOfType<Camera>(), c => c.enabled && c.CompareTag("MainCamera"));
 
         public void Render() {
             renderCount++;

@@ -2,7 +2,6 @@
 namespace UnityEngine {
     public class Collider : Component {
         public bool enabled = true;
-        public bool isTrigger;
 
         protected virtual Bounds LocalBounds() => new Bounds();
         public Bounds bounds => LocalBounds().Transformed(transform.localToWorldMatrix);
@@ -25,7 +24,6 @@ namespace UnityEngine {
         public Collider collider;
         public Vector3 point;
         public float distance;
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public static class Physics {

@@ -24,11 +24,8 @@ namespace UnityEngine {
             EngineHost.coroutines.Remove(this);
         }
 
-        // Stamps count half-frames: a wait made in the end-of-frame phase is not over in the same frame.
-        internal bool Ready(bool endOfFrame) {
-            int now = Time.frameCount * 2 + (endOfFrame ? 1 : 0);
-            if (wait is WaitForEndOfFrame) return endOfFrame && stamp < now;
-            if (endOfFrame || stamp >= Time.frameCount * 2) return false;
+        internal bool Ready() {
+            if (stamp >= Time.frameCount) return false;
             switch (wait) {
                 case WaitForSeconds w: return Time.time >= resumeAt;
                 case Coroutine c: return c.done;
@@ -38,7 +35,7 @@ namespace UnityEngine {
             }
         }
 
-        internal void Next(bool endOfFrame) {
+        internal void Next() {
             object cur;
             try {
                 if (done || !routine.MoveNext()) { Stop(); return; }
@@ -48,7 +45,7 @@ namespace UnityEngine {
                 Stop();
                 return;
             }
-            stamp = Time.frameCount * 2 + (endOfFrame ? 1 : 0);
+            stamp = Time.frameCount;
             wait = cur;
             if (cur is WaitForSeconds w) resumeAt = Time.time + w.seconds;
             else if (cur is CustomYieldInstruction y) { bool _ = y.keepWaiting; }
@@ -60,7 +57,6 @@ namespace UnityEngine {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator {
         public abstract bool keepWaiting { get; }
@@ -83,28 +79,7 @@ namespace UnityEngine {
         }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
-
     public class AsyncOperation : YieldInstruction {
-        public bool isDone { get; private set; }
-        public float progress { get; private set; }
-        public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed;
-
-        internal void Finish() {
-            isDone = true;
-            progress = 1;
-            completed?.Invoke(this);
-        }
+        public bool isDone { get; internal set; }
     }
 }

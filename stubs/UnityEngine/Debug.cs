@@ -1,22 +1,17 @@
-// Stand-in for Unity's Debug (UnityEngine): writes to the console and raises Application.logMessageReceived.
+// Stand-in for Unity's Debug (UnityEngine): writes to the console (errors to stderr).
 using System;
 
 namespace UnityEngine {
     public static class Debug {
-
-        static string S(object m) => m?.ToString() ?? "Null";
-        static void Write(LogType type, string message, string stackTrace = "") {
-            if (EngineHost.LogToConsole) {
-                var line = (type == LogType.Log ? "" : type + ": ") + message;
-                if (type == LogType.Log) Console.WriteLine(line); else Console.Error.WriteLine(line);
-            }
-            Application.Log(message, stackTrace, type);
+        static void Write(string prefix, object message) {
+            if (!EngineHost.LogToConsole) return;
+            if (prefix == "") Console.WriteLine(message?.ToString() ?? "Null");
+            else Console.Error.WriteLine(prefix + (message?.ToString() ?? "Null"));
         }
 
-        public static void Log(object message, Object context = null) => Write(LogType.Log, S(message));
-        public static void LogWarning(object message, Object context = null) => Write(LogType.Warning, S(message));
-        public static void LogError(object message, Object context = null) => Write(LogType.Error, S(message));
-        public static void LogException(Exception exception, Object context = null) => Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
+        public static void Log(object message, Object context = null) => Write("", message);
+        public static void LogWarning(object message, Object context = null) => Write("Warning: ", message);
+        public static void LogError(object message, Object context = null) => Write("Error: ", message);
+        public static void LogException(Exception exception, Object context = null) => Write("Exception: ", exception.GetType().Name + ": " + exception.Message);
     }
 }

@@ -21,7 +21,6 @@ namespace UnityEngine {
         public static readonly List<string> OpenedURLs = new List<string>();
         public static NetworkReachability Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static bool LogToConsole = true;
-        public static bool HasQuit { get; private set; }
 
         public static void Step(float deltaTime) {
             Time.Advance(deltaTime);
@@ -29,15 +28,14 @@ namespace UnityEngine {
                 var (name, mode, op) = pendingLoad.Value;
                 pendingLoad = null;
                 SceneManager.LoadNow(name, mode);
-                op.Finish();
+                op.isDone = true;
             }
             Input.BeginFrame();
             RunStarts();
             RunInvokes();
             foreach (var mb in Live()) if (mb.started && mb.enabled && mb.gameObject.Live) mb.Call("Update");
-            RunCoroutines(false);
+            RunCoroutines();
             foreach (var mb in Live()) if (mb.started && mb.enabled && mb.gameObject.Live) mb.Call("LateUpdate");
-            RunCoroutines(true);
             var due = pendingDestroys.Where(p => p.time <= Time.time).ToList();
             pendingDestroys.RemoveAll(p => p.time <= Time.time);
             foreach (var p in due) Object.DestroyImmediate(p.obj);
@@ -76,11 +74,11 @@ namespace UnityEngine {
             }
         }
 
-        static void RunCoroutines(bool endOfFrame) {
+        static void RunCoroutines() {
             foreach (var co in coroutines.ToArray()) {
                 if (co.done) continue;
                 if (co.owner.destroyed || !co.owner.gameObject.Live) co.Stop();
-                else if (co.Ready(endOfFrame)) co.Next(endOfFrame);
+                else if (co.Ready()) co.Next();
             }
         }
 
@@ -105,7 +103,6 @@ namespace UnityEngine {
 
         public static void Quit() {
             foreach (var mb in Live()) mb.Call("OnApplicationQuit");
-            HasQuit = true;
         }
 
         public static void Reset() {
@@ -117,7 +114,6 @@ namespace UnityEngine {
             pendingLoad = null;
             OpenedURLs.Clear();
             Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            HasQuit = false;
             Time.Reset();
             Input.Reset();
             PlayerPrefs.Clear();

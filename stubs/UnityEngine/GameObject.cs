@@ -66,9 +66,6 @@ namespace UnityEngine {
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type) {
             if (type == typeof(Transform)) return transform;
-            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (req != null && GetComponent(req) == null) AddComponent(req);
             var c = (Component)Activator.CreateInstance(type, true);
             c.Attach(this);
             if (c is MonoBehaviour mb && Live) mb.SetLive(true);
@@ -85,7 +82,6 @@ namespace UnityEngine {
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Collect(typeof(T), includeInactive, 1).Cast<T>().ToArray();
         public Component GetComponentInParent(Type type, bool includeInactive = false) => Collect(type, includeInactive, -1).FirstOrDefault();
         public T GetComponentInParent<T>(bool includeInactive = false) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => Collect(typeof(T), includeInactive, -1).Cast<T>().ToArray();
 
         // dir 0: this object only, 1: depth-first through children, -1: up through parents.
         IEnumerable<Component> Collect(Type type, bool includeInactive, int dir) {
@@ -111,7 +107,5 @@ namespace UnityEngine {
 
         static IEnumerable<GameObject> Active => EngineHost.world.ToArray().Where(g => g.Live);
         public static GameObject Find(string name) => Active.FirstOrDefault(g => g.name == name);
-        public static GameObject FindGameObjectWithTag(string tag) => Active.FirstOrDefault(g => g.tag == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Active.Where(g => g.tag == tag).ToArray();
     }
 }

@@ -5,9 +5,8 @@ namespace UnityEngine {
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public struct Touch {
-        public int fingerId, tapCount;
-        public Vector2 position, deltaPosition;
-        public float deltaTime;
+        public int fingerId;
+        public Vector2 position;
         public TouchPhase phase;
     }
 
@@ -24,24 +23,18 @@ namespace UnityEngine {
 
         public static Vector3 mousePosition => pointer;
 
-        public static bool GetMouseButton(int button) => button == 0 && down;
-        public static bool GetMouseButtonDown(int button) => button == 0 && down && !wasDown;
-        public static bool GetMouseButtonUp(int button) => button == 0 && !down && wasDown;
 
         public static int touchCount => down || wasDown ? 1 : 0;
         public static Touch GetTouch(int index) {
             if (index != 0 || touchCount == 0) throw new System.ArgumentException("Index out of bounds.");
             var delta = framePointer - lastPointer;
             return new Touch {
-                position = framePointer, deltaPosition = delta, deltaTime = Time.unscaledDeltaTime, tapCount = 1,
+                position = framePointer,
                 phase = !wasDown ? TouchPhase.Began : !down ? TouchPhase.Ended : delta != Vector2.zero ? TouchPhase.Moved : TouchPhase.Stationary
             };
         }
-        public static Touch[] touches => touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) };
 
-        public static bool GetKey(KeyCode key) => keys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => released.Contains(key);
 
         internal static void SetPointer(Vector2 position, bool isDown) { pointer = position; wantDown = isDown; }
         internal static void PressKey(KeyCode key) => queued.Add(key);

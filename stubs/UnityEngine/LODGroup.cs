@@ -10,11 +10,9 @@ namespace UnityEngine {
 
     public class LODGroup : Component {
         LOD[] lods = new LOD[0];
-        public bool enabled = true;
         public Vector3 localReferencePoint;
         public float size = 1f;
 
-        public int lodCount => lods.Length;
         public LOD[] GetLODs() => Copy(lods);
         public void SetLODs(LOD[] value) { lods = Copy(value); RecalculateBounds(); }
 

@@ -39,9 +39,6 @@ namespace UnityEngine {
         public void SetTextureOffset(string n, Vector2 v) => Set(n + "_Offset", v);
         public Vector2 GetTextureOffset(string n) => Get(n + "_Offset", Vector2.zero);
 
-        public void EnableKeyword(string k) { Write().keywords.Add(k); }
-        public void DisableKeyword(string k) { Write().keywords.Remove(k); }
-        public bool IsKeywordEnabled(string k) => props.keywords.Contains(k);
 
         // A texture property set to null still counts as set.
         class TexRef { public Texture tex; }

@@ -93,7 +93,7 @@ namespace UnityEngine {
             var co = new Coroutine(this, routine, methodName);
             routines.Add(co);
             EngineHost.coroutines.Add(co);
-            co.Next(false);
+            co.Next();
             return co;
         }
 
@@ -109,6 +109,5 @@ namespace UnityEngine {
         public bool IsInvoking() => EngineHost.invokes.Any(i => ReferenceEquals(i.target, this));
         public bool IsInvoking(string methodName) => EngineHost.invokes.Any(i => ReferenceEquals(i.target, this) && i.method == methodName);
 
-        public static void print(object message) => Debug.Log(message);
     }
 }

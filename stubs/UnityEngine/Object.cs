@@ -6,19 +6,16 @@ using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
 
     public class Object {
         static int nextId;
         readonly int id = ++nextId;
         internal bool destroyed;
         string objName = "";
-        public HideFlags hideFlags;
 
         public string name { get => GetName(); set => SetName(value); }
         internal virtual string GetName() => objName;
         internal virtual void SetName(string value) => objName = value;
-        public int GetInstanceID() => id;
         public override string ToString() => name + " (" + GetType().FullName + ")";
         public override int GetHashCode() => id;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
@@ -88,7 +85,7 @@ namespace UnityEngine {
                 list.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly));
             return fieldCache[type] = list.ToArray();
         }
-        static bool IsCoreType(Type t) => t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(Transform) || t == typeof(ScriptableObject);
+        static bool IsCoreType(Type t) => t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(Transform);
 
         static bool RemapFields(object target, Dictionary<object, object> map, bool top) {
             bool changed = false;

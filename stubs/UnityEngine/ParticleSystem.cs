@@ -11,8 +11,6 @@ namespace UnityEngine {
         internal class Settings {
             public ParticleSystem owner;
             public MinMaxGradient startColor = Color.white;
-            public float duration = 5f;
-            public bool loop = true;
             public Settings Copy(ParticleSystem o) { Settings s = (Settings)MemberwiseClone(); s.owner = o; return s; }
         }
 
@@ -20,25 +18,18 @@ namespace UnityEngine {
         public struct MainModule {
             internal Settings s;
             public MinMaxGradient startColor { get { return s.startColor; } set { s.startColor = value; } }
-            public float duration { get { return s.duration; } set { s.duration = value; } }
-            public bool loop { get { return s.loop; } set { s.loop = value; } }
         }
 
         Settings settings = new Settings();
         bool playing;
-        float startedAt;
 
         Settings S => settings.owner == this ? settings : settings = settings.Copy(this);
         public MainModule main => new MainModule { s = S };
 
-        // A system that does not loop stops once its duration has passed.
-        public bool isPlaying => playing && (S.loop || Time.time - startedAt < S.duration);
+        public bool isPlaying => playing;
 
         public void Play(bool withChildren = true) {
-            foreach (ParticleSystem p in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this }) {
-                if (!p.isPlaying) p.startedAt = Time.time;
-                p.playing = true;
-            }
+            foreach (ParticleSystem p in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this }) p.playing = true;
         }
         public void Stop(bool withChildren = true) {
             foreach (ParticleSystem p in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this }) p.playing = false;

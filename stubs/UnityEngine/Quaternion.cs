@@ -32,38 +32,14 @@ namespace UnityEngine {
                 }
                 return new Vector3(Deg(ex), Deg(ey), Deg(ez));
             }
-            set { this = Euler(value); }
         }
         static float Deg(double rad) => Mathf.Repeat((float)(rad * Mathf.Rad2Deg), 360f);
 
         Quaternion Scaled(float s) => new Quaternion(x * s, y * s, z * s, w * s);
         public Quaternion normalized { get { float m = (float)Math.Sqrt(Dot(this, this)); return m < 1e-9f ? identity : Scaled(1 / m); } }
 
-        public static Quaternion FromToRotation(Vector3 from, Vector3 to) {
-            Vector3 a = from.normalized, b = to.normalized, c = Vector3.Cross(a, b);
-            float d = Vector3.Dot(a, b);
-            if (d > -0.999999f) return new Quaternion(c.x, c.y, c.z, 1 + d).normalized;
-            Vector3 axis = Vector3.Cross(Vector3.right, a);
-            return AngleAxis(180, axis.sqrMagnitude > 1e-6f ? axis : Vector3.Cross(Vector3.up, a));
-        }
-
-        // Turns forward onto the direction, then rolls about it so up leans towards upwards.
-        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards) {
-            Quaternion q = FromToRotation(Vector3.forward, forward);
-            Vector3 f = forward.normalized, u = q * Vector3.up, w = upwards - f * Vector3.Dot(upwards, f);
-            if (w.sqrMagnitude < 1e-10f) return q;
-            float roll = (float)Math.Atan2(Vector3.Dot(Vector3.Cross(u, w), f), Vector3.Dot(u, w)) * Mathf.Rad2Deg;
-            return AngleAxis(roll, f) * q;
-        }
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
-
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t) {
-            t = Mathf.Clamp01(t);
-            if (Dot(a, b) < 0) b = b.Scaled(-1);
-            return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).normalized;
-        }
 
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,

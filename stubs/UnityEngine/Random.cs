@@ -15,7 +15,6 @@ namespace UnityEngine {
             st.s2 = st.s1 * 1812433253u + 1u;
             st.s3 = st.s2 * 1812433253u + 1u;
         }
-        public static State state { get { return st; } set { st = value; } }
 
         static uint Next() {
             uint t = st.s0 ^ (st.s0 << 11);

@@ -12,7 +12,6 @@ namespace UnityEngine {
         Owner instancedBy;
 
         public bool enabled = true;
-        public int sortingOrder;
         public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
         public bool receiveShadows = true;
         public LightProbeUsage lightProbeUsage = LightProbeUsage.BlendProbes;
@@ -22,9 +21,9 @@ namespace UnityEngine {
         public Transform staticBatchRootTransform { get; internal set; }
 
         public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { Assign(With0(value), false); } }
-        public Material[] sharedMaterials { get { return (Material[])mats.Clone(); } set { Assign(value, false); } }
+        public Material[] sharedMaterials => (Material[])mats.Clone();
         public Material material { get { Instance(); return sharedMaterial; } set { Assign(With0(value), true); } }
-        public Material[] materials { get { Instance(); return sharedMaterials; } set { Assign(value, true); } }
+        public Material[] materials { set { Assign(value, true); } }
 
         Material[] With0(Material m) {
             Material[] a = mats.Length > 0 ? (Material[])mats.Clone() : new Material[1];

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Resources, TextAsset and ScriptableObject (UnityEngine): registered prefabs, else text files under Assets/**/Resources.
+// Stand-in for Unity's Resources and TextAsset (UnityEngine): registered prefabs, else text files under Assets/**/Resources.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,8 +29,7 @@ namespace UnityEngine {
                 foreach (var ext in extensions) {
                     var file = Path.Combine(folder, path + ext);
                     if (!File.Exists(file)) continue;
-                    var bytes = File.ReadAllBytes(file);
-                    return loaded[path] = new TextAsset(File.ReadAllText(file), bytes) { name = Path.GetFileName(path) };
+                    return loaded[path] = new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
                 }
             return null;
         }
@@ -41,28 +40,12 @@ namespace UnityEngine {
 
         public static AsyncOperation UnloadUnusedAssets() {
             loaded.Clear();
-            var op = new AsyncOperation();
-            op.Finish();
-            return op;
+            return new AsyncOperation { isDone = true };
         }
     }
 
     public class TextAsset : Object {
-        readonly string content;
-        readonly byte[] data;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) : this(text, System.Text.Encoding.UTF8.GetBytes(text)) { }
-        internal TextAsset(string text, byte[] bytes) { content = text; data = bytes; }
-        public string text => content;
-        public byte[] bytes => data;
-    }
-
-    public class ScriptableObject : Object {
-        public static ScriptableObject CreateInstance(Type type) {
-            var so = (ScriptableObject)Activator.CreateInstance(type, true);
-            MonoBehaviour.FindMethod(type, "Awake", 0)?.Invoke(so, null);
-            return so;
-        }
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+        public TextAsset(string text) { this.text = text; }
+        public string text { get; }
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine.SceneManagement {
     public struct Scene {
         internal string sceneName;
         public string name => sceneName ?? "";
-        public bool IsValid() => sceneName != null;
     }
 
     public static class SceneManager {

@@ -8,7 +8,6 @@ namespace UnityEngine {
         static readonly HashSet<string> keywords = new HashSet<string>();
         readonly HashSet<string> declared = new HashSet<string>();
 
-        public int maximumLOD = -1;
         public int renderQueue = 2000;
         public static int globalMaximumLOD { get; set; } = int.MaxValue;
 
@@ -24,14 +23,10 @@ namespace UnityEngine {
 
         static T Get<T>(string n, T fallback) { object v; return n != null && globals.TryGetValue(n, out v) && v is T t ? t : fallback; }
         static void Put(string n, object v) { if (n != null) globals[n] = v; }
-        public static void SetGlobalFloat(string n, float v) => Put(n, v);
-        public static float GetGlobalFloat(string n) => Get(n, 0f);
         public static void SetGlobalColor(string n, Color v) => Put(n, (Vector4)v);
         public static Color GetGlobalColor(string n) => Get(n, Vector4.zero);
         public static void SetGlobalVector(string n, Vector4 v) => Put(n, v);
         public static Vector4 GetGlobalVector(string n) => Get(n, Vector4.zero);
-        public static void SetGlobalMatrix(string n, Matrix4x4 v) => Put(n, v);
-        public static Matrix4x4 GetGlobalMatrix(string n) => Get(n, Matrix4x4.identity);
         public static void SetGlobalTexture(string n, Texture v) => Put(n, v);
         public static Texture GetGlobalTexture(string n) => Get<Texture>(n, null);
 

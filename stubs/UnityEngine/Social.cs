@@ -31,11 +31,10 @@ namespace UnityEngine {
         }
 
         public static void ReportScore(long score, string board, Action<bool> callback) {
-            if (user.authenticated) posted.Add(new Score { leaderboardID = board, value = score, userID = user.id, date = DateTime.Now });
+            if (user.authenticated) posted.Add(new Score { leaderboardID = board, value = score, userID = user.id });
             callback?.Invoke(user.authenticated);
         }
 
-        public static void LoadScores(string leaderboardID, Action<IScore[]> callback) => callback?.Invoke(Ranked(leaderboardID));
         public static ILeaderboard CreateLeaderboard() => new Leaderboard();
 
         internal static Score[] Ranked(string board) {
@@ -46,7 +45,7 @@ namespace UnityEngine {
                 if (i < 0) best.Add(s); else if (s.value < best[i].value) best[i] = s;
             }
             best.Sort((a, b) => a.value.CompareTo(b.value));
-            return best.ConvertAll(s => new Score { leaderboardID = board, value = s.value, userID = s.userID, date = s.date, rank = best.IndexOf(s) + 1 }).ToArray();
+            return best.ConvertAll(s => new Score { leaderboardID = board, value = s.value, userID = s.userID, rank = best.IndexOf(s) + 1 }).ToArray();
         }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for Unity's Sprite and SpriteRenderer (UnityEngine): sprites as data.
 namespace UnityEngine {
     public class Sprite : Object {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
@@ -14,13 +13,12 @@ namespace UnityEngine {
         }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
-            new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+            new Sprite { rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
     }
 
     public class SpriteRenderer : Renderer {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
 
         protected override Bounds LocalBounds() => sprite != null ? sprite.bounds : base.LocalBounds();
     }

@@ -34,7 +34,5 @@ namespace UnityEngine {
         public Font font;
         public int fontSize;
         public FontStyle fontStyle;
-        public float characterSize = 1f;
-        public Color color = Color.white;
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine {
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
 
         internal static void Advance(float dt) {
@@ -20,7 +19,6 @@ namespace UnityEngine {
         internal static void Reset() {
             timeScale = 1;
             deltaTime = unscaledDeltaTime = time = unscaledTime = 0;
-            fixedDeltaTime = 0.02f;
             frameCount = 0;
         }
     }

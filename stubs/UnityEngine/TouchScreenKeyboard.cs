@@ -12,7 +12,6 @@ namespace UnityEngine {
         public string text;
         public bool active = true;
         public Status status = Status.Visible;
-        public bool done => status == Status.Done;
 
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default) {
             if (current != null) current.active = false;

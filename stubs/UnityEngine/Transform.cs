@@ -24,15 +24,10 @@ namespace UnityEngine {
             get => par == null ? lr : par.rotation * lr;
             set => localRotation = par == null ? value : Quaternion.Inverse(par.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => par == null ? ls : Vector3.Scale(par.lossyScale, ls);
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
         public Matrix4x4 localToWorldMatrix {
             get { var m = Matrix4x4.TRS(lp, lr, ls); return par == null ? m : par.localToWorldMatrix * m; }
         }
-        public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
 
         public Vector3 TransformPoint(Vector3 p) {
             p = lr * Vector3.Scale(ls, p) + lp;
@@ -42,29 +37,14 @@ namespace UnityEngine {
             if (par != null) p = par.InverseTransformPoint(p);
             return Unscale(Quaternion.Inverse(lr) * (p - lp), ls);
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
         static Vector3 Unscale(Vector3 v, Vector3 s) =>
             new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
 
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self) =>
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) {
             var q = Quaternion.Euler(eulers);
             if (relativeTo == Space.Self) localRotation = lr * q; else rotation = q * rotation;
         }
         public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo = Space.Self) => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self) {
-            if (relativeTo == Space.Self) localRotation = lr * Quaternion.AngleAxis(angle, axis);
-            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp = default) {
-            if (worldUp == Vector3.zero) worldUp = Vector3.up;
-            var d = worldPosition - position;
-            if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
-        }
 
         public Transform parent { get => par; set => SetParent(value, true); }
         public Transform root => par == null ? this : par.root;
@@ -99,11 +79,5 @@ namespace UnityEngine {
         }
         internal void Detach() { par?.children.Remove(this); par = null; }
         public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
-        public int GetSiblingIndex() => par == null ? 0 : par.children.IndexOf(this);
-        public void SetSiblingIndex(int index) {
-            if (par == null) return;
-            par.children.Remove(this);
-            par.children.Insert(Mathf.Clamp(index, 0, par.children.Count), this);
-        }
     }
 }

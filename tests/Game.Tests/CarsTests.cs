@@ -126,19 +126,15 @@ public class CarsTests {
         StartMenu();
         ColorPicker picker = Find<ColorPicker>();
         picker.Init();
-        int fired = 0;
-        picker.scrollList.ElementSelectedEvent += i => fired++;
         picker.LoadColors(new[] { Color.red, Color.green, Color.blue }, 1);
         picker.LoadColors(new[] { Color.red, Color.green, Color.blue, Color.white }, 2);
         picker.SetActive(true);
         Step(1f);
         HorizontalScrollList list = picker.scrollList;
-        Assert.Equal(4, list.Count);
-        Assert.Equal(Color.blue, list.GetElement(2).GetComponent<ColorPickerElement>().sprite.color);
-        Assert.Equal(2, list.CurrentElement);
-        Assert.Equal(0, fired);
-        Assert.Equal(-2 * list.elementWidth, list.content.localPosition.x, 2);
         Assert.Equal(4, list.content.childCount);
+        Assert.Equal(Color.blue, list.content.GetChild(2).GetComponent<ColorPickerElement>().sprite.color);
+        Assert.Equal(2, list.CurrentElement);
+        Assert.Equal(-2 * list.elementWidth, list.content.localPosition.x, 2);
     }
 
     [Fact]

@@ -1,5 +1,4 @@
-// Stand-in for Unity's UnityEngine.Animations namespace: the constraint axes it holds.
+// Stand-in for Unity's UnityEngine.Animations namespace, which src/ModulBuilder.cs imports and does not use.
 namespace UnityEngine.Animations {
-    [System.Flags]
-    public enum Axis { None = 0, X = 1, Y = 2, Z = 4 }
+    public enum Axis { None }
 }

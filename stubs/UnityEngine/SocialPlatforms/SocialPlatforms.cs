@@ -3,7 +3,6 @@ using System;
 
 namespace UnityEngine.SocialPlatforms {
     public enum UserState { Online, OnlineAndAway, OnlineAndBusy, Offline, Playing }
-    public enum UserScope { Global, FriendsOnly }
 
     public struct Range {
         public int from, count;
@@ -24,10 +23,7 @@ namespace UnityEngine.SocialPlatforms {
     }
 
     public interface IScore {
-        string leaderboardID { get; set; }
-        long value { get; set; }
-        DateTime date { get; }
-        string formattedValue { get; }
+        long value { get; }
         string userID { get; }
         int rank { get; }
     }
@@ -35,7 +31,6 @@ namespace UnityEngine.SocialPlatforms {
     public interface ILeaderboard {
         void LoadScores(Action<bool> callback);
         string id { get; set; }
-        UserScope userScope { get; set; }
         Range range { get; set; }
         IScore localUserScore { get; }
         uint maxRange { get; }
@@ -48,7 +43,7 @@ namespace UnityEngine.SocialPlatforms {
         public string id { get; private set; }
         public bool isFriend => false;
         public UserState state => authenticated ? UserState.Online : UserState.Offline;
-        public Texture2D image { get; set; }
+        public Texture2D image => null;
         public bool authenticated { get; private set; }
 
         public void Authenticate(Action<bool> callback) {
@@ -60,25 +55,22 @@ namespace UnityEngine.SocialPlatforms {
     public class Score : IScore {
         public string leaderboardID { get; set; }
         public long value { get; set; }
-        public DateTime date { get; set; }
-        public string formattedValue => value.ToString();
         public string userID { get; set; }
         public int rank { get; set; }
     }
 
     public class Leaderboard : ILeaderboard {
         public string id { get; set; }
-        public UserScope userScope { get; set; }
         public Range range { get; set; } = new Range(1, 10);
         public IScore localUserScore { get; private set; }
         public uint maxRange { get; private set; }
         public IScore[] scores { get; private set; } = new IScore[0];
 
-        // Best score per player in rank order, narrowed by scope and range.
+        // Best score per player in rank order, narrowed by range.
         public void LoadScores(Action<bool> callback) {
             Score[] all = Social.Ranked(id);
             string me = Social.localUser.authenticated ? Social.localUser.id : null;
-            scores = Array.FindAll(all, s => (userScope == UserScope.Global || s.userID == me) && s.rank >= range.from && s.rank < range.from + range.count);
+            scores = Array.FindAll(all, s => s.rank >= range.from && s.rank < range.from + range.count);
             localUserScore = Array.Find(all, s => s.userID == me);
             maxRange = (uint)all.Length;
             callback?.Invoke(all.Length > 0);

@@ -1,10 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI Text: a label as data.
+// Stand-in for Unity's UnityEngine.UI namespace, which src/FuelCountdownDisplay.cs imports and does not use.
 namespace UnityEngine.UI {
-    public class Text : Behaviour {
-        public string text = "";
-        public Color color = Color.white;
-        public Font font;
-        public int fontSize = 14;
-        public FontStyle fontStyle;
-    }
+    public class Text : Behaviour { }
 }
