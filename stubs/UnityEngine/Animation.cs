@@ -52,7 +52,6 @@ namespace UnityEngine {
             return true;
         }
 
-
         public bool isPlaying => states.Exists(s => s.Running);
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application (UnityEngine): paths, platform facts, and OpenURL (recorded in EngineHost.OpenedURLs).
+// Stand-in for Unity's Application (UnityEngine): paths, platform facts, OpenURL (recorded in EngineHost.OpenedURLs) and log events.
 using System;
 using System.IO;
 
@@ -7,6 +7,9 @@ namespace UnityEngine {
     public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
 
     public static class Application {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public static event LogCallback logMessageReceived;
+
         static string data;
         public static string dataPath {
             get {
@@ -32,7 +35,12 @@ namespace UnityEngine {
 
         public static void OpenURL(string url) => EngineHost.OpenedURLs.Add(url);
 
+        internal static void Log(string condition, string stackTrace, LogType type) {
+            logMessageReceived?.Invoke(condition, stackTrace, type);
+        }
+
         internal static void Reset() {
+            logMessageReceived = null;
             targetFrameRate = -1;
             backgroundLoadingPriority = ThreadPriority.Normal;
         }

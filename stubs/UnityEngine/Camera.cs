@@ -8,7 +8,6 @@ namespace UnityEngine {
         public RenderTexture targetTexture;
         public int renderCount { get; private set; }
 
-
         public void Render() {
             renderCount++;
             if (targetTexture != null) targetTexture.Create();

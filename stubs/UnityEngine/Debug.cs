@@ -1,17 +1,22 @@
-// Stand-in for Unity's Debug (UnityEngine): writes to the console (errors to stderr).
+// Stand-in for Unity's Debug (UnityEngine): writes to the console (errors to stderr) and raises Application.logMessageReceived.
 using System;
 
 namespace UnityEngine {
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
     public static class Debug {
-        static void Write(string prefix, object message) {
-            if (!EngineHost.LogToConsole) return;
-            if (prefix == "") Console.WriteLine(message?.ToString() ?? "Null");
-            else Console.Error.WriteLine(prefix + (message?.ToString() ?? "Null"));
+        static void Write(LogType type, object message, string stackTrace = "") {
+            string text = message?.ToString() ?? "Null";
+            if (EngineHost.LogToConsole) {
+                if (type == LogType.Log) Console.WriteLine(text);
+                else Console.Error.WriteLine(type + ": " + text);
+            }
+            Application.Log(text, stackTrace, type);
         }
 
-        public static void Log(object message, Object context = null) => Write("", message);
-        public static void LogWarning(object message, Object context = null) => Write("Warning: ", message);
-        public static void LogError(object message, Object context = null) => Write("Error: ", message);
-        public static void LogException(Exception exception, Object context = null) => Write("Exception: ", exception.GetType().Name + ": " + exception.Message);
+        public static void Log(object message, Object context = null) => Write(LogType.Log, message);
+        public static void LogWarning(object message, Object context = null) => Write(LogType.Warning, message);
+        public static void LogError(object message, Object context = null) => Write(LogType.Error, message);
+        public static void LogException(Exception exception, Object context = null) => Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
     }
 }

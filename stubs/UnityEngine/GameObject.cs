@@ -97,9 +97,10 @@ namespace UnityEngine {
         }
 
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
+        // As in Unity, an inactive object receives no message.
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
             bool received = false;
-            foreach (var c in components.ToArray())
+            if (Live) foreach (var c in components.ToArray())
                 if (c is MonoBehaviour mb && !mb.destroyed) received |= mb.Send(methodName, value);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");

@@ -1,8 +1,8 @@
-// Stand-in for Unity's Input (UnityEngine): one pointer (mouse button 0 / one touch) and key presses fed by EngineHost.
+// Stand-in for Unity's Input (UnityEngine): one pointer (one touch) and key presses fed by EngineHost.
 using System.Collections.Generic;
 
 namespace UnityEngine {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch {
         public int fingerId;
@@ -10,19 +10,14 @@ namespace UnityEngine {
         public TouchPhase phase;
     }
 
-    public enum KeyCode {
-        None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, Alpha1, Alpha2, Alpha3,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow, Menu = 319
-    }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public static class Input {
         static Vector2 pointer, framePointer, lastPointer;
         static bool wantDown, down, wasDown;
-        static readonly HashSet<KeyCode> queued = new HashSet<KeyCode>(), keys = new HashSet<KeyCode>(), released = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> queued = new HashSet<KeyCode>(), keys = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition => pointer;
-
 
         public static int touchCount => down || wasDown ? 1 : 0;
         public static Touch GetTouch(int index) {
@@ -44,9 +39,6 @@ namespace UnityEngine {
             down = wantDown;
             lastPointer = framePointer;
             framePointer = pointer;
-            released.Clear();
-            released.UnionWith(keys);
-            released.ExceptWith(queued);
             keys.Clear();
             keys.UnionWith(queued);
             queued.Clear();
@@ -56,7 +48,6 @@ namespace UnityEngine {
             wantDown = down = wasDown = false;
             queued.Clear();
             keys.Clear();
-            released.Clear();
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Material (UnityEngine): rendering as data (named properties, keywords, queue).
+// Stand-in for Unity's Material (UnityEngine): rendering as data (named properties and queue).
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -7,8 +7,7 @@ namespace UnityEngine {
         class Props {
             public Material owner;
             public Dictionary<string, object> values = new Dictionary<string, object>();
-            public HashSet<string> keywords = new HashSet<string>();
-            public Props Copy(Material o) => new Props { owner = o, values = new Dictionary<string, object>(values), keywords = new HashSet<string>(keywords) };
+            public Props Copy(Material o) => new Props { owner = o, values = new Dictionary<string, object>(values) };
         }
 
         Props props;
@@ -38,7 +37,6 @@ namespace UnityEngine {
         public Texture GetTexture(string n) => Get<TexRef>(n, null)?.tex;
         public void SetTextureOffset(string n, Vector2 v) => Set(n + "_Offset", v);
         public Vector2 GetTextureOffset(string n) => Get(n + "_Offset", Vector2.zero);
-
 
         // A texture property set to null still counts as set.
         class TexRef { public Texture tex; }

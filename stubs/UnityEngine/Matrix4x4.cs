@@ -16,7 +16,6 @@ namespace UnityEngine {
             return ref Unsafe.Add(ref m.m00, i);
         }
 
-
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) {
             float x = q.x, y = q.y, z = q.z, w = q.w;
             return new Matrix4x4 {

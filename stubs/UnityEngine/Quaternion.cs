@@ -35,9 +35,6 @@ namespace UnityEngine {
         }
         static float Deg(double rad) => Mathf.Repeat((float)(rad * Mathf.Rad2Deg), 360f);
 
-        Quaternion Scaled(float s) => new Quaternion(x * s, y * s, z * s, w * s);
-        public Quaternion normalized { get { float m = (float)Math.Sqrt(Dot(this, this)); return m < 1e-9f ? identity : Scaled(1 / m); } }
-
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 

@@ -101,6 +101,8 @@ public class CoreTests {
     public void GlobalCreatesTheSystemsAndLoadsMenu() {
         EngineHost.Reset();
         GameAssets.RegisterAll();
+        var errors = new System.Collections.Generic.List<string>();
+        Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(message); };
         SceneManager.LoadScene(GameAssets.StartScene);
         Assert.True(Object.FindObjectOfType<EscapeButtonHandler>() != null);
 
@@ -110,5 +112,6 @@ public class CoreTests {
         Assert.True(MultiplayerController.instance != null);
         Assert.True(Object.FindObjectOfType<FreeFuelTimer>() != null);
         Assert.Equal(PersistentAnchor.Get(), MultiplayerController.instance.transform.parent);
+        Assert.Empty(errors);
     }
 }
