@@ -11,13 +11,6 @@ public static class Program {
 
     public static void Main(string[] args) {
         StartGame();
-        RaceData race = FirstRace();
-        if (!PlayerData.UnlimitedFuel && PlayerData.Fuel < race.fuelCost) {
-            Console.WriteLine("Fuel " + PlayerData.Fuel + " of " + race.fuelCost + " (next in " + FreeFuelTimer.Instance.NextRefillSeconds + " s): starting a new profile");
-            EngineHost.Reset();
-            StartGame();
-        }
-
         Console.WriteLine("Active scene: " + SceneManager.GetActiveScene().name);
         Console.WriteLine("Session: " + GameSessionInfo.sessionNumber + ", music volume " + Options.MusicVolume);
         Console.WriteLine("Cars in data: " + CarManager.Instance.data.cars.Length);
@@ -27,7 +20,14 @@ public static class Program {
             foreach (Transform child in system) Console.WriteLine("    " + child.name);
         }
 
-        PlayRace();
+        RaceData race = FirstRace();
+        if (!PlayerData.UnlimitedFuel && PlayerData.Fuel < race.fuelCost) {
+            Console.WriteLine("Fuel " + PlayerData.Fuel + " of " + race.fuelCost + " (next in " + FreeFuelTimer.Instance.NextRefillSeconds + " s): starting a new profile");
+            EngineHost.Reset();
+            StartGame();
+            race = FirstRace();
+        }
+        PlayRace(race);
     }
 
     /// <summary>
@@ -50,8 +50,7 @@ public static class Program {
     /// Starts the first race from the menu and drives it by touches: revs in the launch window,
     /// shifts in the middle of each perfect window and fires nitro in second gear.
     /// </summary>
-    private static void PlayRace() {
-        RaceData race = FirstRace();
+    private static void PlayRace(RaceData race) {
         Console.WriteLine("Race: " + race.NameId + " against " + race.GetOpponent().Name + ", target " + race.targetTime + " ms");
         MenuControl.instance.GoRace(race);
         Run(2f);
@@ -59,12 +58,14 @@ public static class Program {
         RaceControl control = UnityEngine.Object.FindObjectOfType<RaceControl>();
         Car car = control.playerCar.simCar;
         car.GearShiftStartEvent += (gear, type) => Console.WriteLine((gear == 0 ? "Launch" : "Shift " + gear + "->" + (gear + 1)) + ": " + type);
-        while (control.state != RaceControl.State.Started) {
+        for (int i = 0; i < 1000 && control.state != RaceControl.State.Started; i++) {
             Touch(RaceAssets.Throttle, car.RPM < Middle(car));
         }
         Touch(RaceAssets.Throttle, false);
-        while (control.state == RaceControl.State.Started) {
-            if (car.GearNum == 2 && car.HasNitroInstalled && !car.NitroOn && control.ui.nitroButton.pressable) {
+        bool nitroTapped = false;
+        for (int i = 0; i < 3000 && control.state == RaceControl.State.Started; i++) {
+            if (!nitroTapped && car.GearNum == 2 && !car.IsShifting && car.HasNitroInstalled) {
+                nitroTapped = true;
                 Tap(RaceAssets.Nitro);
                 Console.WriteLine("Nitro " + (car.NitroOn ? "on" : "off") + " at " + FormatHelper.FormatTimeMillis(control.GetPlayerRaceTime(), true));
             } else if (!car.IsShifting && car.GearNum < car.MaxGear && car.RPM >= Middle(car)) Tap(RaceAssets.GearUp);

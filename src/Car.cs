@@ -42,16 +42,12 @@ public class Car {
 
     public Car() { }
 
-    public Car(CarParams carParams, RaceDistance distance, int engineMultPercent, int aiSkill = 100) {
-        Setup(carParams, distance, engineMultPercent, aiSkill);
-    }
-
     /// <summary>
     /// Puts the car in neutral at idle, with the numbers of carParams and its engine torque scaled
     /// by engineMultPercent; aiSkill (0 to 100, the race's difficulty rating) is how well it drives
     /// once SetupForAI(null) hands it to the AI.
     /// </summary>
-    public void Setup(CarParams carParams, RaceDistance raceDistance, int engineMultPercent, int aiSkill = 100) {
+    public Car(CarParams carParams, RaceDistance raceDistance, int engineMultPercent, int aiSkill = 100) {
         perf = CarPerformance.Instance;
         this.aiSkill = aiSkill;
         var model = carParams.Base;
@@ -86,7 +82,7 @@ public class Car {
     /// Shift points for a driver of the given skill, 0 to 100: at 100 the middle of each perfect
     /// window, each point lower by aiSpreadRPM over the whole range.
     /// </summary>
-    public int[] AIShiftRPMs(int skill) {
+    int[] AIShiftRPMs(int skill) {
         skill = Math.Max(0, Math.Min(100, skill));
         var points = new int[gears.Length];
         for (int i = 0; i < gears.Length; i++) {

@@ -18,7 +18,6 @@ public class CarAudio : MonoBehaviour {
     public float minPitch = 0.5f;
     public float maxPitch = 2f;
 
-    public float rpm;
     private AudioClip nitroClip;
 
     public void Init(int nitroLevel, int volume) {
@@ -34,7 +33,6 @@ public class CarAudio : MonoBehaviour {
     }
 
     public void SetRPM(float rpm) {
-        this.rpm = rpm;
         engine.pitch = Mathf.Lerp(minPitch, maxPitch, rpm / maxRPM);
     }
 

@@ -184,6 +184,7 @@ public class MultiplayerController : MonoBehaviour
 			// startPos is indexed by 1-based tier, hence one extra slot.
 			startPos = new int[RaceManager.Instance.TierCount + 1];
 			MultiplayerController.instance.InitTimeSource();
+			MultiplayerController.instance.RefreshPlayer();
 			MultiplayerPlayerData.Init();
 			MultiplayerController.pendingLeaderboards = new List<LeaderboardID>();
 			MultiplayerController.GetAllDataForTier(false, false);

@@ -11,6 +11,7 @@ public static class MenuAssets {
         EngineHost.RegisterPrefab(PopupManager.PopupPath, BuildPopup("Popup"));
         EngineHost.RegisterPrefab(PopupManager.CharPopupPath, BuildPopup("CharPopup"));
         EngineHost.RegisterPrefab(PopupManager.PicPath + "seller", Blank("seller"));
+        EngineHost.RegisterPrefab(AmbientAudio.ClipPath, Clip("Ambient"));
         MenuBuilders.Add(BuildMenu);
     }
 

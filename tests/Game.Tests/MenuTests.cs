@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using MIVEFEN.Localization;
 using MIVEFEN.Notifications.Internal;
 using MIVEFEN.Rater.Standard;
@@ -15,11 +14,8 @@ public class MenuTests {
         void SkipDeliveryAction() { skips++; }
     }
 
-    // A new world is a new launch: the systems that set up once per process set up again.
     static void StartMenu() {
-        foreach(Type type in new[] { typeof(Notifications), typeof(TapjoyManager) }) {
-            type.GetField("initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-        }
+        TestSetup.NewLaunch(typeof(Notifications), typeof(TapjoyManager), typeof(AppStateEventDispatcher), typeof(Connectivity), typeof(GameServices));
         EngineHost.Reset();
         GameAssets.RegisterAll();
         SceneManager.LoadScene(GameAssets.StartScene);
@@ -177,7 +173,7 @@ public class MenuTests {
     public void NotificationsLoadAnswersPickIdsAndRemindWeekly() {
         StartMenu();
         PlayerPrefs.SetString("Notifs", "0.1.0.1.0");
-        typeof(Notifications).GetField("initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        TestSetup.NewLaunch(typeof(Notifications));
         Notifications.Create();
         Assert.True(Notifications.AskedAboutNotifsFuel);
         Assert.True(Notifications.AskedAboutNotifsUpgrade);

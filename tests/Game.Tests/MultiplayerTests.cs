@@ -1,32 +1,30 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public class MultiplayerTests {
     const LeaderboardID Board = LeaderboardID.Tier1BestTime;
     const LeaderboardID HalfBoard = LeaderboardID.Tier1BestTimeHalfMile;
 
-    // A fresh process as far as the controller's statics go, with multiplayer's systems up.
     static void Fresh() {
+        TestSetup.NewLaunch(typeof(MultiplayerController), typeof(MultiplayerPlayerData), typeof(GameServices), typeof(Connectivity));
         EngineHost.Reset();
         GameAssets.RegisterAll();
-        GameData.Load();
-        TutorialManager.Load();
-        MultiplayerController.Init();
+        SceneManager.LoadScene(GameAssets.StartScene);
+        EngineHost.Step(0.02f);
         EngineHost.Step(0.02f);
         MultiplayerPlayerData.Init();
-        var statics = new Dictionary<string, object> { { "isDataLoading", false }, { "isForcingReload", false },
-            { "pendingLeaderboards", new List<LeaderboardID>() }, { "hasCheckedSavedData", false } };
-        foreach (var s in statics) {
-            typeof(MultiplayerController).GetField(s.Key, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, s.Value);
-        }
-        MultiplayerController.loadedLeaderboards = 0;
-        MultiplayerController.playerScore = null;
-        MultiplayerController.playerProfile = null;
-        MultiplayerController.IsInMultiplayerRace = false;
-        MultiplayerController.lostConnectionInThisSession = false;
         MultiplayerController.startPos = new int[RaceManager.Instance.TierCount + 1];
+    }
+
+    // What the game runs once the server's switch turns multiplayer on.
+    static void TurnOn() {
+        typeof(MultiplayerController).GetField("multiplayerEnabled", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+        MultiplayerController mc = MultiplayerController.instance;
+        mc.StartCoroutine((IEnumerator)typeof(MultiplayerController).GetMethod("ContinueLoad", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mc, null));
     }
 
     static GameServicesScore Score(string name, int rank, string avatar = "") {
@@ -77,17 +75,13 @@ public class MultiplayerTests {
         MultiplayerController.GetAllDataForTier(true);
         SignIn("Me");
         TutorialManager.Instance.Step = TutorialStep.Done;
-        try {
-            foreach (RaceVariant v in System.Enum.GetValues(typeof(RaceVariant))) {
-                Assert.False(MultiplayerController.CanUseMultiplayer(v));
-            }
-            MultiplayerController.IsInMultiplayerRace = true;
-            Assert.True(MultiplayerController.CanUseMultiplayer(RaceVariant.Master));
-            Assert.False(MultiplayerController.CanUseMultiplayer(RaceVariant.Boss));
-            MultiplayerController.IsInMultiplayerRace = false;
-        } finally {
-            TutorialManager.Load();
+        foreach (RaceVariant v in System.Enum.GetValues(typeof(RaceVariant))) {
+            Assert.False(MultiplayerController.CanUseMultiplayer(v));
         }
+        MultiplayerController.IsInMultiplayerRace = true;
+        Assert.True(MultiplayerController.CanUseMultiplayer(RaceVariant.Master));
+        Assert.False(MultiplayerController.CanUseMultiplayer(RaceVariant.Boss));
+        MultiplayerController.IsInMultiplayerRace = false;
 
         var board = new List<GameServicesScore>();
         for (int rank = 10; rank >= 1; rank--) board.Add(rank == 5 ? Score("Me", 5) : Score("P" + rank, rank));
@@ -107,26 +101,46 @@ public class MultiplayerTests {
     }
 
     [Fact]
-    public void RefresherRechecksEvery30SecondsThenDownloadsBoards() {
+    public void MultiplayerOnLoadsBoardsRefreshesAndRacesBoardOpponents() {
         Fresh();
         SignIn("Rival");
         Social.ReportScore(12000, "tier1_best_time", null);
         SignIn("Me");
         Social.ReportScore(12500, "tier1_best_time", null);
-        MultiplayerController.playerProfile = GameServices.GetLocalPlayerProfile();
-
-        MultiplayerDataRefresher.Init();
-        MultiplayerDataRefresher.instance.StartRefreshCheck();
-        MultiplayerDataRefresher.instance.RankingRefresh();
-        Assert.Equal(PersistentAnchor.Get(), MultiplayerDataRefresher.instance.transform.parent);
+        TurnOn();
         Step(1);
-        MultiplayerController.IsInMultiplayerRace = true;
-        Step(328);
-        Assert.False(PlayerPrefs.HasKey("PLTier1BestTime"));
-        Step(3);
         Assert.Equal("Me|[none]|2|me|", PlayerPrefs.GetString("PLTier1BestTime"));
         Assert.Equal("Rival|[none]|1|rival|", PlayerPrefs.GetString("Tier1BestTime"));
-        MultiplayerController.IsInMultiplayerRace = false;
+        Assert.Equal(PersistentAnchor.Get(), MultiplayerDataRefresher.instance.transform.parent);
+
+        // The refresh loops start while the tutorial runs, so they check again only after 30 s.
+        TutorialManager.Instance.Step = TutorialStep.Done;
+        SignIn("Ace");
+        Social.ReportScore(11000, "tier1_best_time", null);
+        SignIn("Me");
+        Step(147);
+        Assert.Null(MultiplayerPlayerData.rankingOpponents[1, 0]);
+        Step(3);
+        Assert.Equal("Rival", MultiplayerPlayerData.rankingOpponents[1, 0].name);
+        Step(178);
+        Assert.DoesNotContain("Ace", PlayerPrefs.GetString("Tier1BestTime"));
+        Step(3);
+        Assert.Equal("Ace|[none]|1|ace|Rival|[none]|2|rival|", PlayerPrefs.GetString("Tier1BestTime"));
+
+        EngineHost.Reachability = NetworkReachability.NotReachable;
+        EngineHost.Step(0.02f);
+        Assert.False(MultiplayerController.CanUseMultiplayer());
+        Object.FindObjectOfType<Popup>().buttons[0].ClickAction();
+        EngineHost.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        EngineHost.Step(0.02f);
+        Object.FindObjectOfType<Popup>().buttons[1].ClickAction();
+        Assert.True(MultiplayerController.CanUseMultiplayer());
+
+        RaceData race = RaceManager.Instance.GetTierData(1).influenceRaceGroup.GetCurrentRace();
+        Assert.True(MultiplayerController.GoRaceMultiplayer(race));
+        Assert.True(Race.current.IsMultiplayer);
+        Assert.Equal(MultiplayerPlayerData.rankingOpponents[1, 0].name, Race.current.opponent.name);
+        Assert.Equal("Me", MultiplayerController.instance.currentPlayer.name);
     }
 
     [Fact]

@@ -113,7 +113,7 @@ public class RaceTests {
         while (control.state == RaceControl.State.Started) ShiftAt(control, Middle);
         Car opponent = control.opponentCar.simCar;
         bool won = !opponent.IsFinished || car.FinishTime <= opponent.FinishTime;
-        Assert.True(car.IsFinished || opponent.IsFinished);
+        Assert.True(car.IsFinished);
         Assert.Equal(wins + (won ? 1 : 0), GameSessionInfo.totalWinCount);
         Assert.Equal(wins + losses + 1, GameSessionInfo.totalWinCount + GameSessionInfo.totalLoseCount);
         Assert.Equal(cash + (won ? 300 : 0), PlayerData.GetCurrency(CurrencyType.Standard));
@@ -125,6 +125,19 @@ public class RaceTests {
         Run(3);
         Assert.Equal(new[] { "IntersceneLoader", "Menu" }, scenes);
         Assert.Null(Object.FindObjectOfType<RaceFinishedOverlay>());
+    }
+
+    [Fact]
+    public void RaceGoesOnPastTheOpponentsFinishUntilThePlayerLoses() {
+        RaceControl control = StartRace(TutorialStep.Done);
+        Car car = control.playerCar.simCar, opponent = control.opponentCar.simCar;
+        Touch(RaceAssets.Throttle, true);
+        RevToLaunch(control);
+        Run(30, () => opponent.IsFinished);
+        Assert.Equal(RaceControl.State.Started, control.state);
+        Run(30, () => control.state == RaceControl.State.Finished);
+        Assert.True(car.IsFinished && car.FinishTime > opponent.FinishTime);
+        Assert.True(control.ui.finishDisplay.loseLabel.activeSelf);
     }
 
     [Fact]

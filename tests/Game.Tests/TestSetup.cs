@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -11,5 +12,18 @@ internal static class TestSetup {
     [ModuleInitializer]
     internal static void UseOwnPersistentPath() {
         Environment.SetEnvironmentVariable("GAME_PERSISTENT_PATH", Path.Combine(Path.GetTempPath(), "game-tests-persistent"));
+    }
+
+    /// <summary>
+    /// A new world stands for a new launch: the statics of these classes go back to their values at
+    /// process start (defaults, then their initializers), as Unity's domain reload would leave them.
+    /// </summary>
+    internal static void NewLaunch(params Type[] types) {
+        foreach (Type type in types) {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {
+                if (!field.IsLiteral) field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+            }
+            if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+        }
     }
 }
