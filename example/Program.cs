@@ -28,6 +28,7 @@ public static class Program {
             race = FirstRace();
         }
         PlayRace(race);
+        if (Race.current.RaceVariant == RaceVariant.Tutorial) PlayRace(FirstRace());
     }
 
     /// <summary>
@@ -42,24 +43,25 @@ public static class Program {
 
     private static RaceData FirstRace() {
         if (!CarManager.Instance.PlayerHasAnyCars()) CarManager.Instance.AddPlayerCar(CarManager.Instance.data.cars[0].id);
-        TutorialManager.Instance.Step = TutorialStep.Done;
         return RaceManager.Instance.GetTierData(1).influenceRaceGroup.GetCurrentRace();
     }
 
     /// <summary>
-    /// Starts the first race from the menu and drives it by touches: revs in the launch window,
-    /// shifts in the middle of each perfect window and fires nitro in second gear.
+    /// Starts the first race from the menu and drives it by touches: revs in the launch window
+    /// (aiming below its middle, as the revs overshoot by a frame), shifts in the middle of each perfect window (or at the tutorial's shift prompt, which freezes
+    /// the game) and fires nitro in second gear.
     /// </summary>
     private static void PlayRace(RaceData race) {
-        Console.WriteLine("Race: " + race.NameId + " against " + race.GetOpponent().Name + ", target " + race.targetTime + " ms");
         MenuControl.instance.GoRace(race);
+        Opponent rival = Race.current.opponent;
+        Console.WriteLine("Race: " + race.NameId + (rival == null ? " solo (" + Race.current.RaceVariant + ")" : " against " + rival.Name) + ", target " + race.targetTime + " ms");
         Run(2f);
 
         RaceControl control = UnityEngine.Object.FindObjectOfType<RaceControl>();
         Car car = control.playerCar.simCar;
         car.GearShiftStartEvent += (gear, type) => Console.WriteLine((gear == 0 ? "Launch" : "Shift " + gear + "->" + (gear + 1)) + ": " + type);
         for (int i = 0; i < 1000 && control.state != RaceControl.State.Started; i++) {
-            Touch(RaceAssets.Throttle, car.RPM < Middle(car));
+            Touch(RaceAssets.Throttle, car.RPM < Middle(car) - 100);
         }
         Touch(RaceAssets.Throttle, false);
         bool nitroTapped = false;
@@ -68,11 +70,11 @@ public static class Program {
                 nitroTapped = true;
                 Tap(RaceAssets.Nitro);
                 Console.WriteLine("Nitro " + (car.NitroOn ? "on" : "off") + " at " + FormatHelper.FormatTimeMillis(control.GetPlayerRaceTime(), true));
-            } else if (!car.IsShifting && car.GearNum < car.MaxGear && car.RPM >= Middle(car)) Tap(RaceAssets.GearUp);
+            } else if (!car.IsShifting && car.GearNum < car.MaxGear && (car.RPM >= Middle(car) || Time.timeScale == 0)) Tap(RaceAssets.GearUp);
             else Run(FrameTime);
         }
         Car opponent = control.opponentCar.simCar;
-        Console.WriteLine("Finish: " + FormatHelper.FormatTimeMillis(car.FinishTime, true) + ", opponent " + (opponent.IsFinished ? FormatHelper.FormatTimeMillis(opponent.FinishTime, true) : "not finished"));
+        Console.WriteLine("Finish: " + FormatHelper.FormatTimeMillis(car.FinishTime, true) + (rival == null ? "" : ", opponent " + (opponent.IsFinished ? FormatHelper.FormatTimeMillis(opponent.FinishTime, true) : "not finished")));
         Console.WriteLine(control.ui.finishDisplay.winLabel.activeSelf ? "The player won" : "The opponent won");
         Run(4f);
         Console.WriteLine("Ends in scene: " + SceneManager.GetActiveScene().name + ", cash " + PlayerData.GetCurrency(CurrencyType.Standard));

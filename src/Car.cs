@@ -201,7 +201,8 @@ public class Car {
     }
 
     /// <summary>
-    /// Launches (an AI car at its launch point) and drives to the line; the finish time in ms.
+    /// Launches (an AI car at its launch point) and drives to the line; the finish time in ms, or
+    /// int.MaxValue, the slowest, for a car that can't reach it.
     /// </summary>
     public int RunToFinish() {
         if (aiPoints != null) {
@@ -209,7 +210,7 @@ public class Car {
         }
         StartRace();
         for (int i = 0; !IsFinished && i < 100000; i++) Step();
-        return finishTime;
+        return IsFinished ? finishTime : int.MaxValue;
     }
 
     public void Step() {

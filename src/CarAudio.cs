@@ -14,13 +14,14 @@ public class CarAudio : MonoBehaviour {
     public AudioClip wheelspinClip;
     public AudioClip[] nitroClips;
 
-    public float maxRPM = 9000;
     public float minPitch = 0.5f;
     public float maxPitch = 2f;
 
     private AudioClip nitroClip;
+    private float maxRPM;
 
     public void Init(int nitroLevel, int volume) {
+        maxRPM = gameObject.GetComponentInParent<CarHolder>().simCar.MaxRPM;
         nitroClip = nitroClips[Mathf.Clamp(nitroLevel, 0, nitroClips.Length - 1)];
         engine.volume = effects.volume = siren.volume = volume * Options.SoundVolume;
         engine.loop = true;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Xml.Serialization;
 
 /// <summary>
@@ -12,6 +13,7 @@ public class CarParams {
 
     int simTime;
     int[] simUpgrades;
+    static readonly Dictionary<string, int> stockTimes = new Dictionary<string, int>();
 
     public CarParams() { }
 
@@ -55,11 +57,16 @@ public class CarParams {
     }
 
     /// <summary>
-    /// The car's ratingBase, raised as the fitted upgrades shorten its simulated time.
+    /// The car's ratingBase, raised as the fitted upgrades shorten its simulated time below the stock
+    /// one, which is simulated once per car.
     /// </summary>
     [XmlIgnore]
     public int Rating {
-        get { return CarManager.Instance.GetCar(id).ratingBase * new CarParams(id, new int[upgrades.Length]).GetSimTime() / GetSimTime(); }
+        get {
+            int stockTime;
+            if (!stockTimes.TryGetValue(id, out stockTime)) stockTimes[id] = stockTime = new CarParams(id, new int[upgrades.Length]).GetSimTime();
+            return CarManager.Instance.GetCar(id).ratingBase * stockTime / GetSimTime();
+        }
     }
 
     public CarParams Clone() {

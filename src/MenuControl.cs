@@ -76,7 +76,8 @@ public class MenuControl : MonoBehaviour {
     }
 
     /// <summary>
-    /// Spends the race's fuel and loads the race scene; a daily race in its cooldown is not run.
+    /// Spends the race's fuel and loads the race scene; a daily race in its cooldown is not run. A new
+    /// profile's first race is the solo tutorial race, run without the opponent.
     /// </summary>
     public void GoRace(RaceData race) {
         if (race.Variant == RaceVariant.Daily && DailyManager.Instance.CooldownSeconds > 0) {
@@ -91,7 +92,8 @@ public class MenuControl : MonoBehaviour {
             return;
         }
         PlayerData.SpendFuel(race.fuelCost);
-        Race.current = new Race { raceData = race, opponent = race.GetOpponent(), RaceVariant = race.Variant };
+        bool solo = TutorialManager.Instance.Step == TutorialStep.SoloRace;
+        Race.current = new Race { raceData = race, opponent = solo ? null : race.GetOpponent(), RaceVariant = solo ? RaceVariant.Tutorial : race.Variant };
         RaceLoader.LoadMap();
     }
 }

@@ -7,7 +7,6 @@ public class Race {
     public RaceData raceData;
     public Opponent opponent;
     public bool forfeited;
-    public int restarts;
 
     public RaceVariant RaceVariant { get; set; }
 
@@ -23,7 +22,6 @@ public class Race {
     /// </summary>
     public static void SetRestart() {
         current.forfeited = false;
-        current.restarts++;
         MultiplayerController.RaceWasRestarted = true;
     }
 }

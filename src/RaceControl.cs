@@ -12,7 +12,6 @@ public class RaceControl : MonoBehaviour {
     public enum State { NotStarted, Revving, Started, Finished }
 
     public class Racer {
-        public CarHolder car;
         public float progress;
     }
 
@@ -56,11 +55,11 @@ public class RaceControl : MonoBehaviour {
     private void Start() {
         RaceData data = race.raceData;
         PlayerCar playerData = CarManager.Instance.CurrentPlayerCar;
-        player.car = SetupCar(playerCar, playerData.GetParams(), 100, 100, playerData.currentColorId,
+        SetupCar(playerCar, playerData.GetParams(), 100, 100, playerData.currentColorId,
             CarManager.Instance.GetDecalColor(playerData.currentDecalColorId));
         if (race.opponent != null) {
             int engineMult = race.opponent.baseEngineMultPercent > 0 ? race.opponent.baseEngineMultPercent : 100;
-            opponent.car = SetupCar(opponentCar, race.opponent.carParams, engineMult, data.DifficultyRating, race.opponent.carParams.colorId,
+            SetupCar(opponentCar, race.opponent.carParams, engineMult, data.DifficultyRating, race.opponent.carParams.colorId,
                 CarManager.Instance.GetDecalColor(Random.Range(0, CarManager.Instance.data.decalColors.Length)));
             opponentCar.SetupForAI();
         } else {
@@ -72,7 +71,7 @@ public class RaceControl : MonoBehaviour {
         cameraOffset = introCameraOffset;
     }
 
-    private CarHolder SetupCar(CarHolder holder, CarParams carParams, int engineMult, int aiSkill, int colorId, Color decalColor) {
+    private void SetupCar(CarHolder holder, CarParams carParams, int engineMult, int aiSkill, int colorId, Color decalColor) {
         CarData carData = CarManager.Instance.GetCar(carParams.id);
         string decalId = carParams.decalId;
         if (decalId == "random" && carData.decals.Length > 0) decalId = carData.decals[Random.Range(0, carData.decals.Length)].decalId;
@@ -84,7 +83,6 @@ public class RaceControl : MonoBehaviour {
         if (carData.HasPartGroups()) holder.SetupModelPartGroups(carData.id, carData.GetDefaultPartGroupId());
         holder.SetupAudio(carParams.upgrades[(int)UpgradeType.Nitro]);
         holder.SetPosition(0);
-        return holder;
     }
 
     private void Update() {
@@ -93,24 +91,27 @@ public class RaceControl : MonoBehaviour {
             StartIntro();
         }
         if (counting && state != State.Finished) totalTime += Time.deltaTime * 1000f;
+        // Revving ends with the countdown's time, before the tutorial's wait for the perfect window
+        // could start the countdown again.
+        if (state == State.Revving && counting && totalTime >= 0) state = State.Started;
 
-        Step(player);
-        Step(opponent);
+        Step(player, playerCar);
+        Step(opponent, opponentCar);
         if (state == State.Started) CheckFinish();
     }
 
-    private void Step(Racer racer) {
-        if (!racer.car) return;
-        Car car = racer.car.simCar;
+    private void Step(Racer racer, CarHolder holder) {
+        if (!holder.gameObject.activeSelf) return;
+        Car car = holder.simCar;
         car.Advance(Time.deltaTime);
         racer.progress = car.Progress;
-        racer.car.SetPosition(car.Distance.ToFloat() * unitsPerMetre);
+        holder.SetPosition(car.Distance.ToFloat() * unitsPerMetre);
     }
 
     private void LateUpdate() {
         // GO comes after the countdown has shown its last group, so the launch the tutorial judged
         // is the one the car gets; a frozen game holds it.
-        if (state == State.Revving && counting && totalTime >= 0 && !ui.countdown.IsPlaying() && Time.timeScale > 0) Go();
+        if (state == State.Started && !playerCar.simCar.IsRaceStarted && !ui.countdown.IsPlaying() && Time.timeScale > 0) Go();
         if (raceCamera) raceCamera.position = playerCar.transform.position + cameraOffset;
     }
 
@@ -145,11 +146,10 @@ public class RaceControl : MonoBehaviour {
     }
 
     private void Go() {
-        state = State.Started;
-        foreach (Racer racer in new[] { player, opponent }) {
-            if (!racer.car) continue;
-            racer.car.simCar.StartRace();
-            racer.car.RaceStarted();
+        foreach (CarHolder holder in new[] { playerCar, opponentCar }) {
+            if (!holder.gameObject.activeSelf) continue;
+            holder.simCar.StartRace();
+            holder.RaceStarted();
         }
         ui.SetForRaceState(state);
     }
@@ -160,7 +160,7 @@ public class RaceControl : MonoBehaviour {
     private void CheckFinish() {
         Car playerSim = playerCar.simCar;
         if (!playerSim.IsFinished) return;
-        Car opponentSim = opponent.car ? opponentCar.simCar : null;
+        Car opponentSim = opponentCar.gameObject.activeSelf ? opponentCar.simCar : null;
         Finish(opponentSim == null || !opponentSim.IsFinished || playerSim.FinishTime <= opponentSim.FinishTime);
     }
 
@@ -248,9 +248,6 @@ public class RaceControl : MonoBehaviour {
         LoadMenu();
     }
 
-    /// <summary>
-    /// The shop is reached from the menu.
-    /// </summary>
     public void QuitToShop() {
         QuitToMain();
     }

@@ -1,4 +1,4 @@
-// Stand-in for the MIVEFEN.Ads plug-in: an ad service with no network; no ad is ready until the host (a test) makes one ready.
+// Stand-in for the MIVEFEN.Ads plug-in: an ad service with no network; no interstitial is filled, and no video is ready until the host (a test) makes one.
 using System;
 using UnityEngine;
 
@@ -9,7 +9,7 @@ namespace MIVEFEN.Ads {
         public static event Action InterstitialClosedEvent;
         public static event Action<bool> RewardedVideoClosedEvent;
 
-        bool videoReady, interstitialReady;
+        bool videoReady;
 
         // Lives on a hidden object that survives scene loads; a clean world starts a new one with nothing ready.
         public static AdManager Instance {
@@ -23,9 +23,8 @@ namespace MIVEFEN.Ads {
             }
         }
 
-        // Host side: the network has filled a rewarded video or an interstitial.
+        // Host side: the network has filled a rewarded video.
         public void SetVideoReady(bool ready) { videoReady = ready; }
-        public void SetInterstitialReady(bool ready) { interstitialReady = ready; }
 
         public bool IsVideoReady() => videoReady;
 
@@ -37,12 +36,7 @@ namespace MIVEFEN.Ads {
             return true;
         }
 
-        // Back from a game: shows the ready interstitial, which closes at once. False when none was shown.
-        public bool CameBackFromGame() {
-            if (!interstitialReady) return false;
-            interstitialReady = false;
-            InterstitialClosedEvent?.Invoke();
-            return true;
-        }
+        // Back from a game: no interstitial is filled, so none is shown and InterstitialClosedEvent never fires.
+        public bool CameBackFromGame() => false;
     }
 }

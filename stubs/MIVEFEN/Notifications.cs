@@ -35,11 +35,12 @@ namespace MIVEFEN.Notifications {
         public static int? StartNotifId;
 
         static NotificationsBase() {
-            EngineHost.ResetHook += () => StartNotifId = null;
+            EngineHost.ResetHook += () => { StartNotifId = null; scheduled.Clear(); };
         }
 
         protected List<NotificationChannel> channels = new List<NotificationChannel>();
-        readonly List<Notification> scheduled = new List<Notification>();
+        // The device's schedule: it outlives the app object.
+        static readonly List<Notification> scheduled = new List<Notification>();
 
         public IReadOnlyList<Notification> Scheduled => scheduled.AsReadOnly();
 

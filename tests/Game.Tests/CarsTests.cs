@@ -65,18 +65,13 @@ public class CarsTests {
         Assert.Same(showcase.cameraPivot2, showcase.currentCameraPivot);
         Assert.False(showcase.cameraPivot.gameObject.activeSelf);
 
-        CarShowcaseDragger dragger = showcase.GetComponentInChildren<CarShowcaseDragger>();
-        EngineHost.SetPointer(new Vector2(100, 100), true);
-        dragger.OnTouchDown();
-        for (int i = 1; i <= 15; i++) {
-            EngineHost.SetPointer(new Vector2(100 + 50 * i, 100 + 200 * i), true);
-            dragger.OnTouchDrag();
+        for (int i = 0; i <= 15; i++) {
+            EngineHost.SetPointer(new Vector2(960 + 50 * i, 540 + 200 * i), true);
             EngineHost.Step(0.05f);
         }
         Vector3 euler = showcase.cameraPivot2.localEulerAngles;
         Assert.Equal(showcase.maxCameraXRot, euler.z, 2);
         Assert.NotEqual(0f, euler.y);
-        dragger.OnTouchUp();
 
         showcase.ClearModel();
         EngineHost.Step(0.02f);
@@ -148,6 +143,7 @@ public class CarsTests {
         window.SetReqRating(baseRating);
         window.SetTargetTime(car.GetSimdQuarterTime(), 1);
         window.Show();
+        Assert.Equal("difficulty_medium", window.difficultyDisplay.localizationId);
         Assert.True(CarManager.Instance.suppressAutomaticFitting);
         Assert.True(window.raceButton.buttonEnabled);
 
@@ -156,6 +152,7 @@ public class CarsTests {
         QuickUpgradesWindowItem item = window.items[UpgradeType.Engine][3];
         item.SendMessage("ClickAction");
         Assert.Equal(3, car.upgradeStatuses[UpgradeType.Engine].UsedLevel);
+        Assert.Equal("difficulty_easy", window.difficultyDisplay.localizationId);
         int rating = car.GetParams().Rating;
         Assert.True(rating > baseRating);
         Assert.Equal(rating.ToString(), window.statGroup.ratingDisplay.text);

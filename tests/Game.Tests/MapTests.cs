@@ -79,6 +79,7 @@ public class MapTests {
         Assert.True(bar.tierLockedInfoGroup.activeSelf && !bar.raceInfoGroup.activeSelf);
         Assert.Equal(2, bar.tierLockedPic.transform.GetComponentsInChildren<Transform>(true).Length);
 
+        TutorialManager.Instance.Step = TutorialStep.Done;
         Press(street);
         Press(bar.raceButton);
         Assert.Same(RaceManager.Instance.GetTierData(1).zoneRaceGroup.GetRace(ZoneRaceData.Rank.Amateur), Race.current.raceData);

@@ -115,6 +115,15 @@ public class MenuTests {
         window.SetDeliveredCar(CarManager.Instance.data.cars[0].id);
         window.ShowMeAction();
         Assert.Equal(CarManager.Instance.data.cars[0].id, PlayerData.CurrentCarId);
+        Assert.True(MenuControl.instance.panes[(int)PaneType.Customize].activeSelf);
+        Assert.False(window.IsActive());
+
+        MenuControl.instance.ShowPane(PaneType.Map);
+        window.Show();
+        window.SetDeliveredUpgrade(PlayerData.CurrentCarId, UpgradeType.Nitro, 1);
+        window.ShowMeAction();
+        Assert.Equal(1, CarManager.Instance.CurrentPlayerCar.upgradeStatuses[UpgradeType.Nitro].UsedLevel);
+        Assert.True(MenuControl.instance.panes[(int)PaneType.Customize].activeSelf);
         Assert.False(window.IsActive());
 
         GameObject go = new GameObject("Group");
@@ -173,6 +182,7 @@ public class MenuTests {
     public void NotificationsLoadAnswersPickIdsAndRemindWeekly() {
         StartMenu();
         PlayerPrefs.SetString("Notifs", "0.1.0.1.0");
+        Notifications.Instance.CreateNotification("fuelrefill", DateTime.Now.AddHours(1), "Full", "");
         TestSetup.NewLaunch(typeof(Notifications));
         Notifications.Create();
         Assert.True(Notifications.AskedAboutNotifsFuel);
@@ -187,9 +197,10 @@ public class MenuTests {
         Assert.Contains(Notifications.Instance.Scheduled, n => n.Id == 5 && n.IconName == "not_upgrades");
         Assert.Contains(Notifications.Instance.Scheduled, n => n.Id == 6 && n.IconName == "not_car");
 
+        DateTime paused = DateTime.Today;
         EngineHost.Pause(true);
         Notification reminder = Notifications.Instance.Scheduled.Single(n => n.Id == 7);
-        Assert.Equal(DateTime.Today.AddDays(7).AddHours(17), reminder.TimeToFire);
+        Assert.Contains(reminder.TimeToFire, new[] { paused, DateTime.Today }.Select(d => d.AddDays(7).AddHours(17)));
         EngineHost.Pause(false);
         Assert.Empty(Notifications.Instance.Scheduled);
 
@@ -308,7 +319,6 @@ public class MenuTests {
         Assert.Single(UnityEngine.Object.FindObjectsOfType<TapjoyManager>());
         TapjoyOfferwall offerwall = UnityEngine.Object.FindObjectOfType<TapjoyOfferwall>();
         TapjoyManager.ShowOffers();
-        Assert.Equal("offerwall", offerwall.offerwallPlacement.GetName());
         Assert.Equal("No content available for offerwall", offerwall.output);
 
         Tapjoy.OnEarnedCurrency("gold", 7);

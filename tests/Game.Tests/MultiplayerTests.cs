@@ -72,7 +72,6 @@ public class MultiplayerTests {
     [Fact]
     public void ControllerStaysOffAndInitsRestoredScores() {
         Fresh();
-        MultiplayerController.GetAllDataForTier(true);
         SignIn("Me");
         TutorialManager.Instance.Step = TutorialStep.Done;
         foreach (RaceVariant v in System.Enum.GetValues(typeof(RaceVariant))) {
@@ -163,7 +162,7 @@ public class MultiplayerTests {
         Assert.Equal(FormatHelper.IntToOrdinal(RaceManager.Instance.GetTierData(1).influenceRaceGroup.MaxStep), box.position.text);
         Assert.Same(placeholder, avatar.material.mainTexture);
 
-        string png = Path.Combine(Path.GetTempPath(), "mp_avatar.png");
+        string png = Path.Combine(Application.persistentDataPath, "mp_avatar.png");
         File.WriteAllBytes(png, new byte[] { 137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, 3, 0, 0, 0, 2 });
         profile = new GameServicesUserProfile("Rival", "rival", new System.Uri(png).AbsoluteUri);
         profile.PreloadAvatar();

@@ -8,16 +8,14 @@ using Object = UnityEngine.Object;
 public class RaceTests {
     const float Frame = 0.02f;
 
-    static RaceControl StartRace(TutorialStep step, bool solo = false) {
+    static RaceControl StartRace(TutorialStep step) {
         EngineHost.Reset();
         GameAssets.RegisterAll();
         SceneManager.LoadScene(GameAssets.StartScene);
         Run(0.1f);
         TutorialManager.Instance.Step = step;
         CarManager.Instance.AddPlayerCar("car_01");
-        RaceData race = RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0].Clone();
-        if (solo) race.opponent = null;
-        MenuControl.instance.GoRace(race);
+        MenuControl.instance.GoRace(RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0].Clone());
         return WaitForRace();
     }
 
@@ -189,10 +187,14 @@ public class RaceTests {
         Assert.True(window.confirmRestartGroup.activeSelf);
         Assert.Equal(1, (int)PlayerData.Fuel);
 
+        Race race = Race.current;
         Tap(RaceAssets.Right);
         Assert.Equal(0, (int)PlayerData.Fuel);
-        Assert.Equal(1, Race.current.restarts);
-        control = WaitForRace();
+        Assert.Equal(1, Time.timeScale);
+        RaceControl restarted = WaitForRace();
+        Assert.NotSame(control, restarted);
+        Assert.Same(race, Race.current);
+        control = restarted;
         Assert.False(control.isPaused);
 
         MultiplayerController.IsInMultiplayerRace = true;
@@ -212,16 +214,18 @@ public class RaceTests {
 
     [Fact]
     public void TutorialPromptsGuideTheFirstRaces() {
-        RaceControl control = StartRace(TutorialStep.SoloRace, true);
+        RaceControl control = StartRace(TutorialStep.SoloRace);
         RaceTutorialElements tutorial = control.ui.GetComponentInChildren<RaceTutorialElements>();
         Car car = control.playerCar.simCar;
         Assert.True(tutorial.rev.activeSelf);
-        Assert.False(control.ui.pauseButton.activeSelf && Race.current.RaceVariant == RaceVariant.Tutorial);
+        Assert.Equal(RaceVariant.Tutorial, Race.current.RaceVariant);
+        Assert.False(control.ui.pauseButton.activeSelf || control.opponentCar.gameObject.activeSelf);
         Touch(RaceAssets.Throttle, true);
         Run(5, () => control.ui.countdown.IsPlaying());
         Assert.Equal(Car.ShiftType.Perfect, car.CurrentPotentialShiftType);
         Assert.False(tutorial.rev.activeSelf);
         RevToLaunch(control);
+        Assert.True(car.HadPerfectStart());
 
         Run(10, () => Time.timeScale == 0);
         Assert.True(tutorial.shift.activeSelf);
@@ -243,8 +247,15 @@ public class RaceTests {
         Run(0.3f);
         Assert.True(tutorial.tutorialRestartPopup.activeSelf);
         Tap(RaceAssets.Below);
-        Assert.Equal(1, Race.current.restarts);
-        WaitForRace();
+        control = WaitForRace();
+        Assert.True(control.ui.GetComponentInChildren<RaceTutorialElements>().rev.activeSelf);
+        Assert.False(control.opponentCar.gameObject.activeSelf);
+        RevToLaunch(control);
+        Run(10, () => Time.timeScale == 0);
+        Tap(RaceAssets.GearUp);
+        while (control.state == RaceControl.State.Started) ShiftAt(control, Middle);
+        Assert.True(control.ui.finishDisplay.winLabel.activeSelf);
+        Assert.Equal(TutorialStep.InitialOpponentRace, TutorialManager.Instance.Step);
 
         control = StartRace(TutorialStep.InitialOpponentRace);
         tutorial = control.ui.GetComponentInChildren<RaceTutorialElements>();

@@ -7,11 +7,13 @@ using System.Runtime.CompilerServices;
 
 internal static class TestSetup {
     /// <summary>
-    /// Keeps the PlayerPrefs file the tests save apart from the one the game itself reads.
+    /// Keeps the PlayerPrefs file the tests save apart from the one the game itself reads, in a fresh folder per run.
     /// </summary>
     [ModuleInitializer]
     internal static void UseOwnPersistentPath() {
-        Environment.SetEnvironmentVariable("GAME_PERSISTENT_PATH", Path.Combine(Path.GetTempPath(), "game-tests-persistent"));
+        string path = Directory.CreateTempSubdirectory("game-tests-").FullName;
+        Environment.SetEnvironmentVariable("GAME_PERSISTENT_PATH", path);
+        AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(path, true);
     }
 
     /// <summary>

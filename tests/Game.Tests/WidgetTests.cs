@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -271,13 +270,13 @@ public class WidgetTests {
     [Fact]
     public void XmasKillswitchServerThenSavedThenParameter() {
         EngineHost.Reset();
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-        probe.Stop();
-        var server = new HttpListener();
-        server.Prefixes.Add(url);
-        server.Start();
+        HttpListener server;
+        string url;
+        for (int port = new System.Random().Next(20000, 60000); ; port++) {
+            server = new HttpListener();
+            server.Prefixes.Add(url = "http://127.0.0.1:" + port + "/");
+            try { server.Start(); break; } catch (HttpListenerException) { }
+        }
         ThreadPool.QueueUserWorkItem(_ => {
             try {
                 while (true) {

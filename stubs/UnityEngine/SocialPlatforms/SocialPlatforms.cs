@@ -47,7 +47,7 @@ namespace UnityEngine.SocialPlatforms {
         public bool authenticated { get; private set; }
 
         public void Authenticate(Action<bool> callback) {
-            if (Social.allowedId != null) { authenticated = true; userName = Social.allowedName; id = Social.allowedId; }
+            if (Social.allowedId != null) { authenticated = true; userName = Social.allowedName; id = Social.allowedId; Social.allowedName = Social.allowedId = null; }
             callback?.Invoke(authenticated);
         }
     }
