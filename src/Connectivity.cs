@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// Watches the device's reachability and tells listeners when it changes.
-/// </summary>
 public class Connectivity : MonoBehaviour {
     public static event Action<bool> networkStateChange;
 

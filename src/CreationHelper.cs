@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Instantiates Resources prefabs and returns the requested component of the copy.
-/// </summary>
 public static class CreationHelper {
     public static T Spawn<T>(string path, Vector3 position = default(Vector3)) where T : Component {
         GameObject go = Instantiate(Resources.Load(path), null);

@@ -6,8 +6,4 @@ public class DailyRaceGroup : RaceGroup<DailyRaceData> {
     public override DailyRaceData GetCurrentRace() {
         return races[DailyManager.Instance.CurrentIndex % MaxStep];
     }
-
-    public override bool CanRace() {
-        return HasRaces() && RaceManager.Instance.IsTierUnlocked(Tier);
-    }
 }

@@ -6,13 +6,13 @@ using UnityEngine;
 public class GameData {
     [Serializable]
     public class TutorialData {
-        public int maxPerfectRetries = 2;
-        public float changedTooFastDuration = 1.5f;
+        public int maxPerfectRetries;
+        public float changedTooFastDuration;
     }
 
     [Serializable]
     public class MechanicData {
-        public int fullRefillCost = 10;
+        public int fullRefillCost;
     }
 
     [Serializable]
@@ -32,8 +32,10 @@ public class GameData {
         }
     }
 
-    public int fuelRefillSeconds = 600;
-    public int facebookLoginReward = 5;
+    public int fuelRefillSeconds;
+    public int baseMaxFuel;
+    public int extendedMaxFuel;
+    public int facebookLoginReward;
     public float[] shiftOffsets;
     public TutorialData tutorialData;
     public MechanicData mechanic;

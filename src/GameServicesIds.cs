@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 
-/// <summary>
-/// The game services' id of each leaderboard.
-/// </summary>
 public static class GameServicesIds {
     public static readonly Dictionary<LeaderboardID, string> leaderboardIDMap = new Dictionary<LeaderboardID, string> {
         { LeaderboardID.Tier1BestTime, "tier1_best_time" },

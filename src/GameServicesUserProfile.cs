@@ -33,7 +33,7 @@ public class GameServicesUserProfile : IUserProfile {
             return;
         }
         loadingAvatar = true;
-        PersistentAnchor.Get().GetComponent<PersistentAnchor>().StartCoroutine(LoadAvatar());
+        PersistentAnchor.Instance.StartCoroutine(LoadAvatar());
     }
 
     private IEnumerator LoadAvatar() {

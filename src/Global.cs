@@ -9,8 +9,8 @@ public class Global : MonoBehaviour {
     public const string MenuScene = "Menu";
 
     /// <summary>
-    /// Set while the app is paused by something of its own (a store dialog, a video), whose pause
-    /// must not count as the player leaving.
+    /// Set while the app is paused by its own store dialog, whose pause must not count as the
+    /// player leaving.
     /// </summary>
     public static bool suppressPauseEvents;
 
@@ -24,8 +24,6 @@ public class Global : MonoBehaviour {
         Options.Load();
         GameSessionInfo.Init();
         if (!CarManager.Instance.PlayerHasAnyCars()) CarManager.Instance.AddPlayerCar(CarManager.Instance.data.cars[0].id);
-        _ = RaceManager.Instance;
-        _ = DailyManager.Instance;
         TutorialManager.Load();
 
         Transform anchor = PersistentAnchor.Get();

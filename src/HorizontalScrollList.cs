@@ -21,10 +21,6 @@ public class HorizontalScrollList : MonoBehaviour {
     public void Init() {
         if (initialized)
             return;
-        if (!content) {
-            content = new GameObject("Content").transform;
-            content.SetParent(transform, false);
-        }
         CurrentElement = -1;
         initialized = true;
     }

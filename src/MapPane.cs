@@ -33,8 +33,7 @@ public class MapPane : MonoBehaviour {
         if (!RaceManager.Instance.IsTierUnlocked(group.Tier)) {
             infoBar.SetForLocked(group.Tier, RaceManager.Instance.GetTierData(group.Tier - 1).bossRaceGroup.MapPicId);
             selectedRace = null;
-        }
-        else {
+        } else {
             infoBar.LoadRace(group);
             selectedRace = () => group.CanRace() ? group.GetCurrentRace() : null;
         }

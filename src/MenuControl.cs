@@ -17,22 +17,8 @@ public class MenuControl : MonoBehaviour {
         instance = this;
     }
 
-    /// <summary>
-    /// Windows that other parts of the scene hold are looked up when no reference was set.
-    /// </summary>
     void Start() {
-        if (notifPromptWindow == null) {
-            notifPromptWindow = FindInScene<NotificationsPromptWindow>();
-        }
-        if (quickUpgradesWindow == null) {
-            quickUpgradesWindow = FindInScene<QuickUpgradesWindow>();
-        }
         MultiplayerController.ConnectionStatePopup();
-    }
-
-    private static T FindInScene<T>() where T : Object {
-        T[] found = FindObjectsOfType<T>(true);
-        return found.Length > 0 ? found[0] : null;
     }
 
     /// <summary>

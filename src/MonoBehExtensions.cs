@@ -44,7 +44,6 @@ public static class MonoBehExtensions {
         return last[task] = mb.StartCoroutine(task());
     }
 
-    // The action is one of the behaviour's own methods, so the engine's invoke by name runs it.
     public static void Invoke(this MonoBehaviour mb, Action action, float delay) {
         mb.Invoke(action.Method.Name, delay);
     }
@@ -65,9 +64,5 @@ public static class MonoBehExtensions {
 
     public static void CancelInvoke(this MonoBehaviour mb, Action action) {
         mb.CancelInvoke(action.Method.Name);
-    }
-
-    public static bool IsInvoking(this MonoBehaviour mb, Action action) {
-        return mb.IsInvoking(action.Method.Name);
     }
 }

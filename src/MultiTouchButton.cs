@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Sends methodToCall to target (this object when unset) when the finger is lifted.
-/// </summary>
 public class MultiTouchButton : MultiTouchable {
     public GameObject target;
     public string methodToCall;

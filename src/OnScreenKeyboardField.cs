@@ -28,8 +28,7 @@ public class OnScreenKeyboardField : MonoBehaviour {
     public void ToggleKeyboard(bool open) {
         if(open) {
             keyboard = TouchScreenKeyboard.Open(text);
-        }
-        else if(keyboard != null) {
+        } else if(keyboard != null) {
             keyboard.active = false;
             keyboard = null;
         }

@@ -6,12 +6,18 @@ using UnityEngine;
 public class PersistentAnchor : MonoBehaviour {
     private static PersistentAnchor instance;
 
-    public static Transform Get() {
-        if (instance == null) {
-            GameObject go = new GameObject("PersistentAnchor");
-            DontDestroyOnLoad(go);
-            instance = go.AddComponent<PersistentAnchor>();
+    public static PersistentAnchor Instance {
+        get {
+            if (instance == null) {
+                GameObject go = new GameObject("PersistentAnchor");
+                DontDestroyOnLoad(go);
+                instance = go.AddComponent<PersistentAnchor>();
+            }
+            return instance;
         }
-        return instance.transform;
+    }
+
+    public static Transform Get() {
+        return Instance.transform;
     }
 }

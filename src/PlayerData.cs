@@ -6,7 +6,7 @@ public static class PlayerData {
     [Serializable]
     public class SaveData {
         public string name = string.Empty;
-        public float fuel = BaseMaxFuel;
+        public float fuel = GameData.instance.baseMaxFuel;
         public bool unlimitedFuel;
         public bool fuelTankExtension;
         public bool receivedRewardForFacebook;
@@ -17,8 +17,6 @@ public static class PlayerData {
     }
 
     private const string PrefsKey = "PlayerData";
-    public const int BaseMaxFuel = 5;
-    public const int ExtendedMaxFuel = 8;
 
     public static event EventExtensions.EventDelegate ChangedEvent;
     public static event EventExtensions.EventDelegate FuelTankExtendedEvent;
@@ -51,7 +49,7 @@ public static class PlayerData {
     #region Fuel
 
     public static float Fuel { get { return Data.fuel; } }
-    public static int MaxFuel { get { return Data.fuelTankExtension ? ExtendedMaxFuel : BaseMaxFuel; } }
+    public static int MaxFuel { get { return Data.fuelTankExtension ? GameData.instance.extendedMaxFuel : GameData.instance.baseMaxFuel; } }
     public static bool UnlimitedFuel { get { return Data.unlimitedFuel; } }
     public static bool FuelTankExtension { get { return Data.fuelTankExtension; } }
 
@@ -82,7 +80,7 @@ public static class PlayerData {
     }
 
     public static void ExtendFuelTank() {
-        Data.fuel += ExtendedMaxFuel - MaxFuel;
+        Data.fuel += GameData.instance.extendedMaxFuel - MaxFuel;
         Data.fuelTankExtension = true;
         Changed();
         FuelTankExtendedEvent.Fire();
@@ -99,8 +97,7 @@ public static class PlayerData {
     public static void AddCurrency(CurrencyType type, int amount) {
         if(type == CurrencyType.Premium) {
             Data.premium += amount;
-        }
-        else {
+        } else {
             Data.standard += amount;
         }
         Changed();

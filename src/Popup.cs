@@ -42,8 +42,7 @@ public class Popup : Window, IEscapeBackable {
         for(int i = 0; i < buttons.Length; i++) {
             if(i < buttonParams.Length) {
                 buttons[i].Set(this, buttonParams[i]);
-            }
-            else {
+            } else {
                 buttons[i].gameObject.SetActive(false);
             }
         }

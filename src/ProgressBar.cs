@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// A bar scaled along x from empty to the full width it had at Init.
-/// </summary>
 public class ProgressBar : MonoBehaviour {
     public Transform bar;
     private float fullScale;

@@ -63,8 +63,7 @@ public class RaceManager {
         }
         if (race.Variant == RaceVariant.Daily) {
             DailyManager.Instance.RaceFinished(race.Tier, won);
-        }
-        else if (won && race.Variant != RaceVariant.Zone && GetStep(race.Tier, race.Variant) == race.Index) {
+        } else if (won && race.Variant != RaceVariant.Zone && GetStep(race.Tier, race.Variant) == race.Index) {
             SetStep(race.Tier, race.Variant, race.Index + 1);
         }
     }

@@ -7,9 +7,9 @@ using System.Xml.Serialization;
 /// </summary>
 [Serializable]
 public class RaceTier {
-    [XmlAttribute] public int easyBelow = -300;
-    [XmlAttribute] public int challengingBelow = 100;
-    [XmlAttribute] public int difficultBelow = 400;
+    [XmlAttribute] public int easyBelow;
+    [XmlAttribute] public int challengingBelow;
+    [XmlAttribute] public int difficultBelow;
 
     public InfluenceRaceGroup influenceRaceGroup = new InfluenceRaceGroup();
     public ZoneRaceGroup zoneRaceGroup = new ZoneRaceGroup();

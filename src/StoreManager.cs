@@ -40,10 +40,12 @@ public class StoreManager : MonoSingleton<StoreManager> {
     }
 
     public void PurchaseItem(string id) {
+        Global.suppressPauseEvents = true;
         BillingStore.Purchase(id, PurchaseFinished);
     }
 
     private void PurchaseFinished(string id, bool success) {
+        Global.suppressPauseEvents = false;
         if(!success) {
             return;
         }

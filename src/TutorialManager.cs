@@ -3,11 +3,10 @@ using UnityEngine;
 
 /// <summary>
 /// The player's place in the tutorial, saved in PlayerPrefs: each step is passed by finishing the
-/// race it asks for, and the events the player has completed are kept beside it.
+/// race it asks for.
 /// </summary>
 public class TutorialManager {
     private const string StepKey = "tutorialStep";
-    private const string EventsKey = "tutorialEvents";
 
     private static TutorialManager instance;
     public static TutorialManager Instance {
@@ -24,10 +23,6 @@ public class TutorialManager {
     public static void Load() {
         instance = new TutorialManager();
         instance.Step = (TutorialStep)PlayerPrefs.GetInt(StepKey, (int)TutorialStep.SoloRace);
-        foreach (string e in PlayerPrefs.GetString(EventsKey, "").Split(',')) {
-            int value;
-            if (int.TryParse(e, out value)) instance.completedEvents.Add((TutorialEvent)value);
-        }
     }
 
     public bool IsDone() {
@@ -39,9 +34,7 @@ public class TutorialManager {
     }
 
     public void TutorialEventCompleted(TutorialEvent tutorialEvent) {
-        if (completedEvents.Contains(tutorialEvent)) return;
-        completedEvents.Add(tutorialEvent);
-        PlayerPrefs.SetString(EventsKey, string.Join(",", completedEvents.ConvertAll(e => ((int)e).ToString()).ToArray()));
+        if (!completedEvents.Contains(tutorialEvent)) completedEvents.Add(tutorialEvent);
     }
 
     /// <summary>

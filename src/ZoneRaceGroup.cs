@@ -22,8 +22,4 @@ public class ZoneRaceGroup : RaceGroup<ZoneRaceData> {
     public override ZoneRaceData GetCurrentRace() {
         return GetRace(Rank);
     }
-
-    public override bool CanRace() {
-        return HasRaces() && RaceManager.Instance.IsTierUnlocked(Tier);
-    }
 }

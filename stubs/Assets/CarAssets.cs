@@ -205,8 +205,7 @@ public static class CarAssets {
         ColorPicker picker = pickerGo.AddComponent<ColorPicker>();
         picker.scrollList = Add<HorizontalScrollList>(pickerGo, "ScrollList");
         picker.scrollList.elementWidth = 1.2f;
-
-        BuildQuickUpgradesWindow();
+        picker.scrollList.content = Child(picker.scrollList.gameObject, "Content").transform;
     }
 
     static ColoredBar Bar(GameObject parent, string name) {
@@ -217,7 +216,7 @@ public static class CarAssets {
         return bar;
     }
 
-    static void BuildQuickUpgradesWindow() {
+    public static QuickUpgradesWindow BuildQuickUpgradesWindow() {
         GameObject go = Prefab("QuickUpgradesWindow");
         QuickUpgradesWindow window = go.AddComponent<QuickUpgradesWindow>();
         window.slots = new Transform[7];
@@ -241,5 +240,6 @@ public static class CarAssets {
         window.raceButton.target = go;
         window.raceButton.pic = window.raceButton.gameObject.AddComponent<SpriteRenderer>();
         Button(window.raceButton.gameObject, "ClickAction");
+        return window;
     }
 }

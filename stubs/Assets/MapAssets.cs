@@ -109,6 +109,7 @@ public static class MapAssets {
         map.infoBar = BuildInfoBar(map, root);
         control.rankingWindow = BuildRankingWindow("RankingWindow", root, false);
         control.rankingWindowMultiplayer = BuildRankingWindow("RankingWindowMultiplayer", root, true);
+        control.quickUpgradesWindow = CarAssets.BuildQuickUpgradesWindow();
 
         MenuAudio audio = Add<MenuAudio>(root, "MenuAudio");
         audio.source = audio.gameObject.AddComponent<AudioSource>();

@@ -60,7 +60,7 @@ public static class MenuAssets {
 
     static void BuildMenu() {
         GameObject root = new GameObject(WindowsRoot);
-        NotificationsPromptWindow prompt = Window<NotificationsPromptWindow>(root, "NotificationsPromptWindow");
+        NotificationsPromptWindow prompt = MenuControl.instance.notifPromptWindow = Window<NotificationsPromptWindow>(root, "NotificationsPromptWindow");
         Buttons(prompt, prompt.gameObject, "AllowAction", "CloseAction");
         BuildDeliveryWindow(root).Init();
         BuildStarterPackWindow(root);

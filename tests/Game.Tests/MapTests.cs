@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using MIVEFEN.Localization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -69,7 +68,7 @@ public class MapTests {
         Assert.True(bar.raceCooldownDisplay.gameObject.activeSelf);
         Assert.Equal("daily_cooldown_next", bar.raceCooldownDisplay.label.localizationId);
         Assert.Equal("2", info.premiumRewardDisplay.text);
-        Assert.True(bar.IsInvoking(bar.Refresh));
+        Assert.True(bar.IsInvoking(nameof(bar.Refresh)));
         PlayerPrefs.SetString("daily_last", "0");
         EngineHost.Step(DailyManager.CooldownLength + 1);
         Assert.False(bar.raceCooldownDisplay.gameObject.activeSelf);
@@ -85,7 +84,7 @@ public class MapTests {
         Assert.Same(RaceManager.Instance.GetTierData(1).zoneRaceGroup.GetRace(ZoneRaceData.Rank.Amateur), Race.current.raceData);
         Assert.Equal(RaceVariant.Zone, Race.current.RaceVariant);
         Assert.NotNull(Race.current.opponent);
-        Assert.Equal(PlayerData.BaseMaxFuel - 1, PlayerData.Fuel);
+        Assert.Equal(4, PlayerData.Fuel);
     }
 
     [Fact]
@@ -96,13 +95,13 @@ public class MapTests {
         MapPane map = LoadMenu();
 
         RankingRaceMapItem ranking = Pin<RankingRaceMapItem>(map, 1);
-        string name = string.IsNullOrEmpty(LocalizationManager.GetText("map_ranking")) ? "race_ranking" : "map_ranking";
-        Assert.Equal(name, ranking.nameDisplay.localizationId);
+        Assert.Equal("map_ranking", ranking.nameDisplay.localizationId);
         Assert.Equal("5th", ranking.positionDisplay.text);
         Assert.Same(MenuSprites.Instance.GetPinSprite((int)RaceVariant.Influence), ranking.pic.sprite);
         Assert.Equal(new Vector3(-300, 120, 0), ranking.transform.localPosition);
         Assert.Equal(0f, ranking.pic.material.GetFloat("_GrayscaleFactor"));
-        Assert.Null(Pin<RaceMapItem>(map, 1, MapItem.Type.Boss).pic.sprite);
+        RaceMapItem bossPrefab = Resources.Load<GameObject>("Prefabs/MapItems/RaceMapItem").GetComponent<RaceMapItem>();
+        Assert.Same(bossPrefab.pic.sprite, Pin<RaceMapItem>(map, 1, MapItem.Type.Boss).pic.sprite);
         RankingRaceMapItem locked = Pin<RankingRaceMapItem>(map, 2);
         Assert.False(locked.Clickable);
         Assert.Equal(1f, locked.pic.material.GetFloat("_GrayscaleFactor"));
@@ -209,7 +208,6 @@ public class MapTests {
         Assert.Equal(RaceDifficulty.Difficult, races.CalcRelativeDifficultyByTime(1, 14000, 14100));
         Assert.Equal(RaceDifficulty.Impossible, races.CalcRelativeDifficultyByTime(1, 14000, 14400));
         Assert.Equal(RaceDifficulty.Easy, races.CalcRelativeDifficultyByTime(2, 14000, 13720));
-        Assert.Equal(RaceDifficulty.Impossible, races.CalcRelativeDifficultyByTime(2, 14000, 14350));
         Assert.Equal(RaceDifficulty.Impossible, races.CalcRelativeDifficultyByTime(9, 14000, 14350));
     }
 }

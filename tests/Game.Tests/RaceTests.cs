@@ -85,10 +85,10 @@ public class RaceTests {
         Assert.Equal(new[] { "3", "2", "1", "GO" }, RevToLaunch(control));
         Assert.Equal(1, car.GearNum);
         Assert.True(car.HadPerfectStart());
-        Assert.True(control.GetTotalRaceTime() >= 0);
         Assert.Equal("1", clock.gearDisplay.text);
 
         Run(10, () => car.CurrentPotentialShiftType == Car.ShiftType.Perfect);
+        Assert.True(control.GetTotalRaceTime() > 0);
         Assert.Equal("shift_glow2", ui.gearUp.glowUnderlay.sprite.name);
         Assert.NotEqual(clock.arrowMinAngle, clock.arrow.localEulerAngles.z);
         Assert.Equal((car.DisplaySpeed % 10).ToString(), clock.speedDisplays[2].text);
@@ -110,14 +110,14 @@ public class RaceTests {
 
         while (control.state == RaceControl.State.Started) ShiftAt(control, Middle);
         Car opponent = control.opponentCar.simCar;
-        bool won = !opponent.IsFinished || car.FinishTime <= opponent.FinishTime;
         Assert.True(car.IsFinished);
-        Assert.Equal(wins + (won ? 1 : 0), GameSessionInfo.totalWinCount);
-        Assert.Equal(wins + losses + 1, GameSessionInfo.totalWinCount + GameSessionInfo.totalLoseCount);
-        Assert.Equal(cash + (won ? 300 : 0), PlayerData.GetCurrency(CurrencyType.Standard));
-        Assert.True(ui.finishDisplay.winLabel.activeSelf == won);
+        Assert.True(!opponent.IsFinished || car.FinishTime <= opponent.FinishTime);
+        Assert.Equal(wins + 1, GameSessionInfo.totalWinCount);
+        Assert.Equal(losses, GameSessionInfo.totalLoseCount);
+        Assert.Equal(cash + 300, PlayerData.GetCurrency(CurrencyType.Standard));
+        Assert.True(ui.finishDisplay.winLabel.activeSelf);
         Run(3, () => Object.FindObjectOfType<RaceFinishedOverlay>() != null);
-        Assert.True(Object.FindObjectOfType<RaceFinishedOverlay>().win == won);
+        Assert.True(Object.FindObjectOfType<RaceFinishedOverlay>().win);
         var scenes = new List<string>();
         SceneManager.sceneLoaded += (scene, mode) => scenes.Add(scene.name);
         Run(3);
