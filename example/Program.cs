@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 /// what the game did.
 /// </summary>
 public static class Program {
-    private const float FrameTime = 1f / 30f;
+    private const float FrameTime = 1f / 60f;
 
     public static void Main(string[] args) {
         StartGame();
@@ -29,6 +29,7 @@ public static class Program {
         }
         PlayRace(race);
         if (Race.current.RaceVariant == RaceVariant.Tutorial) PlayRace(FirstRace());
+        EngineHost.Quit();
     }
 
     /// <summary>
@@ -47,8 +48,8 @@ public static class Program {
     }
 
     /// <summary>
-    /// Starts the first race from the menu and drives it by touches: revs in the launch window
-    /// (aiming below its middle, as the revs overshoot by a frame), shifts in the middle of each perfect window (or at the tutorial's shift prompt, which freezes
+    /// Starts the first race from the menu and drives it by touches: revs around the middle of the
+    /// launch window, shifts in the middle of each perfect window (or at the tutorial's shift prompt, which freezes
     /// the game) and fires nitro in second gear.
     /// </summary>
     private static void PlayRace(RaceData race) {
@@ -61,7 +62,7 @@ public static class Program {
         Car car = control.playerCar.simCar;
         car.GearShiftStartEvent += (gear, type) => Console.WriteLine((gear == 0 ? "Launch" : "Shift " + gear + "->" + (gear + 1)) + ": " + type);
         for (int i = 0; i < 1000 && control.state != RaceControl.State.Started; i++) {
-            Touch(RaceAssets.Throttle, car.RPM < Middle(car) - 100);
+            Touch(RaceAssets.Throttle, car.RPM < Middle(car));
         }
         Touch(RaceAssets.Throttle, false);
         bool nitroTapped = false;

@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// The start object of the first scene: Awake creates the game's systems from their data, and the
-/// first frame opens the menu.
+/// The start object of the first scene: Awake creates the game's systems from their data and loads
+/// the menu.
 /// </summary>
 public class Global : MonoBehaviour {
     public const string MenuScene = "Menu";
@@ -37,9 +37,6 @@ public class Global : MonoBehaviour {
         _ = MonoSingleton<StoreManager>.Instance;
         MultiplayerController.Init();
         TapjoyManager.Init();
-    }
-
-    private void Start() {
         SceneManager.LoadScene(MenuScene);
     }
 }

@@ -14,7 +14,7 @@ namespace UnityEngine.SceneManagement {
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
         public static Scene GetActiveScene() => new Scene { sceneName = active };
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => LoadNow(sceneName, mode);
+        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(sceneName, mode);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) {
             if (!EngineHost.scenes.ContainsKey(sceneName)) { Missing(sceneName); return null; }
             var op = new AsyncOperation();

@@ -104,6 +104,7 @@ public class CoreTests {
         var errors = new System.Collections.Generic.List<string>();
         Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(message); };
         SceneManager.LoadScene(GameAssets.StartScene);
+        EngineHost.Step(0.1f);
         Assert.True(Object.FindObjectOfType<EscapeButtonHandler>() != null);
 
         for (int i = 0; i < 10; i++) EngineHost.Step(0.1f);

@@ -16,6 +16,7 @@ public class RaceTests {
         TutorialManager.Instance.Step = step;
         CarManager.Instance.AddPlayerCar("car_01");
         MenuControl.instance.GoRace(RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0].Clone());
+        EngineHost.Step(Frame);
         return WaitForRace();
     }
 
