@@ -43,7 +43,6 @@ public static class Program {
     }
 
     private static RaceData FirstRace() {
-        if (!CarManager.Instance.PlayerHasAnyCars()) CarManager.Instance.AddPlayerCar(CarManager.Instance.data.cars[0].id);
         return RaceManager.Instance.GetTierData(1).influenceRaceGroup.GetCurrentRace();
     }
 
