@@ -7,6 +7,7 @@ public class Race {
     public RaceData raceData;
     public Opponent opponent;
     public bool forfeited;
+    public bool won;
 
     public RaceVariant RaceVariant { get; set; }
 

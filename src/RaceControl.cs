@@ -166,6 +166,7 @@ public class RaceControl : MonoBehaviour {
 
     private void Finish(bool playerWon) {
         state = State.Finished;
+        race.won = playerWon;
         ui.SetForRaceState(state);
         ui.RaceWillEnd();
         ui.SetForFinished(playerWon);
