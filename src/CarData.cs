@@ -8,6 +8,7 @@ public class CarData {
     [XmlAttribute] public int tier;
     [XmlAttribute] public string displayName;
     [XmlAttribute] public int ratingBase;
+    [XmlAttribute] public int price;
     [XmlArrayItem("decal")] public CarDecalData[] decals = new CarDecalData[0];
     [XmlArrayItem("preset")] public CarColorPreset[] colors = new CarColorPreset[0];
     [XmlArrayItem("group")] public CarPartGroupData[] partGroups = new CarPartGroupData[0];

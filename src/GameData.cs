@@ -16,6 +16,14 @@ public class GameData {
     }
 
     [Serializable]
+    public class DeliveryData {
+        public int carSeconds;
+        public int carSkipPrice;
+        public int upgradeSeconds;
+        public int upgradeSkipPrice;
+    }
+
+    [Serializable]
     public class ShopData {
         public StarterPackData[] starterPacks;
     }
@@ -39,6 +47,7 @@ public class GameData {
     public float[] shiftOffsets;
     public TutorialData tutorialData;
     public MechanicData mechanic;
+    public DeliveryData delivery;
     public ShopData shopData;
     public RaceTier[] raceTiers;
     [XmlArrayItem("line")] public string[] credits;

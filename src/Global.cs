@@ -33,6 +33,7 @@ public class Global : MonoBehaviour {
 
         Notifications.Create();
         FreeFuelTimer.Create();
+        DeliveryManager.Create();
         PromotionManager.Init();
         _ = MonoSingleton<StoreManager>.Instance;
         MultiplayerController.Init();

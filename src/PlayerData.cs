@@ -14,6 +14,7 @@ public static class PlayerData {
         public int premium;
         public string currentCarId;
         public List<PlayerCar> cars = new List<PlayerCar>();
+        public DeliveryManager.Delivery delivery;
     }
 
     private const string PrefsKey = "PlayerData";
@@ -140,6 +141,14 @@ public static class PlayerData {
         get { return Data.currentCarId; }
         set {
             Data.currentCarId = value;
+            Changed();
+        }
+    }
+
+    public static DeliveryManager.Delivery Delivery {
+        get { return Data.delivery; }
+        set {
+            Data.delivery = value;
             Changed();
         }
     }
