@@ -84,6 +84,46 @@ public class CarsTests {
         Assert.False(showcase.gameObject.activeSelf);
     }
 
+    static void Touch(float x, float y) {
+        EngineHost.SetPointer(new Vector2(960 + x, 540 + y), true);
+        EngineHost.Step(0.02f);
+        EngineHost.SetPointer(new Vector2(960 + x, 540 + y), false);
+        EngineHost.Step(0.02f);
+    }
+
+    [Fact]
+    public void GarageShowsAndSwitchesCarsWithPreviewsAndOrbits() {
+        StartMenu();
+        CarManager.Instance.AddPlayerCar("car_03");
+        MenuControl.instance.ShowPane(PaneType.Garage);
+        Step(1f);
+        CarShowcase showcase = Find<CarShowcase>();
+        Assert.Equal("Car_12", showcase.spawnPoint.GetComponentInChildren<CarModel>().name);
+        CompactList list = Find<GaragePane>().carList;
+        Assert.Equal(new[] { "car_01", "car_03" }, list.items.ConvertAll(i => i.itemId));
+        Assert.All(list.items, i => Assert.IsType<RenderTexture>(i.pic.material.mainTexture));
+        Assert.NotSame(list.items[0].pic.material.mainTexture, list.items[1].pic.material.mainTexture);
+        Assert.Equal(0.5f, list.items[1].pic.color.a);
+
+        Touch(list.items[1].transform.position.x, list.items[1].transform.position.y);
+        Assert.Equal("car_03", CarManager.Instance.CurrentPlayerCarId);
+        Assert.Equal(1f, list.items[1].pic.color.a);
+        Assert.Equal(0.5f, list.items[0].pic.color.a);
+        Assert.Equal("Car_33", showcase.spawnPoint.GetComponentInChildren<CarModel>().name);
+
+        Vector3 euler = showcase.currentCameraPivot.localEulerAngles;
+        for (int i = 0; i <= 5; i++) {
+            EngineHost.SetPointer(new Vector2(960 + 100 * i, 540), true);
+            EngineHost.Step(0.05f);
+        }
+        EngineHost.SetPointer(new Vector2(1460, 540), false);
+        EngineHost.Step(0.05f);
+        Assert.True(showcase.currentCameraPivot.localEulerAngles.y - euler.y > 5);
+
+        MenuControl.instance.ShowPane(PaneType.Map);
+        Assert.False(showcase.gameObject.activeSelf);
+    }
+
     [Fact]
     public void PreviewGeneratorRendersQueuedCarsInOrderAndCancels() {
         StartMenu();

@@ -9,11 +9,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 public class MenuTests {
-    public class SkipControl : MonoBehaviour {
-        public int skips;
-        void SkipDeliveryAction() { skips++; }
-    }
-
     static void StartMenu() {
         TestSetup.NewLaunch(typeof(Notifications), typeof(TapjoyManager), typeof(AppStateEventDispatcher), typeof(Connectivity), typeof(GameServices));
         EngineHost.Reset();
@@ -125,20 +120,71 @@ public class MenuTests {
         Assert.Equal(1, CarManager.Instance.CurrentPlayerCar.upgradeStatuses[UpgradeType.Nitro].UsedLevel);
         Assert.True(MenuControl.instance.panes[(int)PaneType.Customize].activeSelf);
         Assert.False(window.IsActive());
+    }
 
-        GameObject go = new GameObject("Group");
-        DeliveryButtonGroup group = go.AddComponent<DeliveryButtonGroup>();
-        group.control = new GameObject("Control").AddComponent<SkipControl>();
-        group.button = go.AddComponent<PriceButton>();
-        group.button.display = new GameObject().AddComponent<TMProFontLabel>();
-        group.timeDisplay = go.AddComponent<TextMesh>();
-        group.SetDelivery(5, 3);
-        Assert.Equal(5, group.button.price.premium);
-        Step(1.05f);
-        Assert.Equal(FormatHelper.FormatSeconds(2), group.timeDisplay.text);
-        go.SendMessage("SkipDeliveryAction");
+    static void Touch(float x, float y) {
+        EngineHost.SetPointer(new Vector2(960 + x, 540 + y), true);
         EngineHost.Step(0.02f);
-        Assert.Equal(1, ((SkipControl)group.control).skips);
+        EngineHost.SetPointer(new Vector2(960 + x, 540 + y), false);
+        EngineHost.Step(0.02f);
+    }
+
+    static string ShownCar() {
+        return UnityEngine.Object.FindObjectOfType<CarShowcase>().spawnPoint.GetComponentInChildren<CarModel>().name;
+    }
+
+    [Fact]
+    public void DealerSellsCarsDeliveredWhenTimePassesOrSkipped() {
+        StartMenu();
+        DeliveryWindow window = DeliveryWindow.instance;
+        GameData.DeliveryData data = GameData.instance.delivery;
+        MenuControl.instance.ShowPane(PaneType.Garage);
+        EngineHost.Step(0.02f);
+        Touch(830, 300);
+        Assert.Equal("Car_21", ShownCar());
+        Touch(830, 150);
+        Assert.Equal("Car_33", ShownCar());
+        Touch(830, -150);
+        Assert.Single(Popups());
+        Assert.False(DeliveryManager.IsRunning);
+
+        PlayerData.AddCurrency(CurrencyType.Standard, 42000);
+        Touch(830, -150);
+        Assert.Equal(12000, PlayerData.GetCurrency(CurrencyType.Standard));
+        Assert.True(window.confirmationGroup.activeInHierarchy);
+        Assert.Equal("Delivery in " + FormatHelper.FormatSeconds(data.carSeconds), window.descriptionDisplay.text);
+        PlayerData.Init();
+        Assert.Equal("car_03", PlayerData.Delivery.carId);
+        EngineHost.Pause(true);
+        Assert.Contains(Notifications.Instance.Scheduled, n => n.Id == 6 && n.Title == "Your new car has arrived!");
+        EngineHost.Pause(false);
+        Touch(-100, -300);
+        Assert.False(window.IsActive());
+        for (int i = 0; i < 4; i++) EngineHost.Step(data.carSeconds / 4 + 1);
+        Assert.NotNull(PlayerData.Cars.Find(c => c.carId == "car_03"));
+        Assert.True(window.deliveredGroup.activeInHierarchy);
+        Touch(0, -300);
+        Assert.Equal("car_03", CarManager.Instance.CurrentPlayerCarId);
+        Assert.True(MenuControl.instance.panes[(int)PaneType.Customize].activeSelf);
+
+        MenuControl.instance.ShowPane(PaneType.Garage);
+        EngineHost.Step(0.02f);
+        Touch(830, 300);
+        Touch(830, -150);
+        GaragePane garage = UnityEngine.Object.FindObjectOfType<GaragePane>();
+        Assert.False(garage.buyButton.gameObject.activeSelf);
+        Assert.Equal(FormatHelper.FormatSeconds(data.carSeconds), garage.deliveryButtonGroup.timeDisplay.text);
+        Touch(830, -260);
+        EngineHost.Step(0.02f);
+        Assert.Equal("You need more gold.", Popups().Last().body.text);
+        PlayerData.AddCurrency(CurrencyType.Premium, data.carSkipPrice);
+        Touch(100, -300);
+        EngineHost.Step(0.02f);
+        Assert.Equal(0, PlayerData.GetCurrency(CurrencyType.Premium));
+        Assert.Equal(3, PlayerData.Cars.Count);
+        Assert.True(window.deliveredGroup.activeInHierarchy && window.IsActive());
+        Assert.False(garage.deliveryButtonGroup.gameObject.activeSelf);
+        Assert.Equal(3, garage.carList.items.Count);
     }
 
     [Fact]
