@@ -24,12 +24,20 @@ public class GaragePane : MonoBehaviour {
     private void OnEnable() {
         showcase.SetActive(ShowcaseHolder, true);
         DeliveryManager.ChangedEvent += Refresh;
-        BackAction();
+        ShowGarage();
     }
 
     private void OnDisable() {
         DeliveryManager.ChangedEvent -= Refresh;
         showcase.SetActive(ShowcaseHolder, false);
+    }
+
+    private void ShowGarage() {
+        dealerGroup.SetActive(false);
+        garageGroup.SetActive(true);
+        showcase.SetForCustomize();
+        showcase.ShowCurrentPlayerCar();
+        Refresh();
     }
 
     private void Refresh() {
@@ -101,11 +109,7 @@ public class GaragePane : MonoBehaviour {
     }
 
     private void BackAction() {
-        dealerGroup.SetActive(false);
-        garageGroup.SetActive(true);
-        showcase.SetForCustomize();
-        showcase.ShowCurrentPlayerCar();
-        Refresh();
+        ShowGarage();
     }
 
     private void SkipDeliveryAction() {

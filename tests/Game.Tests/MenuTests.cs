@@ -174,6 +174,8 @@ public class MenuTests {
         GaragePane garage = UnityEngine.Object.FindObjectOfType<GaragePane>();
         Assert.False(garage.buyButton.gameObject.activeSelf);
         Assert.Equal(FormatHelper.FormatSeconds(data.carSeconds), garage.deliveryButtonGroup.timeDisplay.text);
+        Step(1.05f);
+        Assert.Equal(FormatHelper.FormatSeconds(data.carSeconds - 1), garage.deliveryButtonGroup.timeDisplay.text);
         Touch(830, -260);
         EngineHost.Step(0.02f);
         Assert.Equal("You need more gold.", Popups().Last().body.text);
@@ -185,6 +187,33 @@ public class MenuTests {
         Assert.True(window.deliveredGroup.activeInHierarchy && window.IsActive());
         Assert.False(garage.deliveryButtonGroup.gameObject.activeSelf);
         Assert.Equal(3, garage.carList.items.Count);
+    }
+
+    [Fact]
+    public void UpgradeDeliveryUnlocksAndFitsUnlessSuppressedAndCompletesWhenFoundDueOnResume() {
+        StartMenu();
+        DeliveryWindow window = DeliveryWindow.instance;
+        CarUpgradeStatus nitro = CarManager.Instance.CurrentPlayerCar.upgradeStatuses[UpgradeType.Nitro];
+        DeliveryManager.StartUpgradeDelivery(CarManager.Instance.CurrentPlayerCarId, UpgradeType.Nitro, 2);
+        Assert.Same(MenuSprites.GetUpgradeSprite(UpgradeType.Nitro, 2), window.pic.sprite);
+        EngineHost.Pause(true);
+        Assert.Contains(Notifications.Instance.Scheduled, n => n.Id == 5 && n.Title == "Your upgrade has arrived!");
+        PlayerData.Delivery.endTicks = DateTime.Now.Ticks;
+        EngineHost.Pause(false);
+        EngineHost.Step(0.02f);
+        Assert.Equal(2, nitro.UnlockedLevel);
+        Assert.Equal(2, nitro.UsedLevel);
+        Assert.True(window.deliveredGroup.activeInHierarchy);
+
+        CarManager.Instance.suppressAutomaticFitting = true;
+        PlayerData.AddCurrency(CurrencyType.Premium, GameData.instance.delivery.upgradeSkipPrice);
+        DeliveryManager.StartUpgradeDelivery(CarManager.Instance.CurrentPlayerCarId, UpgradeType.Nitro, 3);
+        window.SkipAction();
+        EngineHost.Step(0.02f);
+        CarManager.Instance.suppressAutomaticFitting = false;
+        Assert.Equal(3, nitro.UnlockedLevel);
+        Assert.Equal(2, nitro.UsedLevel);
+        Assert.False(DeliveryManager.IsRunning);
     }
 
     [Fact]
