@@ -36,6 +36,8 @@ public class GameData {
     public int baseMaxFuel;
     public int extendedMaxFuel;
     public int facebookLoginReward;
+    public int raterRaceCount;
+    public int raterWinCount;
     public float[] shiftOffsets;
     public TutorialData tutorialData;
     public MechanicData mechanic;

@@ -41,6 +41,15 @@ public static class GameServices {
         if (handler != null) handler();
     }
 
+    /// <summary>
+    /// Posts a score to a board while a player is signed in.
+    /// </summary>
+    public static void ReportScore(string leaderboardId, long score) {
+        if (IsPlayerAuthenticated()) {
+            Social.ReportScore(score, leaderboardId, null);
+        }
+    }
+
     public static void GetPlayerScore(string leaderboardId, Action<LeaderboardScoreData> callback) {
         LoadScores(leaderboardId, LeaderboardStart.PlayerCentered, 1, callback);
     }

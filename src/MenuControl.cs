@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The menu scene's root: its panes, the windows the map opens, and the way into a race.
 /// </summary>
-public class MenuControl : MonoBehaviour {
+public class MenuControl : MonoBehaviour, IEscapeBackable {
     public static MenuControl instance;
 
     public GameObject[] panes;
@@ -22,7 +22,8 @@ public class MenuControl : MonoBehaviour {
     }
 
     /// <summary>
-    /// With reload the pane is switched off and on again, so it shows changed data.
+    /// With reload the pane is switched off and on again, so it shows changed data. Away from the map,
+    /// the back key returns to it.
     /// </summary>
     public void ShowPane(PaneType type, bool reload = false) {
         for (int i = 0; i < panes.Length; i++) {
@@ -31,6 +32,15 @@ public class MenuControl : MonoBehaviour {
             }
             panes[i].SetActive(i == (int)type);
         }
+        if (type == PaneType.Map) {
+            EscapeButtonHandler.Deregister(this);
+        } else {
+            EscapeButtonHandler.Register(this);
+        }
+    }
+
+    public void EscapeButtonAction() {
+        ShowPane(PaneType.Map);
     }
 
     public void ShowUpgrades(string carId, UpgradeType upgradeType, int upgradeLevel) {

@@ -8,6 +8,7 @@ public class Race {
     public Opponent opponent;
     public bool forfeited;
     public bool won;
+    public bool quitToShop;
 
     public RaceVariant RaceVariant { get; set; }
 

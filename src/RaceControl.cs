@@ -177,6 +177,7 @@ public class RaceControl : MonoBehaviour {
         GameSessionInfo.RaceCompleted(data, playerWon);
         RaceManager.Instance.RaceFinished(data, playerWon);
         TutorialManager.Instance.RaceFinished(race.RaceVariant, playerWon);
+        ProfileData.RecordRaceTime(data, CarManager.Instance.CurrentPlayerCarId, GetPlayerRaceTime());
         if (playerWon) {
             PlayerData.AddCurrency(CurrencyType.Standard, data.winReward.Cash);
             PlayerData.AddCurrency(CurrencyType.Premium, data.winReward.PremiumCurrency);
@@ -250,6 +251,7 @@ public class RaceControl : MonoBehaviour {
     }
 
     public void QuitToShop() {
+        race.quitToShop = true;
         QuitToMain();
     }
 

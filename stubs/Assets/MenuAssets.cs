@@ -22,13 +22,13 @@ public static class MenuAssets {
     }
 
     // Touch areas that send their method to the window, as the menu's buttons do.
-    static void Buttons(Component window, GameObject parent, params string[] methods) {
+    internal static void Buttons(Component window, GameObject parent, params string[] methods) {
         for(int i = 0; i < methods.Length; i++) {
             Button(Child(parent, methods[i], i * 200 - 100 * (methods.Length - 1), -300, -10), methods[i], window.gameObject, 180, 100);
         }
     }
 
-    static T Window<T>(GameObject root, string name) where T : Window {
+    internal static T Window<T>(GameObject root, string name) where T : Window {
         return Child(root, name, 0, 0, 0, false).AddComponent<T>();
     }
 
@@ -69,6 +69,7 @@ public static class MenuAssets {
         BuildCreditsWindow(root);
         BuildSocialPromotionWindow(root);
         BuildFuelDisplay(root);
+        MenuBarAssets.Build(root);
     }
 
     static DeliveryWindow BuildDeliveryWindow(GameObject root) {
@@ -155,10 +156,17 @@ public static class MenuAssets {
     }
 
     static SocialPromotionWindow BuildSocialPromotionWindow(GameObject root) {
-        SocialPromotionWindow w = Add<SocialPromotionWindow>(root, "SocialPromotionWindow");
-        w.buttonOn = Child(w.gameObject, "ButtonOn");
-        w.buttonOff = Child(w.gameObject, "ButtonOff");
+        // Closed, the panel waits right of the screen with its tab in the menu bar; open, it slides in
+        // and its lock, behind the tab and in front of the rest, takes every other touch.
+        SocialPromotionWindow w = Add<SocialPromotionWindow>(root, "SocialPromotionWindow", MenuBarAssets.SocialTab.x + 310 - 960);
+        w.buttonOn = Child(w.gameObject, "ButtonOn", -310, MenuBarAssets.Y, -6);
+        Button(w.buttonOn, "Hide", w.gameObject, 120, 100);
+        w.buttonOff = Child(w.gameObject, "ButtonOff", -310, MenuBarAssets.Y, -6);
+        Button(w.buttonOff, "Show", w.gameObject, 120, 100);
+        Child(w.buttonOff, "Badge");
         w.lockCol = Add<BoxCollider>(w.gameObject, "Lock");
+        w.lockCol.transform.localPosition = new Vector3(0, 0, -5);
+        w.lockCol.size = new Vector3(4000, 1080, 1);
         w.underlay = Child(w.gameObject, "Underlay");
         w.Hide();
         return w;

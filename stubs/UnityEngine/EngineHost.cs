@@ -1,4 +1,4 @@
-// Stand-in for the Unity player loop (UnityEngine): the host steps frames, registers prefabs and scenes, feeds input, resets the world.
+// Stand-in for the Unity player loop (UnityEngine): the host steps frames, registers prefabs and scenes, feeds input, pauses and quits (writing PlayerPrefs, as Unity does), resets the world.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -99,10 +99,12 @@ namespace UnityEngine {
         public static void Pause(bool paused) {
             foreach (var mb in Live()) mb.Call("OnApplicationFocus", !paused);
             foreach (var mb in Live()) mb.Call("OnApplicationPause", paused);
+            if (paused) PlayerPrefs.Save();
         }
 
         public static void Quit() {
             foreach (var mb in Live()) mb.Call("OnApplicationQuit");
+            PlayerPrefs.Save();
         }
 
         public static void Reset() {

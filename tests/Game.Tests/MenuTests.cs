@@ -14,8 +14,11 @@ public class MenuTests {
         void SkipDeliveryAction() { skips++; }
     }
 
+    static readonly Type[] LaunchStatics = { typeof(Notifications), typeof(TapjoyManager), typeof(AppStateEventDispatcher), typeof(Connectivity),
+        typeof(GameServices), typeof(SocialPromotion), typeof(Race) };
+
     static void StartMenu() {
-        TestSetup.NewLaunch(typeof(Notifications), typeof(TapjoyManager), typeof(AppStateEventDispatcher), typeof(Connectivity), typeof(GameServices));
+        TestSetup.NewLaunch(LaunchStatics);
         EngineHost.Reset();
         GameAssets.RegisterAll();
         SceneManager.LoadScene(GameAssets.StartScene);
@@ -330,5 +333,243 @@ public class MenuTests {
         Assert.True(Options.Mute);
         Tapjoy.OnViewDidClose(1);
         Assert.False(Options.Mute);
+    }
+    // The menu bar's controls, touched as a player would.
+    static void Tap(Vector2 position) {
+        EngineHost.SetPointer(position, true);
+        EngineHost.Step(0.02f);
+        EngineHost.SetPointer(position, false);
+        EngineHost.Step(0.02f);
+    }
+
+    // A window's i-th of count buttons, laid out in a row as MenuAssets.Buttons does.
+    static Vector2 WindowButton(int i, int count) {
+        return new Vector2(960 + i * 200 - 100 * (count - 1), 240);
+    }
+
+    static void Back() {
+        EngineHost.PressKey(KeyCode.Escape);
+        EngineHost.Step(0.02f);
+    }
+
+    static void StartNamedMenu() {
+        StartMenu();
+        PlayerData.SetName("Ace");
+        Find<InitialNameWindow>().Hide();
+    }
+
+    // A new process on the same save: PlayerPrefs read back from its file.
+    static void Relaunch() {
+        EngineHost.Reset();
+        TestSetup.NewLaunch(LaunchStatics);
+        TestSetup.NewLaunch(typeof(PlayerPrefs));
+        GameAssets.RegisterAll();
+        SceneManager.LoadScene(GameAssets.StartScene);
+        EngineHost.Step(0.02f);
+        EngineHost.Step(0.02f);
+    }
+
+    // Races the first ranking race from the menu with perfect launch and shifts, and comes back to the menu.
+    static RaceControl WinRace() {
+        TutorialManager.Instance.Step = TutorialStep.Done;
+        MenuControl.instance.GoRace(RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0].Clone());
+        Step(2.1f);
+        RaceControl control = UnityEngine.Object.FindObjectOfType<RaceControl>();
+        Car car = control.playerCar.simCar;
+        for (int i = 0; i < 3000 && !car.IsFinished; i++) {
+            int middle = (car.CurrentGear.perfectRPM.IntValue + car.CurrentGear.perfectMaxRPM.IntValue) / 2;
+            bool shift = control.state == RaceControl.State.Started && car.IsRaceStarted && !car.IsShifting && car.RPM >= middle;
+            EngineHost.SetPointer(shift ? RaceAssets.GearUp : RaceAssets.Throttle, shift || control.state != RaceControl.State.Started && car.RPM < middle);
+            EngineHost.Step(0.02f);
+            if (shift) {
+                EngineHost.SetPointer(RaceAssets.GearUp, false);
+                EngineHost.Step(0.02f);
+            }
+        }
+        EngineHost.SetPointer(RaceAssets.Throttle, false);
+        Assert.True(Race.current.won);
+        Step(5);
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        return control;
+    }
+
+    [Fact]
+    public void PaneButtonsSwitchPanesAndBackKeyReturnsToMap() {
+        StartNamedMenu();
+        GameObject[] panes = MenuControl.instance.panes;
+        Tap(MenuBarAssets.Garage);
+        Assert.True(panes[(int)PaneType.Garage].activeSelf);
+        Assert.False(panes[(int)PaneType.Map].activeSelf);
+        Back();
+        Assert.True(panes[(int)PaneType.Map].activeSelf);
+        Tap(MenuBarAssets.Customize);
+        Assert.True(panes[(int)PaneType.Customize].activeSelf);
+        Tap(MenuBarAssets.Map);
+        Assert.True(panes[(int)PaneType.Map].activeSelf);
+        Assert.False(panes[(int)PaneType.Customize].activeSelf);
+    }
+
+    [Fact]
+    public void FuelCountdownShowsTimeToNextUnitUntilTankIsFull() {
+        StartNamedMenu();
+        FuelCountdownDisplay display = Find<FuelCountdownDisplay>();
+        Assert.False(display.gameObject.activeSelf);
+        PlayerData.SpendFuel(4);
+        Assert.True(display.gameObject.activeSelf);
+        Assert.Equal("Next fuel in 4m 59s", display.display.text);
+        Step(2.05f);
+        Assert.Equal("Next fuel in 4m 57s", display.display.text);
+        PlayerData.RefillFuel();
+        Assert.False(display.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void StarterPackButtonShowsWhileOfferRunsAndOpensWindow() {
+        StartNamedMenu();
+        StarterPackWindow window = Find<StarterPackWindow>();
+        Assert.True(window.mainButton.activeSelf);
+        Tap(MenuBarAssets.StarterPack);
+        Assert.True(window.IsActive());
+        Assert.True(window.carPack.activeSelf);
+        Assert.True(GameSessionInfo.manuallyEnteredIntoStarter);
+        Back();
+        Assert.False(window.IsActive());
+        PromotionManager.Instance.ClearStarterPack();
+        EngineHost.Step(0.02f);
+        Assert.False(window.mainButton.activeSelf);
+        Tap(MenuBarAssets.StarterPack);
+        Assert.False(window.IsActive());
+    }
+
+    [Fact]
+    public void OptionsWindowTogglesSettingsOpensCreditsAndKeepsThemOnRelaunch() {
+        StartNamedMenu();
+        OptionsWindow options = Find<OptionsWindow>();
+        Tap(MenuBarAssets.Options);
+        Assert.True(options.IsActive());
+        Assert.True(options.musicCheck.activeSelf);
+        Tap(WindowButton(0, 5));
+        Tap(WindowButton(2, 5));
+        Assert.False(Options.MusicEnabled);
+        Assert.False(options.musicCheck.activeSelf);
+        Assert.True(Options.SoundEnabled);
+        Assert.False(Options.NotificationsEnabled);
+        Assert.False(options.notificationsCheck.activeSelf);
+
+        CreditsWindow credits = Find<CreditsWindow>();
+        Tap(WindowButton(3, 5));
+        Assert.True(credits.IsActive());
+        Tap(WindowButton(0, 1));
+        Assert.False(credits.IsActive());
+        Assert.True(options.IsActive());
+        Tap(WindowButton(3, 5));
+        Back();
+        Assert.False(credits.IsActive());
+        Back();
+        Assert.False(options.IsActive());
+
+        Relaunch();
+        Assert.False(Options.MusicEnabled);
+        Assert.False(Options.NotificationsEnabled);
+    }
+
+    [Fact]
+    public void NameWindowOpensOnFirstMenuOfUnnamedProfile() {
+        StartMenu();
+        InitialNameWindow window = Find<InitialNameWindow>();
+        Assert.True(window.IsActive());
+        Tap(WindowButton(2, 6));
+        Assert.False(window.IsActive());
+        Assert.Equal("Player", PlayerData.Name);
+        Relaunch();
+        Assert.False(Find<InitialNameWindow>().IsActive());
+    }
+
+    [Fact]
+    public void RaterOpensAfterWonRaceWhenEnoughRecentRacesWereWon() {
+        StartNamedMenu();
+        RaceData race = RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0];
+        GameSessionInfo.RaceCompleted(race, true);
+        GameSessionInfo.RaceCompleted(race, false);
+        WinRace();
+        RaterWindow rater = Find<RaterWindow>();
+        Assert.True(rater.IsActive());
+        Tap(WindowButton(0, 3));
+        Assert.False(rater.IsActive());
+        Assert.Equal(RaterAnswer.No, StandardRaterBase<Rater>.Instance.Answer);
+    }
+
+    [Fact]
+    public void SocialTabOpensAndClosesPanelAndBadgeFollowsIndicator() {
+        StartNamedMenu();
+        SocialPromotionWindow social = Find<SocialPromotionWindow>();
+        GameObject badge = social.buttonOff.transform.Find("Badge").gameObject;
+        Assert.True(badge.activeInHierarchy);
+        Tap(MenuBarAssets.SocialTab);
+        Assert.True(social.IsActive());
+        Assert.False(SocialPromotion.instance.indicatorOn);
+        Tap(MenuBarAssets.Options);
+        Assert.False(Find<OptionsWindow>().IsActive());
+        Tap(MenuBarAssets.SocialTab - new Vector2(social.width, 0));
+        Assert.False(social.IsActive());
+        Assert.False(badge.activeSelf);
+    }
+
+    [Fact]
+    public void OfferwallButtonShowsOffers() {
+        StartNamedMenu();
+        Tap(MenuBarAssets.Offers);
+        Assert.Equal("No content available for offerwall", UnityEngine.Object.FindObjectOfType<TapjoyOfferwall>().output);
+    }
+
+    [Fact]
+    public void ProfileShowsBestTimesRecordedByRaceAndReportedToTierBoard() {
+        StartNamedMenu();
+        Social.AllowSignIn("Ace", "ace");
+        GameServices.AuthenticatePlayer(false);
+        int time = WinRace().GetPlayerRaceTime();
+        string shown = FormatHelper.FormatTimeMillis(time, true);
+        Tap(MenuBarAssets.Profile);
+        ProfileWindow window = Find<ProfileWindow>();
+        Assert.True(window.IsActive());
+        Assert.Equal("Ace", window.nameDisplay.text);
+        ProfileCarItem car = window.GetComponentsInChildren<ProfileCarItem>().Single();
+        Assert.Equal(CarManager.Instance.CurrentPlayerCarData.displayName, car.nameDisplay.text);
+        Assert.Equal(shown, car.bestTimeDisplay.text);
+        ProfileTierItem tier = window.GetComponentsInChildren<ProfileTierItem>().Single();
+        Assert.Equal(shown, tier.quarterTimeDisplay.text);
+        Assert.Equal("-", tier.halfTimeDisplay.text);
+        long reported = 0;
+        GameServices.GetPlayerScore("tier1_best_time", data => reported = data.PlayerScore.value);
+        Assert.Equal(time, reported);
+
+        ProfileData.RecordRaceTime(RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0], PlayerData.CurrentCarId, time + 1);
+        Assert.Equal(time, ProfileData.GetTierBestTime(1, RaceDistance.Quarter));
+        Back();
+        Assert.False(window.IsActive());
+    }
+
+    [Fact]
+    public void QuitToShopOpensStarterPackWindowBackInMenu() {
+        StartNamedMenu();
+        MenuControl.instance.GoRace(RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0].Clone());
+        Step(2.1f);
+        UnityEngine.Object.FindObjectOfType<RaceControl>().QuitToShop();
+        Step(5);
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Assert.True(Find<StarterPackWindow>().IsActive());
+    }
+
+    [Fact]
+    public void QuitAndPauseSaveSessionCountAndFuelTimerForRelaunch() {
+        StartNamedMenu();
+        PlayerData.SpendFuel(1);
+        EngineHost.Quit();
+        Relaunch();
+        Assert.Equal(2, GameSessionInfo.sessionNumber);
+        Assert.True(FreeFuelTimer.Instance.IsRunning);
+        EngineHost.Pause(true);
+        Relaunch();
+        Assert.Equal(3, GameSessionInfo.sessionNumber);
     }
 }
