@@ -27,8 +27,13 @@ public static class Program {
             StartGame();
             race = FirstRace();
         }
+        if (UnityEngine.Object.FindObjectOfType<InitialNameWindow>() != null) {
+            Tap(new Vector2(860, 240));
+            Console.WriteLine("Name window skipped: " + PlayerData.Name);
+        }
         PlayRace(race);
         if (Race.current.RaceVariant == RaceVariant.Tutorial) PlayRace(FirstRace());
+        PrintProfile();
         EngineHost.Quit();
     }
 
@@ -78,6 +83,20 @@ public static class Program {
         Console.WriteLine(control.ui.finishDisplay.winLabel.activeSelf ? "The player won" : "The opponent won");
         Run(4f);
         Console.WriteLine("Ends in scene: " + SceneManager.GetActiveScene().name + ", cash " + PlayerData.GetCurrency(CurrencyType.Standard));
+    }
+
+    /// <summary>
+    /// Opens the profile from the menu bar and prints its rows.
+    /// </summary>
+    private static void PrintProfile() {
+        Tap(MenuBarAssets.Profile);
+        ProfileWindow profile = UnityEngine.Object.FindObjectOfType<ProfileWindow>();
+        foreach (ProfileCarItem car in profile.GetComponentsInChildren<ProfileCarItem>()) {
+            Console.WriteLine("Profile of " + profile.nameDisplay.text + ": " + car.nameDisplay.text + ", rating " + car.ratingDisplay.text + ", best " + car.bestTimeDisplay.text);
+        }
+        foreach (ProfileTierItem tier in profile.GetComponentsInChildren<ProfileTierItem>()) {
+            Console.WriteLine("Tier best: quarter " + tier.quarterTimeDisplay.text + ", half " + tier.halfTimeDisplay.text);
+        }
     }
 
     private static int Middle(Car car) {
