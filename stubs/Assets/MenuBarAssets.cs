@@ -35,10 +35,12 @@ public static class MenuBarAssets {
         bar.socialBadge = windows.GetComponentInChildren<SocialPromotionWindow>(true).buttonOff.transform.Find("Badge").gameObject;
         bar.nameWindow = windows.GetComponentInChildren<InitialNameWindow>(true);
         bar.raterWindow = windows.GetComponentInChildren<RaterWindow>(true);
+        // The bar's windows open in front of those the menu opens by itself, and the credits in front of the options.
         CreditsWindow credits = windows.GetComponentInChildren<CreditsWindow>(true);
-        credits.transform.localPosition = new Vector3(0, 0, -20);
+        credits.transform.localPosition = new Vector3(0, 0, -40);
         bar.optionsWindow = BuildOptionsWindow(windows, credits);
         bar.profileWindow = BuildProfileWindow(windows);
+        bar.optionsWindow.transform.localPosition = bar.profileWindow.transform.localPosition = new Vector3(0, 0, -20);
     }
 
     static OptionsWindow BuildOptionsWindow(GameObject root, CreditsWindow credits) {
