@@ -84,10 +84,10 @@ public class CarsTests {
         Assert.False(showcase.gameObject.activeSelf);
     }
 
-    static void Touch(float x, float y) {
-        EngineHost.SetPointer(new Vector2(960 + x, 540 + y), true);
+    static void Tap(Vector2 position) {
+        EngineHost.SetPointer(position, true);
         EngineHost.Step(0.02f);
-        EngineHost.SetPointer(new Vector2(960 + x, 540 + y), false);
+        EngineHost.SetPointer(position, false);
         EngineHost.Step(0.02f);
     }
 
@@ -95,7 +95,7 @@ public class CarsTests {
     public void GarageShowsAndSwitchesCarsWithPreviewsAndOrbits() {
         StartMenu();
         CarManager.Instance.AddPlayerCar("car_03");
-        MenuControl.instance.ShowPane(PaneType.Garage);
+        Tap(MenuBarAssets.Garage);
         Step(1f);
         CarShowcase showcase = Find<CarShowcase>();
         Assert.Equal("Car_12", showcase.spawnPoint.GetComponentInChildren<CarModel>().name);
@@ -105,7 +105,7 @@ public class CarsTests {
         Assert.NotSame(list.items[0].pic.material.mainTexture, list.items[1].pic.material.mainTexture);
         Assert.Equal(0.5f, list.items[1].pic.color.a);
 
-        Touch(list.items[1].transform.position.x, list.items[1].transform.position.y);
+        Tap((Vector2)list.items[1].transform.position + new Vector2(960, 540));
         Assert.Equal("car_03", CarManager.Instance.CurrentPlayerCarId);
         Assert.Equal(1f, list.items[1].pic.color.a);
         Assert.Equal(0.5f, list.items[0].pic.color.a);
