@@ -1,17 +1,7 @@
 using UnityEngine;
 
-public class AmbientAudio : MonoBehaviour {
+public class AmbientAudio : MonoSingleton<AmbientAudio> {
     public const string ClipPath = "Audio/Ambient";
-
-    private static AmbientAudio instance;
-    public static AmbientAudio Instance {
-        get {
-            if(instance == null) {
-                instance = CreationHelper.SpawnScriptInstance<AmbientAudio>(PersistentAnchor.Get());
-            }
-            return instance;
-        }
-    }
 
     private AudioSource source;
 

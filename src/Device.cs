@@ -14,6 +14,13 @@ public static class Device {
         get { return Mathf.Max(Screen.width, Screen.height) / (float)Mathf.Min(Screen.width, Screen.height); }
     }
 
+    /// <summary>
+    /// Full graphics on decent hardware, the lowest otherwise.
+    /// </summary>
+    public static Quality GraphicsQuality {
+        get { return IsHardwareDecent() ? Quality.High : Quality.Low; }
+    }
+
     public static bool IsHardwareDecent() {
         return SystemInfo.systemMemorySize >= DecentMemoryMB;
     }

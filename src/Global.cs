@@ -37,6 +37,7 @@ public class Global : MonoBehaviour {
         _ = MonoSingleton<StoreManager>.Instance;
         MultiplayerController.Init();
         TapjoyManager.Init();
+        CreationHelper.SpawnScriptInstance<XmasKillswitchFetcher>(anchor).DownloadKillswitch();
         SceneManager.LoadScene(MenuScene);
     }
 }

@@ -22,14 +22,12 @@ public class MapItem : MonoBehaviour {
     public Action onRefresh;
 
     public bool Clickable { get; private set; }
-    public bool GrayedOut { get; private set; }
 
     public virtual void SetClickable(bool clickable) {
         Clickable = clickable;
     }
 
     public virtual void SetGrayedOut(bool grayedOut) {
-        GrayedOut = grayedOut;
     }
 
     public virtual void Refresh() {

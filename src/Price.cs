@@ -4,7 +4,6 @@ using System;
 public class Price {
     public int standard;
     public int premium;
-    public int realMoney;
 
     public Price() {
     }
@@ -12,7 +11,6 @@ public class Price {
     public Price(int standard, int premium, int realMoney) {
         this.standard = standard;
         this.premium = premium;
-        this.realMoney = realMoney;
     }
 
     public CurrencyType Currency {

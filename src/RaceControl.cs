@@ -18,6 +18,8 @@ public class RaceControl : MonoBehaviour {
     public RaceUI ui;
     public CarHolder playerCar;
     public CarHolder opponentCar;
+    public RoadTextureSwapper roadSwapper;
+    public ShaderGlobalVariableSetter shaderGlobals;
 
     public Transform raceCamera;
     public Vector3 introCameraOffset = new Vector3(6, 2, 12);
@@ -43,6 +45,7 @@ public class RaceControl : MonoBehaviour {
         race = Race.current;
         MultiplayerController.IsInMultiplayerRace = race.IsMultiplayer;
         AdManager.RewardedVideoClosedEvent += VideoClosed;
+        if (shaderGlobals) shaderGlobals.selectedQualityNo = System.Array.FindIndex(shaderGlobals.availableQualities, s => s.quality == Device.GraphicsQuality);
     }
 
     /// <summary>
@@ -151,6 +154,7 @@ public class RaceControl : MonoBehaviour {
             holder.simCar.StartRace();
             holder.RaceStarted();
         }
+        if (roadSwapper) roadSwapper.SwapTexture();
         ui.SetForRaceState(state);
     }
 

@@ -76,7 +76,7 @@ public class RacePauseWindow : MonoBehaviour
          ShowGroup(mainGroup);
          return false;
       }
-      if (confirmShopGroup.activeSelf)
+      if (confirmShopGroup.activeSelf || noVidGroup.activeSelf)
       {
          ShowGroup(fuelGroup);
          return false;

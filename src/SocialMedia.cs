@@ -3,16 +3,8 @@ using System.Collections;
 using SocialLogin;
 using UnityEngine;
 
-public class SocialMedia : MonoBehaviour {
-    private static SocialMedia _instance;
-    public static SocialMedia instance {
-        get {
-            if(_instance == null) {
-                _instance = CreationHelper.SpawnScriptInstance<SocialMedia>(PersistentAnchor.Get());
-            }
-            return _instance;
-        }
-    }
+public class SocialMedia : MonoSingleton<SocialMedia> {
+    public static SocialMedia instance => Instance;
 
     public static event EventExtensions.EventDelegate FBLoggedInEvent;
     public static bool dailyFreeCarNotifOnce;

@@ -7,10 +7,11 @@ public static class CoreAssets {
     }
 
     /// <summary>
-    /// A loader scene shows only its camera; the RaceFinishedOverlay carried over from the race
+    /// A loader scene shows its camera and a turning loading icon; the RaceFinishedOverlay carried over from the race
     /// moves on to the menu.
     /// </summary>
     public static void BuildLoader() {
         new GameObject("Main Camera").AddComponent<Camera>();
+        new GameObject("LoadingIcon").AddComponent<GFXLoader>();
     }
 }

@@ -92,6 +92,7 @@ public static class MapAssets {
     static void BuildMenu(GameObject checkboxPrefab) {
         GameObject root = Prefab("MenuControl");
         MenuControl control = root.AddComponent<MenuControl>();
+        root.AddComponent<HorizontalUIScaler>().designRatio = 16f / 9f;
         control.panes = new GameObject[Enum.GetValues(typeof(PaneType)).Length];
         for (int i = 0; i < control.panes.Length; i++) control.panes[i] = Child(root, ((PaneType)i) + "Pane", 0, 0, 0, i == (int)PaneType.Map);
 

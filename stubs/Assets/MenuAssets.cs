@@ -13,6 +13,7 @@ public static class MenuAssets {
         EngineHost.RegisterPrefab(PopupManager.PicPath + "seller", Blank("seller"));
         EngineHost.RegisterPrefab(AmbientAudio.ClipPath, Clip("Ambient"));
         MenuBuilders.Add(BuildMenu);
+        MenuBuilders.Add(BuildXmasDecoration);
     }
 
     static T Label<T>(GameObject parent, string name, string id = "") where T : Component {
@@ -70,6 +71,12 @@ public static class MenuAssets {
         BuildSocialPromotionWindow(root);
         BuildFuelDisplay(root);
         MenuBarAssets.Build(root);
+    }
+
+    static void BuildXmasDecoration() {
+        XmasDecoration xmas = new GameObject("XmasDecoration").AddComponent<XmasDecoration>();
+        xmas.decoration = Child(xmas.gameObject, "Decoration", -760, 300, 0, false);
+        xmas.decoration.AddComponent<SpriteRenderer>().sprite = Blank("xmas");
     }
 
     static DeliveryWindow BuildDeliveryWindow(GameObject root) {

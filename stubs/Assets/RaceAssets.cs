@@ -1,4 +1,4 @@
-// Placeholder content (blank art) for the race: the race scene's layout (HUD, pause window, tutorial prompts, both cars, cameras) and the prefabs it spawns.
+// Placeholder content (blank art) for the race: the race scene's layout (HUD, pause window, tutorial prompts, both cars, cameras, track, graphics settings) and the prefabs it spawns.
 using MIVEFEN.Localization;
 using UnityEngine;
 using static GameAssets;
@@ -8,6 +8,10 @@ public static class RaceAssets {
     public static readonly Vector2 Throttle = new Vector2(200, 200), GearUp = new Vector2(1720, 200),
         Nitro = new Vector2(1720, 500), PauseButton = new Vector2(1820, 1000), Center = new Vector2(960, 540),
         Left = new Vector2(660, 540), Right = new Vector2(1260, 540), Below = new Vector2(960, 240);
+    public const string TrackPath = "Race/Track";
+    // The player's lane and the distances (metres) of the animation triggers beside it.
+    public const float PlayerLane = -2;
+    public static readonly float[] TriggerPlaces = { 60, 250 };
 
     public static void Register() {
         EngineHost.RegisterPrefab("Prefabs/RaceFinishedOverlay", BuildFinishedOverlay());
@@ -17,6 +21,7 @@ public static class RaceAssets {
         GameObject loader = Prefab("RaceLoader");
         loader.AddComponent<RaceLoader>().multiplayerBox = OpponentBox(loader, "OpponentBox", true).gameObject;
         EngineHost.RegisterPrefab(RaceLoader.PrefabPath, loader);
+        RegisterTrack();
         RaceBuilders.Add(BuildRace);
     }
 
@@ -95,6 +100,10 @@ public static class RaceAssets {
         audio.exhaustClip = Clip("exhaust");
         audio.wheelspinClip = Clip("wheelspin");
         audio.nitroClips = new[] { Clip("nitro0"), Clip("nitro1"), Clip("nitro2") };
+        go.layer = 2;
+        BoxCollider body = go.AddComponent<BoxCollider>();
+        body.center = new Vector3(0, 0.75f, 0);
+        body.size = new Vector3(2, 1.5f, 4);
         CarHolder holder = go.AddComponent<CarHolder>();
         holder.isPlayer = isPlayer;
         holder.carAudio = audio;
@@ -111,12 +120,89 @@ public static class RaceAssets {
 
         RaceControl control = Child(root, "RaceControl").AddComponent<RaceControl>();
         control.raceCamera = worldCamera.transform;
-        control.playerCar = Holder(root, "PlayerCar", -2, true);
-        control.opponentCar = Holder(root, "OpponentCar", 2, false);
+        control.playerCar = Holder(root, "PlayerCar", PlayerLane, true);
+        control.opponentCar = Holder(root, "OpponentCar", -PlayerLane, false);
+        GameObject track = Object.Instantiate(Resources.Load<GameObject>(TrackPath), root.transform);
+        control.roadSwapper = track.GetComponent<RoadTextureSwapper>();
+        control.shaderGlobals = BuildShaderGlobals(root);
 
         GameObject hud = Child(root, "RaceUI");
         control.ui = BuildHud(hud, control, input);
+        hud.AddComponent<HorizontalUIScaler>().designRatio = 16f / 9f;
         root.SetActive(true);
+    }
+
+    static ShaderGlobalVariableSetter BuildShaderGlobals(GameObject root) {
+        ShaderGlobalVariableSetter globals = Add<ShaderGlobalVariableSetter>(root, "ShaderGlobals");
+        globals.availableQualities = new[] { Graphics(Quality.Low, 0.01f, 150), Graphics(Quality.High, 0.03f, 400) };
+        globals._TileCount = 8;
+        globals._TileSize = 256;
+        globals._TilemapDimension = 2048;
+        globals._LightMapExposure = 1;
+        globals._Lighting = true;
+        return globals;
+    }
+
+    static ShaderGlobalVariableSetter.GraphicSettings Graphics(Quality quality, float fog, float fogStop) {
+        return new ShaderGlobalVariableSetter.GraphicSettings { quality = quality, fogValue = fog, fogClamp = 0.8f, fogHeight = 0.01f,
+            fogStop = fogStop, fogColorBottom = "_FogColorBottom", color1 = new Color(0.5f, 0.5f, 0.5f), fogColorTop = "_FogColorTop", color2 = Color.white,
+            CubemapRef = "_ReflectionCube", Cubemap = new Cubemap(), TextureRef = "_SkyTex", Texture = new Texture2D(4, 4) };
+    }
+
+    static GameObject Mesh(GameObject parent, string name, float x, float z, Material mat) {
+        GameObject go = Child(parent, name, x, 0, z);
+        go.AddComponent<MeshRenderer>().sharedMaterial = mat;
+        return go;
+    }
+
+    /// <summary>
+    /// The track as the editor leaves it in the scene: road pieces and houses (two LOD levels) every 100 m,
+    /// LODs set by resetLODGroups, modules analysed by ModulBuilder with their combiners' lists filled; the
+    /// road's texture swapper, layered details, and animation triggers beside the player's lane.
+    /// </summary>
+    static void RegisterTrack() {
+        GameObject track = Prefab("Track");
+        Material asphalt = new Material(Shader.Find("Road")) { name = "Asphalt" }, houses = new Material(Shader.Find("Houses")) { name = "Houses" };
+        track.AddComponent<RoadTextureSwapper>().groups = new[] { new RoadTextureSwapper.TextureSwapGroup {
+            mat = asphalt, normalTexture = new Texture2D(4, 4) { name = "asphalt" }, blurredTexture = new Texture2D(4, 4) { name = "asphalt_blur" } } };
+        track.AddComponent<ActivateLayer>().layer_04 = false;
+        for (int layer = 12; layer <= 15; layer++) Child(track, "Details" + layer).layer = layer;
+
+        GameObject road = Child(track, "Road");
+        for (int z = 0; z < 1000; z += 100) {
+            Mesh(road, "Asphalt" + z, 0, z, asphalt);
+            GameObject house = Child(road, "House" + z, z % 200 == 0 ? -30 : 120, 0, z + 50);
+            house.AddComponent<LODGroup>();
+            Mesh(house, "LOD0", 0, 0, houses);
+            Mesh(house, "LOD1", 0, 0, houses);
+        }
+        resetLODGroups lods = road.AddComponent<resetLODGroups>();
+        lods.screenRelativeTransitionPerc = new[] { 60f, 20f };
+        ModulBuilder builder = Add<ModulBuilder>(track, "Modules");
+        Set(builder, "settingsLvl", new[] { new ModulBuilder.GraphicSettings { moduleSize = new Vector3(0, 0, 100), distancesForLod = new[] { 50f, 200f },
+            rootGO = new[] { road }, RootGOToRemove = new GameObject[0] }, null, null });
+
+        foreach (float z in TriggerPlaces) {
+            RaceAnimationTrigger trigger = Child(track, "Trigger" + z, PlayerLane - 6, 0, z).AddComponent<RaceAnimationTrigger>();
+            trigger.gameObject.layer = 2;
+            BoxCollider box = trigger.gameObject.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.center = new Vector3(6, 0, 0);
+            box.size = new Vector3(4, 4, 2);
+            Animation wave = Add<Animation>(trigger.gameObject, "Crowd");
+            wave.clip = new AnimationClip { name = "wave" };
+            wave.clip.SetCurve("", typeof(Transform), "localScale.y", AnimationCurve.Linear(0, 1, 1, 2));
+            trigger.animations = new[] { wave };
+            trigger.particleSystems = new[] { Add<ParticleSystem>(trigger.gameObject, "Confetti") };
+        }
+
+        EngineHost.RegisterPrefab(TrackPath, track);
+        lods.ResetInChildren();
+        builder.AnalyzeScene();
+        foreach (Module module in builder.GetComponentsInChildren<Module>()) {
+            module.moduleCombiner.matInModule = new System.Collections.Generic.List<Material> { houses };
+            module.moduleCombiner.combinedMesh.Add(new MeshCombiner.CombineData { child = module.moduleObjects });
+        }
     }
 
     static RaceUI BuildHud(GameObject hud, RaceControl control, MTouchSCamController input) {

@@ -31,11 +31,8 @@ namespace MIVEFEN.Notifications.Internal {
 
 namespace MIVEFEN.Notifications {
     public abstract class NotificationsBase<T> : MonoBehaviour where T : NotificationsBase<T> {
-        // Host side: the id of the notification the app was opened from, if any.
-        public static int? StartNotifId;
-
         static NotificationsBase() {
-            EngineHost.ResetHook += () => { StartNotifId = null; scheduled.Clear(); };
+            EngineHost.ResetHook += () => scheduled.Clear();
         }
 
         protected List<NotificationChannel> channels = new List<NotificationChannel>();
@@ -52,7 +49,8 @@ namespace MIVEFEN.Notifications {
 
         protected NotificationChannel GetChannel(string id) => channels.Find(c => c.Id == id);
 
-        protected string GetCurrentStartNotifIdString() => StartNotifId.HasValue ? StartNotifId.Value.ToString() : string.Empty;
+        // The app is never opened from a notification here.
+        protected string GetCurrentStartNotifIdString() => string.Empty;
 
         // A notification replaces the scheduled one with the same id.
         protected void SetNotification(Notification notification) {

@@ -8,9 +8,8 @@ namespace TapjoyUnity {
         public static Action OnConnectSuccess, OnConnectFailure;
         public static Action<int> OnViewWillOpen, OnViewDidClose;
 
-        public static int EarnedCurrencyAlertsShown { get; private set; }
-
-        public static void ShowDefaultEarnedCurrencyAlert() { EarnedCurrencyAlertsShown++; }
+        // The SDK's own alert; no screen here.
+        public static void ShowDefaultEarnedCurrencyAlert() { }
     }
 
     // Nothing here raises a purchase or reward request, so none is ever completed.

@@ -15,6 +15,9 @@ namespace UnityEngine {
         public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
         public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
 
+        public bool Intersects(Bounds b) =>
+            min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
+
         // Slab test; distance 0 when the ray starts inside.
         public bool IntersectRay(Ray ray, out float distance) {
             float t0 = 0, t1 = float.PositiveInfinity;

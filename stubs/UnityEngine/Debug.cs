@@ -7,10 +7,8 @@ namespace UnityEngine {
     public static class Debug {
         static void Write(LogType type, object message, string stackTrace = "") {
             string text = message?.ToString() ?? "Null";
-            if (EngineHost.LogToConsole) {
-                if (type == LogType.Log) Console.WriteLine(text);
-                else Console.Error.WriteLine(type + ": " + text);
-            }
+            if (type == LogType.Log) Console.WriteLine(text);
+            else Console.Error.WriteLine(type + ": " + text);
             Application.Log(text, stackTrace, type);
         }
 

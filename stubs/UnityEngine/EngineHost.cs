@@ -20,7 +20,7 @@ namespace UnityEngine {
         public static event Action ResetHook;
         public static readonly List<string> OpenedURLs = new List<string>();
         public static NetworkReachability Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static bool LogToConsole = true;
+        public static int SystemMemorySize = 4096;
 
         public static void Step(float deltaTime) {
             Time.Advance(deltaTime);
@@ -33,6 +33,7 @@ namespace UnityEngine {
             Input.BeginFrame();
             RunStarts();
             RunInvokes();
+            Physics.SendTriggerEnters();
             foreach (var mb in Live()) if (mb.started && mb.enabled && mb.gameObject.Live) mb.Call("Update");
             RunCoroutines();
             foreach (var mb in Live()) if (mb.started && mb.enabled && mb.gameObject.Live) mb.Call("LateUpdate");
@@ -116,7 +117,9 @@ namespace UnityEngine {
             pendingLoad = null;
             OpenedURLs.Clear();
             Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            SystemMemorySize = 4096;
             Time.Reset();
+            Physics.Reset();
             Input.Reset();
             PlayerPrefs.Clear();
             Resources.UnloadUnusedAssets();

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Screen and SystemInfo (UnityEngine): a fixed 1920x1080 landscape phone.
+// Stand-in for Unity's Screen and SystemInfo (UnityEngine): a 1920x1080 landscape phone whose memory the host sets.
 namespace UnityEngine {
     public static class Screen {
         public static int width { get; private set; } = 1920;
@@ -15,6 +15,6 @@ namespace UnityEngine {
     }
 
     public static class SystemInfo {
-        public static int systemMemorySize => 4096;
+        public static int systemMemorySize => EngineHost.SystemMemorySize;
     }
 }

@@ -198,16 +198,4 @@ public class MapTests {
         Assert.False(item.completionSlot.activeSelf);
         Assert.Equal(0f, item.bustedObject.GetComponent<SpriteRenderer>().color.a);
     }
-
-    [Fact]
-    public void DifficultyFollowsTierThresholds() {
-        Fresh();
-        RaceManager races = RaceManager.Instance;
-        Assert.Equal(RaceDifficulty.Easy, races.CalcRelativeDifficultyByTime(1, 14000, 13650));
-        Assert.Equal(RaceDifficulty.Challenging, races.CalcRelativeDifficultyByTime(1, 14000, 13700));
-        Assert.Equal(RaceDifficulty.Difficult, races.CalcRelativeDifficultyByTime(1, 14000, 14100));
-        Assert.Equal(RaceDifficulty.Impossible, races.CalcRelativeDifficultyByTime(1, 14000, 14400));
-        Assert.Equal(RaceDifficulty.Easy, races.CalcRelativeDifficultyByTime(2, 14000, 13720));
-        Assert.Equal(RaceDifficulty.Impossible, races.CalcRelativeDifficultyByTime(9, 14000, 14350));
-    }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using MIVEFEN.Ads;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -8,8 +9,9 @@ using Object = UnityEngine.Object;
 public class RaceTests {
     const float Frame = 0.02f;
 
-    static RaceControl StartRace(TutorialStep step) {
+    static RaceControl StartRace(TutorialStep step, Action device = null) {
         EngineHost.Reset();
+        device?.Invoke();
         GameAssets.RegisterAll();
         SceneManager.LoadScene(GameAssets.StartScene);
         Run(0.1f);
@@ -182,7 +184,8 @@ public class RaceTests {
         AdManager.Instance.SetVideoReady(false);
         Tap(RaceAssets.Center);
         Assert.True(window.noVidGroup.activeSelf);
-        Tap(RaceAssets.Center);
+        Back();
+        Assert.True(window.fuelGroup.activeSelf);
         AdManager.Instance.SetVideoReady(true);
         Tap(RaceAssets.Center);
         Assert.True(window.confirmRestartGroup.activeSelf);
@@ -329,5 +332,71 @@ public class RaceTests {
         Run(0.1f);
         Assert.Equal(0.12f, holder.nitroParticles.main.startColor.color.a, 3);
         Assert.False(flames[0].isPlaying);
+    }
+
+    [Fact]
+    public void TrackIsBatchedBlursAtGoAndItsTriggersPlayAsThePlayerPasses() {
+        RaceControl control = StartRace(TutorialStep.Done);
+        Transform track = control.roadSwapper.transform;
+        Module[] modules = track.GetComponentsInChildren<Module>();
+        Assert.Equal(10, modules.Length);
+        for (int i = 0; i < modules.Length; i++) {
+            int z = 900 - 100 * i;
+            Assert.Equal(new[] { (z % 200 == 0 ? "LOD0" : "LOD1") + " Houses_00" + i, "Asphalt" + z + " Asphalt" },
+                modules[i].GetComponentsInChildren<MeshRenderer>().Select(r => r.name + " " + r.sharedMaterial.name));
+            Assert.All(modules[i].GetComponentsInChildren<MeshRenderer>(), r => Assert.Same(modules[i].transform, r.staticBatchRootTransform));
+        }
+        Assert.Equal(20, track.GetComponentsInChildren<MeshRenderer>(true).Length);
+        Assert.Equal(new[] { true, true, true, false }, Enumerable.Range(12, 4).Select(l => track.Find("Details" + l).gameObject.activeSelf));
+        Assert.Equal(400, Shader.globalMaximumLOD);
+        Assert.Equal(400, Shader.GetGlobalVector("_FogVector").w);
+
+        Material road = control.roadSwapper.groups[0].mat;
+        Assert.Equal("asphalt", road.mainTexture.name);
+        Touch(RaceAssets.Throttle, true);
+        RevToLaunch(control);
+        Assert.Equal("asphalt_blur", road.mainTexture.name);
+
+        RaceAnimationTrigger[] triggers = track.GetComponentsInChildren<RaceAnimationTrigger>();
+        Transform car = control.playerCar.transform;
+        Run(10, () => car.position.z > RaceAssets.TriggerPlaces[0] - 5);
+        Assert.False(triggers[0].animations[0].isPlaying || triggers[0].particleSystems[0].isPlaying);
+        Run(2, () => car.position.z > RaceAssets.TriggerPlaces[0]);
+        Assert.True(triggers[0].animations[0].isPlaying && triggers[0].particleSystems[0].isPlaying);
+        Assert.False(triggers[1].particleSystems[0].isPlaying);
+        while (car.position.z < RaceAssets.TriggerPlaces[1] + 2) ShiftAt(control, Middle);
+        Assert.True(triggers[1].particleSystems[0].isPlaying);
+    }
+
+    [Fact]
+    public void WeakDeviceRunsLowGraphicsWithoutFlaresReflectionsOrNitroParticles() {
+        RaceControl control = StartRace(TutorialStep.Done, () => EngineHost.SystemMemorySize = 1024);
+        CarModel model = control.playerCar.GetComponentInChildren<CarModel>();
+        Assert.Equal(200, Shader.globalMaximumLOD);
+        Assert.Equal(150, Shader.GetGlobalVector("_FogVector").w);
+        Assert.All(model.flares, r => Assert.False(r.enabled));
+        Assert.False(model.transform.Find("flare").gameObject.activeSelf);
+        Assert.False(control.ui.townReflectionObjects[0].activeSelf);
+        Touch(RaceAssets.Throttle, true);
+        RevToLaunch(control);
+        ShiftAt(control, Middle);
+        Tap(RaceAssets.Nitro);
+        Assert.True(control.playerCar.simCar.NitroOn);
+        Assert.False(control.playerCar.nitroParticles.isPlaying);
+    }
+
+    [Fact]
+    public void UIRootsFitANarrowScreenAndTheLoaderIconTurns() {
+        RaceControl control = StartRace(TutorialStep.Done, () => Screen.SetResolution(1440, 1080, true));
+        Assert.Equal(0.75f, control.ui.transform.localScale.x, 3);
+        GFXLoader icon = null;
+        SceneManager.sceneLoaded += (scene, mode) => icon = icon ?? Object.FindObjectOfType<GFXLoader>();
+        control.QuitToMain();
+        for (int i = 0; i < 10 && !icon; i++) EngineHost.Step(0.5f);
+        Assert.Equal(180, icon.transform.localEulerAngles.y, 1);
+        EngineHost.Step(0.5f);
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Assert.False(icon);
+        Assert.Equal(0.75f, Object.FindObjectOfType<MenuControl>().transform.localScale.x, 3);
     }
 }

@@ -2,12 +2,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using TMPro;
 using UnityEngine;
-using Gfx = ShaderGlobalVariableSetter.GraphicSettings;
+using UnityEngine.SceneManagement;
+using MIVEFEN.ProjectPluginParameters;
 
 public class WidgetTests {
     static T Add<T>(string name, Transform parent = null, float x = 0, float z = 0) where T : Component {
@@ -116,135 +116,6 @@ public class WidgetTests {
     }
 
     [Fact]
-    public void SceneToolsRebuildLODsAndCombineModules() {
-        EngineHost.Reset();
-        var mat = new Material(Shader.Find("Road")) { name = "road" };
-        var track = new GameObject("Track");
-        track.SetActive(false);
-        Transform road = Add<Transform>("Road", track.transform);
-        LODGroup Group(string name, float x, float z, params string[] children) {
-            var g = Add<LODGroup>(name, road, x, z);
-            foreach (string c in children) Add<MeshRenderer>(c, g.transform).sharedMaterial = mat;
-            return g;
-        }
-        var house = Group("HouseA", 20, 10, "A_LOD0", "A_LOD1");
-        Group("HouseB", 80, 150, "B_LOD0", "B_LOD1");
-        var gap = Group("Tree", 500, 0, "LOD0", "LOD2");
-        var plain = Group("Sign", 600, 0, "a", "b");
-        Add<MeshRenderer>("Lamp", road, 0, 250).sharedMaterial = mat;
-        var lodTool = road.gameObject.AddComponent<resetLODGroups>();
-        lodTool.screenRelativeTransitionPerc = new[] { 60f, 30f, 10f };
-        var builder = Add<ModulBuilder>("Builder", track.transform);
-        typeof(ModulBuilder).GetField("settingsLvl", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(builder, new[] {
-            new ModulBuilder.GraphicSettings { moduleSize = new Vector3(0, 0, 100), distancesForLod = new[] { 50f, 100f, 200f },
-                rootGO = new[] { road.gameObject }, RootGOToRemove = new GameObject[0] }, null, null });
-        // The analysis runs on the scene as an asset, as in the editor; Instantiate then plays it.
-        EngineHost.RegisterPrefab("Test/Track", track);
-
-        lodTool.ResetInChildren();
-        LOD[] a = house.GetLODs();
-        Assert.Equal(new[] { 0.6f, 0.3f }, a.Select(l => l.screenRelativeTransitionHeight));
-        Assert.Equal("A_LOD1", a[1].renderers.Single().name);
-        Assert.Equal(new[] { 1, 0, 1 }, gap.GetLODs().Select(l => l.renderers.Length));
-        Assert.Equal(new[] { "a", "b" }, plain.GetLODs().Single().renderers.Select(r => r.name));
-
-        builder.AnalyzeScene();
-        var modules = builder.GetComponentsInChildren<Module>();
-        Assert.Equal(new[] { "Lamp", "B_LOD1", "A_LOD0" }, modules.Select(m => m.moduleObjects.Single().name));
-        foreach (var m in modules) {
-            m.moduleCombiner.matInModule = new List<Material> { mat };
-            m.moduleCombiner.combinedMesh.Add(new MeshCombiner.CombineData { child = m.moduleObjects });
-        }
-
-        var scene = Object.Instantiate(track);
-        EngineHost.Step(0.02f);
-        var built = scene.GetComponentsInChildren<Module>();
-        Assert.False(scene.transform.Find("Road"));
-        for (int i = 0; i < 3; i++) {
-            var r = built[i].GetComponentInChildren<MeshRenderer>();
-            Assert.Equal(new[] { built[i].transform, built[i].transform }, new[] { r.transform.parent, r.staticBatchRootTransform });
-            Assert.Equal("road_00" + i + (mat.renderQueue + i), r.sharedMaterial.name + r.sharedMaterial.renderQueue);
-            Assert.Equal("Off Off False", r.shadowCastingMode + " " + r.lightProbeUsage + " " + r.receiveShadows);
-        }
-        Assert.Equal(3, scene.GetComponentsInChildren<MeshRenderer>().Length);
-    }
-
-    [Fact]
-    public void ShaderGlobalsFollowTheChosenQuality() {
-        EngineHost.Reset();
-        var sky = new Texture2D(1, 1);
-        var setter = Add<ShaderGlobalVariableSetter>("Globals");
-        setter.availableQualities = new[] {
-            new Gfx { quality = Quality.Low, fogColorBottom = "_Fog", color1 = Color.red },
-            new Gfx { quality = Quality.High, fogValue = 0.3f, fogStop = 400, fogColorBottom = "_Fog",
-                color1 = Color.blue, TextureRef = "_Sky", Texture = sky }
-        };
-        setter.selectedQualityNo = 1;
-        setter._TileCount = 4;
-        setter._Lighting = true;
-        EngineHost.Step(0.02f);
-        Assert.Equal(new Vector4(0.3f, 0, 0, 400), Shader.GetGlobalVector("_FogVector"));
-        Assert.Equal(4f, Shader.GetGlobalVector("_AtlasVector").x);
-        Assert.Equal(Color.blue, Shader.GetGlobalColor("_Fog"));
-        Assert.Same(sky, Shader.GetGlobalTexture("_Sky"));
-        Assert.True(Shader.IsKeywordEnabled("_LIGHTING_ON"));
-        setter.SetShaderQuality(0);
-        Assert.Equal(200, Shader.globalMaximumLOD);
-        setter.RestoreQuality();
-        Assert.Equal(400, Shader.globalMaximumLOD);
-
-        setter._Lighting = false;
-        typeof(ShaderGlobalVariableSetter).GetMethod("ChangeQuality", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-        Assert.Equal(Color.red, Shader.GetGlobalColor("_Fog"));
-        Assert.False(Shader.IsKeywordEnabled("_LIGHTING_ON"));
-        Assert.Equal(200, Shader.globalMaximumLOD);
-    }
-
-    [Fact]
-    public void SmallSceneScriptsDoTheirJobs() {
-        EngineHost.Reset();
-        var onLayers = Enumerable.Range(12, 4).Select(l => new GameObject("L" + l) { layer = l }).ToArray();
-        var host = new GameObject("Host");
-        host.SetActive(false);
-        var layers = host.AddComponent<ActivateLayer>();
-        layers.layer_01 = layers.layer_03 = false;
-        host.SetActive(true);
-        Assert.Equal(new[] { false, true, false, true }, onLayers.Select(go => go.activeSelf));
-
-        Assert.Equal(4f / 3f, Add<HorizontalUIScaler>("Wide").transform.localScale.x, 4);
-        Screen.SetResolution(1024, 1024, true);
-        var keep = new GameObject("Keep");
-        keep.SetActive(false);
-        keep.AddComponent<HorizontalUIScaler>().stretchBelowDesignRatio = false;
-        keep.SetActive(true);
-        Assert.Equal(1f, keep.transform.localScale.x, 4);
-
-        var asphalt = new Material((Shader)null);
-        Texture2D sharp = new Texture2D(4, 4), blurred = new Texture2D(4, 4);
-        var swapper = Add<RoadTextureSwapper>("Road");
-        swapper.groups = new[] { new RoadTextureSwapper.TextureSwapGroup { normalTexture = sharp, blurredTexture = blurred, mat = asphalt } };
-        EngineHost.Step(0.02f);
-        Assert.Same(sharp, asphalt.mainTexture);
-        swapper.SwapTexture();
-        Assert.Same(blurred, asphalt.mainTexture);
-
-        var trigger = Add<RaceAnimationTrigger>("Trigger");
-        trigger.animations = new[] { Add<Animation>("Crowd"), Add<Animation>("Flag") };
-        foreach (var a in trigger.animations) a.clip = Clip(a.name);
-        trigger.particleSystems = new[] { Add<ParticleSystem>("Sparks"), Add<ParticleSystem>("Smoke") };
-        trigger.SendMessage("OnTriggerEnter");
-        Assert.Single(trigger.animations, a => a.isPlaying);
-        Assert.All(trigger.particleSystems, p => Assert.True(p.isPlaying));
-
-        var loader = Add<GFXLoader>("Loader");
-        EngineHost.Step(0.02f);
-        EngineHost.Step(0.5f);
-        Assert.InRange(loader.transform.localEulerAngles.y, 170f, 190f);
-        EngineHost.Step(0.5f);
-        Assert.False(loader.gameObject.activeSelf);
-    }
-
-    [Fact]
     public void FileManagerTranslationsAndXmlFiles() {
         EngineHost.Reset();
         string dir = Application.dataPath + "/Res/Content/Resources/Translations/";
@@ -268,48 +139,62 @@ public class WidgetTests {
     }
 
     [Fact]
-    public void XmasKillswitchServerThenSavedThenParameter() {
-        EngineHost.Reset();
-        HttpListener server;
-        string url;
-        for (int port = new System.Random().Next(20000, 60000); ; port++) {
+    public void XmasDecorationFollowsTheServerThenTheSavedValueThenTheParameter() {
+        HttpListener server = null;
+        string url = null;
+        for (int port = new System.Random().Next(20000, 60000); server == null; port++) {
             server = new HttpListener();
             server.Prefixes.Add(url = "http://127.0.0.1:" + port + "/");
-            try { server.Start(); break; } catch (HttpListenerException) { }
+            try { server.Start(); } catch (HttpListenerException) { server = null; }
         }
         ThreadPool.QueueUserWorkItem(_ => {
             try {
-                while (true) {
+                for (int served = 0; served < 4; served++) {
                     var c = server.GetContext();
                     c.Response.StatusCode = c.Request.Url.AbsolutePath == "/on" ? 200 : 500;
                     c.Response.Close(Encoding.UTF8.GetBytes("{\"xmas_enabled\": true}"), false);
                 }
             } catch (HttpListenerException) { }
+            server.Stop();
         });
-        var fetcher = Add<XmasKillswitchFetcher>("Xmas");
-        int n = 0;
-        int Expect(bool expected, string path, string param = "false") {
-            string file = Path.Combine(Application.persistentDataPath, "params" + ++n + ".json");
-            File.WriteAllText(file, path == null ? "{}" : "{\"xmas_enabled_url\": \"" + url + path + "\", \"xmas_enabled\": " + param + "}");
-            MIVEFEN.ProjectPluginParameters.ParameterManager.Source = file;
-            fetcher.xmasEnabled = !expected;
-            fetcher.DownloadKillswitch();
+        int files = 0;
+        void Parameters(string path, string xmas = "false") {
+            string file = Path.Combine(Application.persistentDataPath, "xmas_params" + ++files + ".json");
+            File.WriteAllText(file, path == null ? "{}" : "{\"xmas_enabled_url\": \"" + url + path + "\", \"xmas_enabled\": " + xmas + "}");
+            ParameterManager.Source = file;
+        }
+        XmasKillswitchFetcher fetcher = null;
+        GameObject decoration = null;
+        int Wait() {
             int frames = 0;
-            for (; frames < 500 && !fetcher.IsReady; frames++) {
+            do {
                 Thread.Sleep(5);
                 EngineHost.Step(0.005f);
-            }
-            Assert.Equal(expected, fetcher.xmasEnabled);
+            } while (++frames < 500 && !fetcher.IsReady);
+            EngineHost.Step(0.005f);
             return frames;
         }
         try {
-            Expect(true, "on");
-            Assert.Equal(1, PlayerPrefs.GetInt("XmasKillswitch"));
-            Expect(true, "off");
-            PlayerPrefs.DeleteAll();
-            Expect(false, "off");
-            Expect(true, "off", "true");
-            Assert.Equal(0, Expect(false, null));
+            EngineHost.Reset();
+            GameAssets.RegisterAll();
+            Parameters("on");
+            SceneManager.LoadScene(GameAssets.StartScene);
+            EngineHost.Step(0.02f);
+            fetcher = Object.FindObjectOfType<XmasKillswitchFetcher>();
+            Wait();
+            decoration = GameObject.Find("XmasDecoration").GetComponent<XmasDecoration>().decoration;
+            Assert.True(decoration.activeSelf);
+            foreach (var (path, xmas, saved, shown) in new[] { ("off", "false", true, true), ("off", "false", false, false), ("off", "true", false, true) }) {
+                if (!saved) PlayerPrefs.DeleteAll();
+                Parameters(path, xmas);
+                fetcher.DownloadKillswitch();
+                Wait();
+                Assert.Equal(shown, decoration.activeSelf);
+            }
+            Parameters(null);
+            fetcher.DownloadKillswitch();
+            Assert.Equal(1, Wait());
+            Assert.False(decoration.activeSelf);
         } finally {
             server.Stop();
         }
