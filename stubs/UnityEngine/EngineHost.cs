@@ -20,6 +20,7 @@ namespace UnityEngine {
         public static event Action ResetHook;
         public static readonly List<string> OpenedURLs = new List<string>();
         public static NetworkReachability Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        // The device's memory in MB, as SystemInfo.systemMemorySize reports it.
         public static int SystemMemorySize = 4096;
 
         public static void Step(float deltaTime) {

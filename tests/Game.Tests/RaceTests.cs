@@ -186,6 +186,9 @@ public class RaceTests {
         Assert.True(window.noVidGroup.activeSelf);
         Back();
         Assert.True(window.fuelGroup.activeSelf);
+        Tap(RaceAssets.Center);
+        Tap(RaceAssets.Center);
+        Assert.True(window.fuelGroup.activeSelf);
         AdManager.Instance.SetVideoReady(true);
         Tap(RaceAssets.Center);
         Assert.True(window.confirmRestartGroup.activeSelf);
