@@ -1,3 +1,4 @@
+using DG.Tweening;
 using UnityEngine;
 
 public class DailyListItem : ButtonListItem
@@ -122,6 +123,12 @@ public class DailyListItem : ButtonListItem
 		bustedPic = bustedObject.GetComponent<SpriteRenderer>();
 		bustedPic.SetSpriteAlpha(0f);
 		bustedInitialScale = bustedPic.transform.localScale;
+	}
+
+	public void AnimateBusted(float duration)
+	{
+		SetAnimatedBusted();
+		DOTween.To(Anim, 0f, 1f, duration);
 	}
 
 	private void Anim(float progress)

@@ -40,6 +40,21 @@ public class DailyManager {
         return !LastWon;
     }
 
+    /// <summary>
+    /// Days before the current one are completed and later ones still coming; a current day lost
+    /// shows its loss while its cooldown runs and stays failed while it is repeated.
+    /// </summary>
+    public DailyState GetState(int day, int dayCount) {
+        int current = CurrentIndex % dayCount;
+        if (day != current) {
+            return day < current ? DailyState.Completed : DailyState.Inactive;
+        }
+        if (LastWon || LastAttempt == 0) {
+            return LastWon && CooldownSeconds > 0 ? DailyState.Completed : DailyState.Active;
+        }
+        return CooldownSeconds > 0 ? DailyState.ActiveFailed : DailyState.Failed;
+    }
+
     public DailyRaceData GetNextRace() {
         DailyRaceGroup group = RaceManager.Instance.GetTierData(PlayerPrefs.GetInt(TierKey, 1)).dailyRaceGroup;
         return group.races[(CurrentIndex + 1) % group.MaxStep];

@@ -7,6 +7,9 @@ using UnityEngine;
 public class MapPane : MonoBehaviour {
     public MapTier[] tiers;
     public RaceInfoBar infoBar;
+    public GameObject dailyListButton;
+    public CheckboxGroup bossCheckboxes;
+    public DailyListWindow dailyListWindow;
 
     private RaceMapItem selectedItem;
     private Func<RaceData> selectedRace;
@@ -24,6 +27,41 @@ public class MapPane : MonoBehaviour {
         if (first != null) {
             first.ButtonAction();
         }
+        ShowRaceReturn();
+    }
+
+    /// <summary>
+    /// Back from a won race that moved a group on, the map shows it: the ranking climb, the daily
+    /// day stamped, or the boss race with its next box.
+    /// </summary>
+    void ShowRaceReturn() {
+        Race race = Race.current;
+        if (race == null || !race.won || race.raceData.Tier < 1) {
+            return;
+        }
+        RaceData data = race.raceData;
+        RaceTier tier = RaceManager.Instance.GetTierData(data.Tier);
+        bool movedOn = RaceManager.GetStep(data.Tier, data.Variant) == data.Index + 1;
+        if (data.Variant == RaceVariant.Influence && movedOn) {
+            RankingWindow window = MenuControl.instance.rankingWindow;
+            window.SetForTier(data.Tier, true);
+            window.Show();
+            window.AnimateForNext();
+            window.SetButtonAction(Pin(data.Tier, MapItem.Type.Ranking).ButtonAction);
+        } else if (data.Variant == RaceVariant.Daily && DailyManager.Instance.GetState(data.Index, tier.dailyRaceGroup.MaxStep) == DailyState.Completed) {
+            Pin(data.Tier, MapItem.Type.Daily).ButtonAction();
+            ShowDailyListAction();
+            dailyListWindow.StampDay(data.Index);
+        } else if (data.Variant == RaceVariant.Boss && movedOn) {
+            Pin(data.Tier, MapItem.Type.Boss).ButtonAction();
+            if (!tier.bossRaceGroup.IsCompleted) {
+                bossCheckboxes.AnimateForNext();
+            }
+        }
+    }
+
+    RaceMapItem Pin(int tier, MapItem.Type type) {
+        return Array.Find(tiers[tier - 1].itemsAnchor.GetComponentsInChildren<RaceMapItem>(), item => item.type == type);
     }
 
     /// <summary>
@@ -38,11 +76,22 @@ public class MapPane : MonoBehaviour {
             selectedRace = () => group.CanRace() ? group.GetCurrentRace() : null;
         }
 
+        dailyListButton.SetActive(group.Variant == RaceVariant.Daily);
+        bossCheckboxes.gameObject.SetActive(group.Variant == RaceVariant.Boss);
+        if (group.Variant == RaceVariant.Boss) {
+            bossCheckboxes.Set(group.MaxStep, group.CurrentStep);
+        }
+
         if (selectedItem != null) {
             selectedItem.ToggleAnim(false);
         }
         selectedItem = item;
         item.ToggleAnim(true);
+    }
+
+    void ShowDailyListAction() {
+        dailyListWindow.SetForTier(infoBar.currentTier);
+        dailyListWindow.Show();
     }
 
     void RaceAction() {

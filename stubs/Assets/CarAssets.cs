@@ -189,7 +189,7 @@ public static class CarAssets {
             new CarShowcase.distToCarID { ID = "car_03", distance = 5.5f, addHight = 0.6f }
         };
         showcase.SetForCustomize();
-        GameObject dragArea = Child(showcaseGo, "DragArea");
+        GameObject dragArea = Child(showcaseGo, "DragArea", 0, 0, 50);
         dragArea.AddComponent<BoxCollider>();
         dragArea.AddComponent<CarShowcaseDragger>().carShowcase = showcase;
         showcaseGo.SetActive(true);
@@ -219,6 +219,7 @@ public static class CarAssets {
     public static QuickUpgradesWindow BuildQuickUpgradesWindow() {
         GameObject go = Prefab("QuickUpgradesWindow");
         QuickUpgradesWindow window = go.AddComponent<QuickUpgradesWindow>();
+        go.transform.localPosition = new Vector3(0, 0, -20);
         window.slots = new Transform[7];
         window.dots = new Transform[7];
         for (int i = 0; i < 7; i++) {
@@ -236,7 +237,7 @@ public static class CarAssets {
         window.requirementDisplay = Add<TextMesh>(go, "Requirement");
         window.difficultyDisplay = Add<TMLocalizedLabel>(go, "Difficulty");
         window.difficultyPic = Add<SpriteRenderer>(go, "DifficultyPic");
-        window.raceButton = Add<RaceButton>(go, "RaceButton");
+        window.raceButton = Add<RaceButton>(go, "RaceButton", 0, -260);
         window.raceButton.target = go;
         window.raceButton.pic = window.raceButton.gameObject.AddComponent<SpriteRenderer>();
         Button(window.raceButton.gameObject, "ClickAction");

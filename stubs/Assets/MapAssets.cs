@@ -85,7 +85,7 @@ public static class MapAssets {
         item.completionPic = Pic(Child(item.completionSlot, "CompletionPic"));
         item.charPic = Pic(Child(root, "Character"));
         item.bustedObject = Pic(Child(root, "Busted")).gameObject;
-        Button(root, "ButtonAction");
+        Button(root, "ButtonAction", null, 600, 120);
         EngineHost.RegisterPrefab("Prefabs/DailyListItem", root);
     }
 
@@ -106,7 +106,8 @@ public static class MapAssets {
         versus.checkboxPrefab = checkboxPrefab;
         versus.checkboxParent = Child(versus.gameObject, "Checkboxes");
 
-        map.infoBar = BuildInfoBar(map, root);
+        map.infoBar = BuildInfoBar(map, map.gameObject);
+        map.dailyListWindow = BuildDailyListWindow(root);
         control.rankingWindow = BuildRankingWindow("RankingWindow", root, false);
         control.rankingWindowMultiplayer = BuildRankingWindow("RankingWindowMultiplayer", root, true);
         control.quickUpgradesWindow = CarAssets.BuildQuickUpgradesWindow();
@@ -142,7 +143,7 @@ public static class MapAssets {
         cooldown.label = Add<TMProLocalizedLabel>(cooldown.gameObject, "Label");
         bar.raceGroupProgressBar = BuildProgressBar(t);
 
-        RankChooser chooser = bar.rankChooser = Add<RankChooser>(t, "RankChooser");
+        RankChooser chooser = bar.rankChooser = Add<RankChooser>(t, "RankChooser", 0, -150);
         chooser.control = map;
         chooser.spritesOff = Blanks("rankOff", 3);
         chooser.spritesOn = Blanks("rankOn", 3);
@@ -163,16 +164,41 @@ public static class MapAssets {
         bar.requirementGroup = Child(t, "Requirement");
         bar.requirementLabelDisplay = Add<TMProLocalizedLabel>(bar.requirementGroup, "Label");
         bar.requirementDisplay = Add<TextMesh>(bar.requirementGroup, "Value");
-        bar.rankingGroup = Child(t, "Ranking");
+        bar.rankingGroup = Child(t, "Ranking", 0, -150);
         Button(bar.rankingGroup, "ShowRankWindowAction", bar.gameObject);
-        bar.rankingGroupMultiplayer = Child(t, "RankingMultiplayer");
+        bar.rankingGroupMultiplayer = Child(t, "RankingMultiplayer", 0, -150);
         Button(bar.rankingGroupMultiplayer, "ShowRankWindowMultiplayerAction", bar.gameObject);
+
+        map.dailyListButton = Child(t, "DailyList", 0, -150);
+        Button(map.dailyListButton, "ShowDailyListAction", map.gameObject);
+        map.bossCheckboxes = BuildCheckboxes(t);
 
         bar.tierLockedInfoGroup = Child(bar.gameObject, "TierLocked", 0, 0, 0, false);
         bar.tierLockedInfoDisplay = Add<TMLocalizedLabel>(bar.tierLockedInfoGroup, "Label");
         bar.tierLockedInfoDisplay.localizationId = "map_tier_locked";
         bar.tierLockedPic = Pic(Child(bar.tierLockedInfoGroup, "Pic"));
         return bar;
+    }
+
+    static CheckboxGroup BuildCheckboxes(GameObject parent) {
+        CheckboxGroup group = Add<CheckboxGroup>(parent, "BossCheckboxes", 0, -150);
+        int count = 0;
+        foreach (RaceTier tier in GameData.instance.raceTiers) count = Math.Max(count, tier.bossRaceGroup.races.Length);
+        group.checkboxes = new GameObject[count];
+        group.checkmarks = new SpriteRenderer[count];
+        for (int i = 0; i < count; i++) {
+            group.checkboxes[i] = Child(group.gameObject, "Box" + i);
+            group.checkmarks[i] = Pic(Child(group.checkboxes[i], "Checkmark"));
+        }
+        group.animClip = new AnimationClip { name = "CheckboxNext" };
+        group.animClip.SetCurve("", typeof(Transform), "localScale.x", new AnimationCurve(new Keyframe(0, 1), new Keyframe(0.5f, 1.4f), new Keyframe(1.1f, 1)));
+        return group;
+    }
+
+    static DailyListWindow BuildDailyListWindow(GameObject parent) {
+        DailyListWindow window = Child(parent, "DailyListWindow", 0, 0, -20, false).AddComponent<DailyListWindow>();
+        window.itemParent = Child(window.gameObject, "Items").transform;
+        return window;
     }
 
     static ProgressBar BuildProgressBar(GameObject parent) {
@@ -183,7 +209,7 @@ public static class MapAssets {
     }
 
     static RankingWindow BuildRankingWindow(string name, GameObject parent, bool multi) {
-        GameObject go = Child(parent, name, 0, 0, 0, false);
+        GameObject go = Child(parent, name, 0, 0, -20, false);
         RankingWindow window = go.AddComponent<RankingWindow>();
         Set(window, "isMultiWindow", multi);
         GameObject body = Child(go, "Body");

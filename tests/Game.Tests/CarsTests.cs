@@ -65,6 +65,7 @@ public class CarsTests {
         Assert.Same(showcase.cameraPivot2, showcase.currentCameraPivot);
         Assert.False(showcase.cameraPivot.gameObject.activeSelf);
 
+        MenuControl.instance.ShowPane(PaneType.Garage);
         for (int i = 0; i <= 15; i++) {
             EngineHost.SetPointer(new Vector2(960 + 50 * i, 540 + 200 * i), true);
             EngineHost.Step(0.05f);
