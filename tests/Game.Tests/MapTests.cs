@@ -29,6 +29,45 @@ public class MapTests {
         for (float t = 0; t < seconds; t += 0.1f) EngineHost.Step(0.1f);
     }
 
+    // From the game's start, with the tutorial done and car_03 in use.
+    static MapPane StartGame() {
+        TestSetup.NewLaunch(typeof(Notifications), typeof(TapjoyManager), typeof(AppStateEventDispatcher), typeof(Connectivity), typeof(GameServices));
+        EngineHost.Reset();
+        GameAssets.RegisterAll();
+        SceneManager.LoadScene(GameAssets.StartScene);
+        StepSeconds(0.2f);
+        TutorialManager.Instance.Step = TutorialStep.Done;
+        CarManager.Instance.AddPlayerCar("car_03");
+        CarManager.Instance.CurrentPlayerCarId = "car_03";
+        return MenuControl.instance.mapPane;
+    }
+
+    // A touch at a point of the Menu's world (the screen's centre is 0, 0).
+    static void Tap(float x, float y) {
+        for (int i = 0; i < 3; i++) {
+            EngineHost.SetPointer(new Vector2(960 + x, 540 + y), i == 0);
+            EngineHost.Step(0.02f);
+        }
+    }
+
+    // Wins the race just started by touches and steps back to the Menu.
+    static MapPane WinRace() {
+        StepSeconds(2);
+        RaceControl control = UnityEngine.Object.FindObjectOfType<RaceControl>();
+        Car car = control.playerCar.simCar;
+        bool down = false;
+        for (int i = 0; i < 5000 && control.state != RaceControl.State.Finished; i++) {
+            int middle = (car.CurrentGear.perfectRPM.IntValue + car.CurrentGear.perfectMaxRPM.IntValue) / 2;
+            bool started = control.state == RaceControl.State.Started;
+            down = started ? !down && !car.IsShifting && car.RPM >= middle : car.RPM < middle;
+            EngineHost.SetPointer(started ? RaceAssets.GearUp : RaceAssets.Throttle, down);
+            EngineHost.Step(0.02f);
+        }
+        Assert.True(Race.current.won);
+        for (int i = 0; i < 500 && SceneManager.GetActiveScene().name != GameAssets.MenuScene; i++) EngineHost.Step(0.02f);
+        return MenuControl.instance.mapPane;
+    }
+
     [Fact]
     public void RaceInfoBarShowsPressedRaceAndStartsIt() {
         Fresh();
@@ -209,5 +248,106 @@ public class MapTests {
         Assert.Equal(RaceDifficulty.Impossible, races.CalcRelativeDifficultyByTime(1, 14000, 14400));
         Assert.Equal(RaceDifficulty.Easy, races.CalcRelativeDifficultyByTime(2, 14000, 13720));
         Assert.Equal(RaceDifficulty.Impossible, races.CalcRelativeDifficultyByTime(9, 14000, 14350));
+    }
+
+    [Fact]
+    public void WonRankingRaceShowsTheClimbBackInMenu() {
+        StartGame();
+        RankingWindow window = MenuControl.instance.rankingWindow;
+        Tap(0, -150);
+        Assert.True(window.IsActive());
+        Tap(0, 0);
+        Assert.False(window.IsActive());
+        Assert.Equal(GameAssets.MenuScene, SceneManager.GetActiveScene().name);
+
+        Tap(0, 0);
+        MapPane map = WinRace();
+        window = MenuControl.instance.rankingWindow;
+        Assert.True(window.IsActive());
+        Assert.Equal("6th", window.items[4].positionDisplay.text);
+        StepSeconds(2.5f);
+        Assert.Equal(PlayerData.Name, window.items[3].nameDisplay.text);
+        Assert.Equal("5th", window.items[3].positionDisplay.text);
+        Assert.True(window.gratsGroup.activeSelf);
+        Press(Pin<RaceMapItem>(map, 1, MapItem.Type.Daily));
+        Tap(0, 0);
+        Assert.False(window.IsActive());
+        Assert.Equal(RaceVariant.Influence, map.infoBar.currentRaceVariant);
+        Assert.Equal("5th", Pin<RankingRaceMapItem>(map, 1).positionDisplay.text);
+    }
+
+    [Fact]
+    public void DailyListShowsEachDayAndStampsAWonDay() {
+        MapPane map = StartGame();
+        Tap(60, 200);
+        Tap(0, -150);
+        DailyListWindow window = map.dailyListWindow;
+        Assert.True(window.IsActive());
+        DailyListItem[] rows = window.itemParent.GetComponentsInChildren<DailyListItem>();
+        Assert.Equal(new[] { 1f, .255f, .255f }, rows.Select(r => r.charPic.color.r));
+        EngineHost.PressKey(KeyCode.Escape);
+        EngineHost.Step(0.02f);
+        Assert.False(window.IsActive());
+
+        Tap(0, -150);
+        Tap(0, -140);
+        Assert.Equal(GameAssets.MenuScene, SceneManager.GetActiveScene().name);
+        Tap(0, 140);
+        map = WinRace();
+        window = map.dailyListWindow;
+        Assert.True(window.IsActive());
+        DailyListItem won = window.itemParent.GetComponentsInChildren<DailyListItem>()[0];
+        SpriteRenderer stamp = won.bustedObject.GetComponent<SpriteRenderer>();
+        Assert.True(stamp.color.a < 0.1f);
+        StepSeconds(0.6f);
+        Assert.Equal(1f, stamp.color.a);
+        Assert.Equal(1f, won.charPic.material.GetFloat("_GrayscaleFactor"));
+
+        // The next day opens when the cooldown is over; a loss shows until then and stays after.
+        DailyManager daily = DailyManager.Instance;
+        Assert.Equal(new[] { DailyState.Completed, DailyState.Inactive }, new[] { daily.GetState(0, 3), daily.GetState(1, 3) });
+        string cooledDown = (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - DailyManager.CooldownLength).ToString();
+        PlayerPrefs.SetString("daily_last", cooledDown);
+        Assert.Equal(DailyState.Active, daily.GetState(1, 3));
+        daily.RaceFinished(1, false);
+        Assert.Equal(DailyState.ActiveFailed, daily.GetState(1, 3));
+        PlayerPrefs.SetString("daily_last", cooledDown);
+        Assert.Equal(DailyState.Failed, daily.GetState(1, 3));
+        Assert.Equal(DailyState.Completed, daily.GetState(0, 3));
+    }
+
+    [Fact]
+    public void WonBossRaceAnimatesTheNextCheckbox() {
+        MapPane map = StartGame();
+        Tap(250, 60);
+        CheckboxGroup boxes = map.bossCheckboxes;
+        Assert.Equal(new[] { true, true, true, true }, boxes.checkboxes.Select(b => b.activeInHierarchy));
+        Assert.DoesNotContain(boxes.checkmarks, c => c.enabled);
+
+        Tap(0, 0);
+        map = WinRace();
+        boxes = map.bossCheckboxes;
+        Assert.Equal(RaceVariant.Boss, map.infoBar.currentRaceVariant);
+        Assert.Equal(new[] { true, false, false, false }, boxes.checkmarks.Select(c => c.enabled));
+        Assert.True(boxes.checkboxes[1].GetComponent<Animation>().isPlaying);
+    }
+
+    [Fact]
+    public void TouchesReachTheQuickUpgradesRaceButton() {
+        MapPane map = StartGame();
+        RaceManager.SetStep(1, RaceVariant.Boss, 4);
+        PlayerCar car = CarManager.Instance.CurrentPlayerCar;
+        // Engine, turbo and nitro at level 5 rate the car past the modified race's 230; engine 0 brings it under.
+        foreach (UpgradeType type in new[] { UpgradeType.Engine, UpgradeType.Turbo, UpgradeType.Nitro }) {
+            car.upgradeStatuses[type].UnlockedLevel = 5;
+            car.SetUsedUpgradeStage(type, 5);
+        }
+        Press(Pin<RaceMapItem>(map, 2, MapItem.Type.Modified));
+        Tap(0, 0);
+        QuickUpgradesWindow window = MenuControl.instance.quickUpgradesWindow;
+        Assert.True(window.IsActive() && !window.raceButton.buttonEnabled);
+        Tap(0, 200);
+        Tap(0, -260);
+        Assert.Same(RaceManager.Instance.GetTierData(2).modifiedGroup.races[0], Race.current.raceData);
     }
 }
