@@ -125,10 +125,10 @@ public class DailyListItem : ButtonListItem
 		bustedInitialScale = bustedPic.transform.localScale;
 	}
 
-	public void AnimateBusted(float duration)
+	public void AnimateBusted()
 	{
 		SetAnimatedBusted();
-		DOTween.To(Anim, 0f, 1f, duration);
+		DOTween.To(Anim, 0f, 1f, 0.5f);
 	}
 
 	private void Anim(float progress)

@@ -6,7 +6,6 @@ using UnityEngine;
 public class DailyListWindow : Window, IEscapeBackable {
     public Transform itemParent;
     public float itemHeight = 140;
-    public float stampTime = 0.5f;
 
     private DailyListItem[] items = new DailyListItem[0];
 
@@ -29,7 +28,7 @@ public class DailyListWindow : Window, IEscapeBackable {
     }
 
     public void StampDay(int day) {
-        items[day].AnimateBusted(stampTime);
+        items[day].AnimateBusted();
     }
 
     void ButtonAction() {

@@ -52,11 +52,9 @@ public class MapPane : MonoBehaviour {
             Pin(data.Tier, MapItem.Type.Daily).ButtonAction();
             ShowDailyListAction();
             dailyListWindow.StampDay(data.Index);
-        } else if (data.Variant == RaceVariant.Boss && movedOn) {
+        } else if (data.Variant == RaceVariant.Boss && movedOn && !tier.bossRaceGroup.IsCompleted) {
             Pin(data.Tier, MapItem.Type.Boss).ButtonAction();
-            if (!tier.bossRaceGroup.IsCompleted) {
-                bossCheckboxes.AnimateForNext();
-            }
+            bossCheckboxes.AnimateForNext();
         }
     }
 

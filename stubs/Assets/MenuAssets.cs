@@ -158,8 +158,8 @@ public static class MenuAssets {
         SocialPromotionWindow w = Add<SocialPromotionWindow>(root, "SocialPromotionWindow");
         w.buttonOn = Child(w.gameObject, "ButtonOn");
         w.buttonOff = Child(w.gameObject, "ButtonOff");
-        w.lockCol = Child(w.gameObject, "Lock", w.width, 0, -5).AddComponent<BoxCollider>();
-        w.lockCol.size = new Vector3(1920, 1080, 1);
+        w.lockCol = Child(w.gameObject, "Lock", w.width, -60, -5).AddComponent<BoxCollider>();
+        w.lockCol.size = new Vector3(1920, 960, 1);
         w.underlay = Child(w.gameObject, "Underlay");
         w.Hide();
         return w;
