@@ -98,7 +98,7 @@ public static class MapAssets {
         MapPane map = control.mapPane = control.panes[(int)PaneType.Map].AddComponent<MapPane>();
         map.tiers = new MapTier[GameData.instance.raceTiers.Length];
         for (int i = 0; i < map.tiers.Length; i++) {
-            MapTier tier = map.tiers[i] = Add<MapTier>(map.gameObject, "Tier" + (i + 1), i * 1000);
+            MapTier tier = map.tiers[i] = Add<MapTier>(map.gameObject, "Tier" + (i + 1), i * 650);
             tier.itemsAnchor = Child(tier.gameObject, "Items").transform;
         }
         VersusMapItem versus = Add<VersusMapItem>(map.tiers[0].gameObject, "Versus");

@@ -334,7 +334,7 @@ public class MapTests {
 
     [Fact]
     public void TouchesReachTheQuickUpgradesRaceButton() {
-        MapPane map = StartGame();
+        StartGame();
         RaceManager.SetStep(1, RaceVariant.Boss, 4);
         PlayerCar car = CarManager.Instance.CurrentPlayerCar;
         // Engine, turbo and nitro at level 5 rate the car past the modified race's 230; engine 0 brings it under.
@@ -342,7 +342,7 @@ public class MapTests {
             car.upgradeStatuses[type].UnlockedLevel = 5;
             car.SetUsedUpgradeStage(type, 5);
         }
-        Press(Pin<RaceMapItem>(map, 2, MapItem.Type.Modified));
+        Tap(650 - 250, -200);
         Tap(0, 0);
         QuickUpgradesWindow window = MenuControl.instance.quickUpgradesWindow;
         Assert.True(window.IsActive() && !window.raceButton.buttonEnabled);
