@@ -60,6 +60,7 @@ public class CarsTests {
         Assert.InRange(cam.x, -5.5f, -5.4f);
         Assert.InRange(cam.y, 1.7f, 1.8f);
 
+        MenuControl.instance.ShowPane(PaneType.Garage);
         showcase.SetForDealer();
         Assert.Equal(showcase.dealerSpawnPosition, showcase.spawnPoint.localPosition);
         Assert.Same(showcase.cameraPivot2, showcase.currentCameraPivot);

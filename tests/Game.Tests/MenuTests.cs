@@ -189,6 +189,7 @@ public class MenuTests {
 
     [Fact]
     public void UpgradeDeliveryUnlocksAndFitsUnlessSuppressedAndCompletesWhenFoundDueOnResume() {
+        TestSetup.NewLaunch(typeof(CarManager));
         StartMenu();
         DeliveryWindow window = DeliveryWindow.instance;
         CarUpgradeStatus nitro = CarManager.Instance.CurrentPlayerCar.upgradeStatuses[UpgradeType.Nitro];
