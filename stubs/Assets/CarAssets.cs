@@ -189,8 +189,9 @@ public static class CarAssets {
             new CarShowcase.distToCarID { ID = "car_03", distance = 5.5f, addHight = 0.6f }
         };
         showcase.SetForCustomize();
-        GameObject dragArea = Child(showcaseGo, "DragArea", 0, 0, 50);
-        dragArea.AddComponent<BoxCollider>();
+        // Between the panes' lists (bottom strip), their buttons (right column) and the menu bar.
+        GameObject dragArea = Child(showcaseGo, "DragArea", -130, 20, 50);
+        dragArea.AddComponent<BoxCollider>().size = new Vector3(1660, 800, 1);
         dragArea.AddComponent<CarShowcaseDragger>().carShowcase = showcase;
         showcaseGo.SetActive(true);
 

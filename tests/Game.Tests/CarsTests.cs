@@ -114,10 +114,10 @@ public class CarsTests {
 
         Vector3 euler = showcase.currentCameraPivot.localEulerAngles;
         for (int i = 0; i <= 5; i++) {
-            EngineHost.SetPointer(new Vector2(960 + 100 * i, 540), true);
+            EngineHost.SetPointer(new Vector2(300 + 100 * i, 700), true);
             EngineHost.Step(0.05f);
         }
-        EngineHost.SetPointer(new Vector2(1460, 540), false);
+        EngineHost.SetPointer(new Vector2(800, 700), false);
         EngineHost.Step(0.05f);
         Assert.True(showcase.currentCameraPivot.localEulerAngles.y - euler.y > 5);
 
