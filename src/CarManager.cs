@@ -14,6 +14,7 @@ public class CarManager {
         [XmlArrayItem("car")] public CarData[] cars = new CarData[0];
         [XmlArrayItem("decal")] public DecalData[] decals = new DecalData[0];
         [XmlArrayItem("color")] public string[] decalColors = new string[0];
+        [XmlArrayItem("price")] public int[] upgradePrices = new int[0];
     }
 
     public const string Path = "CarData";

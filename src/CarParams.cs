@@ -9,6 +9,7 @@ public class CarParams {
     public string id;
     public int colorId;
     public string decalId;
+    public string partGroupId;
     public int[] upgrades = new int[7];
 
     int simTime;

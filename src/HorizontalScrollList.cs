@@ -1,12 +1,15 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// A row of elements spaced elementWidth apart under content; the content glides to the focused
-/// element, kept within the row's bounds.
+/// element, kept within the row's bounds. A touch on an element (seen through touchCamera) focuses
+/// and selects it.
 /// </summary>
-public class HorizontalScrollList : MonoBehaviour {
+public class HorizontalScrollList : MultiTouchable {
     public Transform content;
+    public Camera touchCamera;
     public float elementWidth = 100f;
     public float glideSpeed = 10f;
 
@@ -15,6 +18,7 @@ public class HorizontalScrollList : MonoBehaviour {
     private float maxX;
     private float targetX;
     private bool initialized;
+    private Action<int> selectionCallback;
 
     public int CurrentElement { get; private set; }
 
@@ -58,8 +62,23 @@ public class HorizontalScrollList : MonoBehaviour {
         targetX = Mathf.Clamp(-index * elementWidth, minX, maxX);
     }
 
+    public void SetSelectionCallback(Action<int> selectionCallback) {
+        this.selectionCallback = selectionCallback;
+    }
+
     public void ForceCurrentElement(int index, bool fireCallback) {
         CurrentElement = index;
+        if (fireCallback && selectionCallback != null)
+            selectionCallback(index);
+    }
+
+    public override void OnTouchUp(Vector2 position) {
+        if (elements.Count == 0)
+            return;
+        float x = content.InverseTransformPoint(touchCamera.ScreenToWorldPoint(position)).x;
+        int index = Mathf.Clamp(Mathf.RoundToInt(x / elementWidth), 0, elements.Count - 1);
+        FocusElement(index);
+        ForceCurrentElement(index, true);
     }
 
     void Update() {

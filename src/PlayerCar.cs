@@ -12,6 +12,7 @@ public class PlayerCar {
     public int currentColorId;
     public int currentDecalIndex;
     public int currentDecalColorId;
+    public string currentPartGroupId;
     [XmlArrayItem("upgrade")] public List<CarUpgradeStatus> upgrades = new List<CarUpgradeStatus>();
 
     private Dictionary<UpgradeType, CarUpgradeStatus> statuses;
@@ -43,6 +44,10 @@ public class PlayerCar {
         return decals[currentDecalIndex < decals.Length ? currentDecalIndex : 0].decalId;
     }
 
+    public string GetCurrentPartGroupId() {
+        return string.IsNullOrEmpty(currentPartGroupId) ? Data.GetDefaultPartGroupId() : currentPartGroupId;
+    }
+
     public void SetUsedUpgradeStage(UpgradeType type, int level) {
         CarUpgradeStatus status = upgradeStatuses[type];
         if (status.UsedLevel == level)
@@ -58,6 +63,7 @@ public class PlayerCar {
         CarParams carParams = new CarParams(carId, stages);
         carParams.colorId = currentColorId;
         carParams.decalId = GetCurrentDecalId();
+        carParams.partGroupId = GetCurrentPartGroupId();
         return carParams;
     }
 

@@ -80,7 +80,7 @@ public class RaceControl : MonoBehaviour {
         holder.SetSimCar(new Car(carParams, race.raceData.distance, engineMult, aiSkill));
         holder.SpawnModel(carData.id, carData.modelId);
         holder.SetupModel(colorId, decalId, race.raceData.Tier, carData.tier, decalColor);
-        if (carData.HasPartGroups()) holder.SetupModelPartGroups(carData.id, carData.GetDefaultPartGroupId());
+        if (carData.HasPartGroups()) holder.SetupModelPartGroups(carData.id, carParams.partGroupId ?? carData.GetDefaultPartGroupId());
         holder.SetupAudio(carParams.upgrades[(int)UpgradeType.Nitro]);
         holder.SetPosition(0);
     }

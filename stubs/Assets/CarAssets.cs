@@ -200,12 +200,6 @@ public static class CarAssets {
         Set(preview, "spawnPoint", Child(previewGo, "SpawnPoint").transform);
         preview.rtSizeX = 256;
         preview.rtSizeY = 128;
-
-        GameObject pickerGo = Prefab("ColorPicker");
-        ColorPicker picker = pickerGo.AddComponent<ColorPicker>();
-        picker.scrollList = Add<HorizontalScrollList>(pickerGo, "ScrollList");
-        picker.scrollList.elementWidth = 1.2f;
-        picker.scrollList.content = Child(picker.scrollList.gameObject, "Content").transform;
     }
 
     static ColoredBar Bar(GameObject parent, string name) {

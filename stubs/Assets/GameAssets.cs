@@ -31,6 +31,7 @@ public static class GameAssets {
         CarAssets.Register();
         MapAssets.Register();
         MenuAssets.Register();
+        CustomizeAssets.Register();
         RaceAssets.Register();
 
         EngineHost.RegisterScene(StartScene, CoreAssets.BuildStart);

@@ -119,6 +119,7 @@ public class CarsTests {
     [Fact]
     public void ColorPickerFillsTheListWithTintedElementsAndSelects() {
         StartMenu();
+        MenuControl.instance.ShowPane(PaneType.Customize);
         ColorPicker picker = Find<ColorPicker>();
         picker.Init();
         picker.LoadColors(new[] { Color.red, Color.green, Color.blue }, 1);
@@ -130,6 +131,44 @@ public class CarsTests {
         Assert.Equal(Color.blue, list.content.GetChild(2).GetComponent<ColorPickerElement>().sprite.color);
         Assert.Equal(2, list.CurrentElement);
         Assert.Equal(-2 * list.elementWidth, list.content.localPosition.x, 2);
+    }
+
+    static void Tap(float x, float y) {
+        Vector2 screen = new Vector2(x + Screen.width / 2, y + Screen.height / 2);
+        EngineHost.SetPointer(screen, true);
+        EngineHost.Step(0.02f);
+        EngineHost.SetPointer(screen, false);
+        EngineHost.Step(0.02f);
+    }
+
+    [Fact]
+    public void CustomizePicksShowOnTheShowcaseAreSavedAndRaced() {
+        StartMenu();
+        MenuControl.instance.ShowPane(PaneType.Customize);
+        Step(1f);
+        CarModel model = Find<CarShowcase>().spawnPoint.GetComponentInChildren<CarModel>();
+        Tap(-600 + 90, -420);
+        Tap(180, -420);
+        Tap(-550, -500);
+        Tap(0, -500);
+        PlayerCar car = CarManager.Instance.CurrentPlayerCar;
+        Assert.Equal(new object[] { 1, 2, 2, "spoiler_high" }, new object[] { car.currentColorId, car.currentDecalColorId, car.currentDecalIndex, car.currentPartGroupId });
+        Assert.Contains("<currentPartGroupId>spoiler_high</currentPartGroupId>", PlayerPrefs.GetString("PlayerData"));
+        Material paint = Paint(model);
+        Assert.Equal(CarMaterialHolder.Instance.inGarageMataterials[1].GetColor("_Color0"), paint.GetColor("_Color0"));
+        Assert.Same(CarManager.Instance.GetDecal("3").GetTexture(), paint.GetTexture("_DecalTex"));
+        Assert.Equal(CarManager.Instance.GetDecalColor(2), paint.GetColor("_DecalColor"));
+        Assert.Equal("Car_12_SpoilerHigh", model.currentPartGroup.name);
+
+        TutorialManager.Instance.Step = TutorialStep.Done;
+        MenuControl.instance.GoRace(RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0].Clone());
+        Step(2f);
+        model = Object.FindObjectOfType<RaceControl>().playerCar.GetComponentInChildren<CarModel>();
+        paint = Paint(model);
+        Assert.Equal(CarMaterialHolder.Instance.inGameMataterials[1].GetColor("_Color0"), paint.GetColor("_Color0"));
+        Assert.Same(CarManager.Instance.GetDecal("3").GetTexture(), paint.GetTexture("_DecalTex"));
+        Assert.Equal(CarManager.Instance.GetDecalColor(2), paint.GetColor("_DecalColor"));
+        Assert.Equal("Car_12_SpoilerHigh", model.currentPartGroup.name);
     }
 
     [Fact]
