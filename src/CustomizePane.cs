@@ -30,6 +30,25 @@ public class CustomizePane : MonoBehaviour {
     }
 
     void OnEnable() {
+        Show();
+        DeliveryManager.ChangedEvent += RefreshUpgrades;
+    }
+
+    void OnDisable() {
+        DeliveryManager.ChangedEvent -= RefreshUpgrades;
+        if (showcase)
+            showcase.SetActive(ShowcaseHolder, false);
+    }
+
+    /// <summary>
+    /// Follows a change of the current car while the pane is open.
+    /// </summary>
+    void Update() {
+        if (CarManager.Instance.CurrentPlayerCar != car)
+            Show();
+    }
+
+    void Show() {
         car = CarManager.Instance.CurrentPlayerCar;
         CarData data = car.Data;
         showcase.SetActive(ShowcaseHolder, true);
@@ -46,19 +65,10 @@ public class CustomizePane : MonoBehaviour {
         decalList.SetItemActive(car.GetCurrentDecalId());
         partGroupList.Create(Array.ConvertAll(data.partGroups, g => g.id));
         partGroupList.SetItemActive(car.GetCurrentPartGroupId());
+        RefreshUpgrades();
     }
 
-    void OnDisable() {
-        if (showcase)
-            showcase.SetActive(ShowcaseHolder, false);
-    }
-
-    /// <summary>
-    /// Follows a change of the current car, and a stage delivered or fitted while the pane is open.
-    /// </summary>
-    void Update() {
-        if (CarManager.Instance.CurrentPlayerCar != car)
-            OnEnable();
+    void RefreshUpgrades() {
         foreach (CustomizeUpgradeItem item in upgradeItems)
             item.Refresh(car.upgradeStatuses[item.type]);
     }
@@ -93,15 +103,14 @@ public class CustomizePane : MonoBehaviour {
 
     /// <summary>
     /// Spends the next stage's cash price and starts its delivery; too little cash opens the
-    /// insufficient-funds popup.
+    /// insufficient-funds popup. Rows offer it only while no delivery runs.
     /// </summary>
     public void BuyUpgrade(UpgradeType type) {
         int level = car.upgradeStatuses[type].UnlockedLevel + 1;
-        if (level >= MenuSprites.UpgradeLevels)
-            return;
         if (!PlayerData.TrySpendingCurrency(CurrencyType.Standard, CarManager.Instance.data.upgradePrices[level])) {
             PopupManager.CreateInsufficientFundsPopup(CurrencyType.Standard, null);
             return;
         }
+        DeliveryManager.StartUpgradeDelivery(car.carId, type, level);
     }
 }

@@ -172,6 +172,45 @@ public class CarsTests {
     }
 
     [Fact]
+    public void UpgradeBoughtIsDeliveredUnlockedAndFittedUnlessQuickUpgradesAreOpen() {
+        StartMenu();
+        MenuControl.instance.ShowPane(PaneType.Customize);
+        EngineHost.Step(0.02f);
+        CarUpgradeStatus engine = CarManager.Instance.CurrentPlayerCar.upgradeStatuses[UpgradeType.Engine];
+        DeliveryWindow window = DeliveryWindow.instance;
+        PlayerData.AddCurrency(CurrencyType.Standard, 499 - PlayerData.GetCurrency(CurrencyType.Standard));
+        Tap(890, 30);
+        Assert.Equal("Not enough funds", Object.FindObjectOfType<Popup>().label.text);
+        Assert.Equal(499, PlayerData.GetCurrency(CurrencyType.Standard));
+        Assert.False(window.IsActive());
+
+        PlayerData.AddCurrency(CurrencyType.Standard, 1);
+        Tap(890, 30);
+        Assert.Equal(0, PlayerData.GetCurrency(CurrencyType.Standard));
+        Assert.True(window.confirmationGroup.activeSelf && window.IsActive());
+        PlayerData.AddCurrency(CurrencyType.Standard, 1200);
+        Tap(890, 30);
+        Assert.Equal(1200, PlayerData.GetCurrency(CurrencyType.Standard));
+        EngineHost.Step(600);
+        EngineHost.Step(0.02f);
+        Assert.Equal(new[] { 1, 1 }, new[] { engine.UnlockedLevel, engine.UsedLevel });
+        Assert.True(window.deliveredGroup.activeSelf && window.IsActive());
+        Assert.Equal("Stage 1 of 1 unlocked", Find<CustomizePane>().upgradeItems[(int)UpgradeType.Engine].stageDisplay.text);
+
+        Tap(890, 30);
+        Assert.Equal(0, PlayerData.GetCurrency(CurrencyType.Standard));
+        QuickUpgradesWindow quick = MenuControl.instance.quickUpgradesWindow;
+        quick.Show();
+        EngineHost.Step(600);
+        EngineHost.Step(0.02f);
+        Assert.Equal(new[] { 2, 1 }, new[] { engine.UnlockedLevel, engine.UsedLevel });
+        quick.Hide();
+        quick.Show();
+        quick.items[UpgradeType.Engine][2].SendMessage("ClickAction");
+        Assert.Equal(2, engine.UsedLevel);
+    }
+
+    [Fact]
     public void QuickUpgradesChangeStagesAndRestoreOnHide() {
         StartMenu();
         PlayerCar car = CarManager.Instance.CurrentPlayerCar;
