@@ -60,12 +60,12 @@ public class CarsTests {
         Assert.InRange(cam.x, -5.5f, -5.4f);
         Assert.InRange(cam.y, 1.7f, 1.8f);
 
+        MenuControl.instance.ShowPane(PaneType.Garage);
         showcase.SetForDealer();
         Assert.Equal(showcase.dealerSpawnPosition, showcase.spawnPoint.localPosition);
         Assert.Same(showcase.cameraPivot2, showcase.currentCameraPivot);
         Assert.False(showcase.cameraPivot.gameObject.activeSelf);
 
-        MenuControl.instance.ShowPane(PaneType.Garage);
         for (int i = 0; i <= 15; i++) {
             EngineHost.SetPointer(new Vector2(960 + 50 * i, 540 + 200 * i), true);
             EngineHost.Step(0.05f);
@@ -185,7 +185,7 @@ public class CarsTests {
     [Fact]
     public void CustomizePicksShowOnTheShowcaseAreSavedAndRaced() {
         StartMenu();
-        MenuControl.instance.ShowPane(PaneType.Customize);
+        Tap(MenuBarAssets.Customize.x - Screen.width / 2, MenuBarAssets.Y);
         Step(1f);
         CarModel model = Find<CarShowcase>().spawnPoint.GetComponentInChildren<CarModel>();
         Tap(-600 + 90, -420);
