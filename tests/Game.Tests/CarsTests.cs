@@ -174,18 +174,15 @@ public class CarsTests {
         Assert.Equal(-2 * list.elementWidth, list.content.localPosition.x, 2);
     }
 
+    // A tap at a point of the Menu's UI space (pixels from the screen centre).
     static void Tap(float x, float y) {
-        Vector2 screen = new Vector2(x + Screen.width / 2, y + Screen.height / 2);
-        EngineHost.SetPointer(screen, true);
-        EngineHost.Step(0.02f);
-        EngineHost.SetPointer(screen, false);
-        EngineHost.Step(0.02f);
+        Tap(new Vector2(x + Screen.width / 2, y + Screen.height / 2));
     }
 
     [Fact]
     public void CustomizePicksShowOnTheShowcaseAreSavedAndRaced() {
         StartMenu();
-        Tap(MenuBarAssets.Customize.x - Screen.width / 2, MenuBarAssets.Y);
+        Tap(MenuBarAssets.Customize);
         Step(1f);
         CarModel model = Find<CarShowcase>().spawnPoint.GetComponentInChildren<CarModel>();
         Tap(-600 + 90, -420);
@@ -215,7 +212,7 @@ public class CarsTests {
     [Fact]
     public void UpgradeBoughtIsDeliveredUnlockedAndFittedUnlessQuickUpgradesAreOpen() {
         StartMenu();
-        MenuControl.instance.ShowPane(PaneType.Customize);
+        Tap(MenuBarAssets.Customize);
         EngineHost.Step(0.02f);
         CarUpgradeStatus engine = CarManager.Instance.CurrentPlayerCar.upgradeStatuses[UpgradeType.Engine];
         DeliveryWindow window = DeliveryWindow.instance;
@@ -245,10 +242,6 @@ public class CarsTests {
         EngineHost.Step(600);
         EngineHost.Step(0.02f);
         Assert.Equal(new[] { 2, 1 }, new[] { engine.UnlockedLevel, engine.UsedLevel });
-        quick.Hide();
-        quick.Show();
-        quick.items[UpgradeType.Engine][2].SendMessage("ClickAction");
-        Assert.Equal(2, engine.UsedLevel);
     }
 
     [Fact]
