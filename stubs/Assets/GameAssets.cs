@@ -32,6 +32,7 @@ public static class GameAssets {
         MapAssets.Register();
         MenuAssets.Register();
         GarageAssets.Register();
+        CustomizeAssets.Register();
         RaceAssets.Register();
 
         EngineHost.RegisterScene(StartScene, CoreAssets.BuildStart);

@@ -160,6 +160,7 @@ public class CarsTests {
     [Fact]
     public void ColorPickerFillsTheListWithTintedElementsAndSelects() {
         StartMenu();
+        MenuControl.instance.ShowPane(PaneType.Customize);
         ColorPicker picker = Find<ColorPicker>();
         picker.Init();
         picker.LoadColors(new[] { Color.red, Color.green, Color.blue }, 1);
@@ -171,6 +172,76 @@ public class CarsTests {
         Assert.Equal(Color.blue, list.content.GetChild(2).GetComponent<ColorPickerElement>().sprite.color);
         Assert.Equal(2, list.CurrentElement);
         Assert.Equal(-2 * list.elementWidth, list.content.localPosition.x, 2);
+    }
+
+    // A tap at a point of the Menu's UI space (pixels from the screen centre).
+    static void Tap(float x, float y) {
+        Tap(new Vector2(x + Screen.width / 2, y + Screen.height / 2));
+    }
+
+    [Fact]
+    public void CustomizePicksShowOnTheShowcaseAreSavedAndRaced() {
+        StartMenu();
+        Tap(MenuBarAssets.Customize);
+        Step(1f);
+        CarModel model = Find<CarShowcase>().spawnPoint.GetComponentInChildren<CarModel>();
+        Tap(-600 + 90, -420);
+        Tap(180, -420);
+        Tap(-550, -500);
+        Tap(0, -500);
+        PlayerCar car = CarManager.Instance.CurrentPlayerCar;
+        Assert.Equal(new object[] { 1, 2, 2, "spoiler_high" }, new object[] { car.currentColorId, car.currentDecalColorId, car.currentDecalIndex, car.currentPartGroupId });
+        Assert.Contains("<currentPartGroupId>spoiler_high</currentPartGroupId>", PlayerPrefs.GetString("PlayerData"));
+        Material paint = Paint(model);
+        Assert.Equal(CarMaterialHolder.Instance.inGarageMataterials[1].GetColor("_Color0"), paint.GetColor("_Color0"));
+        Assert.Same(CarManager.Instance.GetDecal("3").GetTexture(), paint.GetTexture("_DecalTex"));
+        Assert.Equal(CarManager.Instance.GetDecalColor(2), paint.GetColor("_DecalColor"));
+        Assert.Equal("Car_12_SpoilerHigh", model.currentPartGroup.name);
+
+        TutorialManager.Instance.Step = TutorialStep.Done;
+        MenuControl.instance.GoRace(RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0].Clone());
+        Step(2f);
+        model = Object.FindObjectOfType<RaceControl>().playerCar.GetComponentInChildren<CarModel>();
+        paint = Paint(model);
+        Assert.Equal(CarMaterialHolder.Instance.inGameMataterials[1].GetColor("_Color0"), paint.GetColor("_Color0"));
+        Assert.Same(CarManager.Instance.GetDecal("3").GetTexture(), paint.GetTexture("_DecalTex"));
+        Assert.Equal(CarManager.Instance.GetDecalColor(2), paint.GetColor("_DecalColor"));
+        Assert.Equal("Car_12_SpoilerHigh", model.currentPartGroup.name);
+    }
+
+    [Fact]
+    public void UpgradeBoughtIsDeliveredUnlockedAndFittedUnlessQuickUpgradesAreOpen() {
+        StartMenu();
+        Tap(MenuBarAssets.Customize);
+        EngineHost.Step(0.02f);
+        CarUpgradeStatus engine = CarManager.Instance.CurrentPlayerCar.upgradeStatuses[UpgradeType.Engine];
+        DeliveryWindow window = DeliveryWindow.instance;
+        PlayerData.AddCurrency(CurrencyType.Standard, 499 - PlayerData.GetCurrency(CurrencyType.Standard));
+        Tap(890, 30);
+        Assert.Equal("Not enough funds", Object.FindObjectOfType<Popup>().label.text);
+        Assert.Equal(499, PlayerData.GetCurrency(CurrencyType.Standard));
+        Assert.False(window.IsActive());
+
+        PlayerData.AddCurrency(CurrencyType.Standard, 1);
+        Tap(890, 30);
+        Assert.Equal(0, PlayerData.GetCurrency(CurrencyType.Standard));
+        Assert.True(window.confirmationGroup.activeSelf && window.IsActive());
+        PlayerData.AddCurrency(CurrencyType.Standard, 1200);
+        Tap(890, 30);
+        Assert.Equal(1200, PlayerData.GetCurrency(CurrencyType.Standard));
+        EngineHost.Step(600);
+        EngineHost.Step(0.02f);
+        Assert.Equal(new[] { 1, 1 }, new[] { engine.UnlockedLevel, engine.UsedLevel });
+        Assert.True(window.deliveredGroup.activeSelf && window.IsActive());
+        Assert.Equal("Stage 1 of 1 unlocked", Find<CustomizePane>().upgradeItems[(int)UpgradeType.Engine].stageDisplay.text);
+
+        Tap(890, 30);
+        Assert.Equal(0, PlayerData.GetCurrency(CurrencyType.Standard));
+        QuickUpgradesWindow quick = MenuControl.instance.quickUpgradesWindow;
+        quick.Show();
+        EngineHost.Step(600);
+        EngineHost.Step(0.02f);
+        Assert.Equal(new[] { 2, 1 }, new[] { engine.UnlockedLevel, engine.UsedLevel });
     }
 
     [Fact]
