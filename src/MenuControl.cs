@@ -17,8 +17,14 @@ public class MenuControl : MonoBehaviour, IEscapeBackable {
         instance = this;
     }
 
+    /// <summary>
+    /// A race started from the quick upgrades window left the scene without closing it: its stages
+    /// are put back here.
+    /// </summary>
     void Start() {
         MultiplayerController.ConnectionStatePopup();
+        CarManager.Instance.suppressAutomaticFitting = false;
+        CarManager.Instance.RestorePreRaceUpgrades();
     }
 
     /// <summary>

@@ -189,7 +189,6 @@ public class MenuTests {
 
     [Fact]
     public void UpgradeDeliveryUnlocksAndFitsUnlessSuppressedAndCompletesWhenFoundDueOnResume() {
-        TestSetup.NewLaunch(typeof(CarManager));
         StartMenu();
         DeliveryWindow window = DeliveryWindow.instance;
         CarUpgradeStatus nitro = CarManager.Instance.CurrentPlayerCar.upgradeStatuses[UpgradeType.Nitro];
