@@ -61,6 +61,7 @@ public static class MenuAssets {
 
     static void BuildMenu() {
         GameObject root = new GameObject(WindowsRoot);
+        root.AddComponent<HorizontalUIScaler>().designRatio = 16f / 9f;
         NotificationsPromptWindow prompt = MenuControl.instance.notifPromptWindow = Window<NotificationsPromptWindow>(root, "NotificationsPromptWindow");
         Buttons(prompt, prompt.gameObject, "AllowAction", "CloseAction");
         BuildDeliveryWindow(root).Init();
