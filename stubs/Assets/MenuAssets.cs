@@ -60,7 +60,7 @@ public static class MenuAssets {
     }
 
     static void BuildMenu() {
-        GameObject root = new GameObject(WindowsRoot);
+        GameObject root = Prefab(WindowsRoot);
         root.AddComponent<HorizontalUIScaler>().designRatio = 16f / 9f;
         NotificationsPromptWindow prompt = MenuControl.instance.notifPromptWindow = Window<NotificationsPromptWindow>(root, "NotificationsPromptWindow");
         Buttons(prompt, prompt.gameObject, "AllowAction", "CloseAction");
@@ -72,6 +72,7 @@ public static class MenuAssets {
         BuildSocialPromotionWindow(root);
         BuildFuelDisplay(root);
         MenuBarAssets.Build(root);
+        root.SetActive(true);
     }
 
     static void BuildXmasDecoration() {

@@ -401,5 +401,6 @@ public class RaceTests {
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         Assert.False(icon);
         Assert.Equal(0.75f, Object.FindObjectOfType<MenuControl>().transform.localScale.x, 3);
+        Assert.Equal(0.75f, GameObject.Find(MenuAssets.WindowsRoot).transform.localScale.x, 3);
     }
 }
