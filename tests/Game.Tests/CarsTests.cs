@@ -226,6 +226,7 @@ public class CarsTests {
         Tap(890, 30);
         Assert.Equal(0, PlayerData.GetCurrency(CurrencyType.Standard));
         Assert.True(window.confirmationGroup.activeSelf && window.IsActive());
+        Assert.Same(MenuSprites.GetUpgradeSprite(UpgradeType.Engine, 1), window.pic.sprite);
         PlayerData.AddCurrency(CurrencyType.Standard, 1200);
         Tap(890, 30);
         Assert.Equal(1200, PlayerData.GetCurrency(CurrencyType.Standard));

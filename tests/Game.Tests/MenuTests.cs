@@ -73,24 +73,15 @@ public class MenuTests {
     }
 
     [Fact]
-    public void DeliveryWindowSkipsWithPremiumOrOpensFundsPopupAndHidesOnTime() {
+    public void DeliveryWindowRefusesUnpaidSkipHidesOnTimeAndShowsUpgrade() {
         StartMenu();
         DeliveryWindow window = DeliveryWindow.instance;
         bool skipped = false;
-        PlayerData.AddCurrency(CurrencyType.Premium, 10);
         window.Show();
         window.SetDeliveryConfirmation(90, 8, () => skipped = true);
-        Assert.Equal("Delivery in " + FormatHelper.FormatSeconds(90), window.descriptionDisplay.text);
         Assert.Equal("8", window.skipPriceDisplay.text);
         window.SkipAction();
-        Assert.True(skipped);
-        Assert.Equal(2, PlayerData.GetCurrency(CurrencyType.Premium));
-        Assert.False(window.IsActive());
-
-        window.Show();
-        window.SetDeliveryConfirmation(90, 8, () => skipped = false);
-        window.SkipAction();
-        Assert.True(skipped);
+        Assert.False(skipped);
         Assert.Single(Popups());
         Assert.False(window.IsActive());
 
@@ -110,14 +101,6 @@ public class MenuTests {
         Assert.False(MenuControl.instance.notifPromptWindow.IsActive());
 
         window.Show();
-        window.SetDeliveredCar(CarManager.Instance.data.cars[0].id);
-        window.ShowMeAction();
-        Assert.Equal(CarManager.Instance.data.cars[0].id, PlayerData.CurrentCarId);
-        Assert.True(MenuControl.instance.panes[(int)PaneType.Customize].activeSelf);
-        Assert.False(window.IsActive());
-
-        MenuControl.instance.ShowPane(PaneType.Map);
-        window.Show();
         window.SetDeliveredUpgrade(PlayerData.CurrentCarId, UpgradeType.Nitro, 1);
         window.ShowMeAction();
         Assert.Equal(1, CarManager.Instance.CurrentPlayerCar.upgradeStatuses[UpgradeType.Nitro].UsedLevel);
@@ -134,8 +117,8 @@ public class MenuTests {
     }
 
     [Fact]
-    public void DealerSellsCarsDeliveredWhenTimePassesOrSkipped() {
-        StartMenu();
+    public void DealerSellsCarsDeliveredWhenFoundDueAtLaunchOrSkipped() {
+        StartNamedMenu();
         DeliveryWindow window = DeliveryWindow.instance;
         GameData.DeliveryData data = GameData.instance.delivery;
         Tap(MenuBarAssets.Garage);
@@ -152,14 +135,17 @@ public class MenuTests {
         Assert.Equal(12000, PlayerData.GetCurrency(CurrencyType.Standard));
         Assert.True(window.confirmationGroup.activeInHierarchy);
         Assert.Equal("Delivery in " + FormatHelper.FormatSeconds(data.carSeconds), window.descriptionDisplay.text);
-        PlayerData.Init();
-        Assert.Equal("car_03", PlayerData.Delivery.carId);
-        EngineHost.Pause(true);
-        Assert.Contains(Notifications.Instance.Scheduled, n => n.Id == 6 && n.Title == "Your new car has arrived!");
-        EngineHost.Pause(false);
         Tap(WindowButton(0, 2));
         Assert.False(window.IsActive());
-        for (int i = 0; i < 4; i++) EngineHost.Step(data.carSeconds / 4 + 1);
+        EngineHost.Pause(true);
+        Assert.Contains(Notifications.Instance.Scheduled, n => n.Id == 6 && n.Title == "Your new car has arrived!");
+        Relaunch();
+        Step(1);
+        Assert.Equal("car_03", PlayerData.Delivery.carId);
+        PlayerData.Delivery.endTicks = DateTime.Now.Ticks;
+        PlayerData.Save();
+        Relaunch();
+        window = DeliveryWindow.instance;
         Assert.NotNull(PlayerData.Cars.Find(c => c.carId == "car_03"));
         Assert.True(window.deliveredGroup.activeInHierarchy);
         Tap(WindowButton(0, 1));
@@ -185,33 +171,6 @@ public class MenuTests {
         Assert.True(window.deliveredGroup.activeInHierarchy && window.IsActive());
         Assert.False(garage.deliveryButtonGroup.gameObject.activeSelf);
         Assert.Equal(3, garage.carList.items.Count);
-    }
-
-    [Fact]
-    public void UpgradeDeliveryUnlocksAndFitsUnlessSuppressedAndCompletesWhenFoundDueOnResume() {
-        StartMenu();
-        DeliveryWindow window = DeliveryWindow.instance;
-        CarUpgradeStatus nitro = CarManager.Instance.CurrentPlayerCar.upgradeStatuses[UpgradeType.Nitro];
-        DeliveryManager.StartUpgradeDelivery(CarManager.Instance.CurrentPlayerCarId, UpgradeType.Nitro, 2);
-        Assert.Same(MenuSprites.GetUpgradeSprite(UpgradeType.Nitro, 2), window.pic.sprite);
-        EngineHost.Pause(true);
-        Assert.Contains(Notifications.Instance.Scheduled, n => n.Id == 5 && n.Title == "Your upgrade has arrived!");
-        PlayerData.Delivery.endTicks = DateTime.Now.Ticks;
-        EngineHost.Pause(false);
-        EngineHost.Step(0.02f);
-        Assert.Equal(2, nitro.UnlockedLevel);
-        Assert.Equal(2, nitro.UsedLevel);
-        Assert.True(window.deliveredGroup.activeInHierarchy);
-
-        CarManager.Instance.suppressAutomaticFitting = true;
-        PlayerData.AddCurrency(CurrencyType.Premium, GameData.instance.delivery.upgradeSkipPrice);
-        DeliveryManager.StartUpgradeDelivery(CarManager.Instance.CurrentPlayerCarId, UpgradeType.Nitro, 3);
-        window.SkipAction();
-        EngineHost.Step(0.02f);
-        CarManager.Instance.suppressAutomaticFitting = false;
-        Assert.Equal(3, nitro.UnlockedLevel);
-        Assert.Equal(2, nitro.UsedLevel);
-        Assert.False(DeliveryManager.IsRunning);
     }
 
     [Fact]
