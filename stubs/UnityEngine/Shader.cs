@@ -24,15 +24,12 @@ namespace UnityEngine {
         static T Get<T>(string n, T fallback) { object v; return n != null && globals.TryGetValue(n, out v) && v is T t ? t : fallback; }
         static void Put(string n, object v) { if (n != null) globals[n] = v; }
         public static void SetGlobalColor(string n, Color v) => Put(n, (Vector4)v);
-        public static Color GetGlobalColor(string n) => Get(n, Vector4.zero);
         public static void SetGlobalVector(string n, Vector4 v) => Put(n, v);
         public static Vector4 GetGlobalVector(string n) => Get(n, Vector4.zero);
         public static void SetGlobalTexture(string n, Texture v) => Put(n, v);
-        public static Texture GetGlobalTexture(string n) => Get<Texture>(n, null);
 
         public static void EnableKeyword(string k) { keywords.Add(k); }
         public static void DisableKeyword(string k) { keywords.Remove(k); }
-        public static bool IsKeywordEnabled(string k) => keywords.Contains(k);
 
         static Shader() { EngineHost.ResetHook += () => { globals.Clear(); keywords.Clear(); globalMaximumLOD = int.MaxValue; }; }
     }

@@ -10,10 +10,10 @@ using UnityEngine.SceneManagement;
 using MIVEFEN.ProjectPluginParameters;
 
 public class WidgetTests {
-    static T Add<T>(string name, Transform parent = null, float x = 0, float z = 0) where T : Component {
+    static T Add<T>(string name, Transform parent = null, float x = 0) where T : Component {
         var go = new GameObject(name);
         go.transform.SetParent(parent, false);
-        go.transform.localPosition = new Vector3(x, 0, z);
+        go.transform.localPosition = new Vector3(x, 0, 0);
         return go.AddComponent<T>();
     }
 
