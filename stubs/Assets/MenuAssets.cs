@@ -13,7 +13,6 @@ public static class MenuAssets {
         EngineHost.RegisterPrefab(PopupManager.PicPath + "seller", Blank("seller"));
         EngineHost.RegisterPrefab(AmbientAudio.ClipPath, Clip("Ambient"));
         MenuBuilders.Add(BuildMenu);
-        MenuBuilders.Add(BuildXmasDecoration);
     }
 
     static T Label<T>(GameObject parent, string name, string id = "") where T : Component {
@@ -72,11 +71,12 @@ public static class MenuAssets {
         BuildSocialPromotionWindow(root);
         BuildFuelDisplay(root);
         MenuBarAssets.Build(root);
+        BuildXmasDecoration(root);
         root.SetActive(true);
     }
 
-    static void BuildXmasDecoration() {
-        XmasDecoration xmas = new GameObject("XmasDecoration").AddComponent<XmasDecoration>();
+    static void BuildXmasDecoration(GameObject root) {
+        XmasDecoration xmas = Add<XmasDecoration>(root, "XmasDecoration");
         xmas.decoration = Child(xmas.gameObject, "Decoration", -760, 300, 0, false);
         xmas.decoration.AddComponent<SpriteRenderer>().sprite = Blank("xmas");
     }
