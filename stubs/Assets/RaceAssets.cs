@@ -1,4 +1,6 @@
 // Placeholder content (blank art) for the race: the race scene's layout (HUD, pause window, tutorial prompts, both cars, cameras, track, graphics settings) and the prefabs it spawns.
+using System.Linq;
+using MIVEFEN.LightmapHelper;
 using MIVEFEN.Localization;
 using UnityEngine;
 using static GameAssets;
@@ -157,8 +159,9 @@ public static class RaceAssets {
 
     /// <summary>
     /// The track as the editor leaves it in the scene: road pieces and houses (two LOD levels) every 100 m,
-    /// LODs set by resetLODGroups, modules analysed by ModulBuilder with their combiners' lists filled; the
-    /// road's texture swapper, layered details, and animation triggers beside the player's lane.
+    /// LODs set by resetLODGroups, modules analysed by ModulBuilder with their combiners' lists filled, the unlightmapped
+    /// renderers listed by the ModuleExplorer, the SceneBuilder's LOD distances per quality; the road's texture swapper,
+    /// layered details, and animation triggers beside the player's lane.
     /// </summary>
     static void RegisterTrack() {
         GameObject track = Prefab("Track");
@@ -173,12 +176,15 @@ public static class RaceAssets {
             Mesh(road, "Asphalt" + z, 0, z, asphalt);
             GameObject house = Child(road, "House" + z, z % 200 == 0 ? -30 : 120, 0, z + 50);
             house.AddComponent<LODGroup>();
-            Mesh(house, "LOD0", 0, 0, houses);
-            Mesh(house, "LOD1", 0, 0, houses);
+            Mesh(house, "LOD0", 0, 0, houses).AddComponent<LightmapSetter>();
+            Mesh(house, "LOD1", 0, 0, houses).AddComponent<LightmapSetter>();
         }
         resetLODGroups lods = road.AddComponent<resetLODGroups>();
         lods.screenRelativeTransitionPerc = new[] { 60f, 20f };
         ModulBuilder builder = Add<ModulBuilder>(track, "Modules");
+        builder.gameObject.AddComponent<ModuleExplorer>().renderersWithoutLS = road.GetComponentsInChildren<Renderer>(true).Where(r => !r.GetComponent<LightmapSetter>()).ToList();
+        track.AddComponent<SceneBuilder>().settings = new[] { new SceneBuilder.GraphicSettings { quality = Quality.Low, distancesForLod = new[] { 50f } },
+            new SceneBuilder.GraphicSettings { quality = Quality.High, distancesForLod = new[] { 50f, 200f } } };
         Set(builder, "settingsLvl", new[] { new ModulBuilder.GraphicSettings { moduleSize = new Vector3(0, 0, 100), distancesForLod = new[] { 50f, 200f },
             rootGO = new[] { road }, RootGOToRemove = new GameObject[0] }, null, null });
 

@@ -350,6 +350,7 @@ public class RaceTests {
             Assert.All(modules[i].GetComponentsInChildren<MeshRenderer>(), r => Assert.Same(modules[i].transform, r.staticBatchRootTransform));
         }
         Assert.Equal(20, track.GetComponentsInChildren<MeshRenderer>(true).Length);
+        Assert.Equal(10, track.GetComponentInChildren<ModuleExplorer>().renderersWithoutLS.Count(r => r.sharedMaterial.name == "Asphalt" && r.transform.parent.GetComponent<Module>()));
         Assert.Equal(new[] { true, true, true, false }, Enumerable.Range(12, 4).Select(l => track.Find("Details" + l).gameObject.activeSelf));
         Assert.Equal(400, Shader.globalMaximumLOD);
         Assert.Equal(400, Shader.GetGlobalVector("_FogVector").w);
