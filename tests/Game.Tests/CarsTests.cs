@@ -193,7 +193,8 @@ public class CarsTests {
         Assert.Equal(new object[] { 1, 2, 2, "spoiler_high" }, new object[] { car.currentColorId, car.currentDecalColorId, car.currentDecalIndex, car.currentPartGroupId });
         Assert.Contains("<currentPartGroupId>spoiler_high</currentPartGroupId>", PlayerPrefs.GetString("PlayerData"));
         Material paint = Paint(model);
-        Assert.Equal(CarMaterialHolder.Instance.inGarageMataterials[1].GetColor("_Color0"), paint.GetColor("_Color0"));
+        Color swatch = Find<CustomizePane>().colorPicker.scrollList.content.GetChild(1).GetComponent<ColorPickerElement>().sprite.color;
+        Assert.Equal(swatch, paint.GetColor("_Color0"));
         Assert.Same(CarManager.Instance.GetDecal("3").GetTexture(), paint.GetTexture("_DecalTex"));
         Assert.Equal(CarManager.Instance.GetDecalColor(2), paint.GetColor("_DecalColor"));
         Assert.Equal("Car_12_SpoilerHigh", model.currentPartGroup.name);
@@ -203,7 +204,7 @@ public class CarsTests {
         Step(2f);
         model = Object.FindObjectOfType<RaceControl>().playerCar.GetComponentInChildren<CarModel>();
         paint = Paint(model);
-        Assert.Equal(CarMaterialHolder.Instance.inGameMataterials[1].GetColor("_Color0"), paint.GetColor("_Color0"));
+        Assert.Equal(swatch, paint.GetColor("_Color0"));
         Assert.Same(CarManager.Instance.GetDecal("3").GetTexture(), paint.GetTexture("_DecalTex"));
         Assert.Equal(CarManager.Instance.GetDecalColor(2), paint.GetColor("_DecalColor"));
         Assert.Equal("Car_12_SpoilerHigh", model.currentPartGroup.name);
