@@ -23,7 +23,7 @@ public static class CustomizeAssets {
         CustomizePane control = pane.AddComponent<CustomizePane>();
         control.showcase = Object.FindObjectOfType<CarShowcase>();
         Camera cam = Object.FindObjectOfType<MTouchSCamController>().cam;
-        control.colorPicker = Picker(pane, "ColorPicker", -600, -420, cam);
+        control.colorPicker = Picker(pane, "ColorPicker", -640, -420, cam);
         control.decalColorPicker = Picker(pane, "DecalColorPicker", 0, -420, cam);
         control.decalList = Child(pane, "DecalList", -600, -500, Z).AddComponent<CompactList>();
         control.decalList.itemPrefab = itemPrefab;
@@ -44,7 +44,7 @@ public static class CustomizeAssets {
 
     static ColorPicker Picker(GameObject pane, string name, float x, float y, Camera cam) {
         ColorPicker picker = Child(pane, name, x, y, Z).AddComponent<ColorPicker>();
-        picker.scrollList = Button<HorizontalScrollList>(Child(picker.gameObject, "ScrollList"), null, null, 450, 70);
+        picker.scrollList = Button<HorizontalScrollList>(Child(picker.gameObject, "ScrollList"), null, null, 630, 70);
         picker.scrollList.elementWidth = 90;
         picker.scrollList.touchCamera = cam;
         picker.scrollList.content = Child(picker.scrollList.gameObject, "Content").transform;

@@ -185,18 +185,18 @@ public class CarsTests {
         Tap(MenuBarAssets.Customize);
         Step(1f);
         CarModel model = Find<CarShowcase>().spawnPoint.GetComponentInChildren<CarModel>();
-        Tap(-600 + 90, -420);
-        Tap(180, -420);
+        Tap(-640 + 90, -420);
+        Tap(270, -420);
         Tap(-550, -500);
         Tap(0, -500);
         PlayerCar car = CarManager.Instance.CurrentPlayerCar;
-        Assert.Equal(new object[] { 1, 2, 2, "spoiler_high" }, new object[] { car.currentColorId, car.currentDecalColorId, car.currentDecalIndex, car.currentPartGroupId });
+        Assert.Equal(new object[] { 1, 3, 2, "spoiler_high" }, new object[] { car.currentColorId, car.currentDecalColorId, car.currentDecalIndex, car.currentPartGroupId });
         Assert.Contains("<currentPartGroupId>spoiler_high</currentPartGroupId>", PlayerPrefs.GetString("PlayerData"));
         Material paint = Paint(model);
         Color swatch = Find<CustomizePane>().colorPicker.scrollList.content.GetChild(1).GetComponent<ColorPickerElement>().sprite.color;
         Assert.Equal(swatch, paint.GetColor("_Color0"));
         Assert.Same(CarManager.Instance.GetDecal("3").GetTexture(), paint.GetTexture("_DecalTex"));
-        Assert.Equal(CarManager.Instance.GetDecalColor(2), paint.GetColor("_DecalColor"));
+        Assert.Equal(CarManager.Instance.GetDecalColor(3), paint.GetColor("_DecalColor"));
         Assert.Equal("Car_12_SpoilerHigh", model.currentPartGroup.name);
 
         TutorialManager.Instance.Step = TutorialStep.Done;
@@ -206,7 +206,7 @@ public class CarsTests {
         paint = Paint(model);
         Assert.Equal(swatch, paint.GetColor("_Color0"));
         Assert.Same(CarManager.Instance.GetDecal("3").GetTexture(), paint.GetTexture("_DecalTex"));
-        Assert.Equal(CarManager.Instance.GetDecalColor(2), paint.GetColor("_DecalColor"));
+        Assert.Equal(CarManager.Instance.GetDecalColor(3), paint.GetColor("_DecalColor"));
         Assert.Equal("Car_12_SpoilerHigh", model.currentPartGroup.name);
     }
 
