@@ -104,6 +104,8 @@ public class DeliveryManager : MonoBehaviour {
             if (!CarManager.Instance.suppressAutomaticFitting) {
                 car.SetUsedUpgradeStage(delivery.upgradeType, delivery.upgradeLevel);
             }
+            if (MenuControl.instance.quickUpgradesWindow.IsActive())
+                MenuControl.instance.quickUpgradesWindow.Refresh();
             window.SetSprite(MenuSprites.GetUpgradeSprite(delivery.upgradeType, delivery.upgradeLevel));
             window.SetDeliveredUpgrade(delivery.carId, delivery.upgradeType, delivery.upgradeLevel);
         }

@@ -243,6 +243,8 @@ public class CarsTests {
         EngineHost.Step(600);
         EngineHost.Step(0.02f);
         Assert.Equal(new[] { 2, 1 }, new[] { engine.UnlockedLevel, engine.UsedLevel });
+        Tap(0, 200 - 2 * quick.itemHeight);
+        Assert.Equal(2, engine.UsedLevel);
     }
 
     [Fact]
