@@ -50,6 +50,8 @@ public class MenuControl : MonoBehaviour, IEscapeBackable {
     }
 
     public void ShowUpgrades(string carId, UpgradeType upgradeType, int upgradeLevel) {
+        if (quickUpgradesWindow.IsActive())
+            quickUpgradesWindow.Hide();
         CarManager.Instance.CurrentPlayerCarId = carId;
         CarManager.Instance.CurrentPlayerCar.SetUsedUpgradeStage(upgradeType, upgradeLevel);
         ShowPane(PaneType.Customize, true);

@@ -245,6 +245,8 @@ public class CarsTests {
         Assert.Equal(new[] { 2, 1 }, new[] { engine.UnlockedLevel, engine.UsedLevel });
         Tap(0, 200 - 2 * quick.itemHeight);
         Assert.Equal(2, engine.UsedLevel);
+        Tap(0, -300);
+        Assert.True(!quick.IsActive() && engine.UsedLevel == 2);
     }
 
     [Fact]
