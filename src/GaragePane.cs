@@ -36,7 +36,7 @@ public class GaragePane : MonoBehaviour {
         dealerGroup.SetActive(false);
         garageGroup.SetActive(true);
         showcase.SetForCustomize();
-        showcase.ShowCurrentPlayerCar();
+        ShowCurrentCar();
         Refresh();
     }
 
@@ -47,7 +47,7 @@ public class GaragePane : MonoBehaviour {
         carList.SetItemActive(CarManager.Instance.CurrentPlayerCarId);
         foreach (PlayerCar car in cars) {
             CompactListItem item = carList.items.Find(i => i.itemId == car.carId);
-            CarDescriptor descriptor = new CarDescriptor { id = car.carId, colorId = car.currentColorId, decalId = car.GetCurrentDecalId(), decalColorId = car.currentDecalColorId };
+            CarDescriptor descriptor = new CarDescriptor { id = car.carId, colorId = car.currentColorId, decalId = car.GetCurrentDecalId(), decalColorId = car.currentDecalColorId, partGroupId = car.GetCurrentPartGroupId() };
             previewGenerator.Generate(descriptor, rt => {
                 if (item) item.pic.material.mainTexture = rt;
             });
@@ -64,7 +64,12 @@ public class GaragePane : MonoBehaviour {
     private void CarPressed(string carId) {
         CarManager.Instance.CurrentPlayerCarId = carId;
         carList.SetItemActive(carId);
+        ShowCurrentCar();
+    }
+
+    private void ShowCurrentCar() {
         showcase.ShowCurrentPlayerCar();
+        showcase.SetCurrentCarPartGroupId(CarManager.Instance.CurrentPlayerCarId, CarManager.Instance.CurrentPlayerCar.GetCurrentPartGroupId());
     }
 
     private void ShowDealerCar() {

@@ -198,6 +198,8 @@ public class CarsTests {
         Assert.Same(CarManager.Instance.GetDecal("3").GetTexture(), paint.GetTexture("_DecalTex"));
         Assert.Equal(CarManager.Instance.GetDecalColor(3), paint.GetColor("_DecalColor"));
         Assert.Equal("Car_12_SpoilerHigh", model.currentPartGroup.name);
+        Tap(MenuBarAssets.Garage);
+        Assert.Equal("Car_12_SpoilerHigh", Find<CarShowcase>().spawnPoint.GetComponentInChildren<CarModel>().currentPartGroup.name);
 
         TutorialManager.Instance.Step = TutorialStep.Done;
         MenuControl.instance.GoRace(RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0].Clone());
