@@ -185,27 +185,30 @@ public class CarsTests {
         Tap(MenuBarAssets.Customize);
         Step(1f);
         CarModel model = Find<CarShowcase>().spawnPoint.GetComponentInChildren<CarModel>();
-        Tap(-600 + 90, -420);
-        Tap(180, -420);
+        Tap(-640 + 90, -420);
+        Tap(270, -420);
         Tap(-550, -500);
         Tap(0, -500);
         PlayerCar car = CarManager.Instance.CurrentPlayerCar;
-        Assert.Equal(new object[] { 1, 2, 2, "spoiler_high" }, new object[] { car.currentColorId, car.currentDecalColorId, car.currentDecalIndex, car.currentPartGroupId });
+        Assert.Equal(new object[] { 1, 3, 2, "spoiler_high" }, new object[] { car.currentColorId, car.currentDecalColorId, car.currentDecalIndex, car.currentPartGroupId });
         Assert.Contains("<currentPartGroupId>spoiler_high</currentPartGroupId>", PlayerPrefs.GetString("PlayerData"));
         Material paint = Paint(model);
-        Assert.Equal(CarMaterialHolder.Instance.inGarageMataterials[1].GetColor("_Color0"), paint.GetColor("_Color0"));
+        Color swatch = Find<CustomizePane>().colorPicker.scrollList.content.GetChild(1).GetComponent<ColorPickerElement>().sprite.color;
+        Assert.Equal(swatch, paint.GetColor("_Color0"));
         Assert.Same(CarManager.Instance.GetDecal("3").GetTexture(), paint.GetTexture("_DecalTex"));
-        Assert.Equal(CarManager.Instance.GetDecalColor(2), paint.GetColor("_DecalColor"));
+        Assert.Equal(CarManager.Instance.GetDecalColor(3), paint.GetColor("_DecalColor"));
         Assert.Equal("Car_12_SpoilerHigh", model.currentPartGroup.name);
+        Tap(MenuBarAssets.Garage);
+        Assert.Equal("Car_12_SpoilerHigh", Find<CarShowcase>().spawnPoint.GetComponentInChildren<CarModel>().currentPartGroup.name);
 
         TutorialManager.Instance.Step = TutorialStep.Done;
         MenuControl.instance.GoRace(RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0].Clone());
         Step(2f);
         model = Object.FindObjectOfType<RaceControl>().playerCar.GetComponentInChildren<CarModel>();
         paint = Paint(model);
-        Assert.Equal(CarMaterialHolder.Instance.inGameMataterials[1].GetColor("_Color0"), paint.GetColor("_Color0"));
+        Assert.Equal(swatch, paint.GetColor("_Color0"));
         Assert.Same(CarManager.Instance.GetDecal("3").GetTexture(), paint.GetTexture("_DecalTex"));
-        Assert.Equal(CarManager.Instance.GetDecalColor(2), paint.GetColor("_DecalColor"));
+        Assert.Equal(CarManager.Instance.GetDecalColor(3), paint.GetColor("_DecalColor"));
         Assert.Equal("Car_12_SpoilerHigh", model.currentPartGroup.name);
     }
 
@@ -243,6 +246,10 @@ public class CarsTests {
         EngineHost.Step(600);
         EngineHost.Step(0.02f);
         Assert.Equal(new[] { 2, 1 }, new[] { engine.UnlockedLevel, engine.UsedLevel });
+        Tap(0, 200 - 2 * quick.itemHeight);
+        Assert.Equal(2, engine.UsedLevel);
+        Tap(0, -300);
+        Assert.True(!quick.IsActive() && engine.UsedLevel == 2);
     }
 
     [Fact]
