@@ -112,6 +112,7 @@ public static class MapAssets {
         control.rankingWindow = BuildRankingWindow("RankingWindow", root, false);
         control.rankingWindowMultiplayer = BuildRankingWindow("RankingWindowMultiplayer", root, true);
         control.quickUpgradesWindow = CarAssets.BuildQuickUpgradesWindow();
+        foreach (Window window in new Window[] { map.dailyListWindow, control.rankingWindow, control.rankingWindowMultiplayer, control.quickUpgradesWindow }) Lock(window.gameObject);
 
         MenuAudio audio = Add<MenuAudio>(root, "MenuAudio");
         audio.source = audio.gameObject.AddComponent<AudioSource>();
@@ -179,6 +180,11 @@ public static class MapAssets {
         bar.tierLockedInfoDisplay.localizationId = "map_tier_locked";
         bar.tierLockedPic = Pic(Child(bar.tierLockedInfoGroup, "Pic"));
         return bar;
+    }
+
+    // Behind a window's controls, in front of the map and below the menu bar: takes the touches the open window covers.
+    static void Lock(GameObject window) {
+        Child(window, "Lock", 0, -60, 5).AddComponent<BoxCollider>().size = new Vector3(1920, 960, 1);
     }
 
     static CheckboxGroup BuildCheckboxes(GameObject parent) {

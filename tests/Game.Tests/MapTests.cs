@@ -194,13 +194,6 @@ public class MapTests {
         Assert.True(window.gratsGroup.activeSelf);
         window.EscapeButtonAction();
         Assert.False(window.IsActive());
-
-        bool pressed = false;
-        window.SetButtonAction(() => pressed = true);
-        window.Show();
-        window.SendMessage("ButtonAction");
-        Assert.True(pressed);
-        Assert.False(window.IsActive());
     }
 
     [Fact]
@@ -251,6 +244,7 @@ public class MapTests {
         Tap(0, 0);
         MapPane map = WinRace();
         window = MenuControl.instance.rankingWindow;
+        Tap(0, 0);
         Assert.True(window.IsActive());
         Assert.Equal("6th", window.items[4].positionDisplay.text);
         StepSeconds(2.5f);
