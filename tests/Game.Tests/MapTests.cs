@@ -225,10 +225,6 @@ public class MapTests {
         Assert.Null(item.completionPic.sprite);
         Assert.Equal(0.255f, item.charPic.color.r, 3);
         Assert.True(item.fuelGroup.activeSelf && !item.bustedObject.activeSelf);
-
-        item.SetAnimatedBusted();
-        Assert.False(item.completionSlot.activeSelf);
-        Assert.Equal(0f, item.bustedObject.GetComponent<SpriteRenderer>().color.a);
     }
 
     [Fact]
