@@ -182,9 +182,9 @@ public static class MapAssets {
         return bar;
     }
 
-    // Behind a window's controls, in front of the map and below the menu bar: takes the touches the open window covers.
+    // In front of the map, behind the popups and the menu's windows, below the menu bar: takes the touches the open window covers.
     static void Lock(GameObject window) {
-        Child(window, "Lock", 0, -60, 5).AddComponent<BoxCollider>().size = new Vector3(1920, 960, 1);
+        Child(window, "Lock", 0, -60, 15).AddComponent<BoxCollider>().size = new Vector3(1920, 960, 1);
     }
 
     static CheckboxGroup BuildCheckboxes(GameObject parent) {

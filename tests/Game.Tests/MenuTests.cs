@@ -564,8 +564,6 @@ public class MenuTests {
         WinRace();
         RaterWindow rater = Find<RaterWindow>();
         Assert.True(rater.IsActive());
-        // The ranking climb's window lies in front of it until its button closes it.
-        Tap(new Vector2(960, 540));
         Tap(WindowButton(0, 3));
         Assert.False(rater.IsActive());
         Assert.Equal(RaterAnswer.No, StandardRaterBase<Rater>.Instance.Answer);
