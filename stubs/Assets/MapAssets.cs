@@ -112,7 +112,10 @@ public static class MapAssets {
         control.rankingWindow = BuildRankingWindow("RankingWindow", root, false);
         control.rankingWindowMultiplayer = BuildRankingWindow("RankingWindowMultiplayer", root, true);
         control.quickUpgradesWindow = CarAssets.BuildQuickUpgradesWindow();
-        foreach (Window window in new Window[] { map.dailyListWindow, control.rankingWindow, control.rankingWindowMultiplayer, control.quickUpgradesWindow }) Lock(window.gameObject);
+        foreach (Window window in new Window[] { map.dailyListWindow, control.rankingWindow, control.rankingWindowMultiplayer, control.quickUpgradesWindow }) {
+            window.transform.SetParent(map.transform, false);
+            Lock(window.gameObject);
+        }
 
         MenuAudio audio = Add<MenuAudio>(root, "MenuAudio");
         audio.source = audio.gameObject.AddComponent<AudioSource>();
@@ -182,7 +185,7 @@ public static class MapAssets {
         return bar;
     }
 
-    // In front of the map, behind the popups and the menu's windows, below the menu bar: takes the touches the open window covers.
+    // In front of the map, behind the popups and the menu's windows, below the menu bar: takes the touches the open window covers while the map shows.
     static void Lock(GameObject window) {
         Child(window, "Lock", 0, -60, 15).AddComponent<BoxCollider>().size = new Vector3(1920, 960, 1);
     }
