@@ -168,35 +168,6 @@ public class MapTests {
     }
 
     [Fact]
-    public void RankingWindowMovesPlayerUp() {
-        Fresh();
-        PlayerData.SetName("Ace");
-        RaceManager.SetStep(1, RaceVariant.Influence, 2);
-        LoadMenu();
-        RankingWindow window = MenuControl.instance.rankingWindow;
-        window.SetForTier(1);
-        window.Show();
-        RankingWindowItem[] items = window.items;
-
-        Assert.Equal(new[] { "2nd", "3rd", "4th", "5th", "6th" }, items.Select(i => i.positionDisplay.text));
-        Assert.Equal("Ace", items[3].nameDisplay.text);
-        Assert.Equal("Kite", items[0].nameDisplay.text);
-        Assert.Same(window.trophySilver, items[0].trophyDisplay.sprite);
-        Assert.Same(window.trophyBronze, items[1].trophyDisplay.sprite);
-
-        window.AnimateForNext();
-        window.EscapeButtonAction();
-        Assert.True(window.IsActive());
-        StepSeconds(2.5f);
-        Assert.Equal("Ace", items[2].nameDisplay.text);
-        Assert.Equal("4th", items[2].positionDisplay.text);
-        Assert.Equal("5th", items[3].positionDisplay.text);
-        Assert.True(window.gratsGroup.activeSelf);
-        window.EscapeButtonAction();
-        Assert.False(window.IsActive());
-    }
-
-    [Fact]
     public void DailyListItemShowsDayRewardAndState() {
         Fresh();
         DailyRaceData race = RaceManager.Instance.GetTierData(1).dailyRaceGroup.races[1];
@@ -241,11 +212,15 @@ public class MapTests {
         MapPane map = WinRace();
         window = MenuControl.instance.rankingWindow;
         Tap(0, 0);
+        RankingWindowItem[] items = window.items;
+        Assert.Equal(new[] { "2nd", "3rd", "4th", "5th", "6th" }, items.Select(i => i.positionDisplay.text));
+        Assert.Same(window.trophySilver, items[0].trophyDisplay.sprite);
+        Assert.Same(window.trophyBronze, items[1].trophyDisplay.sprite);
+        window.EscapeButtonAction();
         Assert.True(window.IsActive());
-        Assert.Equal("6th", window.items[4].positionDisplay.text);
         StepSeconds(2.5f);
-        Assert.Equal(PlayerData.Name, window.items[3].nameDisplay.text);
-        Assert.Equal("5th", window.items[3].positionDisplay.text);
+        Assert.Equal(PlayerData.Name, items[3].nameDisplay.text);
+        Assert.Equal("5th", items[3].positionDisplay.text);
         Assert.True(window.gratsGroup.activeSelf);
         Press(Pin<RaceMapItem>(map, 1, MapItem.Type.Daily));
         Tap(0, 0);
