@@ -439,10 +439,10 @@ public class MenuTests {
         EngineHost.Step(0.02f);
     }
 
-    // Races the first ranking race from the menu with perfect launch and shifts, and comes back to the menu.
-    static RaceControl WinRace() {
+    // Races from the menu (the first ranking race unless given) with perfect launch and shifts, and comes back to the menu.
+    static RaceControl WinRace(RaceData race = null) {
         TutorialManager.Instance.Step = TutorialStep.Done;
-        MenuControl.instance.GoRace(RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0].Clone());
+        MenuControl.instance.GoRace((race ?? RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0]).Clone());
         Step(2.1f);
         RaceControl control = UnityEngine.Object.FindObjectOfType<RaceControl>();
         Car car = control.playerCar.simCar;
@@ -612,6 +612,14 @@ public class MenuTests {
         long reported = 0;
         GameServices.GetPlayerScore("tier1_best_time", data => reported = data.PlayerScore.value);
         Assert.Equal(time, reported);
+        Back();
+        int halfTime = WinRace(RaceManager.Instance.GetTierData(1).dailyRaceGroup.races[1]).GetPlayerRaceTime();
+        Tap(MenuBarAssets.Profile);
+        window = Find<ProfileWindow>();
+        Assert.Equal(FormatHelper.FormatTimeMillis(halfTime, true), window.GetComponentsInChildren<ProfileTierItem>().Single().halfTimeDisplay.text);
+        Assert.Equal(shown, window.GetComponentsInChildren<ProfileCarItem>().Single().bestTimeDisplay.text);
+        GameServices.GetPlayerScore("tier1_best_time_half_mile", data => reported = data.PlayerScore.value);
+        Assert.Equal(halfTime, reported);
 
         ProfileData.RecordRaceTime(RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0], PlayerData.CurrentCarId, time + 1);
         Assert.Equal(time, ProfileData.GetTierBestTime(1, RaceDistance.Quarter));
