@@ -260,7 +260,7 @@ public class Notifications : NotificationsBase<Notifications>
 
     public void CreateNotification(string gameId, DateTime date, string title, string message)
     {
-        if (Allowed)
+        if (Allowed && Options.NotificationsEnabled)
         {
             int notifId = 0;
             string icon = "ic_notif";

@@ -525,6 +525,9 @@ public class MenuTests {
         Assert.True(Options.SoundEnabled);
         Assert.False(Options.NotificationsEnabled);
         Assert.False(options.notificationsCheck.activeSelf);
+        EngineHost.Pause(true);
+        Assert.Empty(Notifications.Instance.Scheduled);
+        EngineHost.Pause(false);
 
         CreditsWindow credits = Find<CreditsWindow>();
         Tap(WindowButton(3, 5));
