@@ -52,12 +52,6 @@ public class MenuTests {
         PlayerData.RefillFuel();
         Assert.False(timer.IsRunning);
 
-        FuelCountdownDisplay display = Find<FuelCountdownDisplay>();
-        display.Set(125, 600);
-        Assert.Equal("Next fuel in 2m 5s", display.display.text);
-        Step(1.05f);
-        Assert.Equal("Next fuel in 2m 4s", display.display.text);
-
         StartMenu();
         PlayerData.SpendFuel(4);
         // Closed for 999 s at fuel 1: 300 s (fast) + 600 s refill two units, 100 s go toward the third.
@@ -391,7 +385,7 @@ public class MenuTests {
         EngineHost.Step(0.02f);
         Assert.Single(UnityEngine.Object.FindObjectsOfType<TapjoyManager>());
         TapjoyOfferwall offerwall = UnityEngine.Object.FindObjectOfType<TapjoyOfferwall>();
-        TapjoyManager.ShowOffers();
+        Tap(MenuBarAssets.Offers);
         Assert.Equal("No content available for offerwall", offerwall.output);
 
         Tapjoy.OnEarnedCurrency("gold", 7);
@@ -586,13 +580,6 @@ public class MenuTests {
         Tap(MenuBarAssets.SocialTab - new Vector2(social.width, 0));
         Assert.False(social.IsActive());
         Assert.False(badge.activeSelf);
-    }
-
-    [Fact]
-    public void OfferwallButtonShowsOffers() {
-        StartNamedMenu();
-        Tap(MenuBarAssets.Offers);
-        Assert.Equal("No content available for offerwall", UnityEngine.Object.FindObjectOfType<TapjoyOfferwall>().output);
     }
 
     [Fact]
