@@ -615,6 +615,8 @@ public class MenuTests {
         Assert.Equal(time, ProfileData.GetTierBestTime(1, RaceDistance.Quarter));
         Back();
         Assert.False(window.IsActive());
+        Relaunch();
+        Assert.Equal(halfTime, ProfileData.GetTierBestTime(1, RaceDistance.Half));
     }
 
     [Fact]
