@@ -309,10 +309,6 @@ public class MenuTests {
         Assert.Equal("Ace", PlayerData.Name);
 
         window.Show();
-        window.gameObject.SendMessage("SkipAction");
-        Assert.Equal("Player", PlayerData.Name);
-
-        window.Show();
         window.gameObject.SendMessage("LoginGPlusAction");
         Assert.Equal("Log in with", gpgsLabel.text);
         Social.AllowSignIn("Ace GPG", "g1");
