@@ -35,9 +35,11 @@ public static class MenuBarAssets {
         bar.socialBadge = windows.GetComponentInChildren<SocialPromotionWindow>(true).buttonOff.transform.Find("Badge").gameObject;
         bar.nameWindow = windows.GetComponentInChildren<InitialNameWindow>(true);
         bar.raterWindow = windows.GetComponentInChildren<RaterWindow>(true);
-        // The bar's windows open in front of those the menu opens by itself, and the credits in front of the options.
+        // The bar's windows open in front of those the menu opens by itself, the credits in front of the options, and
+        // the rater in front of a delivery that came during the race it follows.
         CreditsWindow credits = windows.GetComponentInChildren<CreditsWindow>(true);
         credits.transform.localPosition = new Vector3(0, 0, -40);
+        bar.raterWindow.transform.localPosition = new Vector3(0, 0, -10);
         bar.optionsWindow = BuildOptionsWindow(windows, credits);
         bar.profileWindow = BuildProfileWindow(windows);
         bar.optionsWindow.transform.localPosition = bar.profileWindow.transform.localPosition = new Vector3(0, 0, -20);

@@ -554,12 +554,15 @@ public class MenuTests {
         RaceData race = RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0];
         GameSessionInfo.RaceCompleted(race, true);
         GameSessionInfo.RaceCompleted(race, false);
+        DeliveryManager.StartUpgradeDelivery(CarManager.Instance.CurrentPlayerCarId, UpgradeType.Nitro, 1);
+        PlayerData.Delivery.endTicks = DateTime.Now.Ticks;
+        EngineHost.Pause(false);
         WinRace();
         RaterWindow rater = Find<RaterWindow>();
-        Assert.True(rater.IsActive());
-        Tap(WindowButton(0, 3));
-        Assert.False(rater.IsActive());
-        Assert.Equal(RaterAnswer.No, StandardRaterBase<Rater>.Instance.Answer);
+        Assert.True(rater.IsActive() && DeliveryWindow.instance.IsActive());
+        Tap(WindowButton(1, 3));
+        Assert.True(rater.thanksGroup.activeSelf && DeliveryWindow.instance.IsActive());
+        Assert.Equal(RaterAnswer.Low, StandardRaterBase<Rater>.Instance.Answer);
     }
 
     [Fact]
