@@ -43,6 +43,7 @@ public static class MenuBarAssets {
         bar.optionsWindow = BuildOptionsWindow(windows, credits);
         bar.profileWindow = BuildProfileWindow(windows);
         bar.optionsWindow.transform.localPosition = bar.profileWindow.transform.localPosition = new Vector3(0, 0, -20);
+        bar.starterPackWindow.transform.localPosition = new Vector3(0, 0, -20);
     }
 
     static OptionsWindow BuildOptionsWindow(GameObject root, CreditsWindow credits) {

@@ -488,12 +488,14 @@ public class MenuTests {
         StartNamedMenu();
         StarterPackWindow window = Find<StarterPackWindow>();
         Assert.True(window.mainButton.activeSelf);
+        DeliveryManager.StartUpgradeDelivery(CarManager.Instance.CurrentPlayerCarId, UpgradeType.Nitro, 1);
         Tap(MenuBarAssets.StarterPack);
         Assert.True(window.IsActive());
         Assert.True(window.carPack.activeSelf);
         Assert.True(GameSessionInfo.manuallyEnteredIntoStarter);
-        Back();
+        Tap(WindowButton(0, 2));
         Assert.False(window.IsActive());
+        Assert.True(DeliveryWindow.instance.IsActive());
         PromotionManager.Instance.ClearStarterPack();
         EngineHost.Step(0.02f);
         Assert.False(window.mainButton.activeSelf);
