@@ -44,6 +44,10 @@ public static class MenuBarAssets {
         bar.profileWindow = BuildProfileWindow(windows);
         bar.optionsWindow.transform.localPosition = bar.profileWindow.transform.localPosition = new Vector3(0, 0, -20);
         bar.starterPackWindow.transform.localPosition = new Vector3(0, 0, -20);
+        // Open, a bar window's lock over the strip, in front of the bar and the social tab, keeps them from opening another.
+        foreach (Window w in new Window[] { bar.optionsWindow, bar.profileWindow, bar.starterPackWindow }) {
+            Child(w.gameObject, "BarLock", 0, Y, 13).AddComponent<BoxCollider>().size = new Vector3(4000, 120, 1);
+        }
     }
 
     static OptionsWindow BuildOptionsWindow(GameObject root, CreditsWindow credits) {

@@ -517,6 +517,8 @@ public class MenuTests {
         Assert.True(Options.SoundEnabled);
         Assert.False(Options.NotificationsEnabled);
         Assert.False(options.notificationsCheck.activeSelf);
+        Tap(MenuBarAssets.Profile);
+        Assert.False(Find<ProfileWindow>().IsActive());
         EngineHost.Pause(true);
         Assert.Empty(Notifications.Instance.Scheduled);
         EngineHost.Pause(false);
