@@ -43,6 +43,7 @@ public static class MenuAssets {
 
     static GameObject BuildPopup(string name) {
         GameObject root = Prefab(name);
+        root.transform.localPosition = new Vector3(0, 0, -50);
         Popup popup = root.AddComponent<Popup>();
         popup.label = Label<TMProLocalizedLabel>(root, "Label");
         popup.body = Label<TMProLocalizedLabel>(root, "Body");
