@@ -50,7 +50,7 @@ public static class MenuAssets {
         popup.pic = Add<SpriteRenderer>(root, "Pic");
         popup.buttons = new PopupButton[2];
         for(int i = 0; i < popup.buttons.Length; i++) {
-            PopupButton button = Add<PopupButton>(root, "Button" + i);
+            PopupButton button = Add<PopupButton>(root, "Button" + i, i * 400 - 200);
             button.label = Label<TMProLocalizedLabel>(button.gameObject, "Label");
             button.greenUnderlay = Child(button.gameObject, "Green");
             button.orangeUnderlay = Child(button.gameObject, "Orange");

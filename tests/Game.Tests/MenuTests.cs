@@ -496,8 +496,17 @@ public class MenuTests {
         Tap(WindowButton(0, 2));
         Assert.False(window.IsActive());
         Assert.True(DeliveryWindow.instance.IsActive());
-        PromotionManager.Instance.ClearStarterPack();
-        EngineHost.Step(0.02f);
+
+        // An offer without an end asks before it is left; the prompt's buttons lie over the window's.
+        PromotionManager.Instance.StartStarterPack("starter_fuel");
+        Tap(MenuBarAssets.StarterPack);
+        Tap(WindowButton(0, 2));
+        Tap(new Vector2(1120, 240));
+        Assert.True(window.IsActive());
+        Assert.Empty(Popups());
+        Tap(WindowButton(0, 2));
+        Tap(new Vector2(800, 240));
+        Assert.False(window.IsActive());
         Assert.False(window.mainButton.activeSelf);
         Tap(MenuBarAssets.StarterPack);
         Assert.False(window.IsActive());
