@@ -42,13 +42,14 @@ public static class MenuAssets {
 
     static GameObject BuildPopup(string name) {
         GameObject root = Prefab(name);
+        root.transform.localPosition = new Vector3(0, 0, -50);
         Popup popup = root.AddComponent<Popup>();
         popup.label = Label<TMProLocalizedLabel>(root, "Label");
         popup.body = Label<TMProLocalizedLabel>(root, "Body");
         popup.pic = Add<SpriteRenderer>(root, "Pic");
         popup.buttons = new PopupButton[2];
         for(int i = 0; i < popup.buttons.Length; i++) {
-            PopupButton button = Add<PopupButton>(root, "Button" + i);
+            PopupButton button = Add<PopupButton>(root, "Button" + i, i * 400 - 200);
             button.label = Label<TMProLocalizedLabel>(button.gameObject, "Label");
             button.greenUnderlay = Child(button.gameObject, "Green");
             button.orangeUnderlay = Child(button.gameObject, "Orange");

@@ -35,12 +35,19 @@ public static class MenuBarAssets {
         bar.socialBadge = windows.GetComponentInChildren<SocialPromotionWindow>(true).buttonOff.transform.Find("Badge").gameObject;
         bar.nameWindow = windows.GetComponentInChildren<InitialNameWindow>(true);
         bar.raterWindow = windows.GetComponentInChildren<RaterWindow>(true);
-        // The bar's windows open in front of those the menu opens by itself, and the credits in front of the options.
+        // The bar's windows open in front of those the menu opens by itself, the credits in front of the options, and
+        // the rater in front of a delivery that came during the race it follows.
         CreditsWindow credits = windows.GetComponentInChildren<CreditsWindow>(true);
         credits.transform.localPosition = new Vector3(0, 0, -40);
+        bar.raterWindow.transform.localPosition = new Vector3(0, 0, -10);
         bar.optionsWindow = BuildOptionsWindow(windows, credits);
         bar.profileWindow = BuildProfileWindow(windows);
         bar.optionsWindow.transform.localPosition = bar.profileWindow.transform.localPosition = new Vector3(0, 0, -20);
+        bar.starterPackWindow.transform.localPosition = new Vector3(0, 0, -20);
+        // Open, a bar window's lock over the strip, in front of the bar and the social tab, keeps them from opening another.
+        foreach (Window w in new Window[] { bar.optionsWindow, bar.profileWindow, bar.starterPackWindow }) {
+            Child(w.gameObject, "BarLock", 0, Y, 13).AddComponent<BoxCollider>().size = new Vector3(4000, 120, 1);
+        }
     }
 
     static OptionsWindow BuildOptionsWindow(GameObject root, CreditsWindow credits) {

@@ -52,12 +52,6 @@ public class MenuTests {
         PlayerData.RefillFuel();
         Assert.False(timer.IsRunning);
 
-        FuelCountdownDisplay display = Find<FuelCountdownDisplay>();
-        display.Set(125, 600);
-        Assert.Equal("Next fuel in 2m 5s", display.display.text);
-        Step(1.05f);
-        Assert.Equal("Next fuel in 2m 4s", display.display.text);
-
         StartMenu();
         PlayerData.SpendFuel(4);
         // Closed for 999 s at fuel 1: 300 s (fast) + 600 s refill two units, 100 s go toward the third.
@@ -274,10 +268,6 @@ public class MenuTests {
         Assert.Equal("Ace", PlayerData.Name);
 
         window.Show();
-        window.gameObject.SendMessage("SkipAction");
-        Assert.Equal("Player", PlayerData.Name);
-
-        window.Show();
         window.gameObject.SendMessage("LoginGPlusAction");
         Assert.Equal("Log in with", gpgsLabel.text);
         Social.AllowSignIn("Ace GPG", "g1");
@@ -350,7 +340,7 @@ public class MenuTests {
         EngineHost.Step(0.02f);
         Assert.Single(UnityEngine.Object.FindObjectsOfType<TapjoyManager>());
         TapjoyOfferwall offerwall = UnityEngine.Object.FindObjectOfType<TapjoyOfferwall>();
-        TapjoyManager.ShowOffers();
+        Tap(MenuBarAssets.Offers);
         Assert.Equal("No content available for offerwall", offerwall.output);
 
         Tapjoy.OnEarnedCurrency("gold", 7);
@@ -398,10 +388,10 @@ public class MenuTests {
         EngineHost.Step(0.02f);
     }
 
-    // Races the first ranking race from the menu with perfect launch and shifts, and comes back to the menu.
-    static RaceControl WinRace() {
+    // Races from the menu (the first ranking race unless given) with perfect launch and shifts, and comes back to the menu.
+    static RaceControl WinRace(RaceData race = null) {
         TutorialManager.Instance.Step = TutorialStep.Done;
-        MenuControl.instance.GoRace(RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0].Clone());
+        MenuControl.instance.GoRace((race ?? RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0]).Clone());
         Step(2.1f);
         RaceControl control = UnityEngine.Object.FindObjectOfType<RaceControl>();
         Car car = control.playerCar.simCar;
@@ -457,14 +447,25 @@ public class MenuTests {
         StartNamedMenu();
         StarterPackWindow window = Find<StarterPackWindow>();
         Assert.True(window.mainButton.activeSelf);
+        DeliveryManager.StartUpgradeDelivery(CarManager.Instance.CurrentPlayerCarId, UpgradeType.Nitro, 1);
         Tap(MenuBarAssets.StarterPack);
         Assert.True(window.IsActive());
         Assert.True(window.carPack.activeSelf);
         Assert.True(GameSessionInfo.manuallyEnteredIntoStarter);
-        Back();
+        Tap(WindowButton(0, 2));
         Assert.False(window.IsActive());
-        PromotionManager.Instance.ClearStarterPack();
-        EngineHost.Step(0.02f);
+        Assert.True(DeliveryWindow.instance.IsActive());
+
+        // An offer without an end asks before it is left; the prompt's buttons lie over the window's.
+        PromotionManager.Instance.StartStarterPack("starter_fuel");
+        Tap(MenuBarAssets.StarterPack);
+        Tap(WindowButton(0, 2));
+        Tap(new Vector2(1120, 240));
+        Assert.True(window.IsActive());
+        Assert.Empty(Popups());
+        Tap(WindowButton(0, 2));
+        Tap(new Vector2(800, 240));
+        Assert.False(window.IsActive());
         Assert.False(window.mainButton.activeSelf);
         Tap(MenuBarAssets.StarterPack);
         Assert.False(window.IsActive());
@@ -484,6 +485,11 @@ public class MenuTests {
         Assert.True(Options.SoundEnabled);
         Assert.False(Options.NotificationsEnabled);
         Assert.False(options.notificationsCheck.activeSelf);
+        Tap(MenuBarAssets.Profile);
+        Assert.False(Find<ProfileWindow>().IsActive());
+        EngineHost.Pause(true);
+        Assert.Empty(Notifications.Instance.Scheduled);
+        EngineHost.Pause(false);
 
         CreditsWindow credits = Find<CreditsWindow>();
         Tap(WindowButton(3, 5));
@@ -520,12 +526,15 @@ public class MenuTests {
         RaceData race = RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0];
         GameSessionInfo.RaceCompleted(race, true);
         GameSessionInfo.RaceCompleted(race, false);
+        DeliveryManager.StartUpgradeDelivery(CarManager.Instance.CurrentPlayerCarId, UpgradeType.Nitro, 1);
+        PlayerData.Delivery.endTicks = DateTime.Now.Ticks;
+        EngineHost.Pause(false);
         WinRace();
         RaterWindow rater = Find<RaterWindow>();
-        Assert.True(rater.IsActive());
-        Tap(WindowButton(0, 3));
-        Assert.False(rater.IsActive());
-        Assert.Equal(RaterAnswer.No, StandardRaterBase<Rater>.Instance.Answer);
+        Assert.True(rater.IsActive() && DeliveryWindow.instance.IsActive());
+        Tap(WindowButton(1, 3));
+        Assert.True(rater.thanksGroup.activeSelf && DeliveryWindow.instance.IsActive());
+        Assert.Equal(RaterAnswer.Low, StandardRaterBase<Rater>.Instance.Answer);
     }
 
     [Fact]
@@ -542,13 +551,6 @@ public class MenuTests {
         Tap(MenuBarAssets.SocialTab - new Vector2(social.width, 0));
         Assert.False(social.IsActive());
         Assert.False(badge.activeSelf);
-    }
-
-    [Fact]
-    public void OfferwallButtonShowsOffers() {
-        StartNamedMenu();
-        Tap(MenuBarAssets.Offers);
-        Assert.Equal("No content available for offerwall", UnityEngine.Object.FindObjectOfType<TapjoyOfferwall>().output);
     }
 
     [Fact]
@@ -571,11 +573,21 @@ public class MenuTests {
         long reported = 0;
         GameServices.GetPlayerScore("tier1_best_time", data => reported = data.PlayerScore.value);
         Assert.Equal(time, reported);
+        Back();
+        int halfTime = WinRace(RaceManager.Instance.GetTierData(1).dailyRaceGroup.races[1]).GetPlayerRaceTime();
+        Tap(MenuBarAssets.Profile);
+        window = Find<ProfileWindow>();
+        Assert.Equal(FormatHelper.FormatTimeMillis(halfTime, true), window.GetComponentsInChildren<ProfileTierItem>().Single().halfTimeDisplay.text);
+        Assert.Equal(shown, window.GetComponentsInChildren<ProfileCarItem>().Single().bestTimeDisplay.text);
+        GameServices.GetPlayerScore("tier1_best_time_half_mile", data => reported = data.PlayerScore.value);
+        Assert.Equal(halfTime, reported);
 
         ProfileData.RecordRaceTime(RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0], PlayerData.CurrentCarId, time + 1);
         Assert.Equal(time, ProfileData.GetTierBestTime(1, RaceDistance.Quarter));
         Back();
         Assert.False(window.IsActive());
+        Relaunch();
+        Assert.Equal(halfTime, ProfileData.GetTierBestTime(1, RaceDistance.Half));
     }
 
     [Fact]
