@@ -242,6 +242,7 @@ public class CarsTests {
         Tap(890, 30);
         Assert.Equal(0, PlayerData.GetCurrency(CurrencyType.Standard));
         QuickUpgradesWindow quick = MenuControl.instance.quickUpgradesWindow;
+        Tap(MenuBarAssets.Map);
         quick.Show();
         EngineHost.Step(600);
         EngineHost.Step(0.02f);
