@@ -227,6 +227,16 @@ public class RaceControl : MonoBehaviour {
         Time.timeScale = 0;
     }
 
+    /// <summary>
+    /// Leaving the app mid-race pauses it behind the pause window, when the pause button could.
+    /// </summary>
+    private void OnApplicationPause(bool pause) {
+        if (pause && CanPause() && ui.pauseButton.activeSelf) {
+            Pause();
+            ui.ShowPause();
+        }
+    }
+
     public void Unpause() {
         isPaused = false;
         Time.timeScale = 1;

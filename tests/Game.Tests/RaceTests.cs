@@ -142,6 +142,17 @@ public class RaceTests {
     }
 
     [Fact]
+    public void LeavingTheAppMidRaceOpensThePauseWindow() {
+        RaceControl control = StartRace(TutorialStep.Done);
+        EngineHost.Pause(true);
+        EngineHost.Pause(false);
+        EngineHost.Step(Frame);
+        Assert.True(control.isPaused && control.ui.pauseWindow.gameObject.activeSelf);
+        Tap(RaceAssets.Right);
+        Assert.False(control.isPaused || control.ui.pauseWindow.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void PauseMenuResumesRestartsRefillsAndQuits() {
         RaceControl control = StartRace(TutorialStep.Done);
         RacePauseWindow window = control.ui.pauseWindow;
