@@ -244,7 +244,7 @@ public static class RaceAssets {
         ui.gearUp.pressedSprites = Blanks("shift_pressed", 4);
         ui.gearUp.releasedSprites = Blanks("shift_released", 4);
         ui.gearUp.glowSprites = Blanks("shift_glow", 4);
-        ui.pauseButton = Touch<MultiTouchButton>(hud, "Pause", PauseButton, 120, 0, hud, "PauseAction").gameObject;
+        ui.pauseButton = Touch<RaceUIButton>(hud, "Pause", PauseButton, 120, 0, hud, "PauseAction").gameObject;
         ui.skipIntroCollider = Touch<MultiTouchButton>(hud, "SkipIntro", Center, 2000, 10, hud, "SkipIntroAction").gameObject;
         ui.clock = clock;
         ui.nitroClock = nitro;
