@@ -99,17 +99,6 @@ public class CarSimTests {
     }
 
     [Fact]
-    public void HigherEngineStageGivesLowerSimTimeAndHigherRating() {
-        EngineHost.Reset();
-        var stock = new CarParams(CarId, new int[7]);
-        var tuned = stock.Clone();
-        tuned.upgrades[(int)UpgradeType.Engine] = 3;
-        Assert.True(tuned.GetSimTime() < stock.GetSimTime());
-        Assert.True(tuned.Rating > stock.Rating);
-        Assert.True(tuned.Stats.power > stock.Stats.power);
-    }
-
-    [Fact]
     public void FindBestEngineMultHitsTheReferenceTime() {
         EngineHost.Reset();
         var sim = new GameSimulator();

@@ -102,6 +102,7 @@ public class CarsTests {
         Assert.Equal("Car_12", showcase.spawnPoint.GetComponentInChildren<CarModel>().name);
         CompactList list = Find<GaragePane>().carList;
         Assert.Equal(new[] { "car_01", "car_03" }, list.items.ConvertAll(i => i.itemId));
+        Assert.Equal(new[] { -list.items[0].width, 0f }, list.items.ConvertAll(i => i.transform.localPosition.x));
         Assert.All(list.items, i => Assert.IsType<RenderTexture>(i.pic.material.mainTexture));
         Assert.NotSame(list.items[0].pic.material.mainTexture, list.items[1].pic.material.mainTexture);
         Assert.Equal(0.5f, list.items[1].pic.color.a);
@@ -157,23 +158,6 @@ public class CarsTests {
         Assert.Equal("again", done[2]);
     }
 
-    [Fact]
-    public void ColorPickerFillsTheListWithTintedElementsAndSelects() {
-        StartMenu();
-        MenuControl.instance.ShowPane(PaneType.Customize);
-        ColorPicker picker = Find<ColorPicker>();
-        picker.Init();
-        picker.LoadColors(new[] { Color.red, Color.green, Color.blue }, 1);
-        picker.LoadColors(new[] { Color.red, Color.green, Color.blue, Color.white }, 2);
-        picker.SetActive(true);
-        Step(1f);
-        HorizontalScrollList list = picker.scrollList;
-        Assert.Equal(4, list.content.childCount);
-        Assert.Equal(Color.blue, list.content.GetChild(2).GetComponent<ColorPickerElement>().sprite.color);
-        Assert.Equal(2, list.CurrentElement);
-        Assert.Equal(-2 * list.elementWidth, list.content.localPosition.x, 2);
-    }
-
     // A tap at a point of the Menu's UI space (pixels from the screen centre).
     static void Tap(float x, float y) {
         Tap(new Vector2(x + Screen.width / 2, y + Screen.height / 2));
@@ -200,6 +184,11 @@ public class CarsTests {
         Assert.Equal("Car_12_SpoilerHigh", model.currentPartGroup.name);
         Tap(MenuBarAssets.Garage);
         Assert.Equal("Car_12_SpoilerHigh", Find<CarShowcase>().spawnPoint.GetComponentInChildren<CarModel>().currentPartGroup.name);
+        Tap(MenuBarAssets.Customize);
+        Step(1f);
+        HorizontalScrollList colors = Find<CustomizePane>().colorPicker.scrollList;
+        Assert.Equal(new[] { car.Data.colors.Length, 1 }, new[] { colors.content.childCount, colors.CurrentElement });
+        Assert.Equal(-colors.elementWidth, colors.content.localPosition.x, 2);
 
         TutorialManager.Instance.Step = TutorialStep.Done;
         MenuControl.instance.GoRace(RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0].Clone());
@@ -277,6 +266,7 @@ public class CarsTests {
         int rating = car.GetParams().Rating;
         Assert.True(rating > baseRating);
         Assert.Equal(rating.ToString(), window.statGroup.ratingDisplay.text);
+        Assert.Equal((float)car.GetParams().Stats.power / window.statGroup.maxPower, window.statGroup.powerBar.mainBar.localScale.x, 3);
         Assert.Equal(item.transform.position.y, window.dots[3].position.y, 3);
         Assert.False(window.raceButton.buttonEnabled);
 

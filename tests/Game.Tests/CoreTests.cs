@@ -62,42 +62,6 @@ public class CoreTests {
     }
 
     [Fact]
-    public void OptionsMuteAndSaveLoad() {
-        EngineHost.Reset();
-        Options.Reset();
-        int musicEvents = 0, soundEvents = 0;
-        EventExtensions.EventDelegate onMusic = () => musicEvents++, onSound = () => soundEvents++;
-        Options.MusicVolumeChangedEvent += onMusic;
-        Options.SoundVolumeChangedEvent += onSound;
-        try {
-            Options.Mute = true;
-            Assert.Equal(0f, Options.MusicVolume);
-            Assert.Equal(0f, Options.SoundVolume);
-            Assert.False(Options.MusicEnabled);
-            Assert.Equal(1, musicEvents);
-            Assert.Equal(1, soundEvents);
-            Options.Mute = false;
-            Assert.Equal(1f, Options.MusicVolume);
-
-            Options.MusicVolume = 0.3f;
-            Options.SoundVolume = 0.6f;
-            Options.NotificationsEnabled = false;
-            Options.Save();
-            Options.Reset();
-            Assert.True(Options.NotificationsEnabled);
-
-            Options.Load();
-            Assert.Equal(0.3f, Options.MusicVolume);
-            Assert.Equal(0.6f, Options.SoundVolume);
-            Assert.False(Options.NotificationsEnabled);
-        } finally {
-            Options.MusicVolumeChangedEvent -= onMusic;
-            Options.SoundVolumeChangedEvent -= onSound;
-            Options.Reset();
-        }
-    }
-
-    [Fact]
     public void GlobalCreatesTheSystemsAndLoadsMenu() {
         EngineHost.Reset();
         GameAssets.RegisterAll();

@@ -275,6 +275,7 @@ public class MapTests {
         Tap(250, 60);
         CheckboxGroup boxes = map.bossCheckboxes;
         Assert.Equal(new[] { true, true, true, true }, boxes.checkboxes.Select(b => b.activeInHierarchy));
+        Assert.Equal(new[] { -135f, -45f, 45f, 135f }, boxes.checkboxes.Select(b => b.transform.localPosition.x));
         Assert.DoesNotContain(boxes.checkmarks, c => c.enabled);
 
         Tap(0, 0);
@@ -282,7 +283,8 @@ public class MapTests {
         boxes = map.bossCheckboxes;
         Assert.Equal(RaceVariant.Boss, map.infoBar.currentRaceVariant);
         Assert.Equal(new[] { true, false, false, false }, boxes.checkmarks.Select(c => c.enabled));
-        Assert.True(boxes.checkboxes[1].GetComponent<Animation>().isPlaying);
+        Animation pop = boxes.checkboxes[1].GetComponent<Animation>();
+        Assert.True(pop.isPlaying && pop["CheckboxNext"].speed == 2f);
     }
 
     [Fact]

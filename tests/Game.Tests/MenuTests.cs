@@ -349,9 +349,10 @@ public class MenuTests {
         Assert.Single(Popups());
 
         Tapjoy.OnViewWillOpen(1);
-        Assert.True(Options.Mute);
+        Assert.True(Options.Mute && Options.MusicVolume == 0 && Options.SoundVolume == 0);
         Tapjoy.OnViewDidClose(1);
         Assert.False(Options.Mute);
+        Assert.Equal(1f, Options.MusicVolume);
     }
     // The menu bar's controls, touched as a player would.
     static void Tap(Vector2 position) {

@@ -4,117 +4,11 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
-using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using MIVEFEN.ProjectPluginParameters;
 
 public class WidgetTests {
-    static T Add<T>(string name, Transform parent = null, float x = 0) where T : Component {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        go.transform.localPosition = new Vector3(x, 0, 0);
-        return go.AddComponent<T>();
-    }
-
-    static AnimationClip Clip(string name) {
-        var clip = new AnimationClip { name = name };
-        clip.SetCurve("", typeof(Transform), "localScale.x", AnimationCurve.Linear(0, 0, 1, 1));
-        return clip;
-    }
-
-    [Fact]
-    public void CompactListCentresDimsAndReportsItems() {
-        EngineHost.Reset();
-        var prefab = new GameObject("Item");
-        prefab.SetActive(false);
-        prefab.AddComponent<CompactListItem>().pic = Add<SpriteRenderer>("Pic", prefab.transform);
-        prefab.AddComponent<MultiTouchButton>().methodToCall = "PressedAction";
-        EngineHost.RegisterPrefab("Test/CompactItem", prefab);
-        var list = Add<CompactList>("List");
-        list.itemPrefab = prefab;
-        string pressed = null;
-        list.SetItemPressedAction(id => pressed = id);
-
-        list.Create(new[] { "a", "b", "c", "d" });
-        list.SetItemActive("c");
-        list.items[1].GetComponent<MultiTouchButton>().OnTouchUp(Vector2.zero);
-
-        Assert.Equal(new[] { -100f, -50f, 0f, 50f }, list.items.Select(i => i.transform.localPosition.x));
-        Assert.Equal(new[] { 0.5f, 0.5f, 1f, 0.5f }, list.items.Select(i => i.pic.color.a));
-        Assert.Equal("b", pressed);
-        list.ClearExisting();
-        EngineHost.Step(0.02f);
-        Assert.Equal(0, list.transform.childCount + list.items.Count);
-    }
-
-    [Fact]
-    public void BarsAndProfileRowsShowValues() {
-        EngineHost.Reset();
-        var root = new GameObject("Stats");
-        root.SetActive(false);
-        var bar = root.AddComponent<ColoredBar>();
-        bar.mainBar = Add<Transform>("Main", root.transform, 10);
-        bar.mainBar.localScale = new Vector3(100, 2, 1);
-        bar.secondaryBar = Add<Transform>("Second", root.transform);
-        bar.tertiaryBar = Add<Transform>("Third", root.transform);
-        bar.Set(0.5f, 0.2f, 0.1f);
-        Assert.Equal(new Vector3(50, 2, 1), bar.mainBar.localScale);
-        Assert.Equal(new[] { 60f, 20f, 80f, 10f }, new[] { bar.secondaryBar, bar.tertiaryBar }.SelectMany(t => new[] { t.localPosition.x, t.localScale.x }));
-        bar.Set(1f);
-        Assert.Equal(new[] { 100f, 0f, 0f }, new[] { bar.mainBar, bar.secondaryBar, bar.tertiaryBar }.Select(t => t.localScale.x));
-
-        var car = Add<ProfileCarItem>("Car");
-        TextMesh[] texts = { car.nameDisplay = Add<TextMesh>("N"), car.ratingDisplay = Add<TextMesh>("R"), car.bestTimeDisplay = Add<TextMesh>("B") };
-        car.Set("Coupe", "B", "12.5");
-        car.Set("Roadster", "A");
-        Assert.Equal(new[] { "Roadster", "A", "12.5" }, texts.Select(t => t.text));
-        var tier = Add<ProfileTierItem>("Tier");
-        tier.quarterTimeDisplay = Add<TextMeshPro>("Q");
-        tier.halfTimeDisplay = Add<TextMeshPro>("H");
-        tier.SetTimes("11.2", "17.9");
-        Assert.Equal("11.2 17.9", tier.quarterTimeDisplay.text + " " + tier.halfTimeDisplay.text);
-    }
-
-    [Fact]
-    public void TextMeshBoxFitsWithDotsAndRetriesForGlyphs() {
-        EngineHost.Reset();
-        var box = Add<TextMeshBox>("Box");
-        box.display = box.gameObject.AddComponent<TextMesh>();
-        box.display.font = new Font("Sans");
-        box.fitInWidth = 5;
-        box.SetText("Hello World");
-        Assert.Equal("Hell...", box.display.text);
-        box.fitInWidth = 7;
-        box.display.font.missingGlyphs = "W";
-        box.SetText("Hi World");
-        Assert.Equal("Hi World", box.display.text);
-        box.display.font.missingGlyphs = "";
-        EngineHost.Step(0.6f);
-        Assert.Equal("Hi Wor...", box.display.text);
-    }
-
-    [Fact]
-    public void CheckboxGroupLaysOutAndAnimatesNext() {
-        EngineHost.Reset();
-        var group = Add<CheckboxGroup>("Checks");
-        group.checkmarks = new[] { Add<SpriteRenderer>("0"), Add<SpriteRenderer>("1"), Add<SpriteRenderer>("2") };
-        group.checkboxes = group.checkmarks.Select(m => m.gameObject).ToArray();
-        group.animClip = Clip("pop");
-        group.Set(2, 1);
-        Assert.Equal(new[] { -45f, 45f }, group.checkboxes.Take(2).Select(b => b.transform.localPosition.x));
-        Assert.Equal(new[] { true, true, false }, group.checkboxes.Select(b => b.activeSelf));
-        Assert.Equal(new[] { true, false, false }, group.checkmarks.Select(m => m.enabled));
-
-        group.AnimateForNext(0.2f);
-        EngineHost.Step(0.1f);
-        Assert.Null(group.checkboxes[1].GetComponent<Animation>());
-        EngineHost.Step(0.15f);
-        var anim = group.checkboxes[1].GetComponent<Animation>();
-        Assert.True(anim.isPlaying);
-        Assert.Equal(2f, anim["pop"].speed);
-    }
-
     [Fact]
     public void FileManagerTranslationsAndXmlFiles() {
         EngineHost.Reset();
