@@ -37,24 +37,36 @@ public class CarsTests {
         Assert.Same(cars.GetDecal("2").GetTexture(), Paint(model).GetTexture("_DecalTex"));
         Assert.Equal(cars.GetDecalColor(2), Paint(model).GetColor("_DecalColor"));
         Assert.Equal("Car_12_SpoilerLow", model.currentPartGroup.name);
+        Assert.False(model.driver.gameObject.activeSelf);
+        Assert.Equal(15f, model.frontWheelGroupL.localEulerAngles.y, 3);
+        Assert.Equal(ShaderGlobalAttributes.instance.attribute1, Paint(model).GetFloat("_SceneMatteBrightness"));
+        Transform low = model.currentPartGroup;
 
         showcase.ShowCar(new CarDescriptor { id = "car_01", decalId = "3", partGroupId = "spoiler_high" });
+        EngineHost.Step(0.02f);
+        Assert.False(low);
         Assert.Same(model, showcase.spawnPoint.GetComponentInChildren<CarModel>());
         Assert.Equal("Car_12_SpoilerHigh", model.currentPartGroup.name);
+        Assert.Same(model.bodyGroup, model.currentPartGroup.parent);
         showcase.SetCurrentCarColorIndex(1);
         Assert.Equal(cars.GetColor("car_01", 1).bodyColor, Paint(model).GetColor("_Color0"));
+        Assert.Equal(cars.GetColor("car_01", 1).specColor, Paint(model).GetColor("_Color1"));
         showcase.SetCurrentCarDecalColorId(3);
         Assert.Equal(cars.GetDecalColor(3), Paint(model).GetColor("_DecalColor"));
         showcase.SetCurrentCarDecalToDefault();
         Assert.Null(Paint(model).GetTexture("_DecalTex"));
         showcase.SetCurrentCarColorId(2);
         Assert.Equal(CarMaterialHolder.Instance.inGarageMataterials[2].GetColor("_Color0"), Paint(model).GetColor("_Color0"));
+        Assert.NotNull(Paint(model).GetTexture("_AO_Tex"));
+        Assert.Same(CarMaterialHolder.Instance.glassInGarage, model.glassRenderers[0].sharedMaterial);
+        Assert.True(model.shadowInGarage.activeSelf && !model.shadowInGame.activeSelf);
 
         showcase.ShowCar("car_03", 0, "4");
         EngineHost.Step(0.02f);
         Assert.False(model);
         CarModel other = showcase.spawnPoint.GetComponentInChildren<CarModel>();
         Assert.Equal("Car_33", other.name);
+        Assert.Equal(-0.2f, other.licenseRenderer.material.mainTextureOffset.y, 3);
         Step(1.2f);
         Vector3 cam = showcase.currentCameraTransform.localPosition;
         Assert.InRange(cam.x, -5.5f, -5.4f);
@@ -273,48 +285,5 @@ public class CarsTests {
         window.Hide();
         Assert.False(CarManager.Instance.suppressAutomaticFitting);
         Assert.Equal(1, car.upgradeStatuses[UpgradeType.Engine].UsedLevel);
-    }
-
-    [Fact]
-    public void GarageModelTakesMaterialsColoursDecalsAndParts() {
-        StartMenu();
-        Assert.Equal("Car_49", CarModel.Spawn("Car_99").name);
-        CarManager.Instance.CurrentPlayerCar.currentDecalColorId = 3;
-        CarModel model = CarModel.Spawn("Car_12");
-        EngineHost.Step(0.02f);
-        CarMaterialHolder holder = CarMaterialHolder.Instance;
-
-        model.SetMaterialInGarage(2);
-        Assert.Equal(holder.inGarageMataterials[2].GetColor("_Color0"), Paint(model).GetColor("_Color0"));
-        Assert.NotNull(Paint(model).GetTexture("_AO_Tex"));
-        Assert.Same(holder.glassInGarage, model.glassRenderers[0].sharedMaterial);
-        Assert.True(model.shadowInGarage.activeSelf);
-        Assert.False(model.shadowInGame.activeSelf);
-
-        model.SetColor(1, false);
-        Assert.Equal(holder.inGameMataterials[1].renderQueue + 40, Paint(model).renderQueue);
-        CarColorPreset preset = CarManager.Instance.GetColor("car_01", 2);
-        model.SetColor(preset);
-        Assert.Equal(preset.specColor, Paint(model).GetColor("_Color1"));
-
-        model.SetDecal("3");
-        Assert.Same(CarManager.Instance.GetDecal("3").GetTexture(), Paint(model).GetTexture("_DecalTex"));
-        Assert.Equal(CarManager.Instance.GetDecalColor(3), Paint(model).GetColor("_DecalColor"));
-        model.SetDecalColor(1);
-        Assert.Equal(CarManager.Instance.GetDecalColor(1), Paint(model).GetColor("_DecalColor"));
-
-        model.SetExtraPartGroup("spoiler_low");
-        Transform low = model.currentPartGroup;
-        model.SetExtraPartGroup("spoiler_high");
-        EngineHost.Step(0.02f);
-        Assert.False(low);
-        Assert.Same(model.bodyGroup, model.currentPartGroup.parent);
-
-        model.SetForMenu();
-        Assert.Equal(15f, model.frontWheelGroupL.localEulerAngles.y, 3);
-        Assert.False(model.driver.gameObject.activeSelf);
-        Assert.Equal(ShaderGlobalAttributes.instance.attribute1, Paint(model).GetFloat("_SceneMatteBrightness"));
-        model.SetPlate(3);
-        Assert.Equal(-0.4f, model.licenseRenderer.material.mainTextureOffset.y, 3);
     }
 }

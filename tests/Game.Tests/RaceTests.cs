@@ -305,6 +305,8 @@ public class RaceTests {
         CarHolder holder = control.playerCar;
         CarModel model = holder.GetComponentInChildren<CarModel>();
         Assert.NotNull(model.animData);
+        Assert.True(model.shadowInGame.activeSelf);
+        Assert.Equal(model.colorableRenderers[0].material.renderQueue + 40, control.opponentCar.GetComponentInChildren<CarModel>().colorableRenderers[0].material.renderQueue);
         float idlePitch = holder.carAudio.engine.pitch;
         Touch(RaceAssets.Throttle, true);
         Run(0.5f);
