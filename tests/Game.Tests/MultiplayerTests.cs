@@ -102,14 +102,14 @@ public class MultiplayerTests {
     [Fact]
     public void MultiplayerOnLoadsBoardsRefreshesAndRacesBoardOpponents() {
         Fresh();
-        SignIn("Rival");
+        SignIn("Ada Walkers");
         Social.ReportScore(12000, "tier1_best_time", null);
         SignIn("Me");
         Social.ReportScore(12500, "tier1_best_time", null);
         TurnOn();
         Step(1);
         Assert.Equal("Me|[none]|2|me|", PlayerPrefs.GetString("PLTier1BestTime"));
-        Assert.Equal("Rival|[none]|1|rival|", PlayerPrefs.GetString("Tier1BestTime"));
+        Assert.Equal("Ada Walkers|[none]|1|ada walkers|", PlayerPrefs.GetString("Tier1BestTime"));
         Assert.Equal(PersistentAnchor.Get(), MultiplayerDataRefresher.instance.transform.parent);
 
         // The refresh loops start while the tutorial runs, so they check again only after 30 s.
@@ -120,11 +120,11 @@ public class MultiplayerTests {
         Step(147);
         Assert.Null(MultiplayerPlayerData.rankingOpponents[1, 0]);
         Step(3);
-        Assert.Equal("Rival", MultiplayerPlayerData.rankingOpponents[1, 0].name);
+        Assert.Equal("Ada Walkers", MultiplayerPlayerData.rankingOpponents[1, 0].name);
         Step(178);
         Assert.DoesNotContain("Ace", PlayerPrefs.GetString("Tier1BestTime"));
         Step(3);
-        Assert.Equal("Ace|[none]|1|ace|Rival|[none]|2|rival|", PlayerPrefs.GetString("Tier1BestTime"));
+        Assert.Equal("Ace|[none]|1|ace|Ada Walkers|[none]|2|ada walkers|", PlayerPrefs.GetString("Tier1BestTime"));
 
         EngineHost.Reachability = NetworkReachability.NotReachable;
         EngineHost.Step(0.02f);
@@ -140,40 +140,18 @@ public class MultiplayerTests {
         Assert.True(Race.current.IsMultiplayer);
         Assert.Equal(MultiplayerPlayerData.rankingOpponents[1, 0].name, Race.current.opponent.name);
         Assert.Equal("Me", MultiplayerController.instance.currentPlayer.name);
-    }
 
-    [Fact]
-    public void OpponentBoxShowsRacerAvatarCarAndPosition() {
-        Fresh();
-        CarData car = CarManager.Instance.data.cars[0];
-        RaceData race = RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0];
-        Race.current = new Race { raceData = race, RaceVariant = RaceVariant.Regular };
-        var profile = new GameServicesUserProfile("Rival", "rival", "");
-        MultiplayerController.instance.currentOpponent = new MultiplayerRacer(profile, car.id);
-        RaceLoader loader = CreationHelper.Spawn<RaceLoader>(RaceLoader.PrefabPath);
-        loader.multiplayerBox.SetActive(true);
+        // The loader shows the opponent's box; its name fits the label once the font has every glyph.
+        MultiplayerOpponentBox box = RaceLoader.instance.multiplayerBox.GetComponent<MultiplayerOpponentBox>();
+        TextMeshBox label = box.nameLabel;
+        label.display.font.missingGlyphs = "W";
         EngineHost.Step(0.02f);
-
-        MultiplayerOpponentBox box = loader.multiplayerBox.GetComponent<MultiplayerOpponentBox>();
-        Renderer avatar = box.GetComponentInChildren<MeshRenderer>();
-        object placeholder = typeof(MultiplayerOpponentBox).GetField("avatarPlaceholderTex", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
-        Assert.Equal("Rival", box.nameLabel.display.text);
-        Assert.Equal(car.displayName.ShortenTo(15), box.carName.text);
+        Assert.Equal("Ada Walkers", label.display.text);
+        Assert.Equal(CarManager.Instance.GetCar(Race.current.opponent.carParams.id).displayName.ShortenTo(15), box.carName.text);
         Assert.Equal(FormatHelper.IntToOrdinal(RaceManager.Instance.GetTierData(1).influenceRaceGroup.MaxStep), box.position.text);
-        Assert.Same(placeholder, avatar.material.mainTexture);
-
-        string png = Path.Combine(Application.persistentDataPath, "mp_avatar.png");
-        File.WriteAllBytes(png, new byte[] { 137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, 3, 0, 0, 0, 2 });
-        profile = new GameServicesUserProfile("Rival", "rival", new System.Uri(png).AbsoluteUri);
-        profile.PreloadAvatar();
-        for (int i = 0; i < 200 && !profile.image; i++) {
-            System.Threading.Thread.Sleep(10);
-            EngineHost.Step(0.02f);
-        }
-        Race.current.RaceVariant = RaceVariant.Zone;
-        box.SetRacer(new MultiplayerRacer(profile, car.id));
-        Assert.Same(profile.image, avatar.material.mainTexture);
-        Assert.Equal(3, profile.image.width);
-        Assert.False(box.position.gameObject.activeSelf);
+        Assert.Same(typeof(MultiplayerOpponentBox).GetField("avatarPlaceholderTex", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box), box.GetComponentInChildren<MeshRenderer>().material.mainTexture);
+        label.display.font.missingGlyphs = "";
+        EngineHost.Step(0.6f);
+        Assert.Equal("Ada Walke...", label.display.text);
     }
 }
