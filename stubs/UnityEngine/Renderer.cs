@@ -5,11 +5,10 @@ namespace UnityEngine {
     public enum MotionVectorGenerationMode { Camera, Object, ForceNoMotion }
 
     public class Renderer : Component {
-        // Says which renderer made its own copies; a field-by-field copy of the renderer starts from the shared ones.
-        class Owner { public Renderer r; }
+        // The renderer each copy was made for (Unity's material owner): a copied renderer, or one given a material, copies it on read.
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Material, Renderer> madeFor = new System.Runtime.CompilerServices.ConditionalWeakTable<Material, Renderer>();
 
         Material[] mats = new Material[0];
-        Owner instancedBy;
 
         public bool enabled = true;
         public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
@@ -20,10 +19,10 @@ namespace UnityEngine {
         public bool isPartOfStaticBatch { get; internal set; }
         public Transform staticBatchRootTransform { get; internal set; }
 
-        public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { Assign(With0(value), false); } }
+        public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { Assign(With0(value)); } }
         public Material[] sharedMaterials => (Material[])mats.Clone();
-        public Material material { get { Instance(); return sharedMaterial; } set { Assign(With0(value), true); } }
-        public Material[] materials { set { Assign(value, true); } }
+        public Material material { get { Instance(); return sharedMaterial; } set { Assign(With0(value)); } }
+        public Material[] materials { set { Assign(value); } }
 
         Material[] With0(Material m) {
             Material[] a = mats.Length > 0 ? (Material[])mats.Clone() : new Material[1];
@@ -31,17 +30,18 @@ namespace UnityEngine {
             return a;
         }
 
-        void Assign(Material[] a, bool own) {
+        void Assign(Material[] a) {
             mats = a != null ? (Material[])a.Clone() : new Material[0];
-            instancedBy = own ? new Owner { r = this } : null;
         }
 
         void Instance() {
-            if (instancedBy != null && instancedBy.r == this) return;
-            Material[] a = new Material[mats.Length];
-            for (int i = 0; i < a.Length; i++)
-                if (mats[i] != null) a[i] = new Material(mats[i]) { name = mats[i].name + " (Instance)" };
-            Assign(a, true);
+            Material[] a = (Material[])mats.Clone();
+            for (int i = 0; i < a.Length; i++) {
+                if (a[i] == null || madeFor.TryGetValue(a[i], out Renderer r) && r == this) continue;
+                a[i] = new Material(a[i]) { name = a[i].name + " (Instance)" };
+                madeFor.Add(a[i], this);
+            }
+            mats = a;
         }
 
         protected virtual Bounds LocalBounds() => new Bounds();
