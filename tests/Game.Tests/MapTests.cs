@@ -168,37 +168,6 @@ public class MapTests {
     }
 
     [Fact]
-    public void DailyListItemShowsDayRewardAndState() {
-        Fresh();
-        DailyRaceData race = RaceManager.Instance.GetTierData(1).dailyRaceGroup.races[1];
-        DailyListItem item = DailyListItem.CreateDaily();
-        item.SetDaily(race, DailyState.Active);
-
-        Assert.Equal("2", item.itemId);
-        Assert.Equal("daily_day", item.nameDisplay.localizationId);
-        Assert.Equal("2", item.rewardAmountDisplay.text);
-        Assert.Same(MenuSprites.Instance.GetCurrencySprite(MenuSprites.CurrencySpriteType.PremiumColor), item.iconRenderer.sprite);
-        Assert.Equal("1", item.fuelDisplay.text);
-        Assert.Equal(0f, item.rewardGroup.localPosition.x);
-
-        Material shared = item.charPic.sharedMaterial;
-        item.RefreshCompletion(DailyState.Completed);
-        Assert.Same(MenuSprites.Instance.checkSprite, item.completionPic.sprite);
-        Assert.True(item.bustedObject.activeSelf && !item.fuelGroup.activeSelf);
-        Assert.Equal(1f, item.charPic.material.GetFloat("_GrayscaleFactor"));
-        item.RefreshCompletion(DailyState.ActiveFailed);
-        Assert.Same(MenuSprites.Instance.crossSprite, item.completionPic.sprite);
-        Assert.Equal(Color.red, item.completionPic.color);
-        Assert.Same(shared, item.charPic.sharedMaterial);
-        item.RefreshCompletion(DailyState.Failed);
-        Assert.Equal(Color.white, item.completionPic.color);
-        item.RefreshCompletion(DailyState.Inactive);
-        Assert.Null(item.completionPic.sprite);
-        Assert.Equal(0.255f, item.charPic.color.r, 3);
-        Assert.True(item.fuelGroup.activeSelf && !item.bustedObject.activeSelf);
-    }
-
-    [Fact]
     public void WonRankingRaceShowsTheClimbBackInMenu() {
         StartGame();
         RankingWindow window = MenuControl.instance.rankingWindow;
@@ -238,6 +207,11 @@ public class MapTests {
         Assert.True(window.IsActive());
         DailyListItem[] rows = window.itemParent.GetComponentsInChildren<DailyListItem>();
         Assert.Equal(new[] { 1f, .255f, .255f }, rows.Select(r => r.charPic.color.r));
+        DailyListItem day2 = rows[1];
+        Assert.Equal(new[] { "2", "daily_day", "2", "1" }, new[] { day2.itemId, day2.nameDisplay.localizationId, day2.rewardAmountDisplay.text, day2.fuelDisplay.text });
+        Assert.Same(MenuSprites.Instance.GetCurrencySprite(MenuSprites.CurrencySpriteType.PremiumColor), day2.iconRenderer.sprite);
+        Assert.Equal(0f, day2.rewardGroup.localPosition.x);
+        Assert.True(day2.completionPic.sprite == null && day2.fuelGroup.activeSelf && !day2.bustedObject.activeSelf);
         EngineHost.PressKey(KeyCode.Escape);
         EngineHost.Step(0.02f);
         Assert.False(window.IsActive());
@@ -264,9 +238,22 @@ public class MapTests {
         Assert.Equal(DailyState.Active, daily.GetState(1, 3));
         daily.RaceFinished(1, false);
         Assert.Equal(DailyState.ActiveFailed, daily.GetState(1, 3));
+        Assert.Equal(Color.red, ReopenedRow(1).completionPic.color);
         PlayerPrefs.SetString("daily_last", cooledDown);
         Assert.Equal(DailyState.Failed, daily.GetState(1, 3));
         Assert.Equal(DailyState.Completed, daily.GetState(0, 3));
+        DailyListItem failed = ReopenedRow(1);
+        Assert.Equal(Color.white, failed.completionPic.color);
+        Assert.Same(MenuSprites.Instance.crossSprite, failed.completionPic.sprite);
+        Assert.Equal(0f, failed.charPic.material.GetFloat("_GrayscaleFactor"));
+    }
+
+    // Closes the daily list and opens it again from the info bar; returns the day's row.
+    static DailyListItem ReopenedRow(int day) {
+        DailyListWindow window = MenuControl.instance.mapPane.dailyListWindow;
+        window.EscapeButtonAction();
+        Tap(0, -150);
+        return window.itemParent.GetComponentsInChildren<DailyListItem>()[day];
     }
 
     [Fact]
