@@ -306,7 +306,9 @@ public class RaceTests {
         CarModel model = holder.GetComponentInChildren<CarModel>();
         Assert.NotNull(model.animData);
         Assert.True(model.shadowInGame.activeSelf);
-        Assert.Equal(model.colorableRenderers[0].material.renderQueue + 40, control.opponentCar.GetComponentInChildren<CarModel>().colorableRenderers[0].material.renderQueue);
+        CarModel opponent = control.opponentCar.GetComponentInChildren<CarModel>();
+        Assert.Equal(new[] { model.colorableRenderers[0].material.renderQueue, CarMaterialHolder.Instance.wheelsInGame.renderQueue }.Select(q => q + 40),
+            new[] { opponent.colorableRenderers[0].material.renderQueue, opponent.wheelRenderers[0].material.renderQueue });
         float idlePitch = holder.carAudio.engine.pitch;
         Touch(RaceAssets.Throttle, true);
         Run(0.5f);
