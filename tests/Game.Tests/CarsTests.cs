@@ -253,37 +253,4 @@ public class CarsTests {
         Tap(0, -300);
         Assert.True(!quick.IsActive() && engine.UsedLevel == 2);
     }
-
-    [Fact]
-    public void QuickUpgradesChangeStagesAndRestoreOnHide() {
-        StartMenu();
-        PlayerCar car = CarManager.Instance.CurrentPlayerCar;
-        car.upgradeStatuses[UpgradeType.Engine].UnlockedLevel = 3;
-        car.SetUsedUpgradeStage(UpgradeType.Engine, 1);
-        int baseRating = car.GetParams().Rating;
-        QuickUpgradesWindow window = Find<QuickUpgradesWindow>();
-        window.SetReqRating(baseRating);
-        window.SetTargetTime(car.GetSimdQuarterTime(), 1);
-        window.Show();
-        Assert.Equal("difficulty_medium", window.difficultyDisplay.localizationId);
-        Assert.True(CarManager.Instance.suppressAutomaticFitting);
-        Assert.True(window.raceButton.buttonEnabled);
-
-        window.items[UpgradeType.Engine][5].SendMessage("ClickAction");
-        Assert.Equal(1, car.upgradeStatuses[UpgradeType.Engine].UsedLevel);
-        QuickUpgradesWindowItem item = window.items[UpgradeType.Engine][3];
-        item.SendMessage("ClickAction");
-        Assert.Equal(3, car.upgradeStatuses[UpgradeType.Engine].UsedLevel);
-        Assert.Equal("difficulty_easy", window.difficultyDisplay.localizationId);
-        int rating = car.GetParams().Rating;
-        Assert.True(rating > baseRating);
-        Assert.Equal(rating.ToString(), window.statGroup.ratingDisplay.text);
-        Assert.Equal((float)car.GetParams().Stats.power / window.statGroup.maxPower, window.statGroup.powerBar.mainBar.localScale.x, 3);
-        Assert.Equal(item.transform.position.y, window.dots[3].position.y, 3);
-        Assert.False(window.raceButton.buttonEnabled);
-
-        window.Hide();
-        Assert.False(CarManager.Instance.suppressAutomaticFitting);
-        Assert.Equal(1, car.upgradeStatuses[UpgradeType.Engine].UsedLevel);
-    }
 }

@@ -275,7 +275,7 @@ public class MapTests {
     }
 
     [Fact]
-    public void TouchesReachTheQuickUpgradesRaceButton() {
+    public void QuickUpgradesOpenForAnOverratedCarTryStagesRestoreThemOnCloseAndRace() {
         StartGame();
         RaceManager.SetStep(1, RaceVariant.Boss, 4);
         PlayerCar car = CarManager.Instance.CurrentPlayerCar;
@@ -287,7 +287,21 @@ public class MapTests {
         Tap(650 - 250, -200);
         Tap(0, 0);
         QuickUpgradesWindow window = MenuControl.instance.quickUpgradesWindow;
-        Assert.True(window.IsActive() && !window.raceButton.buttonEnabled);
+        Assert.True(window.IsActive() && !window.raceButton.buttonEnabled && CarManager.Instance.suppressAutomaticFitting);
+        Assert.Equal(new[] { "230", "difficulty_easy" }, new[] { window.requirementDisplay.text, window.difficultyDisplay.localizationId });
+        Tap(-240, 200 - window.itemHeight);
+        Assert.Equal(0, car.upgradeStatuses[UpgradeType.Tires].UsedLevel);
+        Tap(0, 200);
+        Assert.Equal(0, car.upgradeStatuses[UpgradeType.Engine].UsedLevel);
+        Assert.Equal(car.GetParams().Rating.ToString(), window.statGroup.ratingDisplay.text);
+        Assert.Equal((float)car.GetParams().Stats.power / window.statGroup.maxPower, window.statGroup.powerBar.mainBar.localScale.x, 3);
+        Assert.Equal(window.items[UpgradeType.Engine][0].transform.position.y, window.dots[3].position.y, 3);
+        Assert.True(window.raceButton.buttonEnabled);
+        EngineHost.PressKey(KeyCode.Escape);
+        EngineHost.Step(0.02f);
+        Assert.False(window.IsActive() || CarManager.Instance.suppressAutomaticFitting);
+        Assert.Equal(5, car.upgradeStatuses[UpgradeType.Engine].UsedLevel);
+        Tap(0, 0);
         Tap(0, 200);
         Tap(0, -260);
         Assert.Same(RaceManager.Instance.GetTierData(2).modifiedGroup.races[0], Race.current.raceData);
