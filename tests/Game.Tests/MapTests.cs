@@ -5,15 +5,15 @@ using UnityEngine.SceneManagement;
 
 public class MapTests {
     static void Fresh() {
+        TestSetup.NewLaunch(typeof(Notifications), typeof(TapjoyManager), typeof(AppStateEventDispatcher), typeof(Connectivity), typeof(GameServices));
         EngineHost.Reset();
         GameAssets.RegisterAll();
-        PlayerData.Init();
-        CarManager.Instance.AddPlayerCar("car_01");
     }
 
+    // The game's start on the save made so far: Global loads the Menu.
     static MapPane LoadMenu() {
-        SceneManager.LoadScene("Menu");
-        EngineHost.Step(0.02f);
+        SceneManager.LoadScene(GameAssets.StartScene);
+        StepSeconds(0.2f);
         return MenuControl.instance.mapPane;
     }
 
@@ -31,11 +31,8 @@ public class MapTests {
 
     // From the game's start, with the tutorial done and car_03 in use.
     static MapPane StartGame() {
-        TestSetup.NewLaunch(typeof(Notifications), typeof(TapjoyManager), typeof(AppStateEventDispatcher), typeof(Connectivity), typeof(GameServices));
-        EngineHost.Reset();
-        GameAssets.RegisterAll();
-        SceneManager.LoadScene(GameAssets.StartScene);
-        StepSeconds(0.2f);
+        Fresh();
+        LoadMenu();
         TutorialManager.Instance.Step = TutorialStep.Done;
         CarManager.Instance.AddPlayerCar("car_03");
         CarManager.Instance.CurrentPlayerCarId = "car_03";
