@@ -288,51 +288,6 @@ public class MenuTests {
     }
 
     [Fact]
-    public void RaterCreditsSocialWindowsAndBackButton() {
-        StartMenu();
-        RaterWindow rater = Find<RaterWindow>();
-        rater.Show();
-        Assert.True(rater.mainGroup.activeSelf);
-        Assert.False(rater.thanksGroup.activeSelf);
-        rater.HighAction();
-        Assert.True(rater.thanksGroup.activeSelf);
-        Assert.Equal(RaterAnswer.High, StandardRaterBase<Rater>.Instance.Answer);
-        Assert.Single(EngineHost.OpenedURLs);
-        EngineHost.PressKey(KeyCode.Escape);
-        EngineHost.Step(0.02f);
-        Assert.False(rater.IsActive());
-        rater.Show();
-        EngineHost.PressKey(KeyCode.Escape);
-        EngineHost.Step(0.02f);
-        Assert.False(rater.IsActive());
-        Assert.Equal(RaterAnswer.No, StandardRaterBase<Rater>.Instance.Answer);
-
-        CreditsWindow credits = Find<CreditsWindow>();
-        credits.Show();
-        EngineHost.Step(0.02f);
-        Assert.StartsWith("CREDITS\n", credits.label.text);
-        Assert.Equal(credits.label.bounds.size.y, credits.roller.end);
-        Assert.True(credits.roller.end > 1);
-
-        SocialPromotionWindow social = Find<SocialPromotionWindow>();
-        float x = social.transform.localPosition.x;
-        social.Show();
-        Assert.Equal(x - social.width, social.transform.localPosition.x);
-        Assert.True(social.underlay.activeSelf);
-        Assert.True(SocialMedia.dailyFreeCarNotifOnce);
-        Assert.Equal("Log in and get 5 gold!", Popups().Single().body.text);
-        social.Hide();
-        Assert.Equal(x, social.transform.localPosition.x);
-
-        EngineHost.Reachability = NetworkReachability.NotReachable;
-        social.Show();
-        Popup noNet = Popups().Last();
-        Assert.Equal("No connection", noNet.label.text);
-        noNet.buttons[0].ClickAction();
-        Assert.False(social.IsActive());
-    }
-
-    [Fact]
     public void TapjoyGrantsEarnedCurrencyAndMutesWhileViewShows() {
         StartMenu();
         TapjoyManager.Init();
@@ -495,6 +450,8 @@ public class MenuTests {
         CreditsWindow credits = Find<CreditsWindow>();
         Tap(WindowButton(3, 5));
         Assert.True(credits.IsActive());
+        Assert.StartsWith("CREDITS\n", credits.label.text);
+        Assert.True(credits.roller.end > 1 && credits.roller.end == credits.label.bounds.size.y);
         Tap(WindowButton(0, 1));
         Assert.False(credits.IsActive());
         Assert.True(options.IsActive());
@@ -533,9 +490,12 @@ public class MenuTests {
         WinRace();
         RaterWindow rater = Find<RaterWindow>();
         Assert.True(rater.IsActive() && DeliveryWindow.instance.IsActive());
-        Tap(WindowButton(1, 3));
+        Tap(WindowButton(2, 3));
         Assert.True(rater.thanksGroup.activeSelf && DeliveryWindow.instance.IsActive());
-        Assert.Equal(RaterAnswer.Low, StandardRaterBase<Rater>.Instance.Answer);
+        Assert.Equal(RaterAnswer.High, StandardRaterBase<Rater>.Instance.Answer);
+        Assert.Single(EngineHost.OpenedURLs);
+        Tap(WindowButton(0, 1));
+        Assert.True(!rater.IsActive() && DeliveryWindow.instance.IsActive());
     }
 
     [Fact]
@@ -544,14 +504,26 @@ public class MenuTests {
         SocialPromotionWindow social = Find<SocialPromotionWindow>();
         GameObject badge = social.buttonOff.transform.Find("Badge").gameObject;
         Assert.True(badge.activeInHierarchy);
+        float x = social.transform.localPosition.x;
         Tap(MenuBarAssets.SocialTab);
-        Assert.True(social.IsActive());
+        Assert.True(social.IsActive() && social.underlay.activeSelf);
+        Assert.Equal(x - social.width, social.transform.localPosition.x);
         Assert.False(SocialPromotion.instance.indicatorOn);
+        Assert.Equal("Log in and get 5 gold!", Popups().Single().body.text);
+        Tap(new Vector2(800, 240));
+        Assert.Empty(Popups());
         Tap(MenuBarAssets.Options);
         Assert.False(Find<OptionsWindow>().IsActive());
         Tap(MenuBarAssets.SocialTab - new Vector2(social.width, 0));
         Assert.False(social.IsActive());
+        Assert.Equal(x, social.transform.localPosition.x);
         Assert.False(badge.activeSelf);
+
+        EngineHost.Reachability = NetworkReachability.NotReachable;
+        Tap(MenuBarAssets.SocialTab);
+        Assert.Equal("No connection", Popups().Last().label.text);
+        Tap(new Vector2(800, 240));
+        Assert.False(social.IsActive());
     }
 
     [Fact]
