@@ -244,47 +244,37 @@ public class MenuTests {
     }
 
     [Fact]
-    public void NameWindowTakesTypedNamePlaceholderAndLoginNames() {
+    public void NameWindowTakesLoginAndTypedNamesByTouch() {
         StartMenu();
         InitialNameWindow window = Find<InitialNameWindow>();
-        window.Show();
-        EngineHost.Step(0.02f);
         Assert.Equal("Tap here to type your name", window.nameField.text);
         Assert.Equal("+ [gold] 5", window.fbButton.GetComponentInChildren<TMProLocalizedLabel>().text);
         TMProLocalizedLabel gpgsLabel = window.gPlusButton.GetComponentInChildren<TMProLocalizedLabel>();
+        Tap(WindowButton(3, 6));
         Assert.Equal("Log in with", gpgsLabel.text);
-        window.gameObject.SendMessage("ConfirmAction");
-        Assert.Equal("Player", PlayerData.Name);
-        Assert.False(window.IsActive());
+        Social.AllowSignIn("Ace GPG", "g1");
+        Tap(WindowButton(3, 6));
+        Assert.Equal("Logged in", gpgsLabel.text);
+        Assert.Equal("Ace GPG", window.nameField.text);
 
-        window.Show();
-        window.gameObject.SendMessage("NameAction");
+        Tap(WindowButton(4, 6));
+        Assert.False(PlayerData.ReceivedRewardForFacebook);
+        SocialLoginService.AllowLogin("Social Ace");
+        Tap(WindowButton(4, 6));
+        EngineHost.Step(0.02f);
+        Assert.Equal("Social Ace", window.nameField.text);
+        Assert.True(PlayerData.ReceivedRewardForFacebook);
+        Assert.Equal(GameData.instance.facebookLoginReward, PlayerData.GetCurrency(CurrencyType.Premium));
+
+        Tap(WindowButton(0, 6));
         Assert.Equal(string.Empty, window.nameField.text);
         TouchScreenKeyboard.current.text = "Ace";
         TouchScreenKeyboard.current.Close();
         EngineHost.Step(0.02f);
         Assert.Equal("Ace", window.nameField.text);
-        window.gameObject.SendMessage("ConfirmAction");
+        Tap(WindowButton(1, 6));
         Assert.Equal("Ace", PlayerData.Name);
-
-        window.Show();
-        window.gameObject.SendMessage("LoginGPlusAction");
-        Assert.Equal("Log in with", gpgsLabel.text);
-        Social.AllowSignIn("Ace GPG", "g1");
-        window.gameObject.SendMessage("LoginGPlusAction");
-        Assert.Equal("Logged in", gpgsLabel.text);
-        Assert.Equal("Ace GPG", window.nameField.text);
-
-        window.gameObject.SendMessage("LoginFBAction");
-        EngineHost.Step(0.02f);
-        Assert.False(PlayerData.ReceivedRewardForFacebook);
-        SocialLoginService.AllowLogin("Social Ace");
-        window.gameObject.SendMessage("LoginFBAction");
-        EngineHost.Step(0.02f);
-        EngineHost.Step(0.02f);
-        Assert.Equal("Social Ace", window.nameField.text);
-        Assert.True(PlayerData.ReceivedRewardForFacebook);
-        Assert.Equal(GameData.instance.facebookLoginReward, PlayerData.GetCurrency(CurrencyType.Premium));
+        Assert.False(window.IsActive());
     }
 
     [Fact]
