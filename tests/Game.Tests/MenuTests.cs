@@ -169,10 +169,10 @@ public class MenuTests {
 
     [Fact]
     public void StarterPackWindowLaysOutPricesAndBuysOnlyWhenPaid() {
-        StartMenu();
+        StartNamedMenu();
         StarterPackWindow window = Find<StarterPackWindow>();
         StarterPackData pack = PromotionManager.Instance.CurrentPack;
-        window.ShowForCurrent();
+        Tap(MenuBarAssets.StarterPack);
         Assert.True(window.carPack.activeSelf);
         Assert.Equal(window.transform.Find("CarFocusSlot1").position, window.currencyGroup2.group.transform.position);
         Assert.False(window.unlimitedFuelPack.activeSelf);
@@ -180,28 +180,19 @@ public class MenuTests {
         Assert.Equal("-60%", window.discountDisplay.text);
 
         EngineHost.Reachability = NetworkReachability.NotReachable;
-        window.BuyAction();
-        Assert.Single(Popups());
+        Tap(WindowButton(1, 2));
+        Assert.Equal("No connection", Popups().Single().label.text);
+        Tap(new Vector2(800, 240));
         EngineHost.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        window.BuyAction();
-        Assert.True(PromotionManager.Instance.HasStarterPackActive());
+        Tap(WindowButton(1, 2));
+        Assert.True(PromotionManager.Instance.HasStarterPackActive() && window.IsActive());
 
         Billing.BillingStore.AllowPurchase(pack.id);
-        window.BuyAction();
+        Tap(WindowButton(1, 2));
         Assert.False(PromotionManager.Instance.HasStarterPackActive());
         Assert.Equal(pack.carId, CarManager.Instance.CurrentPlayerCarId);
         Assert.Equal(50, PlayerData.GetCurrency(CurrencyType.Premium));
         Assert.False(window.IsActive());
-
-        PromotionManager.Instance.StartStarterPack("starter_fuel");
-        window.ShowForCurrent();
-        window.Hide();
-        Assert.True(window.IsActive());
-        Popup popup = Popups().Last();
-        Assert.Equal("This offer will be gone for good.\nLeave it?", popup.body.text);
-        popup.buttons[0].ClickAction();
-        Assert.False(window.IsActive());
-        Assert.False(PromotionManager.Instance.HasStarterPackActive());
     }
 
     [Fact]
@@ -405,7 +396,9 @@ public class MenuTests {
         // An offer without an end asks before it is left; the prompt's buttons lie over the window's.
         PromotionManager.Instance.StartStarterPack("starter_fuel");
         Tap(MenuBarAssets.StarterPack);
+        Assert.True(window.unlimitedFuelPack.activeSelf);
         Tap(WindowButton(0, 2));
+        Assert.Equal("This offer will be gone for good.\nLeave it?", Popups().Single().body.text);
         Tap(new Vector2(1120, 240));
         Assert.True(window.IsActive());
         Assert.Empty(Popups());
