@@ -547,11 +547,13 @@ public class MenuTests {
     }
 
     [Fact]
-    public void QuitToShopOpensStarterPackWindowBackInMenu() {
+    public void PauseMenuShopOpensStarterPackWindowBackInMenu() {
         StartNamedMenu();
+        TutorialManager.Instance.Step = TutorialStep.Done;
         MenuControl.instance.GoRace(RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0].Clone());
         Step(2.1f);
-        UnityEngine.Object.FindObjectOfType<RaceControl>().QuitToShop();
+        PlayerData.SpendFuel(PlayerData.MaxFuel);
+        foreach (Vector2 button in new[] { RaceAssets.PauseButton, RaceAssets.Center, RaceAssets.Right, RaceAssets.Right }) Tap(button);
         Step(5);
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         Assert.True(Find<StarterPackWindow>().IsActive());
