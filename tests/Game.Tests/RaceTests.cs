@@ -399,7 +399,8 @@ public class RaceTests {
         Assert.Equal(0.75f, control.ui.transform.localScale.x, 3);
         GFXLoader icon = null;
         SceneManager.sceneLoaded += (scene, mode) => icon = icon ?? Object.FindObjectOfType<GFXLoader>();
-        control.QuitToMain();
+        // The scaled HUD's buttons lie three quarters as far from the narrow screen's centre.
+        foreach (Vector2 button in new[] { RaceAssets.PauseButton, RaceAssets.Left }) Tap(new Vector2(720 + (button.x - 960) * 0.75f, button.y));
         for (int i = 0; i < 10 && !icon; i++) EngineHost.Step(0.5f);
         Assert.Equal(180, icon.transform.localEulerAngles.y, 1);
         EngineHost.Step(0.5f);
