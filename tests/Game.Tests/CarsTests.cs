@@ -27,76 +27,6 @@ public class CarsTests {
         return model.colorableRenderers[0].material;
     }
 
-    [Fact]
-    public void ShowcaseShowsRecoloursOrbitsAndFollowsHolders() {
-        StartMenu();
-        CarShowcase showcase = Find<CarShowcase>();
-        CarManager cars = CarManager.Instance;
-        showcase.ShowCar(new CarDescriptor { id = "car_01", colorId = 1, decalId = "2", decalColorId = 2, partGroupId = "spoiler_low" });
-        CarModel model = showcase.spawnPoint.GetComponentInChildren<CarModel>();
-        Assert.Same(cars.GetDecal("2").GetTexture(), Paint(model).GetTexture("_DecalTex"));
-        Assert.Equal(cars.GetDecalColor(2), Paint(model).GetColor("_DecalColor"));
-        Assert.Equal("Car_12_SpoilerLow", model.currentPartGroup.name);
-        Assert.False(model.driver.gameObject.activeSelf);
-        Assert.Equal(15f, model.frontWheelGroupL.localEulerAngles.y, 3);
-        Assert.Equal(ShaderGlobalAttributes.instance.attribute1, Paint(model).GetFloat("_SceneMatteBrightness"));
-        Transform low = model.currentPartGroup;
-
-        showcase.ShowCar(new CarDescriptor { id = "car_01", decalId = "3", partGroupId = "spoiler_high" });
-        EngineHost.Step(0.02f);
-        Assert.False(low);
-        Assert.Same(model, showcase.spawnPoint.GetComponentInChildren<CarModel>());
-        Assert.Equal("Car_12_SpoilerHigh", model.currentPartGroup.name);
-        Assert.Same(model.bodyGroup, model.currentPartGroup.parent);
-        showcase.SetCurrentCarColorIndex(1);
-        Assert.Equal(cars.GetColor("car_01", 1).bodyColor, Paint(model).GetColor("_Color0"));
-        Assert.Equal(cars.GetColor("car_01", 1).specColor, Paint(model).GetColor("_Color1"));
-        showcase.SetCurrentCarDecalColorId(3);
-        Assert.Equal(cars.GetDecalColor(3), Paint(model).GetColor("_DecalColor"));
-        showcase.SetCurrentCarDecalToDefault();
-        Assert.Null(Paint(model).GetTexture("_DecalTex"));
-        showcase.SetCurrentCarColorId(2);
-        Assert.Equal(CarMaterialHolder.Instance.inGarageMataterials[2].GetColor("_Color0"), Paint(model).GetColor("_Color0"));
-        Assert.NotNull(Paint(model).GetTexture("_AO_Tex"));
-        Assert.Same(CarMaterialHolder.Instance.glassInGarage, model.glassRenderers[0].sharedMaterial);
-        Assert.True(model.shadowInGarage.activeSelf && !model.shadowInGame.activeSelf);
-
-        showcase.ShowCar("car_03", 0, "4");
-        EngineHost.Step(0.02f);
-        Assert.False(model);
-        CarModel other = showcase.spawnPoint.GetComponentInChildren<CarModel>();
-        Assert.Equal("Car_33", other.name);
-        Assert.Equal(-0.2f, other.licenseRenderer.material.mainTextureOffset.y, 3);
-        Step(1.2f);
-        Vector3 cam = showcase.currentCameraTransform.localPosition;
-        Assert.InRange(cam.x, -5.5f, -5.4f);
-        Assert.InRange(cam.y, 1.7f, 1.8f);
-
-        MenuControl.instance.ShowPane(PaneType.Garage);
-        showcase.SetForDealer();
-        Assert.Equal(showcase.dealerSpawnPosition, showcase.spawnPoint.localPosition);
-        Assert.Same(showcase.cameraPivot2, showcase.currentCameraPivot);
-        Assert.False(showcase.cameraPivot.gameObject.activeSelf);
-
-        for (int i = 0; i <= 15; i++) {
-            EngineHost.SetPointer(new Vector2(960 + 50 * i, 540 + 200 * i), true);
-            EngineHost.Step(0.05f);
-        }
-        Vector3 euler = showcase.cameraPivot2.localEulerAngles;
-        Assert.Equal(showcase.maxCameraXRot, euler.z, 2);
-        Assert.NotEqual(0f, euler.y);
-
-        showcase.ClearModel();
-        EngineHost.Step(0.02f);
-        Assert.False(other);
-        showcase.SetActive("garage", true);
-        showcase.SetActive("dealer", true);
-        showcase.SetActive("garage", false);
-        Assert.True(showcase.gameObject.activeSelf);
-        showcase.SetActive("dealer", false);
-        Assert.False(showcase.gameObject.activeSelf);
-    }
-
     static void Tap(Vector2 position) {
         EngineHost.SetPointer(position, true);
         EngineHost.Step(0.02f);
@@ -119,11 +49,18 @@ public class CarsTests {
         Assert.NotSame(list.items[0].pic.material.mainTexture, list.items[1].pic.material.mainTexture);
         Assert.Equal(0.5f, list.items[1].pic.color.a);
 
+        CarModel first = showcase.spawnPoint.GetComponentInChildren<CarModel>();
         Tap((Vector2)list.items[1].transform.position + new Vector2(960, 540));
         Assert.Equal("car_03", CarManager.Instance.CurrentPlayerCarId);
         Assert.Equal(1f, list.items[1].pic.color.a);
         Assert.Equal(0.5f, list.items[0].pic.color.a);
-        Assert.Equal("Car_33", showcase.spawnPoint.GetComponentInChildren<CarModel>().name);
+        CarModel model = showcase.spawnPoint.GetComponentInChildren<CarModel>();
+        Assert.Equal("Car_33", model.name);
+        Assert.False(first);
+        Assert.Equal(-0.2f, model.licenseRenderer.material.mainTextureOffset.y, 3);
+        Step(1.2f);
+        Vector3 cam = showcase.currentCameraTransform.localPosition;
+        Assert.True(cam.x > -5.5f && cam.x < -5.4f && cam.y > 1.7f && cam.y < 1.8f, cam.ToString());
 
         Vector3 euler = showcase.currentCameraPivot.localEulerAngles;
         for (int i = 0; i <= 5; i++) {
@@ -133,6 +70,11 @@ public class CarsTests {
         EngineHost.SetPointer(new Vector2(800, 700), false);
         EngineHost.Step(0.05f);
         Assert.True(showcase.currentCameraPivot.localEulerAngles.y - euler.y > 5);
+        for (int i = 0; i <= 15; i++) {
+            EngineHost.SetPointer(new Vector2(300, 250 + 100 * i), true);
+            EngineHost.Step(0.05f);
+        }
+        Assert.Equal(showcase.maxCameraXRot, showcase.currentCameraPivot.localEulerAngles.z, 2);
 
         MenuControl.instance.ShowPane(PaneType.Map);
         Assert.False(showcase.gameObject.activeSelf);
@@ -181,6 +123,9 @@ public class CarsTests {
         Tap(MenuBarAssets.Customize);
         Step(1f);
         CarModel model = Find<CarShowcase>().spawnPoint.GetComponentInChildren<CarModel>();
+        Assert.False(model.driver.gameObject.activeSelf);
+        Assert.Equal(15f, model.frontWheelGroupL.localEulerAngles.y, 3);
+        Transform partGroup = model.currentPartGroup;
         Tap(-640 + 90, -420);
         Tap(270, -420);
         Tap(-550, -500);
@@ -194,6 +139,10 @@ public class CarsTests {
         Assert.Same(CarManager.Instance.GetDecal("3").GetTexture(), paint.GetTexture("_DecalTex"));
         Assert.Equal(CarManager.Instance.GetDecalColor(3), paint.GetColor("_DecalColor"));
         Assert.Equal("Car_12_SpoilerHigh", model.currentPartGroup.name);
+        Assert.True(model.currentPartGroup.parent == model.bodyGroup && !partGroup);
+        Assert.NotNull(paint.GetTexture("_AO_Tex"));
+        Assert.Same(CarMaterialHolder.Instance.glassInGarage, model.glassRenderers[0].sharedMaterial);
+        Assert.True(model.shadowInGarage.activeSelf && !model.shadowInGame.activeSelf);
         Tap(MenuBarAssets.Garage);
         Assert.Equal("Car_12_SpoilerHigh", Find<CarShowcase>().spawnPoint.GetComponentInChildren<CarModel>().currentPartGroup.name);
         Tap(MenuBarAssets.Customize);

@@ -118,6 +118,9 @@ public class MenuTests {
         Tap(MenuBarAssets.Garage);
         Touch(830, 300);
         Assert.Equal("Car_21", ShownCar());
+        CarShowcase showcase = UnityEngine.Object.FindObjectOfType<CarShowcase>();
+        Assert.True(showcase.currentCameraPivot == showcase.cameraPivot2 && !showcase.cameraPivot.gameObject.activeSelf);
+        Assert.Equal(showcase.dealerSpawnPosition, showcase.spawnPoint.localPosition);
         Touch(830, 150);
         Assert.Equal("Car_33", ShownCar());
         Touch(830, -150);
@@ -165,6 +168,7 @@ public class MenuTests {
         Assert.True(window.deliveredGroup.activeInHierarchy && window.IsActive());
         Assert.False(garage.deliveryButtonGroup.gameObject.activeSelf);
         Assert.Equal(3, garage.carList.items.Count);
+        Assert.Null(showcase.spawnPoint.GetComponentInChildren<CarModel>());
     }
 
     [Fact]
