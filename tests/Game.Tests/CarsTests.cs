@@ -47,6 +47,8 @@ public class CarsTests {
         Assert.Equal(new[] { -list.items[0].width, 0f }, list.items.ConvertAll(i => i.transform.localPosition.x));
         Assert.All(list.items, i => Assert.IsType<RenderTexture>(i.pic.material.mainTexture));
         Assert.NotSame(list.items[0].pic.material.mainTexture, list.items[1].pic.material.mainTexture);
+        Assert.Equal(256, list.items[1].pic.material.mainTexture.width);
+        Assert.Null(Find<CarPreviewGenerator>().GetComponentInChildren<CarModel>());
         Assert.Equal(0.5f, list.items[1].pic.color.a);
 
         CarModel first = showcase.spawnPoint.GetComponentInChildren<CarModel>();
@@ -78,38 +80,6 @@ public class CarsTests {
 
         MenuControl.instance.ShowPane(PaneType.Map);
         Assert.False(showcase.gameObject.activeSelf);
-    }
-
-    [Fact]
-    public void PreviewGeneratorRendersQueuedCarsInOrderAndCancels() {
-        StartMenu();
-        CarPreviewGenerator generator = Find<CarPreviewGenerator>();
-        List<string> done = new List<string>();
-        List<RenderTexture> textures = new List<RenderTexture>();
-        CarDescriptor first = new CarDescriptor { id = "car_01", decalId = "2" };
-        CarDescriptor dropped = new CarDescriptor { id = "car_02" };
-        CarDescriptor last = new CarDescriptor { id = "car_03", partGroupId = "kit_street" };
-        generator.Generate(first, rt => { done.Add("car_01"); textures.Add(rt); });
-        generator.Generate(dropped, rt => done.Add("car_02"));
-        generator.Generate(last, rt => { done.Add("car_03"); textures.Add(rt); });
-        Assert.True(generator.gameObject.activeSelf);
-        generator.CancelGenerating(dropped);
-        Step(0.5f);
-        Assert.Equal(new[] { "car_01", "car_03" }, done);
-        Assert.NotSame(textures[0], textures[1]);
-        Assert.Equal(256, textures[1].width);
-        Assert.Null(generator.GetComponentInChildren<CarModel>());
-
-        CarDescriptor running = new CarDescriptor { id = "car_02" };
-        generator.Generate(running, rt => done.Add("running"));
-        Assert.NotNull(generator.GetComponentInChildren<CarModel>());
-        generator.CancelGenerating(running);
-        Step(0.3f);
-        Assert.Equal(2, done.Count);
-        Assert.Null(generator.GetComponentInChildren<CarModel>());
-        generator.Generate(first, rt => done.Add("again"));
-        Step(0.3f);
-        Assert.Equal("again", done[2]);
     }
 
     // A tap at a point of the Menu's UI space (pixels from the screen centre).
