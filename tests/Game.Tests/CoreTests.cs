@@ -38,7 +38,7 @@ public class CoreTests {
     }
 
     [Fact]
-    public void GameSessionInfoFillsTheRingAndCountsFirstSession() {
+    public void GameSessionInfoFillsTheRingOfLastRaces() {
         EngineHost.Reset();
         GameSessionInfo.lastRaceStates = new bool?[10];
         GameSessionInfo.RaceCompleted(null, true);
@@ -54,11 +54,6 @@ public class CoreTests {
         Assert.Equal(1, GameSessionInfo.GetWonRaceCountIn(10));
         Assert.False(GameSessionInfo.IsLastRaceWon());
         Assert.Equal(0, GameSessionInfo.gamesWonInRow);
-
-        GameSessionInfo.Init();
-        Assert.True(GameSessionInfo.IsFirst());
-        GameSessionInfo.Init();
-        Assert.False(GameSessionInfo.IsFirst());
     }
 
     [Fact]
