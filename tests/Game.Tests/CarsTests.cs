@@ -133,7 +133,7 @@ public class CarsTests {
     }
 
     [Fact]
-    public void UpgradeBoughtIsDeliveredUnlockedAndFittedUnlessQuickUpgradesAreOpen() {
+    public void UpgradeBoughtIsDeliveredUnlockedAndFitted() {
         StartMenu();
         Tap(MenuBarAssets.Customize);
         EngineHost.Step(0.02f);
@@ -158,18 +158,5 @@ public class CarsTests {
         Assert.Equal(new[] { 1, 1 }, new[] { engine.UnlockedLevel, engine.UsedLevel });
         Assert.True(window.deliveredGroup.activeSelf && window.IsActive());
         Assert.Equal("Stage 1 of 1 unlocked", Find<CustomizePane>().upgradeItems[(int)UpgradeType.Engine].stageDisplay.text);
-
-        Tap(890, 30);
-        Assert.Equal(0, PlayerData.GetCurrency(CurrencyType.Standard));
-        QuickUpgradesWindow quick = MenuControl.instance.quickUpgradesWindow;
-        Tap(MenuBarAssets.Map);
-        quick.Show();
-        EngineHost.Step(600);
-        EngineHost.Step(0.02f);
-        Assert.Equal(new[] { 2, 1 }, new[] { engine.UnlockedLevel, engine.UsedLevel });
-        Tap(0, 200 - 2 * quick.itemHeight);
-        Assert.Equal(2, engine.UsedLevel);
-        Tap(0, -300);
-        Assert.True(!quick.IsActive() && engine.UsedLevel == 2);
     }
 }

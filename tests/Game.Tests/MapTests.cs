@@ -298,6 +298,23 @@ public class MapTests {
         EngineHost.Step(0.02f);
         Assert.False(window.IsActive() || CarManager.Instance.suppressAutomaticFitting);
         Assert.Equal(5, car.upgradeStatuses[UpgradeType.Engine].UsedLevel);
+
+        // Tires bought earlier arrive while the window is open: offered at once, fitted by a touch; the
+        // delivery window's Show me closes the window and keeps the fit.
+        DeliveryManager.StartUpgradeDelivery(car.carId, UpgradeType.Tires, 1);
+        Tap(-100, -300);
+        Tap(0, 0);
+        EngineHost.Step(600);
+        EngineHost.Step(0.02f);
+        Assert.True(window.IsActive() && DeliveryWindow.instance.deliveredGroup.activeInHierarchy);
+        Tap(-240, 200 - window.itemHeight);
+        Assert.Equal(1, car.upgradeStatuses[UpgradeType.Tires].UsedLevel);
+        Tap(0, -300);
+        Assert.False(window.IsActive());
+        Assert.Equal(1, car.upgradeStatuses[UpgradeType.Tires].UsedLevel);
+        Assert.True(MenuControl.instance.panes[(int)PaneType.Customize].activeSelf);
+
+        Tap(MenuBarAssets.Map.x - 960, MenuBarAssets.Map.y - 540);
         Tap(0, 0);
         Tap(0, 200);
         Tap(0, -260);
