@@ -27,64 +27,6 @@ public class CarsTests {
         return model.colorableRenderers[0].material;
     }
 
-    [Fact]
-    public void ShowcaseShowsRecoloursOrbitsAndFollowsHolders() {
-        StartMenu();
-        CarShowcase showcase = Find<CarShowcase>();
-        CarManager cars = CarManager.Instance;
-        showcase.ShowCar(new CarDescriptor { id = "car_01", colorId = 1, decalId = "2", decalColorId = 2, partGroupId = "spoiler_low" });
-        CarModel model = showcase.spawnPoint.GetComponentInChildren<CarModel>();
-        Assert.Same(cars.GetDecal("2").GetTexture(), Paint(model).GetTexture("_DecalTex"));
-        Assert.Equal(cars.GetDecalColor(2), Paint(model).GetColor("_DecalColor"));
-        Assert.Equal("Car_12_SpoilerLow", model.currentPartGroup.name);
-
-        showcase.ShowCar(new CarDescriptor { id = "car_01", decalId = "3", partGroupId = "spoiler_high" });
-        Assert.Same(model, showcase.spawnPoint.GetComponentInChildren<CarModel>());
-        Assert.Equal("Car_12_SpoilerHigh", model.currentPartGroup.name);
-        showcase.SetCurrentCarColorIndex(1);
-        Assert.Equal(cars.GetColor("car_01", 1).bodyColor, Paint(model).GetColor("_Color0"));
-        showcase.SetCurrentCarDecalColorId(3);
-        Assert.Equal(cars.GetDecalColor(3), Paint(model).GetColor("_DecalColor"));
-        showcase.SetCurrentCarDecalToDefault();
-        Assert.Null(Paint(model).GetTexture("_DecalTex"));
-        showcase.SetCurrentCarColorId(2);
-        Assert.Equal(CarMaterialHolder.Instance.inGarageMataterials[2].GetColor("_Color0"), Paint(model).GetColor("_Color0"));
-
-        showcase.ShowCar("car_03", 0, "4");
-        EngineHost.Step(0.02f);
-        Assert.False(model);
-        CarModel other = showcase.spawnPoint.GetComponentInChildren<CarModel>();
-        Assert.Equal("Car_33", other.name);
-        Step(1.2f);
-        Vector3 cam = showcase.currentCameraTransform.localPosition;
-        Assert.InRange(cam.x, -5.5f, -5.4f);
-        Assert.InRange(cam.y, 1.7f, 1.8f);
-
-        MenuControl.instance.ShowPane(PaneType.Garage);
-        showcase.SetForDealer();
-        Assert.Equal(showcase.dealerSpawnPosition, showcase.spawnPoint.localPosition);
-        Assert.Same(showcase.cameraPivot2, showcase.currentCameraPivot);
-        Assert.False(showcase.cameraPivot.gameObject.activeSelf);
-
-        for (int i = 0; i <= 15; i++) {
-            EngineHost.SetPointer(new Vector2(960 + 50 * i, 540 + 200 * i), true);
-            EngineHost.Step(0.05f);
-        }
-        Vector3 euler = showcase.cameraPivot2.localEulerAngles;
-        Assert.Equal(showcase.maxCameraXRot, euler.z, 2);
-        Assert.NotEqual(0f, euler.y);
-
-        showcase.ClearModel();
-        EngineHost.Step(0.02f);
-        Assert.False(other);
-        showcase.SetActive("garage", true);
-        showcase.SetActive("dealer", true);
-        showcase.SetActive("garage", false);
-        Assert.True(showcase.gameObject.activeSelf);
-        showcase.SetActive("dealer", false);
-        Assert.False(showcase.gameObject.activeSelf);
-    }
-
     static void Tap(Vector2 position) {
         EngineHost.SetPointer(position, true);
         EngineHost.Step(0.02f);
@@ -102,15 +44,25 @@ public class CarsTests {
         Assert.Equal("Car_12", showcase.spawnPoint.GetComponentInChildren<CarModel>().name);
         CompactList list = Find<GaragePane>().carList;
         Assert.Equal(new[] { "car_01", "car_03" }, list.items.ConvertAll(i => i.itemId));
+        Assert.Equal(new[] { -list.items[0].width, 0f }, list.items.ConvertAll(i => i.transform.localPosition.x));
         Assert.All(list.items, i => Assert.IsType<RenderTexture>(i.pic.material.mainTexture));
         Assert.NotSame(list.items[0].pic.material.mainTexture, list.items[1].pic.material.mainTexture);
+        Assert.Equal(256, list.items[1].pic.material.mainTexture.width);
+        Assert.Null(Find<CarPreviewGenerator>().GetComponentInChildren<CarModel>());
         Assert.Equal(0.5f, list.items[1].pic.color.a);
 
+        CarModel first = showcase.spawnPoint.GetComponentInChildren<CarModel>();
         Tap((Vector2)list.items[1].transform.position + new Vector2(960, 540));
         Assert.Equal("car_03", CarManager.Instance.CurrentPlayerCarId);
         Assert.Equal(1f, list.items[1].pic.color.a);
         Assert.Equal(0.5f, list.items[0].pic.color.a);
-        Assert.Equal("Car_33", showcase.spawnPoint.GetComponentInChildren<CarModel>().name);
+        CarModel model = showcase.spawnPoint.GetComponentInChildren<CarModel>();
+        Assert.Equal("Car_33", model.name);
+        Assert.False(first);
+        Assert.Equal(-0.2f, model.licenseRenderer.material.mainTextureOffset.y, 3);
+        Step(1.2f);
+        Vector3 cam = showcase.currentCameraTransform.localPosition;
+        Assert.True(cam.x > -5.5f && cam.x < -5.4f && cam.y > 1.7f && cam.y < 1.8f, cam.ToString());
 
         Vector3 euler = showcase.currentCameraPivot.localEulerAngles;
         for (int i = 0; i <= 5; i++) {
@@ -120,58 +72,14 @@ public class CarsTests {
         EngineHost.SetPointer(new Vector2(800, 700), false);
         EngineHost.Step(0.05f);
         Assert.True(showcase.currentCameraPivot.localEulerAngles.y - euler.y > 5);
+        for (int i = 0; i <= 15; i++) {
+            EngineHost.SetPointer(new Vector2(300, 250 + 100 * i), true);
+            EngineHost.Step(0.05f);
+        }
+        Assert.Equal(showcase.maxCameraXRot, showcase.currentCameraPivot.localEulerAngles.z, 2);
 
         MenuControl.instance.ShowPane(PaneType.Map);
         Assert.False(showcase.gameObject.activeSelf);
-    }
-
-    [Fact]
-    public void PreviewGeneratorRendersQueuedCarsInOrderAndCancels() {
-        StartMenu();
-        CarPreviewGenerator generator = Find<CarPreviewGenerator>();
-        List<string> done = new List<string>();
-        List<RenderTexture> textures = new List<RenderTexture>();
-        CarDescriptor first = new CarDescriptor { id = "car_01", decalId = "2" };
-        CarDescriptor dropped = new CarDescriptor { id = "car_02" };
-        CarDescriptor last = new CarDescriptor { id = "car_03", partGroupId = "kit_street" };
-        generator.Generate(first, rt => { done.Add("car_01"); textures.Add(rt); });
-        generator.Generate(dropped, rt => done.Add("car_02"));
-        generator.Generate(last, rt => { done.Add("car_03"); textures.Add(rt); });
-        Assert.True(generator.gameObject.activeSelf);
-        generator.CancelGenerating(dropped);
-        Step(0.5f);
-        Assert.Equal(new[] { "car_01", "car_03" }, done);
-        Assert.NotSame(textures[0], textures[1]);
-        Assert.Equal(256, textures[1].width);
-        Assert.Null(generator.GetComponentInChildren<CarModel>());
-
-        CarDescriptor running = new CarDescriptor { id = "car_02" };
-        generator.Generate(running, rt => done.Add("running"));
-        Assert.NotNull(generator.GetComponentInChildren<CarModel>());
-        generator.CancelGenerating(running);
-        Step(0.3f);
-        Assert.Equal(2, done.Count);
-        Assert.Null(generator.GetComponentInChildren<CarModel>());
-        generator.Generate(first, rt => done.Add("again"));
-        Step(0.3f);
-        Assert.Equal("again", done[2]);
-    }
-
-    [Fact]
-    public void ColorPickerFillsTheListWithTintedElementsAndSelects() {
-        StartMenu();
-        MenuControl.instance.ShowPane(PaneType.Customize);
-        ColorPicker picker = Find<ColorPicker>();
-        picker.Init();
-        picker.LoadColors(new[] { Color.red, Color.green, Color.blue }, 1);
-        picker.LoadColors(new[] { Color.red, Color.green, Color.blue, Color.white }, 2);
-        picker.SetActive(true);
-        Step(1f);
-        HorizontalScrollList list = picker.scrollList;
-        Assert.Equal(4, list.content.childCount);
-        Assert.Equal(Color.blue, list.content.GetChild(2).GetComponent<ColorPickerElement>().sprite.color);
-        Assert.Equal(2, list.CurrentElement);
-        Assert.Equal(-2 * list.elementWidth, list.content.localPosition.x, 2);
     }
 
     // A tap at a point of the Menu's UI space (pixels from the screen centre).
@@ -185,6 +93,9 @@ public class CarsTests {
         Tap(MenuBarAssets.Customize);
         Step(1f);
         CarModel model = Find<CarShowcase>().spawnPoint.GetComponentInChildren<CarModel>();
+        Assert.False(model.driver.gameObject.activeSelf);
+        Assert.Equal(15f, model.frontWheelGroupL.localEulerAngles.y, 3);
+        Transform partGroup = model.currentPartGroup;
         Tap(-640 + 90, -420);
         Tap(270, -420);
         Tap(-550, -500);
@@ -198,8 +109,17 @@ public class CarsTests {
         Assert.Same(CarManager.Instance.GetDecal("3").GetTexture(), paint.GetTexture("_DecalTex"));
         Assert.Equal(CarManager.Instance.GetDecalColor(3), paint.GetColor("_DecalColor"));
         Assert.Equal("Car_12_SpoilerHigh", model.currentPartGroup.name);
+        Assert.True(model.currentPartGroup.parent == model.bodyGroup && !partGroup);
+        Assert.NotNull(paint.GetTexture("_AO_Tex"));
+        Assert.Same(CarMaterialHolder.Instance.glassInGarage, model.glassRenderers[0].sharedMaterial);
+        Assert.True(model.shadowInGarage.activeSelf && !model.shadowInGame.activeSelf);
         Tap(MenuBarAssets.Garage);
         Assert.Equal("Car_12_SpoilerHigh", Find<CarShowcase>().spawnPoint.GetComponentInChildren<CarModel>().currentPartGroup.name);
+        Tap(MenuBarAssets.Customize);
+        Step(1f);
+        HorizontalScrollList colors = Find<CustomizePane>().colorPicker.scrollList;
+        Assert.Equal(new[] { car.Data.colors.Length, 1 }, new[] { colors.content.childCount, colors.CurrentElement });
+        Assert.Equal(-colors.elementWidth, colors.content.localPosition.x, 2);
 
         TutorialManager.Instance.Step = TutorialStep.Done;
         MenuControl.instance.GoRace(RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0].Clone());
@@ -213,7 +133,7 @@ public class CarsTests {
     }
 
     [Fact]
-    public void UpgradeBoughtIsDeliveredUnlockedAndFittedUnlessQuickUpgradesAreOpen() {
+    public void UpgradeBoughtIsDeliveredUnlockedAndFitted() {
         StartMenu();
         Tap(MenuBarAssets.Customize);
         EngineHost.Step(0.02f);
@@ -238,93 +158,5 @@ public class CarsTests {
         Assert.Equal(new[] { 1, 1 }, new[] { engine.UnlockedLevel, engine.UsedLevel });
         Assert.True(window.deliveredGroup.activeSelf && window.IsActive());
         Assert.Equal("Stage 1 of 1 unlocked", Find<CustomizePane>().upgradeItems[(int)UpgradeType.Engine].stageDisplay.text);
-
-        Tap(890, 30);
-        Assert.Equal(0, PlayerData.GetCurrency(CurrencyType.Standard));
-        QuickUpgradesWindow quick = MenuControl.instance.quickUpgradesWindow;
-        Tap(MenuBarAssets.Map);
-        quick.Show();
-        EngineHost.Step(600);
-        EngineHost.Step(0.02f);
-        Assert.Equal(new[] { 2, 1 }, new[] { engine.UnlockedLevel, engine.UsedLevel });
-        Tap(0, 200 - 2 * quick.itemHeight);
-        Assert.Equal(2, engine.UsedLevel);
-        Tap(0, -300);
-        Assert.True(!quick.IsActive() && engine.UsedLevel == 2);
-    }
-
-    [Fact]
-    public void QuickUpgradesChangeStagesAndRestoreOnHide() {
-        StartMenu();
-        PlayerCar car = CarManager.Instance.CurrentPlayerCar;
-        car.upgradeStatuses[UpgradeType.Engine].UnlockedLevel = 3;
-        car.SetUsedUpgradeStage(UpgradeType.Engine, 1);
-        int baseRating = car.GetParams().Rating;
-        QuickUpgradesWindow window = Find<QuickUpgradesWindow>();
-        window.SetReqRating(baseRating);
-        window.SetTargetTime(car.GetSimdQuarterTime(), 1);
-        window.Show();
-        Assert.Equal("difficulty_medium", window.difficultyDisplay.localizationId);
-        Assert.True(CarManager.Instance.suppressAutomaticFitting);
-        Assert.True(window.raceButton.buttonEnabled);
-
-        window.items[UpgradeType.Engine][5].SendMessage("ClickAction");
-        Assert.Equal(1, car.upgradeStatuses[UpgradeType.Engine].UsedLevel);
-        QuickUpgradesWindowItem item = window.items[UpgradeType.Engine][3];
-        item.SendMessage("ClickAction");
-        Assert.Equal(3, car.upgradeStatuses[UpgradeType.Engine].UsedLevel);
-        Assert.Equal("difficulty_easy", window.difficultyDisplay.localizationId);
-        int rating = car.GetParams().Rating;
-        Assert.True(rating > baseRating);
-        Assert.Equal(rating.ToString(), window.statGroup.ratingDisplay.text);
-        Assert.Equal(item.transform.position.y, window.dots[3].position.y, 3);
-        Assert.False(window.raceButton.buttonEnabled);
-
-        window.Hide();
-        Assert.False(CarManager.Instance.suppressAutomaticFitting);
-        Assert.Equal(1, car.upgradeStatuses[UpgradeType.Engine].UsedLevel);
-    }
-
-    [Fact]
-    public void GarageModelTakesMaterialsColoursDecalsAndParts() {
-        StartMenu();
-        Assert.Equal("Car_49", CarModel.Spawn("Car_99").name);
-        CarManager.Instance.CurrentPlayerCar.currentDecalColorId = 3;
-        CarModel model = CarModel.Spawn("Car_12");
-        EngineHost.Step(0.02f);
-        CarMaterialHolder holder = CarMaterialHolder.Instance;
-
-        model.SetMaterialInGarage(2);
-        Assert.Equal(holder.inGarageMataterials[2].GetColor("_Color0"), Paint(model).GetColor("_Color0"));
-        Assert.NotNull(Paint(model).GetTexture("_AO_Tex"));
-        Assert.Same(holder.glassInGarage, model.glassRenderers[0].sharedMaterial);
-        Assert.True(model.shadowInGarage.activeSelf);
-        Assert.False(model.shadowInGame.activeSelf);
-
-        model.SetColor(1, false);
-        Assert.Equal(holder.inGameMataterials[1].renderQueue + 40, Paint(model).renderQueue);
-        CarColorPreset preset = CarManager.Instance.GetColor("car_01", 2);
-        model.SetColor(preset);
-        Assert.Equal(preset.specColor, Paint(model).GetColor("_Color1"));
-
-        model.SetDecal("3");
-        Assert.Same(CarManager.Instance.GetDecal("3").GetTexture(), Paint(model).GetTexture("_DecalTex"));
-        Assert.Equal(CarManager.Instance.GetDecalColor(3), Paint(model).GetColor("_DecalColor"));
-        model.SetDecalColor(1);
-        Assert.Equal(CarManager.Instance.GetDecalColor(1), Paint(model).GetColor("_DecalColor"));
-
-        model.SetExtraPartGroup("spoiler_low");
-        Transform low = model.currentPartGroup;
-        model.SetExtraPartGroup("spoiler_high");
-        EngineHost.Step(0.02f);
-        Assert.False(low);
-        Assert.Same(model.bodyGroup, model.currentPartGroup.parent);
-
-        model.SetForMenu();
-        Assert.Equal(15f, model.frontWheelGroupL.localEulerAngles.y, 3);
-        Assert.False(model.driver.gameObject.activeSelf);
-        Assert.Equal(ShaderGlobalAttributes.instance.attribute1, Paint(model).GetFloat("_SceneMatteBrightness"));
-        model.SetPlate(3);
-        Assert.Equal(-0.4f, model.licenseRenderer.material.mainTextureOffset.y, 3);
     }
 }

@@ -5,15 +5,15 @@ using UnityEngine.SceneManagement;
 
 public class MapTests {
     static void Fresh() {
+        TestSetup.NewLaunch(typeof(Notifications), typeof(TapjoyManager), typeof(AppStateEventDispatcher), typeof(Connectivity), typeof(GameServices));
         EngineHost.Reset();
         GameAssets.RegisterAll();
-        PlayerData.Init();
-        CarManager.Instance.AddPlayerCar("car_01");
     }
 
+    // The game's start on the save made so far: Global loads the Menu.
     static MapPane LoadMenu() {
-        SceneManager.LoadScene("Menu");
-        EngineHost.Step(0.02f);
+        SceneManager.LoadScene(GameAssets.StartScene);
+        StepSeconds(0.2f);
         return MenuControl.instance.mapPane;
     }
 
@@ -31,11 +31,8 @@ public class MapTests {
 
     // From the game's start, with the tutorial done and car_03 in use.
     static MapPane StartGame() {
-        TestSetup.NewLaunch(typeof(Notifications), typeof(TapjoyManager), typeof(AppStateEventDispatcher), typeof(Connectivity), typeof(GameServices));
-        EngineHost.Reset();
-        GameAssets.RegisterAll();
-        SceneManager.LoadScene(GameAssets.StartScene);
-        StepSeconds(0.2f);
+        Fresh();
+        LoadMenu();
         TutorialManager.Instance.Step = TutorialStep.Done;
         CarManager.Instance.AddPlayerCar("car_03");
         CarManager.Instance.CurrentPlayerCarId = "car_03";
@@ -168,37 +165,6 @@ public class MapTests {
     }
 
     [Fact]
-    public void DailyListItemShowsDayRewardAndState() {
-        Fresh();
-        DailyRaceData race = RaceManager.Instance.GetTierData(1).dailyRaceGroup.races[1];
-        DailyListItem item = DailyListItem.CreateDaily();
-        item.SetDaily(race, DailyState.Active);
-
-        Assert.Equal("2", item.itemId);
-        Assert.Equal("daily_day", item.nameDisplay.localizationId);
-        Assert.Equal("2", item.rewardAmountDisplay.text);
-        Assert.Same(MenuSprites.Instance.GetCurrencySprite(MenuSprites.CurrencySpriteType.PremiumColor), item.iconRenderer.sprite);
-        Assert.Equal("1", item.fuelDisplay.text);
-        Assert.Equal(0f, item.rewardGroup.localPosition.x);
-
-        Material shared = item.charPic.sharedMaterial;
-        item.RefreshCompletion(DailyState.Completed);
-        Assert.Same(MenuSprites.Instance.checkSprite, item.completionPic.sprite);
-        Assert.True(item.bustedObject.activeSelf && !item.fuelGroup.activeSelf);
-        Assert.Equal(1f, item.charPic.material.GetFloat("_GrayscaleFactor"));
-        item.RefreshCompletion(DailyState.ActiveFailed);
-        Assert.Same(MenuSprites.Instance.crossSprite, item.completionPic.sprite);
-        Assert.Equal(Color.red, item.completionPic.color);
-        Assert.Same(shared, item.charPic.sharedMaterial);
-        item.RefreshCompletion(DailyState.Failed);
-        Assert.Equal(Color.white, item.completionPic.color);
-        item.RefreshCompletion(DailyState.Inactive);
-        Assert.Null(item.completionPic.sprite);
-        Assert.Equal(0.255f, item.charPic.color.r, 3);
-        Assert.True(item.fuelGroup.activeSelf && !item.bustedObject.activeSelf);
-    }
-
-    [Fact]
     public void WonRankingRaceShowsTheClimbBackInMenu() {
         StartGame();
         RankingWindow window = MenuControl.instance.rankingWindow;
@@ -238,6 +204,11 @@ public class MapTests {
         Assert.True(window.IsActive());
         DailyListItem[] rows = window.itemParent.GetComponentsInChildren<DailyListItem>();
         Assert.Equal(new[] { 1f, .255f, .255f }, rows.Select(r => r.charPic.color.r));
+        DailyListItem day2 = rows[1];
+        Assert.Equal(new[] { "2", "daily_day", "2", "1" }, new[] { day2.itemId, day2.nameDisplay.localizationId, day2.rewardAmountDisplay.text, day2.fuelDisplay.text });
+        Assert.Same(MenuSprites.Instance.GetCurrencySprite(MenuSprites.CurrencySpriteType.PremiumColor), day2.iconRenderer.sprite);
+        Assert.Equal(0f, day2.rewardGroup.localPosition.x);
+        Assert.True(day2.completionPic.sprite == null && day2.fuelGroup.activeSelf && !day2.bustedObject.activeSelf);
         EngineHost.PressKey(KeyCode.Escape);
         EngineHost.Step(0.02f);
         Assert.False(window.IsActive());
@@ -264,9 +235,22 @@ public class MapTests {
         Assert.Equal(DailyState.Active, daily.GetState(1, 3));
         daily.RaceFinished(1, false);
         Assert.Equal(DailyState.ActiveFailed, daily.GetState(1, 3));
+        Assert.Equal(Color.red, ReopenedRow(1).completionPic.color);
         PlayerPrefs.SetString("daily_last", cooledDown);
         Assert.Equal(DailyState.Failed, daily.GetState(1, 3));
         Assert.Equal(DailyState.Completed, daily.GetState(0, 3));
+        DailyListItem failed = ReopenedRow(1);
+        Assert.Equal(Color.white, failed.completionPic.color);
+        Assert.Same(MenuSprites.Instance.crossSprite, failed.completionPic.sprite);
+        Assert.Equal(0f, failed.charPic.material.GetFloat("_GrayscaleFactor"));
+    }
+
+    // Closes the daily list and opens it again from the info bar; returns the day's row.
+    static DailyListItem ReopenedRow(int day) {
+        DailyListWindow window = MenuControl.instance.mapPane.dailyListWindow;
+        window.EscapeButtonAction();
+        Tap(0, -150);
+        return window.itemParent.GetComponentsInChildren<DailyListItem>()[day];
     }
 
     [Fact]
@@ -275,6 +259,7 @@ public class MapTests {
         Tap(250, 60);
         CheckboxGroup boxes = map.bossCheckboxes;
         Assert.Equal(new[] { true, true, true, true }, boxes.checkboxes.Select(b => b.activeInHierarchy));
+        Assert.Equal(new[] { -135f, -45f, 45f, 135f }, boxes.checkboxes.Select(b => b.transform.localPosition.x));
         Assert.DoesNotContain(boxes.checkmarks, c => c.enabled);
 
         Tap(0, 0);
@@ -282,11 +267,12 @@ public class MapTests {
         boxes = map.bossCheckboxes;
         Assert.Equal(RaceVariant.Boss, map.infoBar.currentRaceVariant);
         Assert.Equal(new[] { true, false, false, false }, boxes.checkmarks.Select(c => c.enabled));
-        Assert.True(boxes.checkboxes[1].GetComponent<Animation>().isPlaying);
+        Animation pop = boxes.checkboxes[1].GetComponent<Animation>();
+        Assert.True(pop.isPlaying && pop["CheckboxNext"].speed == 2f);
     }
 
     [Fact]
-    public void TouchesReachTheQuickUpgradesRaceButton() {
+    public void QuickUpgradesOpenForAnOverratedCarTryStagesRestoreThemOnCloseAndRace() {
         StartGame();
         RaceManager.SetStep(1, RaceVariant.Boss, 4);
         PlayerCar car = CarManager.Instance.CurrentPlayerCar;
@@ -298,7 +284,38 @@ public class MapTests {
         Tap(650 - 250, -200);
         Tap(0, 0);
         QuickUpgradesWindow window = MenuControl.instance.quickUpgradesWindow;
-        Assert.True(window.IsActive() && !window.raceButton.buttonEnabled);
+        Assert.True(window.IsActive() && !window.raceButton.buttonEnabled && CarManager.Instance.suppressAutomaticFitting);
+        Assert.Equal(new[] { "230", "difficulty_easy" }, new[] { window.requirementDisplay.text, window.difficultyDisplay.localizationId });
+        Tap(-240, 200 - window.itemHeight);
+        Assert.Equal(0, car.upgradeStatuses[UpgradeType.Tires].UsedLevel);
+        Tap(0, 200);
+        Assert.Equal(0, car.upgradeStatuses[UpgradeType.Engine].UsedLevel);
+        Assert.Equal(car.GetParams().Rating.ToString(), window.statGroup.ratingDisplay.text);
+        Assert.Equal((float)car.GetParams().Stats.power / window.statGroup.maxPower, window.statGroup.powerBar.mainBar.localScale.x, 3);
+        Assert.Equal(window.items[UpgradeType.Engine][0].transform.position.y, window.dots[3].position.y, 3);
+        Assert.True(window.raceButton.buttonEnabled);
+        EngineHost.PressKey(KeyCode.Escape);
+        EngineHost.Step(0.02f);
+        Assert.False(window.IsActive() || CarManager.Instance.suppressAutomaticFitting);
+        Assert.Equal(5, car.upgradeStatuses[UpgradeType.Engine].UsedLevel);
+
+        // Tires bought earlier arrive while the window is open: offered at once, fitted by a touch; the
+        // delivery window's Show me closes the window and keeps the fit.
+        DeliveryManager.StartUpgradeDelivery(car.carId, UpgradeType.Tires, 1);
+        Tap(-100, -300);
+        Tap(0, 0);
+        EngineHost.Step(600);
+        EngineHost.Step(0.02f);
+        Assert.True(window.IsActive() && DeliveryWindow.instance.deliveredGroup.activeInHierarchy);
+        Tap(-240, 200 - window.itemHeight);
+        Assert.Equal(1, car.upgradeStatuses[UpgradeType.Tires].UsedLevel);
+        Tap(0, -300);
+        Assert.False(window.IsActive());
+        Assert.Equal(1, car.upgradeStatuses[UpgradeType.Tires].UsedLevel);
+        Assert.True(MenuControl.instance.panes[(int)PaneType.Customize].activeSelf);
+
+        Tap(MenuBarAssets.Map.x - 960, MenuBarAssets.Map.y - 540);
+        Tap(0, 0);
         Tap(0, 200);
         Tap(0, -260);
         Assert.Same(RaceManager.Instance.GetTierData(2).modifiedGroup.races[0], Race.current.raceData);

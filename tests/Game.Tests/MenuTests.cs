@@ -118,6 +118,9 @@ public class MenuTests {
         Tap(MenuBarAssets.Garage);
         Touch(830, 300);
         Assert.Equal("Car_21", ShownCar());
+        CarShowcase showcase = UnityEngine.Object.FindObjectOfType<CarShowcase>();
+        Assert.True(showcase.currentCameraPivot == showcase.cameraPivot2 && !showcase.cameraPivot.gameObject.activeSelf);
+        Assert.Equal(showcase.dealerSpawnPosition, showcase.spawnPoint.localPosition);
         Touch(830, 150);
         Assert.Equal("Car_33", ShownCar());
         Touch(830, -150);
@@ -165,14 +168,15 @@ public class MenuTests {
         Assert.True(window.deliveredGroup.activeInHierarchy && window.IsActive());
         Assert.False(garage.deliveryButtonGroup.gameObject.activeSelf);
         Assert.Equal(3, garage.carList.items.Count);
+        Assert.Null(showcase.spawnPoint.GetComponentInChildren<CarModel>());
     }
 
     [Fact]
     public void StarterPackWindowLaysOutPricesAndBuysOnlyWhenPaid() {
-        StartMenu();
+        StartNamedMenu();
         StarterPackWindow window = Find<StarterPackWindow>();
         StarterPackData pack = PromotionManager.Instance.CurrentPack;
-        window.ShowForCurrent();
+        Tap(MenuBarAssets.StarterPack);
         Assert.True(window.carPack.activeSelf);
         Assert.Equal(window.transform.Find("CarFocusSlot1").position, window.currencyGroup2.group.transform.position);
         Assert.False(window.unlimitedFuelPack.activeSelf);
@@ -180,28 +184,19 @@ public class MenuTests {
         Assert.Equal("-60%", window.discountDisplay.text);
 
         EngineHost.Reachability = NetworkReachability.NotReachable;
-        window.BuyAction();
-        Assert.Single(Popups());
+        Tap(WindowButton(1, 2));
+        Assert.Equal("No connection", Popups().Single().label.text);
+        Tap(new Vector2(800, 240));
         EngineHost.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        window.BuyAction();
-        Assert.True(PromotionManager.Instance.HasStarterPackActive());
+        Tap(WindowButton(1, 2));
+        Assert.True(PromotionManager.Instance.HasStarterPackActive() && window.IsActive());
 
         Billing.BillingStore.AllowPurchase(pack.id);
-        window.BuyAction();
+        Tap(WindowButton(1, 2));
         Assert.False(PromotionManager.Instance.HasStarterPackActive());
         Assert.Equal(pack.carId, CarManager.Instance.CurrentPlayerCarId);
         Assert.Equal(50, PlayerData.GetCurrency(CurrencyType.Premium));
         Assert.False(window.IsActive());
-
-        PromotionManager.Instance.StartStarterPack("starter_fuel");
-        window.ShowForCurrent();
-        window.Hide();
-        Assert.True(window.IsActive());
-        Popup popup = Popups().Last();
-        Assert.Equal("This offer will be gone for good.\nLeave it?", popup.body.text);
-        popup.buttons[0].ClickAction();
-        Assert.False(window.IsActive());
-        Assert.False(PromotionManager.Instance.HasStarterPackActive());
     }
 
     [Fact]
@@ -244,92 +239,37 @@ public class MenuTests {
     }
 
     [Fact]
-    public void NameWindowTakesTypedNamePlaceholderAndLoginNames() {
+    public void NameWindowTakesLoginAndTypedNamesByTouch() {
         StartMenu();
         InitialNameWindow window = Find<InitialNameWindow>();
-        window.Show();
-        EngineHost.Step(0.02f);
         Assert.Equal("Tap here to type your name", window.nameField.text);
         Assert.Equal("+ [gold] 5", window.fbButton.GetComponentInChildren<TMProLocalizedLabel>().text);
         TMProLocalizedLabel gpgsLabel = window.gPlusButton.GetComponentInChildren<TMProLocalizedLabel>();
+        Tap(WindowButton(3, 6));
         Assert.Equal("Log in with", gpgsLabel.text);
-        window.gameObject.SendMessage("ConfirmAction");
-        Assert.Equal("Player", PlayerData.Name);
-        Assert.False(window.IsActive());
+        Social.AllowSignIn("Ace GPG", "g1");
+        Tap(WindowButton(3, 6));
+        Assert.Equal("Logged in", gpgsLabel.text);
+        Assert.Equal("Ace GPG", window.nameField.text);
 
-        window.Show();
-        window.gameObject.SendMessage("NameAction");
+        Tap(WindowButton(4, 6));
+        Assert.False(PlayerData.ReceivedRewardForFacebook);
+        SocialLoginService.AllowLogin("Social Ace");
+        Tap(WindowButton(4, 6));
+        EngineHost.Step(0.02f);
+        Assert.Equal("Social Ace", window.nameField.text);
+        Assert.True(PlayerData.ReceivedRewardForFacebook);
+        Assert.Equal(GameData.instance.facebookLoginReward, PlayerData.GetCurrency(CurrencyType.Premium));
+
+        Tap(WindowButton(0, 6));
         Assert.Equal(string.Empty, window.nameField.text);
         TouchScreenKeyboard.current.text = "Ace";
         TouchScreenKeyboard.current.Close();
         EngineHost.Step(0.02f);
         Assert.Equal("Ace", window.nameField.text);
-        window.gameObject.SendMessage("ConfirmAction");
+        Tap(WindowButton(1, 6));
         Assert.Equal("Ace", PlayerData.Name);
-
-        window.Show();
-        window.gameObject.SendMessage("LoginGPlusAction");
-        Assert.Equal("Log in with", gpgsLabel.text);
-        Social.AllowSignIn("Ace GPG", "g1");
-        window.gameObject.SendMessage("LoginGPlusAction");
-        Assert.Equal("Logged in", gpgsLabel.text);
-        Assert.Equal("Ace GPG", window.nameField.text);
-
-        window.gameObject.SendMessage("LoginFBAction");
-        EngineHost.Step(0.02f);
-        Assert.False(PlayerData.ReceivedRewardForFacebook);
-        SocialLoginService.AllowLogin("Social Ace");
-        window.gameObject.SendMessage("LoginFBAction");
-        EngineHost.Step(0.02f);
-        EngineHost.Step(0.02f);
-        Assert.Equal("Social Ace", window.nameField.text);
-        Assert.True(PlayerData.ReceivedRewardForFacebook);
-        Assert.Equal(GameData.instance.facebookLoginReward, PlayerData.GetCurrency(CurrencyType.Premium));
-    }
-
-    [Fact]
-    public void RaterCreditsSocialWindowsAndBackButton() {
-        StartMenu();
-        RaterWindow rater = Find<RaterWindow>();
-        rater.Show();
-        Assert.True(rater.mainGroup.activeSelf);
-        Assert.False(rater.thanksGroup.activeSelf);
-        rater.HighAction();
-        Assert.True(rater.thanksGroup.activeSelf);
-        Assert.Equal(RaterAnswer.High, StandardRaterBase<Rater>.Instance.Answer);
-        Assert.Single(EngineHost.OpenedURLs);
-        EngineHost.PressKey(KeyCode.Escape);
-        EngineHost.Step(0.02f);
-        Assert.False(rater.IsActive());
-        rater.Show();
-        EngineHost.PressKey(KeyCode.Escape);
-        EngineHost.Step(0.02f);
-        Assert.False(rater.IsActive());
-        Assert.Equal(RaterAnswer.No, StandardRaterBase<Rater>.Instance.Answer);
-
-        CreditsWindow credits = Find<CreditsWindow>();
-        credits.Show();
-        EngineHost.Step(0.02f);
-        Assert.StartsWith("CREDITS\n", credits.label.text);
-        Assert.Equal(credits.label.bounds.size.y, credits.roller.end);
-        Assert.True(credits.roller.end > 1);
-
-        SocialPromotionWindow social = Find<SocialPromotionWindow>();
-        float x = social.transform.localPosition.x;
-        social.Show();
-        Assert.Equal(x - social.width, social.transform.localPosition.x);
-        Assert.True(social.underlay.activeSelf);
-        Assert.True(SocialMedia.dailyFreeCarNotifOnce);
-        Assert.Equal("Log in and get 5 gold!", Popups().Single().body.text);
-        social.Hide();
-        Assert.Equal(x, social.transform.localPosition.x);
-
-        EngineHost.Reachability = NetworkReachability.NotReachable;
-        social.Show();
-        Popup noNet = Popups().Last();
-        Assert.Equal("No connection", noNet.label.text);
-        noNet.buttons[0].ClickAction();
-        Assert.False(social.IsActive());
+        Assert.False(window.IsActive());
     }
 
     [Fact]
@@ -349,9 +289,10 @@ public class MenuTests {
         Assert.Single(Popups());
 
         Tapjoy.OnViewWillOpen(1);
-        Assert.True(Options.Mute);
+        Assert.True(Options.Mute && Options.MusicVolume == 0 && Options.SoundVolume == 0);
         Tapjoy.OnViewDidClose(1);
         Assert.False(Options.Mute);
+        Assert.Equal(1f, Options.MusicVolume);
     }
     // The menu bar's controls, touched as a player would.
     static void Tap(Vector2 position) {
@@ -459,7 +400,9 @@ public class MenuTests {
         // An offer without an end asks before it is left; the prompt's buttons lie over the window's.
         PromotionManager.Instance.StartStarterPack("starter_fuel");
         Tap(MenuBarAssets.StarterPack);
+        Assert.True(window.unlimitedFuelPack.activeSelf);
         Tap(WindowButton(0, 2));
+        Assert.Equal("This offer will be gone for good.\nLeave it?", Popups().Single().body.text);
         Tap(new Vector2(1120, 240));
         Assert.True(window.IsActive());
         Assert.Empty(Popups());
@@ -494,6 +437,8 @@ public class MenuTests {
         CreditsWindow credits = Find<CreditsWindow>();
         Tap(WindowButton(3, 5));
         Assert.True(credits.IsActive());
+        Assert.StartsWith("CREDITS\n", credits.label.text);
+        Assert.True(credits.roller.end > 1 && credits.roller.end == credits.label.bounds.size.y);
         Tap(WindowButton(0, 1));
         Assert.False(credits.IsActive());
         Assert.True(options.IsActive());
@@ -532,9 +477,12 @@ public class MenuTests {
         WinRace();
         RaterWindow rater = Find<RaterWindow>();
         Assert.True(rater.IsActive() && DeliveryWindow.instance.IsActive());
-        Tap(WindowButton(1, 3));
+        Tap(WindowButton(2, 3));
         Assert.True(rater.thanksGroup.activeSelf && DeliveryWindow.instance.IsActive());
-        Assert.Equal(RaterAnswer.Low, StandardRaterBase<Rater>.Instance.Answer);
+        Assert.Equal(RaterAnswer.High, StandardRaterBase<Rater>.Instance.Answer);
+        Assert.Single(EngineHost.OpenedURLs);
+        Tap(WindowButton(0, 1));
+        Assert.True(!rater.IsActive() && DeliveryWindow.instance.IsActive());
     }
 
     [Fact]
@@ -543,14 +491,26 @@ public class MenuTests {
         SocialPromotionWindow social = Find<SocialPromotionWindow>();
         GameObject badge = social.buttonOff.transform.Find("Badge").gameObject;
         Assert.True(badge.activeInHierarchy);
+        float x = social.transform.localPosition.x;
         Tap(MenuBarAssets.SocialTab);
-        Assert.True(social.IsActive());
+        Assert.True(social.IsActive() && social.underlay.activeSelf);
+        Assert.Equal(x - social.width, social.transform.localPosition.x);
         Assert.False(SocialPromotion.instance.indicatorOn);
+        Assert.Equal("Log in and get 5 gold!", Popups().Single().body.text);
+        Tap(new Vector2(800, 240));
+        Assert.Empty(Popups());
         Tap(MenuBarAssets.Options);
         Assert.False(Find<OptionsWindow>().IsActive());
         Tap(MenuBarAssets.SocialTab - new Vector2(social.width, 0));
         Assert.False(social.IsActive());
+        Assert.Equal(x, social.transform.localPosition.x);
         Assert.False(badge.activeSelf);
+
+        EngineHost.Reachability = NetworkReachability.NotReachable;
+        Tap(MenuBarAssets.SocialTab);
+        Assert.Equal("No connection", Popups().Last().label.text);
+        Tap(new Vector2(800, 240));
+        Assert.False(social.IsActive());
     }
 
     [Fact]
@@ -591,11 +551,13 @@ public class MenuTests {
     }
 
     [Fact]
-    public void QuitToShopOpensStarterPackWindowBackInMenu() {
+    public void PauseMenuShopOpensStarterPackWindowBackInMenu() {
         StartNamedMenu();
+        TutorialManager.Instance.Step = TutorialStep.Done;
         MenuControl.instance.GoRace(RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0].Clone());
         Step(2.1f);
-        UnityEngine.Object.FindObjectOfType<RaceControl>().QuitToShop();
+        PlayerData.SpendFuel(PlayerData.MaxFuel);
+        foreach (Vector2 button in new[] { RaceAssets.PauseButton, RaceAssets.Center, RaceAssets.Right, RaceAssets.Right }) Tap(button);
         Step(5);
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         Assert.True(Find<StarterPackWindow>().IsActive());

@@ -316,6 +316,10 @@ public class RaceTests {
         CarHolder holder = control.playerCar;
         CarModel model = holder.GetComponentInChildren<CarModel>();
         Assert.NotNull(model.animData);
+        Assert.True(model.shadowInGame.activeSelf);
+        CarModel opponent = control.opponentCar.GetComponentInChildren<CarModel>();
+        Assert.Equal(new[] { model.colorableRenderers[0].material.renderQueue, CarMaterialHolder.Instance.wheelsInGame.renderQueue }.Select(q => q + 40),
+            new[] { opponent.colorableRenderers[0].material.renderQueue, opponent.wheelRenderers[0].material.renderQueue });
         float idlePitch = holder.carAudio.engine.pitch;
         Touch(RaceAssets.Throttle, true);
         Run(0.5f);
@@ -406,7 +410,8 @@ public class RaceTests {
         Assert.Equal(0.75f, control.ui.transform.localScale.x, 3);
         GFXLoader icon = null;
         SceneManager.sceneLoaded += (scene, mode) => icon = icon ?? Object.FindObjectOfType<GFXLoader>();
-        control.QuitToMain();
+        // The scaled HUD's buttons lie three quarters as far from the narrow screen's centre.
+        foreach (Vector2 button in new[] { RaceAssets.PauseButton, RaceAssets.Left }) Tap(new Vector2(720 + (button.x - 960) * 0.75f, button.y));
         for (int i = 0; i < 10 && !icon; i++) EngineHost.Step(0.5f);
         Assert.Equal(180, icon.transform.localEulerAngles.y, 1);
         EngineHost.Step(0.5f);
