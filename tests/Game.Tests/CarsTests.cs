@@ -64,22 +64,30 @@ public class CarsTests {
         Vector3 cam = showcase.currentCameraTransform.localPosition;
         Assert.True(cam.x > -5.5f && cam.x < -5.4f && cam.y > 1.7f && cam.y < 1.8f, cam.ToString());
 
-        Vector3 euler = showcase.currentCameraPivot.localEulerAngles;
-        for (int i = 0; i <= 5; i++) {
-            EngineHost.SetPointer(new Vector2(300 + 100 * i, 700), true);
-            EngineHost.Step(0.05f);
-        }
-        EngineHost.SetPointer(new Vector2(800, 700), false);
-        EngineHost.Step(0.05f);
-        Assert.True(showcase.currentCameraPivot.localEulerAngles.y - euler.y > 5);
-        for (int i = 0; i <= 15; i++) {
-            EngineHost.SetPointer(new Vector2(300, 250 + 100 * i), true);
-            EngineHost.Step(0.05f);
-        }
+        // Swipes at a phone's 60 frames a second: across the screen the car turns about half a turn
+        // its way, many times its idle drift; a short vertical swipe tilts it to the clamp.
+        float idle = Swipe(showcase, null, Vector2.zero);
+        Assert.True(Swipe(showcase, new Vector2(200, 700), new Vector2(1300, 0)) > 10 * idle);
+        Assert.True(Swipe(showcase, new Vector2(1500, 700), new Vector2(-1300, 0)) < -10 * idle);
+        Swipe(showcase, new Vector2(300, 300), new Vector2(0, 300));
         Assert.Equal(showcase.maxCameraXRot, showcase.currentCameraPivot.localEulerAngles.z, 2);
 
         MenuControl.instance.ShowPane(PaneType.Map);
         Assert.False(showcase.gameObject.activeSelf);
+    }
+
+    // Holds the pointer from start over a second while moving it by move (or leaves the screen untouched
+    // when start is null), then lets go for a second; the car's turn in degrees.
+    static float Swipe(CarShowcase showcase, Vector2? start, Vector2 move) {
+        float turn = 0;
+        for (int i = 0; i <= 120; i++) {
+            if (start.HasValue)
+                EngineHost.SetPointer(start.Value + move * Mathf.Min(i, 60) / 60, i <= 60);
+            float yaw = showcase.currentCameraPivot.localEulerAngles.y;
+            EngineHost.Step(1 / 60f);
+            turn += Mathf.DeltaAngle(yaw, showcase.currentCameraPivot.localEulerAngles.y);
+        }
+        return turn;
     }
 
     // A tap at a point of the Menu's UI space (pixels from the screen centre).

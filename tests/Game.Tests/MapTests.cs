@@ -307,6 +307,7 @@ public class MapTests {
         EngineHost.Step(600);
         EngineHost.Step(0.02f);
         Assert.True(window.IsActive() && DeliveryWindow.instance.deliveredGroup.activeInHierarchy);
+        Assert.Equal(new[] { 1, 0 }, new[] { car.upgradeStatuses[UpgradeType.Tires].UnlockedLevel, car.upgradeStatuses[UpgradeType.Tires].UsedLevel });
         Tap(-240, 200 - window.itemHeight);
         Assert.Equal(1, car.upgradeStatuses[UpgradeType.Tires].UsedLevel);
         Tap(0, -300);
