@@ -51,6 +51,8 @@ public class CarModel : MonoBehaviour {
 
 	private Material envCarWindowMaterial;
 
+	private float flashEnd;
+
 	public float length = -1;
 	private bool isRace = false;
 
@@ -70,7 +72,7 @@ public class CarModel : MonoBehaviour {
 
 
 	public GameObject[] nitroEffectSlots;
-    List<ParticleSystem> nitroEffects; // would be better to find the nitro flame slots in the parts group, however since we preload the parts data we can't do that since the objects aren't instantiated yet
+    List<ParticleSystem> nitroEffects = new List<ParticleSystem>(); // would be better to find the nitro flame slots in the parts group, however since we preload the parts data we can't do that since the objects aren't instantiated yet
 
 	public Transform currentPartGroup;
 
@@ -159,7 +161,7 @@ public class CarModel : MonoBehaviour {
 
     /// <summary>
     /// This overload does not call CreateNitroParticle; nitro effects come from SetExtraPartGroup,
-    /// and only while isRace is set, so a non-race setup ends with nitroEffects still null.
+    /// and only while isRace is set, so a non-race setup ends with no nitro effects.
     /// </summary>
     public void Setup(CarDescriptor descriptor, bool withAnims = false, bool isPlayer = true){
 		if(withAnims){
@@ -176,13 +178,16 @@ public class CarModel : MonoBehaviour {
     }
 
     /// <summary>
-    /// Reuses the list when it exists but does not destroy previously spawned particles, so calling
-    /// it twice leaves the old flames parented under the slots.
+    /// Reuses the list when it exists and destroys previously spawned particles, so calling it
+    /// twice leaves one set of flames under the slots.
     /// </summary>
     private void CreateNitroParticle(){
 		if(nitroEffects == null){
 			nitroEffects = new List<ParticleSystem> ();
 		}else{
+			foreach (ParticleSystem p in nitroEffects){
+				Destroy(p.gameObject);
+			}
 			nitroEffects.Clear();
 		}
 
@@ -503,6 +508,7 @@ public class CarModel : MonoBehaviour {
 		// parts. Destroy is deferred to the end of the frame.
 		if(currentPartGroup) { // destroy the previous one
 			Destroy(currentPartGroup.gameObject);
+			nitroEffects.RemoveAll(p => p.transform.IsChildOf(currentPartGroup));
 		}
 		if(string.IsNullOrEmpty(id)) { // empty id means 'none'
 			return;
@@ -521,8 +527,8 @@ public class CarModel : MonoBehaviour {
                         
                     if (carPartGroup) {
 
-						// The guard checks the model's own slots, but the effects it destroys may
-						// have come from an earlier part group.
+						// An earlier part group's flames left the list with it, so any left here
+						// are the model's own, which the part group's flames replace.
 						if (nitroEffectSlots.Length > 0)
 						{
 							//Destroy Existing Effects
@@ -581,18 +587,22 @@ public class CarModel : MonoBehaviour {
 
 	/// <summary>
 	/// Tweens body, spec and decal colours to white over 0.2 s and back over the next 0.2 s.
-	/// Colours are read first, so a second flash started mid-tween restores the whitened value.
+	/// A flash asked for while one runs is skipped, so no flash reads and restores whitened colours.
 	/// </summary>
 	void Flash() {
 		float t1 = 0.2f;
 		float t2 = 0.2f;
+		if(Time.time < flashEnd) {
+			return;
+		}
+		flashEnd = Time.time + t1 + t2;
 
 		if(envMaterial) {
 
 			Material m = envMaterial;
 			Color c1 = m.GetColor("_Color0");
-			m.DOColor(Color.white, t1);
-            m.DOColor(c1, t2).SetDelay(t1);
+			m.DOColor(Color.white, "_Color0", t1);
+            m.DOColor(c1, "_Color0", t2).SetDelay(t1);
             
 			Color c2 = m.GetColor("_Color1");
             m.DOColor(Color.white, "_Color1", t1);
@@ -607,8 +617,8 @@ public class CarModel : MonoBehaviour {
 				Material m = colorableRenderers[i].material;
 				
 				Color c1 = m.GetColor("_Color0");
-		        m.DOColor(Color.white, t1);
-		        m.DOColor(c1, t2).SetDelay(t1);
+		        m.DOColor(Color.white, "_Color0", t1);
+		        m.DOColor(c1, "_Color0", t2).SetDelay(t1);
 
 				Color c2 = m.GetColor("_Color1");
 				m.DOColor(Color.white, "_Color1", t1);

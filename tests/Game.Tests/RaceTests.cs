@@ -342,14 +342,18 @@ public class RaceTests {
         Tap(RaceAssets.GearUp);
         Assert.Equal(0, AchievementManager.Instance.shiftStreak);
 
+        Color paint = model.colorableRenderers[0].material.GetColor("_Color0");
         Tap(RaceAssets.Nitro);
         ParticleSystem[] flames = model.GetComponentsInChildren<ParticleSystem>();
         Assert.NotEmpty(flames);
         Assert.True(holder.nitroParticles.isPlaying && flames[0].isPlaying);
+        Run(0.1f);
+        Assert.NotEqual(paint, model.colorableRenderers[0].material.GetColor("_Color0"));
         Run(10, () => !holder.NitroOn);
         Run(0.1f);
         Assert.Equal(0.12f, holder.nitroParticles.main.startColor.color.a, 3);
         Assert.False(flames[0].isPlaying);
+        Assert.Equal(paint, model.colorableRenderers[0].material.GetColor("_Color0"));
     }
 
     [Fact]
