@@ -9,6 +9,7 @@ public class CarHolder : MonoBehaviour {
     bool weakHardwareMode;
     bool initialized;
     bool nitroEnabled;
+    ParticleSystem.MinMaxGradient nitroColor;
     public bool loggingEnabled;
     public int tier;
 
@@ -17,6 +18,7 @@ public class CarHolder : MonoBehaviour {
     /// </summary>
     void Awake ( ) {
         weakHardwareMode = !Device.IsHardwareDecent ( );
+        if ( nitroParticles ) nitroColor = nitroParticles.main.startColor;
         Init ( );
     }
 
@@ -154,6 +156,8 @@ public class CarHolder : MonoBehaviour {
         nitroEnabled = true;
 
         if ( nitroParticles && !weakHardwareMode ) {
+            var mainModule = nitroParticles.main;
+            mainModule.startColor = nitroColor;
             nitroParticles.Play ( );
         }
 
@@ -168,7 +172,7 @@ public class CarHolder : MonoBehaviour {
 
     /// <summary>
     /// Particles are not stopped; their start colour alpha drops to 0.12 so they fade instead of
-    /// cutting off.
+    /// cutting off, until the next start brings back the colour they had at Awake.
     /// </summary>
     void EndNitroGraphics ( ) {
         nitroEnabled = false;
