@@ -74,6 +74,7 @@ public class CarShowcase : MonoBehaviour
 	[Header("Camera dist for Car ID ")]
 	private IEnumerator camMoveCoroutine;
 	private float defaultcamHight;
+	private Dictionary<Transform, float> restingCamHights = new Dictionary<Transform, float>();
 	[Range(0.0f, 5.0f)]
 	public float camLerpSpeed;
 	public distToCarID[] camDistances;
@@ -97,9 +98,10 @@ public class CarShowcase : MonoBehaviour
 		currentCameraTransform = currentCameraPivot.GetChild(0);//Select the current camera for the cameraPivot
 		currentCameraPivot.gameObject.SetActive(true);
 
-		// Recorded per mode so per-car height offsets are measured from this pivot's own resting
-		// camera height.
-		defaultcamHight = currentCameraTransform.localPosition.y;
+		// Recorded per camera on its first use, before any per-car move, so per-car height offsets
+		// are measured from this pivot's own resting camera height.
+		restingCamHights.TryAdd(currentCameraTransform, currentCameraTransform.localPosition.y);
+		defaultcamHight = restingCamHights[currentCameraTransform];
 	}
 
 	public void SetForCustomize()
@@ -116,7 +118,8 @@ public class CarShowcase : MonoBehaviour
 		currentCameraTransform = currentCameraPivot.GetChild(0);//Select the current camera for the cameraPivot
 		currentCameraPivot.gameObject.SetActive(true);
 		
-		defaultcamHight = currentCameraTransform.localPosition.y;
+		restingCamHights.TryAdd(currentCameraTransform, currentCameraTransform.localPosition.y);
+		defaultcamHight = restingCamHights[currentCameraTransform];
 
 	}
 

@@ -11,7 +11,7 @@ public class CarShowcaseDragger : Touchable
 	/// <summary>
 	/// Drag deltas are scaled to a 1024 by 768 reference so the rotation speed for a swipe across
 	/// the screen does not depend on resolution; on a 2048-wide screen the factor is 0.5 and the
-	/// delta doubles.
+	/// delta halves.
 	/// </summary>
 	private void Awake()
 	{
@@ -43,8 +43,8 @@ public class CarShowcaseDragger : Touchable
 	{
 		base.OnTouchDrag();
 		Vector2 delta = (Vector2)Input.mousePosition - lastTouchPos;
-		delta.x /= normalizationFactor.x;
-		delta.y /= normalizationFactor.y;
+		delta.x *= normalizationFactor.x;
+		delta.y *= normalizationFactor.y;
 		carShowcase.Dragged(delta);
 		lastTouchPos = Input.mousePosition;
 	}

@@ -184,7 +184,7 @@ public static class CarAssets {
         showcase.dealerSpawnEulers = new Vector3(0, 150, 0);
         showcase.customizeSpawnPosition = Vector3.zero;
         showcase.customizeSpawnEulers = new Vector3(0, 210, 0);
-        showcase.rotationSpeedFactor = 35;
+        showcase.rotationSpeedFactor = 120;
         showcase.camDistances = new CarShowcase.distToCarID[] {
             new CarShowcase.distToCarID { ID = "car_01", distance = 4.5f, addHight = 0.3f },
             new CarShowcase.distToCarID { ID = "car_03", distance = 5.5f, addHight = 0.6f }

@@ -3,8 +3,9 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 public class CarsTests {
-    static void StartMenu() {
+    static void StartMenu(System.Action device = null) {
         EngineHost.Reset();
+        device?.Invoke();
         GameAssets.RegisterAll();
         SceneManager.LoadScene(GameAssets.StartScene);
         EngineHost.Step(0.02f);
@@ -67,13 +68,24 @@ public class CarsTests {
         // Swipes at a phone's 60 frames a second: across the screen the car turns about half a turn
         // its way, many times its idle drift; a short vertical swipe tilts it to the clamp.
         float idle = Swipe(showcase, null, Vector2.zero);
-        Assert.True(Swipe(showcase, new Vector2(200, 700), new Vector2(1300, 0)) > 10 * idle);
+        float turn = Swipe(showcase, new Vector2(200, 700), new Vector2(1300, 0));
+        Assert.True(turn > 10 * idle);
         Assert.True(Swipe(showcase, new Vector2(1500, 700), new Vector2(-1300, 0)) < -10 * idle);
         Swipe(showcase, new Vector2(300, 300), new Vector2(0, 300));
         Assert.Equal(showcase.maxCameraXRot, showcase.currentCameraPivot.localEulerAngles.z, 2);
+        // Customize shows the car from the same resting height.
+        Tap(MenuBarAssets.Customize);
+        Step(1.2f);
+        Assert.Equal(cam.y, showcase.currentCameraTransform.localPosition.y, 1);
 
         MenuControl.instance.ShowPane(PaneType.Map);
         Assert.False(showcase.gameObject.activeSelf);
+
+        // On a narrower screen the same swipe in proportion turns the car as far.
+        StartMenu(() => Screen.SetResolution(1440, 1080, true));
+        Tap(new Vector2(720 + (MenuBarAssets.Garage.x - 960) * 0.75f, MenuBarAssets.Garage.y));
+        Step(1f);
+        Assert.Equal(turn, Swipe(Find<CarShowcase>(), new Vector2(150, 700), new Vector2(975, 0)), 0);
     }
 
     // Holds the pointer from start over a second while moving it by move (or leaves the screen untouched
