@@ -33,6 +33,7 @@ public class CarModelAnimation : MonoBehaviour {
 	public DataGroup bodyBobbing;
 
 	bool bobbingEnabled = false;
+	Tweener bobbingTween;
 
 	Vector3 initialBodyTilt;
 	Vector3 currentBodyTilt;
@@ -112,10 +113,16 @@ public class CarModelAnimation : MonoBehaviour {
 	}
 
 	public void EnableBobbing() {
-		// The looping bob tween is created once and never killed.
+		// The looping bob tween is created once and killed with this object.
 		if(!bobbingEnabled) {
-			DOTween.To(x => carModel.MoveBodyTo(initialY + bodyBobbing.ValueAt(x)), 0, 1, bodyBobbing.time).SetLoops(-1, LoopType.Restart);
+			bobbingTween = DOTween.To(x => carModel.MoveBodyTo(initialY + bodyBobbing.ValueAt(x)), 0, 1, bodyBobbing.time).SetLoops(-1, LoopType.Restart);
 			bobbingEnabled = true;
+		}
+	}
+
+	void OnDestroy() {
+		if(bobbingTween != null) {
+			bobbingTween.Kill();
 		}
 	}
 

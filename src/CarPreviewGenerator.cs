@@ -95,10 +95,10 @@ public class CarPreviewGenerator : MonoBehaviour
 			{
 				UnityEngine.Object.Destroy(model);
 			}
+			requests.Remove(currRequest);
 			// Waits a frame so the Destroy takes effect before the next model spawns at the same
 			// point.
 			yield return null;
-			requests.Remove(currRequest);
 			currRequest = null;
 		}
 		isGenerating = false;
