@@ -63,7 +63,8 @@ public class FreeFuelTimer : MonoBehaviour {
 	}
 
 	public void RestartTimer(){
-		NextRefillSeconds = GetRefillTime();
+		currentRefillTime = GetRefillTime();
+		NextRefillSeconds = currentRefillTime;
 		this.Reinvoke(TimerFinished, NextRefillSeconds);
 		running = true;
 		Save ();

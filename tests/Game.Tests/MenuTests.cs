@@ -54,8 +54,8 @@ public class MenuTests {
 
         StartMenu();
         PlayerData.SpendFuel(4);
-        // Closed for 999 s at fuel 1: 300 s (fast) + 600 s refill two units, 100 s go toward the third.
-        PlayerPrefs.SetString("FFT", DateTime.Now.AddSeconds(-999).Ticks.ToString());
+        // Closed for 999 s after the timer started at fuel 1: 300 s (fast) + 600 s refill two units, 100 s go toward the third.
+        PlayerPrefs.SetString("FFT", new DateTime(long.Parse(PlayerPrefs.GetString("FFT"))).AddSeconds(-999).Ticks.ToString());
         FreeFuelTimer.Create();
         timer = FreeFuelTimer.Instance;
         Assert.Equal(3, (int)PlayerData.Fuel);
