@@ -232,9 +232,10 @@ public class ModulBuilder : MonoBehaviour
 
         if (settings.moduleSize.z > 0)
         {
-            // A depth of 250 with moduleSize.z 100 gives 3 slices covering 300. If all meshes
-            // share one z, no slices are made.
-            int numberModules = Mathf.CeilToInt((settings.dimmensions.maxVal.z - settings.dimmensions.minVal.z) / settings.moduleSize.z);
+            // A depth of 250 with moduleSize.z 100 gives 3 slices covering 300, and a depth of
+            // 200 gives 3 too, so the lowest mesh sits inside the last slice. If all meshes share
+            // one z, one slice is made.
+            int numberModules = (int)((settings.dimmensions.maxVal.z - settings.dimmensions.minVal.z) / settings.moduleSize.z) + 1;
 
             modulesList = new moduleObj[numberModules];
             children = new GameObject[numberModules];

@@ -385,6 +385,14 @@ public class RaceTests {
         Assert.False(triggers[1].particleSystems[0].isPlaying);
         while (car.position.z < RaceAssets.TriggerPlaces[1] + 2) ShiftAt(control, Middle);
         Assert.True(triggers[1].particleSystems[0].isPlaying);
+
+        // A track as deep as a whole number of modules keeps its nearest piece.
+        GameObject prefab = Resources.Load<GameObject>(RaceAssets.TrackPath);
+        prefab.transform.Find("Road/House900").localPosition += new Vector3(0, 0, 50);
+        prefab.GetComponentInChildren<ModulBuilder>().AnalyzeScene();
+        Transform copy = Object.Instantiate(prefab).transform;
+        EngineHost.Step(Frame);
+        Assert.Equal(20, copy.GetComponentsInChildren<MeshRenderer>(true).Length);
     }
 
     [Fact]
