@@ -87,12 +87,15 @@ public class TextMeshBox : MonoBehaviour
                 dotSize = ( dotInfo.advance * 2 + dotInfo.glyphWidth ) * 0.1f * lScale;
             }
 
-            // if we add in those dots '...', will it go over the width threshold? 
-            if ( ( currentWidth + dotSize ) > fitInWidth )
+            // Takes off the cut character's width, then drops characters from the end while the
+            // kept text and the dots '...' go over the width threshold.
+            CharacterInfo cutInfo;
+            do
             {
-                // Removes only one more character to make room for the dots.
-                i--;
+                font.GetCharacterInfo( fullText[ i ], out cutInfo, display.fontSize, display.fontStyle );
+                currentWidth -= cutInfo.advance * 0.1f * lScale;
             }
+            while ( i > 0 && ( currentWidth + dotSize ) > fitInWidth && --i > 0 );
 
             display.text = fullText.Substring( 0, i ) + "...";
         }

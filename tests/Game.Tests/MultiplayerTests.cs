@@ -152,6 +152,6 @@ public class MultiplayerTests {
         Assert.Same(typeof(MultiplayerOpponentBox).GetField("avatarPlaceholderTex", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box), box.GetComponentInChildren<MeshRenderer>().material.mainTexture);
         label.display.font.missingGlyphs = "";
         EngineHost.Step(0.6f);
-        Assert.Equal("Ada Walke...", label.display.text);
+        Assert.Equal("Ada Wal...", label.display.text);
     }
 }
