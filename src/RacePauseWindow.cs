@@ -47,11 +47,11 @@ public class RacePauseWindow : MonoBehaviour
 
    void Refresh()
    {
-      if (PlayerData.FuelTankExtension)
+      if (PlayerData.FuelTankExtension && extendButton.activeSelf)
       {
          extendButton.SetActive(false);
          // With the extend button hidden the remaining items are pulled in to two thirds of their
-         // x. This repeats on every enable, so positions shrink again each time.
+         // x, once, when the button goes.
          freeFuelbutton.transform.SetLocalPositionX(freeFuelbutton.transform.localPosition.x / 3 * 2);
          fuelGroup.transform.SetLocalPositionX(fuelGroup.transform.localPosition.x / 3 * 2);
       }
