@@ -47,7 +47,7 @@ public class RaceClock : MonoBehaviour
 
    private Vector3 initialGearDisplayPos;
    
-   private bool useArrowSpeed = true;
+   private bool useArrowSpeed;
 
    public float arrowSpeedTime = 1;
 

@@ -101,8 +101,8 @@ public class RaceInfoDisplayGroup : MonoBehaviour {
         if (hasPremiumReward) {
             premiumRewardGroup.SetActive(true);
             distanceGroup.SetActive(false);
-            cashRewardGroup.transform.SetLocalPositionX(withoutPremiumStartX);
-            premiumRewardGroup.transform.SetLocalPositionX(withoutPremiumEndX);
+            cashRewardGroup.transform.SetLocalPositionX(withPremiumStartX);
+            premiumRewardGroup.transform.SetLocalPositionX(withPremiumEndX);
         }
         else {
             premiumRewardGroup.SetActive(false);

@@ -61,7 +61,7 @@ public class resetLODGroups : MonoBehaviour
 
             for (int i = 0; i < lastIndex; i++)
             {
-                // Levels with no matching child stay as default LOD values.
+                // A level with no matching child keeps its height, with no renderers.
                 if (lodIndex[i] == true)
                 {
                     List<Renderer> rend = new List<Renderer>();
@@ -74,6 +74,10 @@ public class resetLODGroups : MonoBehaviour
                     // Converts percent to a screen fraction, so 60 becomes 0.6. Unity expects
                     // these values to decrease from level to level.
                     lods[i] = new LOD(screenRelativeTransitionPerc[i] / 100, rend.ToArray());
+                }
+                else
+                {
+                    lods[i] = new LOD(screenRelativeTransitionPerc[i] / 100, new Renderer[0]);
                 }
             }
 
