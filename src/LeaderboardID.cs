@@ -1,6 +1,7 @@
 /// <summary>
 /// The game services' leaderboards: each tier's best quarter-mile time, then each tier's best
-/// half-mile time (in tier order, which the saved-data restore relies on).
+/// half-mile time (in tier order, which the saved-data restore relies on; Tier1BestTime is 1, so a
+/// quarter-mile id is its tier).
 /// </summary>
 public enum LeaderboardID {
     empty_id,

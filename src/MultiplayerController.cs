@@ -463,8 +463,8 @@ public class MultiplayerController : MonoBehaviour
 			// FindIndex returns -1 when the player is absent. Then num2 below becomes Count/2 - 1,
 			// for example 10 scores give 4.
 			num = scores.FindIndex((GameServicesScore x) => x.userId == MultiplayerController.playerProfile.id);
-			// Only an entry past index 0 is removed, so a player ranked first stays in the list.
-			if (num > 0)
+			// The player's own entry is removed wherever it is, so they never race themselves.
+			if (num >= 0)
 			{
 				scores.RemoveAt(num);
 			}
@@ -484,20 +484,20 @@ public class MultiplayerController : MonoBehaviour
 		{
 			MultiplayerPlayerData.AddData(MultiplayerController.currentLoadingLeaderboardId, scores);
 		}
-		if (MultiplayerController.currentLoadingLeaderboardId.ToString().Contains("Half"))
+		if (!MultiplayerController.currentLoadingLeaderboardId.ToString().Contains("Half"))
 		{
-			MultiplayerController.loadedLeaderboards++;
+			MultiplayerController.loadedLeaderboards = (int)MultiplayerController.currentLoadingLeaderboardId;
 			if (MultiplayerController.loadedLeaderboards < MultiplayerController.startPos.Length)
 			{
-				// loadedLeaderboards counts only leaderboards whose id name contains "Half", so it
-				// acts as the 1-based tier slot here; startPos[0] is never written this way.
+				// loadedLeaderboards is the tier of the quarter-mile board just loaded (Tier1BestTime
+				// is 1), so it is the 1-based tier slot here; startPos[0] is never written this way.
 				MultiplayerController.startPos[MultiplayerController.loadedLeaderboards] = num2;
 				this.SetRankingOpponents();
 			}
 		}
 		this.UpdatePendingLeaderboardsList();
 		// Map items are refreshed only for fresh data in the menu scene, and only for the tier
-		// just counted; the 1-based count becomes a 0-based tier index.
+		// just loaded; the 1-based tier becomes a 0-based index.
 		if (!isFromCache && MultiplayerController.IsInMenu() && MultiplayerController.loadedLeaderboards > 0)
 		{
 			MapTier[] tiers = MenuControl.instance.mapPane.tiers;

@@ -90,8 +90,8 @@ public class MultiplayerPlayerData
     public static Opponent OpponentFromScorePosition(int positionIndex, LeaderboardID leaderboardId, bool forRanking = false)
     {
         // Takes the score at positionIndex from the board. An index past the list, or an unknown
-        // board, falls back to a random player from the pool. Returns null only when the board is
-        // unknown and the pool is empty.
+        // board, falls back to a random player from the pool. Returns null when that fallback
+        // finds the pool empty.
         Opponent opponent = new Opponent();
 
         GameServicesScore foundData;
@@ -103,6 +103,10 @@ public class MultiplayerPlayerData
             if (positionIndex < data.Count)
             {
                 foundData = data[positionIndex];
+            }
+            else if (allPlayerData.Count == 0)
+            {
+                return null;
             }
             else
             {
@@ -119,9 +123,9 @@ public class MultiplayerPlayerData
             foundData = allPlayerData[Random.Range(0, allPlayerData.Count)];
         }
 
-        // Ranking lookups may return used players. Other lookups redraw at random, and the loop
-        // ends only when an unused player is drawn.
-        if (WasPlayerUsed(foundData)  && !forRanking)
+        // Ranking lookups may return used players. Other lookups redraw at random until an unused
+        // player is drawn; when every player in the pool is used, the drawn one is kept.
+        if (WasPlayerUsed(foundData)  && !forRanking && allPlayerData.Exists(p => !WasPlayerUsed(p)))
         {
             // if we used this player, reroll to find a nonused player
             do
@@ -152,7 +156,7 @@ public class MultiplayerPlayerData
             listToCheck = usedPlayers;
         }
 
-        return listToCheck.FindIndex( ( s => s.userId == userId ) ) > 0;
+        return listToCheck.FindIndex( ( s => s.userId == userId ) ) >= 0;
     }
 
     private static void SaveCurrentPlayerData(LeaderboardID leaderboardId, GameServicesScore score)

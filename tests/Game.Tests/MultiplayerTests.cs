@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 
 public class MultiplayerTests {
     const LeaderboardID Board = LeaderboardID.Tier1BestTime;
-    const LeaderboardID HalfBoard = LeaderboardID.Tier1BestTimeHalfMile;
+    const LeaderboardID Board2 = LeaderboardID.Tier2BestTime;
 
     static void Fresh() {
         TestSetup.NewLaunch(typeof(MultiplayerController), typeof(MultiplayerPlayerData), typeof(GameServices), typeof(Connectivity));
@@ -43,6 +43,11 @@ public class MultiplayerTests {
     [Fact]
     public void PlayerDataStoresSavesRestoresAndHandsOutUnusedOpponents() {
         Fresh();
+        MultiplayerPlayerData.AddData(Board, new List<GameServicesScore>());
+        Assert.Null(MultiplayerPlayerData.OpponentFromScorePosition(0, Board));
+        MultiplayerPlayerData.AddData(Board, new List<GameServicesScore> { Score("X", 1), Score("Y", 2) });
+        MultiplayerPlayerData.MarkOpponentAsUsed(new Opponent { mpProfile = new GameServicesUserProfile("", "x", "") });
+        Assert.Equal("Y", MultiplayerPlayerData.OpponentFromScorePosition(0, Board).name);
         MultiplayerController.playerProfile = new GameServicesUserProfile("Me", "me", "");
         MultiplayerPlayerData.AddCurrentPlayerData(Board, Score("Me", 3));
         MultiplayerPlayerData.AddData(Board, new List<GameServicesScore> { Score("C", 4), Score("A", 1), Score("D", 5), Score("B", 2, "http://x/b.png") });
@@ -50,6 +55,7 @@ public class MultiplayerTests {
         Assert.True(MultiplayerPlayerData.HasSavedData(Board));
         Assert.True(MultiplayerPlayerData.HasSavedData(LeaderboardID.empty_id));
         Assert.False(MultiplayerPlayerData.HasSavedData(LeaderboardID.Tier2BestTime));
+        MultiplayerPlayerData.AddData(LeaderboardID.Tier2BestTime, new List<GameServicesScore>());
 
         MultiplayerPlayerData.Init();
         MultiplayerPlayerData.CheckSavedData();
@@ -84,16 +90,16 @@ public class MultiplayerTests {
 
         var board = new List<GameServicesScore>();
         for (int rank = 10; rank >= 1; rank--) board.Add(rank == 5 ? Score("Me", 5) : Score("P" + rank, rank));
-        MultiplayerPlayerData.AddData(HalfBoard, board);
-        MultiplayerPlayerData.AddCurrentPlayerData(HalfBoard, Score("Me", 5));
+        MultiplayerPlayerData.AddData(Board2, board);
+        MultiplayerPlayerData.AddCurrentPlayerData(Board2, Score("Me", 5));
         MultiplayerPlayerData.Init();
         MultiplayerController.playerProfile = GameServices.GetLocalPlayerProfile();
         MultiplayerPlayerData.CheckSavedData();
 
-        Assert.Equal(1, MultiplayerController.loadedLeaderboards);
-        Assert.Equal(9 / 2 + 4, MultiplayerController.startPos[1]);
-        Assert.Equal("P4", MultiplayerPlayerData.OpponentFromScorePosition(3, HalfBoard, true).name);
-        Assert.Equal("P6", MultiplayerPlayerData.OpponentFromScorePosition(4, HalfBoard, true).name);
+        Assert.Equal(2, MultiplayerController.loadedLeaderboards);
+        Assert.Equal(9 / 2 + 4, MultiplayerController.startPos[2]);
+        Assert.Equal("P4", MultiplayerPlayerData.OpponentFromScorePosition(3, Board2, true).name);
+        Assert.Equal("P6", MultiplayerPlayerData.OpponentFromScorePosition(4, Board2, true).name);
         for (int i = 0; i < 24; i++) {
             Assert.Contains(board, s => s.userId == MultiplayerPlayerData.rankingOpponents[1, i].mpProfile.id);
         }
@@ -111,10 +117,13 @@ public class MultiplayerTests {
         Assert.Equal("Me|[none]|2|me|", PlayerPrefs.GetString("PLTier1BestTime"));
         Assert.Equal("Ada Walkers|[none]|1|ada walkers|", PlayerPrefs.GetString("Tier1BestTime"));
         Assert.Equal(PersistentAnchor.Get(), MultiplayerDataRefresher.instance.transform.parent);
+        // The load fills the ranking opponents; one is cleared to see the ranking refresh fill it again.
+        Assert.Equal("Ada Walkers", MultiplayerPlayerData.rankingOpponents[1, 0].name);
+        MultiplayerPlayerData.rankingOpponents[1, 0] = null;
 
         // The refresh loops start while the tutorial runs, so they check again only after 30 s.
         TutorialManager.Instance.Step = TutorialStep.Done;
-        SignIn("Ace");
+        SignIn("Ace Walkers");
         Social.ReportScore(11000, "tier1_best_time", null);
         SignIn("Me");
         Step(147);
@@ -124,7 +133,7 @@ public class MultiplayerTests {
         Step(178);
         Assert.DoesNotContain("Ace", PlayerPrefs.GetString("Tier1BestTime"));
         Step(3);
-        Assert.Equal("Ace|[none]|1|ace|Ada Walkers|[none]|2|ada walkers|", PlayerPrefs.GetString("Tier1BestTime"));
+        Assert.Equal("Ace Walkers|[none]|1|ace walkers|Ada Walkers|[none]|2|ada walkers|", PlayerPrefs.GetString("Tier1BestTime"));
 
         EngineHost.Reachability = NetworkReachability.NotReachable;
         EngineHost.Step(0.02f);
@@ -146,12 +155,12 @@ public class MultiplayerTests {
         TextMeshBox label = box.nameLabel;
         label.display.font.missingGlyphs = "W";
         EngineHost.Step(0.02f);
-        Assert.Equal("Ada Walkers", label.display.text);
+        Assert.Equal(Race.current.opponent.name, label.display.text);
         Assert.Equal(CarManager.Instance.GetCar(Race.current.opponent.carParams.id).displayName.ShortenTo(15), box.carName.text);
         Assert.Equal(FormatHelper.IntToOrdinal(RaceManager.Instance.GetTierData(1).influenceRaceGroup.MaxStep), box.position.text);
         Assert.Same(typeof(MultiplayerOpponentBox).GetField("avatarPlaceholderTex", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box), box.GetComponentInChildren<MeshRenderer>().material.mainTexture);
         label.display.font.missingGlyphs = "";
         EngineHost.Step(0.6f);
-        Assert.Equal("Ada Walke...", label.display.text);
+        Assert.Equal(Race.current.opponent.name.Substring(0, 9) + "...", label.display.text);
     }
 }
