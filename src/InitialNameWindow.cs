@@ -131,7 +131,7 @@ public class InitialNameWindow : Window, IEscapeBackable {
 
     void NameAction() {
         // Is the input text still the default one?
-        if (!cleared) {
+        if (!cleared && nameField.text.Equals(initialName)) {
             nameField.text = string.Empty;
             cleared = true;
         }

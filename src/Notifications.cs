@@ -81,10 +81,6 @@ public class Notifications : NotificationsBase<Notifications>
             // Loading user prefs
             Load();
 
-            // Overrides the loaded value, so notifications start allowed on every launch whatever
-            // was saved.
-            Allowed = true;
-
             // Setup
             if (Allowed)
             {

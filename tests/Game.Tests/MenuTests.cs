@@ -21,7 +21,7 @@ public class MenuTests {
         EngineHost.Step(0.02f);
     }
 
-    // Notifications.Init allows them on every launch; the prompt's branch runs where they are not allowed yet.
+    // The prompt is offered once a session and only while notifications are not allowed.
     static void AskAgain() {
         typeof(Notifications).GetProperty("Allowed").SetValue(null, false);
         typeof(Notifications).GetProperty("AskedAboutNotifsThisSession").SetValue(null, false);
@@ -62,6 +62,7 @@ public class MenuTests {
         Assert.True(timer.IsRunning);
         Assert.InRange(timer.NextRefillSeconds, 498, 500);
         Assert.InRange(timer.GetFullRefillTime(), 1098, 1100);
+        Notifications.Instance.MarkAskedForNotifs(Notifications.Place.Fuel, true);
         EngineHost.Pause(true);
         Assert.Contains(Notifications.Instance.Scheduled, n => n.Id == 3 && n.Title == "Your tank is full. Time to race!");
     }
@@ -84,7 +85,6 @@ public class MenuTests {
         Step(2.2f);
         Assert.False(window.IsActive());
 
-        AskAgain();
         window.Show();
         window.SetForCar(CarManager.Instance.data.cars[0]);
         window.WaitAction();
@@ -134,6 +134,8 @@ public class MenuTests {
         Assert.Equal("Delivery in " + FormatHelper.FormatSeconds(data.carSeconds), window.descriptionDisplay.text);
         Tap(WindowButton(0, 2));
         Assert.False(window.IsActive());
+        Assert.True(MenuControl.instance.notifPromptWindow.IsActive());
+        Tap(WindowButton(0, 2));
         EngineHost.Pause(true);
         Assert.Contains(Notifications.Instance.Scheduled, n => n.Id == 6 && n.Title == "Your new car has arrived!");
         Relaunch();
@@ -202,7 +204,8 @@ public class MenuTests {
     [Fact]
     public void NotificationsLoadAnswersPickIdsAndRemindWeekly() {
         StartMenu();
-        PlayerPrefs.SetString("Notifs", "0.1.0.1.0");
+        Notifications.Instance.MarkAskedForNotifs(Notifications.Place.Fuel, true);
+        PlayerPrefs.SetString("Notifs", "1.1.0.1.0");
         Notifications.Instance.CreateNotification("fuelrefill", DateTime.Now.AddHours(1), "Full", "");
         TestSetup.NewLaunch(typeof(Notifications));
         Notifications.Create();
@@ -262,7 +265,7 @@ public class MenuTests {
         Assert.Equal(GameData.instance.facebookLoginReward, PlayerData.GetCurrency(CurrencyType.Premium));
 
         Tap(WindowButton(0, 6));
-        Assert.Equal(string.Empty, window.nameField.text);
+        Assert.Equal("Social Ace", window.nameField.text);
         TouchScreenKeyboard.current.text = "Ace";
         TouchScreenKeyboard.current.Close();
         EngineHost.Step(0.02f);
@@ -430,6 +433,7 @@ public class MenuTests {
         Assert.False(options.notificationsCheck.activeSelf);
         Tap(MenuBarAssets.Profile);
         Assert.False(Find<ProfileWindow>().IsActive());
+        Notifications.Instance.MarkAskedForNotifs(Notifications.Place.Fuel, true);
         EngineHost.Pause(true);
         Assert.Empty(Notifications.Instance.Scheduled);
         EngineHost.Pause(false);
