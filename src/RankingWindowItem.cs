@@ -18,6 +18,7 @@ public class RankingWindowItem : MonoBehaviour {
     private IUserProfile mpProfile = null;
     [SerializeField] private GameObject loadingSpinner = null;
     [SerializeField] private Texture2D defaultPicTex = null;
+    private float avatarScaleX;
 
     /// <summary>
     /// Forwards to the profile overload; a null opponent shows racerName and the default picture.
@@ -86,9 +87,10 @@ public class RankingWindowItem : MonoBehaviour {
         if (tex)
         {
             // Widens the avatar by width/height, e.g. a 200x100 picture doubles the x scale; the
-            // scale is multiplied, so repeated calls keep stretching it.
+            // first call's x scale is kept as the base, so repeated calls do not stretch it further.
             float ratio = (float)tex.width / (float)tex.height;
-            multiplayerAvatar.transform.localScale = new Vector3(multiplayerAvatar.transform.localScale.x * ratio, multiplayerAvatar.transform.localScale.y, multiplayerAvatar.transform.localScale.z);
+            if (avatarScaleX == 0f) avatarScaleX = multiplayerAvatar.transform.localScale.x;
+            multiplayerAvatar.transform.localScale = new Vector3(avatarScaleX * ratio, multiplayerAvatar.transform.localScale.y, multiplayerAvatar.transform.localScale.z);
             multiplayerAvatar.material.shader = Shader.Find("Unlit/Texture");
             multiplayerAvatar.material.mainTexture = tex;
         }

@@ -37,7 +37,10 @@ public class VersusMapItem : MapItem {
         // Set X Position
         float iHateUnicode = -1 * Mathf.Max(checkboxCount - 1, 0) * checkmarkWidth / 2f;
 
-        // create with checkboxes
+        // create with checkboxes, replacing those of an earlier call
+        if (checkboxes != null) {
+            foreach (VersusMapCheckbox checkbox in checkboxes) Destroy(checkbox.gameObject);
+        }
         checkboxes = new List<VersusMapCheckbox>();
         for (int i = 0; i < checkboxCount; i++) {
             GameObject go = Instantiate(checkboxPrefab, checkboxParent.transform);

@@ -162,6 +162,9 @@ public class MapTests {
         VersusMapItem versus = map.tiers[0].GetComponentInChildren<VersusMapItem>();
         VersusMapCheckbox[] boxes = versus.checkboxParent.GetComponentsInChildren<VersusMapCheckbox>();
         Assert.Equal(new[] { true, true, false, false }, boxes.Select(b => b.checkmark.activeSelf));
+        versus.SetCheckbox();
+        EngineHost.Step(0.02f);
+        Assert.Equal(4, versus.checkboxParent.transform.childCount);
     }
 
     [Fact]
