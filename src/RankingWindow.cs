@@ -206,7 +206,7 @@ public class RankingWindow : Window, IEscapeBackable {
 
         MenuAudio.instance.PlaySwish();
 
-        if (!MultiplayerController.CanUseMultiplayer()) {
+        if (!MultiplayerController.CanUseMultiplayer() && !isMultiWindow) {
             gratsGroup.SetActive(true);
             nonGratsGroup.SetActive(false);
         }

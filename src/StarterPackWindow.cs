@@ -201,6 +201,7 @@ public class StarterPackWindow : Window, IEscapeBackable {
             EscapeButtonHandler.Deregister(this);
             StoreManager.ItemPurchasedEvent -= ItemPurchased;
             mainButton.SetActive(PromotionManager.Instance.HasStarterPackActive());
+            this.previewGenerator.SetActive(false);
         }
         else {
             var popup = PopupManager.GetCleanCharPopup();
@@ -213,8 +214,6 @@ public class StarterPackWindow : Window, IEscapeBackable {
             }, true, "popup_yes"), new PopupButtonParams(PopupButton.Variant.Orange, null, true, "popup_no"));
         }
         StoreManager.Initd -= StoreInitialized;
-
-        this.previewGenerator.SetActive(false);
     }
 
     private void SpawnCar(CarData carData) {

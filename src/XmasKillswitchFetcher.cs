@@ -60,9 +60,8 @@ public class XmasKillswitchFetcher : MonoBehaviour
             yield break;
         }
 
+        using (WWW req = new WWW( url ))
         {
-            WWW req = new WWW( url );
-
             float timeTaken = 0;
 
             // wait for URL to be done
