@@ -178,18 +178,14 @@ public class CarModel : MonoBehaviour {
     }
 
     /// <summary>
-    /// Reuses the list when it exists and destroys previously spawned particles, so calling it
-    /// twice leaves one set of flames under the slots.
+    /// Destroys previously spawned particles, so calling it twice leaves one set of flames under
+    /// the slots.
     /// </summary>
     private void CreateNitroParticle(){
-		if(nitroEffects == null){
-			nitroEffects = new List<ParticleSystem> ();
-		}else{
-			foreach (ParticleSystem p in nitroEffects){
-				Destroy(p.gameObject);
-			}
-			nitroEffects.Clear();
+		foreach (ParticleSystem p in nitroEffects){
+			Destroy(p.gameObject);
 		}
+		nitroEffects.Clear();
 
         for (int i = 0; i < nitroEffectSlots.Length; i++){
             Transform nitroEffectParent = nitroEffectSlots[i].transform;
